@@ -1,0 +1,92 @@
+using System;
+using UnityEngine;
+
+public class AndroidJLExternalListener : AndroidExternalListener
+{
+    private string _platformUserName;
+    private string _platformUserID;
+    private string _platformToken;
+
+    public string PlatformUserName
+    {
+        get
+        {
+            return _platformUserName;
+        }
+    }
+
+    public string PlatformUserID
+    {
+        get
+        {
+            return _platformUserID;
+        }
+    }
+
+    public string PlatformToken
+    {
+        get
+        {
+            return _platformToken;
+        }
+    }
+
+    /// <summary>
+    /// Sends login type 2, then the store user ID, then the token. A field whose callback has not
+    /// arrived yet is still null here.
+    /// </summary>
+    public override void OnGameServerConnected()
+    {
+        GameSystem.Instance.NetworkProxy.Login((cmd) =>
+        {
+            int loginType = 2;
+            cmd.Write(loginType);
+
+            cmd.Write(PlatformUserID);
+            cmd.Write(PlatformToken);
+        });
+        base.OnGameServerConnected();
+    }
+
+    /// <summary>
+    /// Shows the retry message first. The callback and the base handler run only after the player
+    /// closes the dialog.
+    /// </summary>
+    public override void OnGameServerLoginFailed(int errorCode, System.Action<LoginComplateEventArgs> onCallback)
+    {
+        GameSystem.Instance.UIController.GlobalUIWindowController.WindowController.ShowDialog<string>(
+            "登录失败，请重试！", DialogButtons.OK, (dlgResult) =>
+            {
+                onCallback.Execute(new LoginComplateEventArgs(false, false, true));
+
+                base.OnGameServerLoginFailed(errorCode, onCallback);
+            }, true);
+    }
+
+    public void OnGetUserName(string platformUserName)
+    {
+        Logger.Log("OnGetUserName..." + platformUserName);
+
+        _platformUserName = platformUserName;
+    }
+
+    public void OnGetUserID(string platformUserID)
+    {
+        Logger.Log("OnGetUserID..." + platformUserID);
+
+        _platformUserID = platformUserID;
+    }
+
+    /// <summary>
+    /// The argument is the token. It is stored before the game-server login starts so that the
+    /// login command can read it.
+    /// </summary>
+    public override void OnPlatformLoginComplate(string platformToken)
+    {
+        Logger.Log("OnPlatformLoginComplate...");
+
+        _platformToken = platformToken;
+
+        GameSystem.Instance.GameLoadingManager.BeginGameServerLogin();
+    }
+}

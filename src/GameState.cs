@@ -1,0 +1,12 @@
+/// <summary>
+/// None = 0 is what an unset GameState holds before login.
+/// </summary>
+public enum GameState
+{
+	None,
+	Login,
+	Loading,
+	Lobby,
+	Battle,
+	Matching
+}

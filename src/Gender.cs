@@ -1,0 +1,9 @@
+/// <summary>
+/// UNKNOW = 0 is the default for an unset gender.
+/// </summary>
+public enum Gender
+{
+	UNKNOW,
+	MALE,
+	FEMALE
+}

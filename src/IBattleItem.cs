@@ -1,0 +1,7 @@
+/// <summary>
+/// A single predicate that lets any battle object state whether it can be aimed at.
+/// </summary>
+public interface IBattleItem
+{
+	bool IsAimAble();
+}

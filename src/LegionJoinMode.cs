@@ -1,0 +1,10 @@
+/// <summary>
+/// Backed by byte; None = 0 is the default.
+/// </summary>
+public enum LegionJoinMode : byte
+{
+	None,
+	All,
+	Forbidden,
+	NeedVerify
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using System;
+
+public class NetMessageController : MonoBehaviour
+{
+    void FixedUpdate()
+    {
+        analyzNetMessages();
+    }
+
+    /// <summary>
+    /// Runs every queued server message in arrival order within a single FixedUpdate.
+    /// </summary>
+    void analyzNetMessages()
+    {
+        if (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
+        {
+            // Peek before running and Dequeue after, so a message that throws or returns false is
+            // still removed and cannot block the queue.
+            var command = GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Peek();
+
+            try
+            {
+                if (!command.Execut())
+                {
+                    Logger.Log("command execut False:" + command.ToString());
+                }
+            }
+            catch (System.Exception ex)
+            {
+                Logger.LogError("command execut Exception:" + ex.Message + " :" + command.ToString() + "\n" + StackTraceUtility.ExtractStringFromException(ex));
+            }
+
+            GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Dequeue();
+            if (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
+            {
+                // Recurses once per queued message, so a long backlog deepens the call stack
+                // accordingly.
+                analyzNetMessages();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None = 0 is the default.
+/// </summary>
+public enum PlayModeType
+{
+	None,
+	PVEPlayMode,
+	PVPPlayMode
+}

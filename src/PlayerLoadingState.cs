@@ -1,0 +1,9 @@
+/// <summary>
+/// Backed by byte.
+/// </summary>
+public enum PlayerLoadingState : byte
+{
+	None,
+	Loading,
+	LoadComplate
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None = 0 is the default.
+/// </summary>
+public enum RankRewardType
+{
+	None,
+	Diamond,
+	Coin
+}

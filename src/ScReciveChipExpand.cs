@@ -1,0 +1,32 @@
+using NetProtocol;
+
+    /// <summary>
+    /// Reply to expanding the chip library.
+    /// </summary>
+    public class ScReciveChipExpand : NetMessageCommand
+    {
+        //0时失败；1：成功
+        public int IsSuccess;
+        public int ChipExpandCount;
+
+        public override void ReadData()
+        {
+            base.ReadData();
+            IsSuccess = this.ReadInt();
+            if (IsSuccess == 1)
+            {
+                // On failure ChipExpandCount stays 0, and that value is still passed on.
+                ChipExpandCount = this.ReadInt();
+            }
+        }
+
+        #region INetMessageCommand 成员
+
+        public override bool Execut()
+        {
+            GameSystem.Instance.PlayerInfo.PlayerchipInfo.ChipLibraryExpand(ChipExpandCount);
+            return true;
+        }
+
+        #endregion
+    }

@@ -1,0 +1,10 @@
+/// <summary>
+/// None = 0 is the default.
+/// </summary>
+public enum SceneItemType
+{
+	None,
+	CanCrackUp,
+	CrackExplode,
+	CrackDrop
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Backed by byte.
+/// </summary>
+public enum SkillUpgradeState : byte
+{
+	None,
+	Waiting,
+	Receiveable,
+	Received
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Backed by sbyte, so the range is -128..127.
+/// </summary>
+public enum SkillZhuDongType : sbyte
+{
+	None,
+	ZhuDong,
+	BeiDong
+}

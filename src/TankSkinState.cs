@@ -1,0 +1,7 @@
+public enum TankSkinState
+{
+	None,
+	NotPutOn,
+	AlreadyPutOn,
+	Overdue
+}

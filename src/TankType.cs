@@ -1,0 +1,8 @@
+public enum TankType
+{
+	None,
+	LightTank,
+	MediumSizedTank,
+	HeavyTank,
+	MissileTank
+}

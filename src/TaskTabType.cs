@@ -1,0 +1,7 @@
+public enum TaskTabType
+{
+	None,
+	DailyTaskTab,
+	AchievementTab,
+	PVE
+}

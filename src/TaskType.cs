@@ -1,0 +1,8 @@
+public enum TaskType
+{
+	None,
+	Daily,
+	Dekaron,
+	MouthCard,
+	VipTask
+}

@@ -1,0 +1,8 @@
+public enum TechItemType
+{
+	None,
+	Shield,
+	Accelerate,
+	Rocket,
+	Fix
+}

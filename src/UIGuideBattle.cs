@@ -1,0 +1,10 @@
+/// <summary>
+/// Adds nothing to the base class.
+/// </summary>
+public class UIGuideBattle : UIGuideBase {
+
+    public override void BeginGuide()
+    {
+        base.BeginGuide();
+    }
+}

@@ -1,0 +1,6 @@
+public enum UnlockBuyType
+{
+	None,
+	AllowBuy,
+	UnallowedBuy
+}
