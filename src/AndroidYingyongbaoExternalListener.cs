@@ -1,9 +1,6 @@
 using UnityEngine;
-using Net.Structure;
 using Common;
-using Common.Utils;
 using System.Runtime.Serialization.Formatters.Binary;
-using Net.Message;
 using Net.Model;
 using System.Collections.Generic;
 

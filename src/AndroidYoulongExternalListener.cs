@@ -1,7 +1,5 @@
 using UnityEngine;
-using Net.Structure;
 using Common;
-using Common.Utils;
 
 /// <summary>
 /// Listener for a store SDK that keeps its token from platform login and sends only that token to

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Net.Structure;
 using Common;
-using Common.Utils;
 
 /// <summary>
 /// Listener for a store SDK whose login sends the platform user id plus the token.

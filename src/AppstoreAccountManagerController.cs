@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Net.Model;
-using GAgreement;
 
 //苹果账号管理
 public class AppstoreAccountManagerController:LobbyMenuBase

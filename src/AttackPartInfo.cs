@@ -22,14 +22,3 @@ public class AttackPartInfo : BattleItem
     }
 }
 
-/// <summary>
-/// 攻击部位类型
-/// </summary>
-public enum AttackPartMode
-{
-    None = 0,       //无
-    Bottom = 1,     //底部
-    Body = 2,       //身体
-    Turret = 3,     //炮塔
-    Head = 4,       //头部
-}

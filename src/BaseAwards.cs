@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Utils;
 using System;
 using Net.Model;
 
@@ -50,7 +49,7 @@ public class BaseAwards : MonoBehaviour
 
     protected BattleAwardsResultType _battleResult;
     public List<TechnologyBaseInfo> TechInfoList = new List<TechnologyBaseInfo>();
-    public Action CloseWindowBack;
+    public Action CloseWindowBack { get; set; }
 
     public UITexture TankPrevTexture;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using NetWork;
-using GUIPackage;
 
 /// <summary>
 /// A single battle award: a type byte and its value.

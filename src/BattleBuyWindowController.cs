@@ -3,7 +3,6 @@ using System.Linq;
 using Net.Model;
 using UnityEngine;
 using System.Collections.Generic;
-using Net.Event;
 /// <summary>
 /// 在战斗中弹出购买技能的对话框，玩家确认是否进行快速购买
 /// </summary>

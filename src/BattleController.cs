@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using UIWidgets;
 using System.Text;
 using Net.Model;
 /// <summary>

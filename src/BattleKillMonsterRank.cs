@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GUIPackage;
 using NetWork;
 
 /// <summary>

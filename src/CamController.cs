@@ -1,5 +1,4 @@
 using UnityEngine;
-using Framework;
 
 [RequireComponent(typeof(Camera))]
 public class CamController : MonoBehaviour

@@ -63,4 +63,20 @@ public enum ChipType : int
     /// 延长技能持续时间
     /// </summary>
     IncreaseBuffTime = 25,
+    // Dungeon-mode chip effects, numbered after the attribute chips.
+    DragonNumUp = 26,
+    ToxiApplyValue = 27,
+    PunchRadiusDown = 28,
+    RifleSpeedFast = 29,
+    BossDamageUp = 30,
+    FreeRescur = 31,
+    DragonDamageUp = 32,
+    DragonXiayu = 33,
+    LiliangHuifu = 34,
+    JewelryHuifu = 35,
+    SkyEnemySpeedDown = 36,
+    MapCurrRateAdd = 37,
+    DimiPunch = 38,
+    HuifuBuff = 39,
+    TankAtkSpeedUp = 40,
 }

@@ -4,15 +4,8 @@ using System.Timers;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Mono.Xml;
 using System.Security;
-using chaos;
-using Net;
-using Net.Client;
 using Net.Model;
-using Net.Share;
-using Updater.Launch.Common;
-using Logger = chaos.Logger;
 
 public class CommonService
 {
@@ -29,7 +22,7 @@ public class CommonService
         bool result = false;
         // A tank movement collider is either on the player layer or on the environment layer
         // shared with players.
-        if (layer == (int) GameLayer.EnvironmentTank_Player || layer == (int) GameLayer.Player)
+        if (layer == (int) GameLayer.TankMoveColliderActor || layer == (int) GameLayer.Player)
         {
             result = true;
         }
@@ -41,7 +34,7 @@ public class CommonService
     public bool IsAirWallLayer(int layer)
     {
         bool result = false;
-        if (layer == (int)GameLayer.InvisibleWall)
+        if (layer == (int)GameLayer.AirWall)
         {
             result = true;
         }
@@ -934,11 +927,11 @@ public class CommonService
         t_playmodel_templete playModeTemplete = GameSystem.Instance.ResourseManager.BaseData.t_playmodel_templete_List.Find(p => p.id == matchModeID);
         if (playModeTemplete != null)
         {
-            switch ((Net.Share.PlayModeType)playModeTemplete.pvType)
+            switch ((PlayModeType)playModeTemplete.pvType)
             {
-                case Net.Share.PlayModeType.None:
+                case PlayModeType.None:
                     break;
-                case Net.Share.PlayModeType.PVEPlayMode:
+                case PlayModeType.PVEPlayMode:
                     // PVE and PVP map the same modelType to different title keys. Ladder and
                     // single modes only have PVP titles, and lightning and glory only have PVE
                     // titles.
@@ -958,7 +951,7 @@ public class CommonService
                             break;
                     }
                     break;
-                case Net.Share.PlayModeType.PVPPlayMode:
+                case PlayModeType.PVPPlayMode:
                     switch ((MatchMode)playModeTemplete.modelType)
                     {
                         case MatchMode.GetFlagMatch:
@@ -1014,21 +1007,21 @@ public class CommonService
         string result = string.Empty;
         switch (jobType)
         {
-            case Net.Share.LegionJobType.None:
+            case LegionJobType.None:
                 break;
-            case Net.Share.LegionJobType.普通成员:
+            case LegionJobType.普通成员:
                 result = "JobType_PuTong".Translate();
                 break;
-            case Net.Share.LegionJobType.高阶成员:
+            case LegionJobType.高阶成员:
                 result = "JobType_GaoJie".Translate();
                 break;
-            case Net.Share.LegionJobType.参谋长:
+            case LegionJobType.参谋长:
                 result = "JobType_CanMou".Translate();
                 break;
-            case Net.Share.LegionJobType.副团长:
+            case LegionJobType.副团长:
                 result = "JobType_FuTuanZhang".Translate();
                 break;
-            case Net.Share.LegionJobType.军团长:
+            case LegionJobType.军团长:
                 result = "JobType_JunTuanZhang".Translate();
                 break;
             default:

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Logger = Toolset.Logger;
 
 /// <summary>
 /// 创建游戏角色界面.

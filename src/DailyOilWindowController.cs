@@ -99,7 +99,7 @@ public class OilRechargeItemController : MonoBehaviour
             GameSystem.Instance.UIController.LobbyController.MainMenuController.StartMenuController.WaitLoadingTask.BeginLoading(true);
             GameSystem.Instance.NetworkProxy.CsReceiveActiveReward(DataTemplete.id);
             // Templete id 1 is reported as the first oil event; every other id as the second.
-            GameSystem.Instance.TalkingDataInteraction.EventInteraction.SendEvent(TalkingDataEvent.Receive_OilRechargeItem, (DataTemplete.id==1)? TalkDataEventOperation.PayOil_1_Item: TalkDataEventOperation.PayOil_2_Item, "已经领取");
+            GameSystem.Instance.TalkingDataInteraction.EventInteraction.SendEvent(TalkingDataEvent.Receive_OilRechargeItem, (DataTemplete.id==1)? TalkDataEventOperation.OilRecharge_noon: TalkDataEventOperation.OilRecharge_night, "已经领取");
         });
     }
 
@@ -123,7 +123,7 @@ public class OilRechargeItemController : MonoBehaviour
                 {
                     switch (activityStateInfo.State)
                     {
-                        case Net.Model.ActivityState.Complete:
+                        case ActivityState.Complete:
                             // The tip's colour tween is reset and stopped once claimed, and runs
                             // only while the reward is reachable.
                             _lblItemTip.GetComponent<TweenColor>().ResetToBeginning();
@@ -132,13 +132,13 @@ public class OilRechargeItemController : MonoBehaviour
                             _spNoReach.transform.Find("Label").GetComponent<UILabel>().text = "AlreadyGet".Translate();
                             _btnRecive.gameObject.SetActive(false);
                             break;
-                        case Net.Model.ActivityState.TiaoJianNoReach:
+                        case ActivityState.TiaoJianNoReach:
                             _lblItemTip.GetComponent<TweenColor>().enabled = false;
                             _spNoReach.gameObject.SetActive(true);
                             _spNoReach.transform.Find("Label").GetComponent<UILabel>().text = "Label_WeiDaCheng".Translate();
                             _btnRecive.gameObject.SetActive(false);
                             break;
-                        case Net.Model.ActivityState.TiaoJianReach:
+                        case ActivityState.TiaoJianReach:
                             _lblItemTip.GetComponent<TweenColor>().enabled = true;
                             _spNoReach.gameObject.SetActive(false);
                             _btnRecive.gameObject.SetActive(true);

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using EffectTools;
 using Net.Model;
 using UnityEngine;
-using Logger=Utils.Logger;
 
 /// <summary>
 /// 每日任务

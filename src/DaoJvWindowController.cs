@@ -53,7 +53,7 @@ public class DaoJvWindowController : LobbyMenuBase
     /// <summary>
     /// 标识军需官窗口，是正常显示所有道具，还是只显示技能道具。
     /// </summary>
-    public JunXuGuanPropShowType ShowType = JunXuGuanPropShowType.AllPropShow;
+    public JunXuGuanPropShowType ShowType = JunXuGuanPropShowType.CommonShow;
 
     /// <summary>
     /// 装备容器里面的道具Obj。
@@ -863,7 +863,7 @@ public class DaoJvWindowController : LobbyMenuBase
             GameSystem.Instance.ResourseManager.WWWResourceManager.LoadResourceByID(propTemplete.mod_res, null, (isSucceed, obj) =>
             {
                 onComplete.Invoke(isSucceed, obj);
-            }, isBigResource: true);
+            }, true);
         }
     }
     private System.Collections.IEnumerator showBoxAward(List<AwardsInfo> awardList)

@@ -1,10 +1,6 @@
 using UnityEngine;
-using Net.System;
 using System.Collections.Generic;
 using System;
-using Phantom;
-using Net.Engine;
-using Net.Event;
 using Net.Model;
 
 //保卫荣耀战利品窗口控制器

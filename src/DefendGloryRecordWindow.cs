@@ -1,4 +1,5 @@
 using UnityEngine;
+using NetWork;
 using System;
 using System.Collections.Generic;
 

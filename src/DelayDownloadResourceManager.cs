@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Logger = Logger.Logger;
 
 /// <summary>
 ///延迟下载资源管理类
@@ -138,7 +137,7 @@ public class DelayDownloadResourceManager
     /// 开始下载夺旗资源
     /// </summary>
     /// <param name="onCheckNetComplate">检查网络完毕，是否继续下载</param>
-    public void BeginDownloadDuoqiRes(Action<bool> onCheckNetComplate)
+    public void BeginDownloadDuoqiRes(Action<bool> onCheckNetComplate = null)
     {
         // Guards against a second concurrent run of the same mode; the flag is only set once the
         // network check passes.
@@ -250,7 +249,7 @@ public class DelayDownloadResourceManager
     /// 开始下载守护资源
     /// </summary>
     /// <param name="onCheckNetComplate">检查网络完毕，是否继续下载</param>
-    public void BeginDownloadDefenseRes(Action<bool> onCheckNetComplate)
+    public void BeginDownloadDefenseRes(Action<bool> onCheckNetComplate = null)
     {
         if (_isDefenseResDownloading)
         {

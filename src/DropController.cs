@@ -199,7 +199,7 @@ public class DropController
 	/// <param name="dropPropTemplateID">道具唯一Id </param>
 	/// <param name="targetCount">作用于目标的人数</param>
 	/// <param name="userId">使用的单位ID </param>
-    public void UseDropProp(int dropPropTemplateID, byte targetCount, long[] userId)
+    public void UseDropProp(int dropPropTemplateID, byte targetCount, long[] userId = null)
 	{
         GameSystem.Instance.NetworkProxy.UseDropProp(dropPropTemplateID, targetCount, userId);
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Net;
 
 /// <summary>
 /// 道具类

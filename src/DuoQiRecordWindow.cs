@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using NetWork;
 
 /// <summary>
 /// 战绩界面:夺旗
@@ -45,8 +46,8 @@ public class DuoQiRecordWindow : BaseRecord
         _gridBlue = _windowDuoQi.Find("GridBlue").GetComponent<UIGrid>();
         _gridRed = _windowDuoQi.Find("GridRed").GetComponent<UIGrid>();
 
-        _lblDeathCountdown = _windowDuoQi.Find("LabelCountDown").GetComponent<UILabel>();
-        _lblDeathCountdown.gameObject.SetActive(false);
+        _lblCountDown = _windowDuoQi.Find("LabelCountDown").GetComponent<UILabel>();
+        _lblCountDown.gameObject.SetActive(false);
 
         _lblDiamodNotEnough = _btnFuHuoBuyDiamond.transform.Find("LabelNotEnough").GetComponent<UILabel>();
         _lblDiamodNotEnough.text = Extensions.Translate("label_Diamond_NotEnough");
@@ -67,7 +68,7 @@ public class DuoQiRecordWindow : BaseRecord
                 // Stop the countdown first, so Update does not also send RequestRelive(false) in
                 // the same frame.
                 IsDeathCountdown = false;
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 //请求回血复活
                 GameSystem.Instance.NetworkProxy.RequestRelive(true);
                 //记录复活日志
@@ -87,7 +88,7 @@ public class DuoQiRecordWindow : BaseRecord
             if (GameSystem.Instance.PlayerInfo.FreeResurrectionNum > 0)
             {
                 IsDeathCountdown = false;
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 GameSystem.Instance.PlayerInfo.FreeResurrectionNum--;
                 GameSystem.Instance.NetworkProxy.RequestRelive(true);
                 //记录复活日志
@@ -107,7 +108,7 @@ public class DuoQiRecordWindow : BaseRecord
     {
         // Cancels any close animation still running, otherwise the next Update would shrink away
         // the window just opened.
-        _isCloseWin = false;
+        isClosing = false;
         gameObject.SetActive(true);
         // Undoes the scale and position left by the last closeWindowAnimation.
         _windowDuoQi.localScale = new Vector3(1f, 1f, 1f);
@@ -116,7 +117,7 @@ public class DuoQiRecordWindow : BaseRecord
         switch (RecordState)
         {
             case OpenRecordState.Battle:
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 _btnContinue.gameObject.SetActive(true);
                 _btnFuHuoBuyDiamond.gameObject.SetActive(false);
                 _btnLiJiFuHuo.gameObject.SetActive(false);
@@ -146,7 +147,7 @@ public class DuoQiRecordWindow : BaseRecord
                 }
                 break;
             case OpenRecordState.Awards:
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 _btnContinue.gameObject.SetActive(true);
                 _btnFuHuoBuyDiamond.gameObject.SetActive(false);
                 _btnLiJiFuHuo.gameObject.SetActive(false);
@@ -174,11 +175,11 @@ public class DuoQiRecordWindow : BaseRecord
         {
             case OpenRecordState.Battle:
                 RecordState = OpenRecordState.None;
-                _isCloseWin = true;
+                isClosing = true;
                 break;
             case OpenRecordState.Death:
                 RecordState = OpenRecordState.None;
-                _isCloseWin = true;
+                isClosing = true;
                 break;
             case OpenRecordState.Awards:
                 // State stays Awards, so reopening shows the end-of-match view and not a live one.
@@ -208,14 +209,14 @@ public class DuoQiRecordWindow : BaseRecord
         _windowDuoQi.position = Vector3.MoveTowards(_windowDuoQi.position, endPosition.position, Time.deltaTime * AnimationYiDoongSpeed);
         if (Vector3.Distance(_windowDuoQi.position, endPosition.position) <= CloseDistance)
         {
-            _isCloseWin = false;
+            isClosing = false;
             gameObject.SetActive(false);
         }
     }
 
     void Update()
     {
-        if (_isCloseWin)
+        if (isClosing)
         {
             closeWindowAnimation();
         }
@@ -224,10 +225,10 @@ public class DuoQiRecordWindow : BaseRecord
         {
             // One second is added so the label counts down to 1 and never shows 0. For example,
             // 2.4 s left shows "3"; under 1 s ends the countdown.
-            System.TimeSpan tempTime = canReliveTime.AddSeconds(1) - System.DateTime.Now;
+            System.TimeSpan tempTime = _lastSecondTime.AddSeconds(1) - System.DateTime.Now;
             if (tempTime.TotalSeconds >= 1)
             {
-                _lblDeathCountdown.text = tempTime.Seconds.ToString();
+                _lblCountDown.text = tempTime.Seconds.ToString();
             }
             else
             {
@@ -364,8 +365,8 @@ public class DuoQiRecordWindow : BaseRecord
             RecordState = OpenRecordState.Death;
             // Deadline is set before OpenWindow so the first Update already counts from the right
             // time.
-            canReliveTime = GetCanReliveLocalTime();
-            _lblDeathCountdown.gameObject.SetActive(true);
+            _lastSecondTime = GetCanReliveLocalTime();
+            _lblCountDown.gameObject.SetActive(true);
             IsDeathCountdown = true;
             OpenWindow();
             fillRecordItem(recordData.MatchMode, recordData.RecordItemInfoList);

@@ -1,14 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.ClientLogSender;
-using Common.ErrorManager;
-using EffectUtils;
-using Logic;
-using Logic.GeometryCollider;
-using Net.Client;
 using Net.Model;
-using Net.Share;
 using UnityEngine;
 
 /// <summary>

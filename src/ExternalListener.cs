@@ -1,9 +1,5 @@
 using UnityEngine;
 using System;
-using Net.Service;
-using Net.Structure;
-using Common.Utils;
-using Net.Message;
 
 /// <summary>
 /// Base listener for SDK and platform callbacks. Callbacks arrive as strings, so numbers and flags

@@ -1,14 +1,7 @@
 using System;
-using Tanks.Extension;
 using System.Linq;
-using Tanks.Model;
 using Net.Model;
-using Tanks;
-using Tanks.TankLobbyControllers;
-using Tanks.TankLordLobbyScene;
 using UnityEngine;
-using Logic;
-using UIWidgets;
 
 /// <summary>
 /// Fuel screen: shows the refill countdown, the fuel cap, the purchases left for the VIP level and

@@ -1,4 +1,3 @@
-using Tanks;
 
 /// <summary>
 /// Asks the server for the fuel refill once the countdown has passed.

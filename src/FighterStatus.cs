@@ -1,13 +1,4 @@
-using Welrovo.GameData;
-using Welrovo.Util;
-using Net.Module;
-using Net.Msg;
-using Net.Msg.S2C;
-using Net.Rpc;
-using Net.Service;
 using UnityEngine;
-using Framework;
-using Framework.Data;
 
 /// <summary>
 /// Per-fighter battle state: identity, team, score and health, plus the smoothed hull and turret

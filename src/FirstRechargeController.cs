@@ -1,11 +1,7 @@
 using Net.Model;
 using System;
 using System.Collections.Generic;
-using Tanks;
-using Tanks.Extension;
-using Tanks.TankLobbyControllers;
 using UnityEngine;
-using UIWidgets;
 
 /// <summary>
 /// First-purchase window: lists the prop and item rewards, previews the reward tank in a render

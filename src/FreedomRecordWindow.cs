@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using NetWork;
 
 /// <summary>
 /// 战绩界面:自由混战
@@ -36,8 +37,8 @@ public class FreedomRecordWindow : BaseRecord
         // Unlike the flag window, no _lblReviveImmediately is bound here, so that label is never
         // toggled in this mode.
         _btnLiJiFuHuo = _windowZiYouHunZhan.Find("BtnReviveImmediately").GetComponent<UIButton>();
-        _lblDeathCountdown = _windowZiYouHunZhan.Find("LabelCountDown").GetComponent<UILabel>();
-        _lblDeathCountdown.gameObject.SetActive(false);
+        _lblCountDown = _windowZiYouHunZhan.Find("LabelCountDown").GetComponent<UILabel>();
+        _lblCountDown.gameObject.SetActive(false);
 
         // Free-for-all uses a single list, the GridBlue of its own panel.
         _recordGrid = _windowZiYouHunZhan.Find("GridBlue").GetComponent<UIGrid>();
@@ -62,7 +63,7 @@ public class FreedomRecordWindow : BaseRecord
             if (GameSystem.Instance.PlayerInfo.Diamond >= _fuHuoDiamond)
             {
                 IsDeathCountdown = false;
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 GameSystem.Instance.NetworkProxy.RequestRelive(true);
                 //记录复活日志
                 GameSystem.Instance.TalkingDataInteraction.EventInteraction.SendEvent(TalkingDataEvent.ReliveInBattle,
@@ -81,7 +82,7 @@ public class FreedomRecordWindow : BaseRecord
             {
                 // Stopped before the request so Update does not also send the timeout leave.
                 IsDeathCountdown = false;
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 GameSystem.Instance.PlayerInfo.FreeResurrectionNum--;
                 GameSystem.Instance.NetworkProxy.RequestRelive(true);
                 //记录复活日志
@@ -96,7 +97,7 @@ public class FreedomRecordWindow : BaseRecord
 
     public override void OpenWindow()
     {
-        _isCloseWin = false;
+        isClosing = false;
         gameObject.SetActive(true);
         // Undoes what closeWindowAnimation left, so every open starts full size and centered.
         _windowZiYouHunZhan.localScale = new Vector3(1f, 1f, 1f);
@@ -109,7 +110,7 @@ public class FreedomRecordWindow : BaseRecord
                 _btnFuHuoBuyDiamond.gameObject.SetActive(false);
                 _btnLiJiFuHuo.gameObject.SetActive(false);
                 _lblContinueCountdown.text = Extensions.Translate("Label_Continue");
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 break;
             case OpenRecordState.Death:
                 _btnContinue.gameObject.SetActive(false);
@@ -129,7 +130,7 @@ public class FreedomRecordWindow : BaseRecord
                 }
                 break;
             case OpenRecordState.Awards:
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 _btnContinue.gameObject.SetActive(true);
                 _btnFuHuoBuyDiamond.gameObject.SetActive(false);
                 _btnLiJiFuHuo.gameObject.SetActive(false);
@@ -157,11 +158,11 @@ public class FreedomRecordWindow : BaseRecord
         {
             case OpenRecordState.Battle:
                 RecordState = OpenRecordState.None;
-                _isCloseWin = true;
+                isClosing = true;
                 break;
             case OpenRecordState.Death:
                 RecordState = OpenRecordState.None;
-                _isCloseWin = true;
+                isClosing = true;
                 break;
             case OpenRecordState.Awards:
                 // Kept as Awards so a later open still shows the final ranking.
@@ -188,14 +189,14 @@ public class FreedomRecordWindow : BaseRecord
         // on each frame.
         if (Vector3.Distance(_windowZiYouHunZhan.position, endPosition.position) <= CloseDistance)
         {
-            _isCloseWin = false;
+            isClosing = false;
             gameObject.SetActive(false);
         }
     }
 
     void Update()
     {
-        if (_isCloseWin)
+        if (isClosing)
         {
             closeWindowAnimation();
         }
@@ -203,10 +204,10 @@ public class FreedomRecordWindow : BaseRecord
         if (IsDeathCountdown)
         {
             // The added second makes the label read 3, 2, 1 and end before it would show 0.
-            System.TimeSpan tempTime = canReliveTime.AddSeconds(1) - System.DateTime.Now;
+            System.TimeSpan tempTime = _lastSecondTime.AddSeconds(1) - System.DateTime.Now;
             if (tempTime.TotalSeconds >= 1)
             {
-                _lblDeathCountdown.text = tempTime.Seconds.ToString();
+                _lblCountDown.text = tempTime.Seconds.ToString();
             }
             else
             {
@@ -268,12 +269,12 @@ public class FreedomRecordWindow : BaseRecord
         if (recordData.IsSuccess)
         {
             RecordState = OpenRecordState.Death;
-            canReliveTime = GetCanReliveLocalTime();
+            _lastSecondTime = GetCanReliveLocalTime();
             OpenWindow();
             ClearRecordGrid(_recordGrid);
             fillRecordItem(recordData.RecordItemInfoList);
             // The label is shown after OpenWindow, so the timer starts once the rows are built.
-            _lblDeathCountdown.gameObject.SetActive(true);
+            _lblCountDown.gameObject.SetActive(true);
             IsDeathCountdown = true;
         }
         else

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using EffectTools;
 using LitJson;
-using GameRes;
 using System.Collections;
 using System.Collections.Generic;
 using Net.Model;

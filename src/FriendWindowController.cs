@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameRes;
 using Net.Model;
 using System.Collections.Generic;
 

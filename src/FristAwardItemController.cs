@@ -1,8 +1,5 @@
 using UnityEngine;
-using Tanks.Extension;
-using Tanks.TankLordLobbyScene;
 using Net.Model;
-using Tanks;
 
 /// <summary>
 /// One reward cell. Data must be set before Init.

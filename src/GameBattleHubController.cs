@@ -1,8 +1,6 @@
-using GameLogic.CtrlEvents;
 using Net.Model;
 using UnityEngine;
 using System.Collections;
-using Logger = TDLogger.Logger;
 using System.Linq;
 using System.Collections.Generic;
 using System;
@@ -674,7 +672,7 @@ public class GameBattleHubController : MonoBehaviour
 	{
 		// While the battle runs, Back asks to quit. After it ends, Back closes the rank window
 		// first and only leaves for the lobby from the awards window.
-		if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == BattleOverMode.None)
+		if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == ScApplyExitGame.GameExitMode.None)
 		{
 			requestForceStopGame();
 		}
@@ -778,7 +776,7 @@ public class GameBattleHubController : MonoBehaviour
 	{
 		// After the wait, the rank window opens only if the battle has not ended in the meantime.
 		yield return new WaitForSeconds(waitSecconds);
-		if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == BattleOverMode.None)
+		if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == ScApplyExitGame.GameExitMode.None)
 		{
 			// Marks this opening as caused by death before the rank request goes out.
 			this.RecordWindow.RecordState = OpenRecordState.Death;

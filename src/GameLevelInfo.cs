@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Net.Client;
 using Net.Model;
-using Net.Event;
-using UIFramework.WindowComId;
-using Assets;
 using LitJson;
 
 /// <summary>
@@ -26,7 +22,7 @@ public class GameLevelBaseInfo
     private MatchMode _matchMode = MatchMode.GetFlagMatch;
     private PlayModeType _playModeType;
 
-    public PVEDifficultyLevel PVEDifficultyLevel = null;
+    public PVEDifficultyLevel PVEDifficultyLevel = PVEDifficultyLevel.None;
 
     private BattleController _battleController = null;
 
@@ -309,7 +305,7 @@ public class GameLevelBaseInfo
         }
     }
 
-    public ScApplyExitGame.GameExitMode BattleOverMode = ScApplyExitGame.GameExitMode.BattleNormal;
+    public ScApplyExitGame.GameExitMode BattleOverMode = ScApplyExitGame.GameExitMode.None;
 
     private OccupyFlagController _occupyFlagController = null;
     public OccupyFlagController OccupyFlagController

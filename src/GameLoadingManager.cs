@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using Net.Model;
-using DataBase;
 
 /// <summary>
 /// 游戏加载管理器

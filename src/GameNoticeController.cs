@@ -1,11 +1,4 @@
-using Common.ClientLogSender;
-using Common.ErrorManager;
-using EffectUtils;
-using Logic;
-using Logic.GeometryCollider;
-using Net.Client;
 using Net.Model;
-using Net.Share;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Language;
 using UnityEngine;
 
 public class GlobalRankItem : RankItemBase

@@ -1,4 +1,3 @@
-using Common.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Extensions;
-using EffectSystem;
-using AssetLoader;
 
 /// <summary>
 /// Team lobby for the guard-glory co-op mode; before matching it checks entry conditions and that

@@ -1,17 +1,5 @@
 using System;
 using UnityEngine;
-using CellLib;
-using Game.Map;
-using Battle;
-using Battle.AI;
-using Battle.Asset;
-using Battle.Assist;
-using Battle.Event;
-using Battle.GameData;
-using Battle.Item;
-using Battle.Net;
-using Battle.UI;
-using Battle.UI.Assist;
 /// <summary>
 /// 教学关卡中，专用的提示框：通过本组件，可以加载不同样式的提示框，满足教学提示需要。
 /// </summary>

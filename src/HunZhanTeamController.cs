@@ -1,7 +1,4 @@
 using UnityEngine;
-using Extensions;
-using EffectSystem;
-using AssetLoader;
 
 /// <summary>
 /// Adds nothing, so every behaviour comes from TeamBase.

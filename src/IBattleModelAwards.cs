@@ -11,4 +11,8 @@ public interface IBattleModelAwards
 	void ReciveBattleAwards(IBattleAwards awards);
 
 	void ShowRaecord();
+
+	System.Action CloseWindowBack { get; set; }
+
+	UnityEngine.GameObject gameObject { get; }
 }

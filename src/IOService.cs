@@ -1,4 +1,3 @@
-using Telvarel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,33 +1,7 @@
 using UnityEngine;
-using CellLib;
-
-using Game.Map;
-using Battle;
-using Battle.AI;
-using Battle.Asset;
-using Battle.Assist;
-using Battle.Event;
-using Battle.GameData;
-using Battle.Item;
-using Battle.Net;
-using Battle.UI;
-using Battle.UI.Assist;
 
 
-/// <summary>
-/// ItemTipsController shows one panel per value; None and any unhandled value leave every panel
-/// hidden.
-/// </summary>
-public enum TipsType
-{
-    Skill,
-    Prop,
-    Chip,
-    Tech,
-    ZengFu,
-    None,
 
-}
 
 public class ItemTipsController : MonoBehaviour
 {

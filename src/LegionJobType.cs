@@ -8,5 +8,7 @@ public enum LegionJobType
 	高阶成员,
 	参谋长,
 	副团长,
-	军团长
+	军团长,
+	// Lowest job that may invite players into the legion.
+	LuBan = 普通成员
 }

@@ -1,11 +1,8 @@
-using GameManager;
 using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.UI.Tasks;
-using Assets.Scripts.UI.Windows.Legion.Utility;
 
 /// <summary>
 /// Lists clans a page at a time using keyset paging: each shown page records its highest clan ID so

@@ -1,4 +1,3 @@
-using GameManager;
 using UnityEngine;
 
 public class LegionSettingController : MonoBehaviour

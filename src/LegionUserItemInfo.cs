@@ -1,9 +1,6 @@
-using AppDto;
-using Protocol;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// One row of the guild member list; it reports view, kick and role-change requests through its

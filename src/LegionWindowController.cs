@@ -1,9 +1,6 @@
-using AppDto;
-using Protocol;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// Parent window for the guild screens. It owns the create, emblem, search and own-guild panels,

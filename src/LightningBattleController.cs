@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Net.Model;
 using System.Linq;
 using System;
-using EffectTools;
 
 /// <summary>
 /// Dialog for quick repeated PVE battles with three panels under one root: a start panel, a reward

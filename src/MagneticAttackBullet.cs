@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Net.Model;
-using Photon.Interface;
 
 /// <summary>
 /// A beam shot resolved in one raycast at Start; afterwards it only re-aims and stretches its

@@ -2,16 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Common.Utils;
-using Common.Model;
-using Common.Config;
-using Common.Protocol;
-using Common.Log;
-using Common.ExtendComponent;
-using Common.Structs.ProtoBuf;
 using Net.Model;
-using Common.ErrorCode;
-using Common.Language;
 
 public class MainMenuController : MonoBehaviour
 {

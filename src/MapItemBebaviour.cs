@@ -1,5 +1,4 @@
 using System;
-using EffectTools;
 using EffectTools.Common;
 using UnityEngine;
 

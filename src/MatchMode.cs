@@ -11,5 +11,9 @@ public enum MatchMode
 	TianTiMatch,
 	GuardGlory,
 	ShanDianMatch,
+	None1,
+	None2,
+	None3,
+	PersonalMatch,
 	VirtualNewMatch = 100
 }

@@ -1,4 +1,3 @@
-using AssetBundles;
 using Net.Model;
 using UnityEngine;
 
@@ -46,7 +45,7 @@ public class MilitaryController : MonoBehaviour
             }
             else
             {
-            	Logger.Logger.LogError("load resource duan wei icon failed:" + imgName);
+            	Logger.LogError("load resource duan wei icon failed:" + imgName);
             }
         }, true);
     }

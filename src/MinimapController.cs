@@ -104,7 +104,7 @@ public class MinimapController : MonoBehaviour
     /// </summary>
     public void OnPlayerChanged()
     {
-        if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == BattleOverMode.None)
+        if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == ScApplyExitGame.GameExitMode.None)
         {
             UnityEngine.Object player = getPlayerItem();
 
@@ -166,7 +166,7 @@ public class MinimapController : MonoBehaviour
     /// </summary>
     public void OnDropItemChanged()
     {
-        if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == BattleOverMode.None)
+        if (GameSystem.Instance.CurGameLevelInfo.BattleOverMode == ScApplyExitGame.GameExitMode.None)
         {
             UnityEngine.Object player = getPlayerItem();
 

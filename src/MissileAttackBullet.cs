@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Photon.Interface;
 using System;
 using Net.Model;
 

@@ -3,7 +3,6 @@ using Net.Model;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using AssetBundles;
 
 public class MonthCardRewardItemData
 {
@@ -394,7 +393,7 @@ public class MonthCardWindowController : LobbyMenuBase
         }
         else
         {
-            Logger.Logger.LogError("不存在月卡这个商店道具！！！！ 商品goods_type：" + ShopTabType.MonthCard);
+            Logger.LogError("不存在月卡这个商店道具！！！！ 商品goods_type：" + ShopTabType.MonthCard);
         }
     }
 

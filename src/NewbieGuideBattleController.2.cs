@@ -1,4 +1,3 @@
-using Global;
 using System;
 using System.Collections;
 using System.Collections.Generic;

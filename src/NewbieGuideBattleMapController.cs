@@ -1,5 +1,3 @@
-using Logger;
-using Net.Proxy;
 using System.Collections;
 using UnityEngine;
 

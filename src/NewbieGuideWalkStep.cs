@@ -8,5 +8,7 @@ public enum NewbieGuideWalkStep
 	Two,
 	There,
 	AimTankTarget,
-	FlankAttackTarget
+	FlankAttackTarget,
+	AnviableRun,
+	FixedRun
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EffectTools;
 using Net.Model;
 
 public class OccupyFlagController : MonoBehaviour

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NetWork;
-using StorySystem;
-using GUIPackage;
 
 /// <summary>
 /// Occupation state of one team, with its success time and progress.

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Battle;
 using UnityEngine;
 using Net.Model;
 

@@ -1,6 +1,4 @@
-using AppDto;
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// Panel for another guild's details. Joining and loading only start and stop the loading indicator

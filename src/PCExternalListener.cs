@@ -1,8 +1,5 @@
 using UnityEngine;
-using Net.Structure;
 using Common;
-using Common.Utils;
-using Net.Message;
 
 /// <summary>
 /// Editor or PC login, with no store SDK.

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Extensions;
-using EffectSystem;
-using AssetLoader;
 
 /// <summary>
 /// Co-op encounter lobby; the match request carries the team's current difficulty.

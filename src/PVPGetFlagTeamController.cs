@@ -1,7 +1,4 @@
 using UnityEngine;
-using Extensions;
-using EffectSystem;
-using AssetLoader;
 
 /// <summary>
 /// Versus flag-capture lobby; no difficulty applies, so no difficulty handler is hooked.

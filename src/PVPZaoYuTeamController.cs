@@ -1,7 +1,4 @@
 using UnityEngine;
-using Extensions;
-using EffectSystem;
-using AssetLoader;
 
 /// <summary>
 /// Versus encounter lobby; no difficulty applies, so no difficulty handler is hooked.

@@ -1,4 +1,3 @@
-using GameLogic;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataModel;
-using Net.Httpapi;
-using ScriptTable;
-using Shared;
 using UnityEngine;
 using Net.Model;
-using Net.Server;
 
 /// <summary>
 /// 卡片数据

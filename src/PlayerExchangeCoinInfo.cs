@@ -1,6 +1,4 @@
 using System;
-using Net.Httpapi;
-using Net.Protocol;
 
 /// <summary>
 /// 兑换金币信息

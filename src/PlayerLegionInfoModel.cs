@@ -75,7 +75,7 @@ public class PlayerLegionInfoModel
     /// <returns></returns>
     public bool isManualJoinLegion()
     {
-        if (LegionJoinMode == LegionJoinMode.手动加入)
+        if (LegionJoinMode == LegionJoinMode.NeedVerify)
         {
             return true;
         }

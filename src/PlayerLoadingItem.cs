@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Logger;
 using Net.Model;
 using System;
 

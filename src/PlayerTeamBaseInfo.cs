@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Net.Event;
 using Net.Model;
-using Net.NetHandler;
-using Net.Tank;
 using UnityEngine;
 
 public class PlayerTeamBaseInfo

@@ -1,6 +1,6 @@
 using UnityEngine;
+using NetWork;
 using Net.Model;
-using Net.Message;
 using System;
 
 /// <summary>

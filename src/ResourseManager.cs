@@ -1,13 +1,11 @@
 using DAO;
 using Net.Model;
-using Net.RPC;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
 using DAO;
-using EffectTools;
 
 public class ResourseManager
 {

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 /// <summary>
 /// 所有人加入战场

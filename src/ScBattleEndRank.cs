@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Logger;
-using NetProtocol;
+using NetWork;
 
 /// <summary>
 /// End-of-battle ranking; a winner flag byte appears only for some match modes.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 
 /// <summary>
 /// End-of-battle rewards; all lists and totals stay unset when the success flag is not 1.

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 /// <summary>
 /// 某场加载不出来，超时的话，客户端就退出来

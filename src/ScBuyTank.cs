@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Buy-tank reply; the tank ID follows only on result code 1.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Chat ban notice; an end time follows only for the 20-minute ban.

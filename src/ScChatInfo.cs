@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 
 /// <summary>
 /// A batch of chat messages; the count is an unsigned 16-bit value.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Free-buy cooldown and remaining buy count for chip cores.

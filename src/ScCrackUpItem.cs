@@ -1,8 +1,8 @@
-using NetProtocol;
 
 
 /// <summary>
-/// Decoded only; no Execut override here, so what runs uses the base behaviour.
+/// Decoded only: the id is not registered in NetMessagePool and no handler waits for it, so Execut
+/// has nothing to hand on.
 /// </summary>
 public class ScCrackUpItem : NetMessageCommand
 {
@@ -16,5 +16,10 @@ public class ScCrackUpItem : NetMessageCommand
         this.ItemId = ReadInt();
         this.Direction = ReadFloat();
         this.Uid = ReadLong();
+    }
+
+    public override bool Execut()
+    {
+        return true;
     }
 }

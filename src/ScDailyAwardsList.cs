@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 
 /// <summary>
 /// 登录奖励SC列表

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Notice of whether a login reward is available.

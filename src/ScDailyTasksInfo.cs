@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 
 /// <summary>
 /// Daily task list; tasks are read only on success, otherwise the list stays empty.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Reply to claiming a daily task reward.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Update for a single daily task.

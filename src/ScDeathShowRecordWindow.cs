@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Logger;
+using NetWork;
 
 	/// <summary>
 	/// Sent when the player dies; unlike the ranking reply, mode and rows are read whether or not

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 
 /// <summary>
 /// Chips awarded when buying a chip core.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Logger;
+using NetWork;
 
 /// <summary>
 /// Decodes a ranking reply; the rank rows follow only when the result code is 1, otherwise the list

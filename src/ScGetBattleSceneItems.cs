@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Logger;
-using NetProtocol;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Script.Components;
 using UnityEngine;
 
 public class ScGetPaySignCode : NetMessageCommand

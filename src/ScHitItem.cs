@@ -1,4 +1,3 @@
-using NetProtocol;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using GUIPackage;
 using NetWork;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Script.Model;
 public class ScOnAppstoreGetReceiptInfo : NetMessageCommand
 {
 

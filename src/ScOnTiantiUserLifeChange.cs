@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 using NetWork;
-using GUIPackage;
 
 /// <summary>
 /// Alive and dead state per team in ladder battles.

@@ -1,5 +1,4 @@
 using NetWork;
-using GUIPackage;
 
 
 

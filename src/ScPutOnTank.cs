@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Equip-tank reply; the tank ID follows only on result code 1.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// A claimed login reward; the day is read last, unlike the list where it comes first.

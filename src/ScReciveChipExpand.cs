@@ -1,4 +1,3 @@
-using NetProtocol;
 
     /// <summary>
     /// Reply to expanding the chip library.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 using Net.Model;
 /// <summary>
 /// Full chip store contents and capacity.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Chip upgrade result: the main chip, its experience, and the server IDs of chips used up.

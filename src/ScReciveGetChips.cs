@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NetProtocol;
 using Net.Model;
 /// <summary>
 /// Newly gained chips, filled in from the local template table.

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Reply to loading a chip; its fields come in a different order from the store entry, index and

@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Reply to unloading a chip; the wire layout matches the load reply.

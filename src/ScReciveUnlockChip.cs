@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Unlock reply; same three-field layout as the lock reply.

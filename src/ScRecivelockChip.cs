@@ -1,4 +1,3 @@
-using NetProtocol;
 
 /// <summary>
 /// Lock reply; only template ID, server ID and lock byte are sent, with no index or load flag.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using NetWork;
-using GUIPackage;
 
 /// <summary>
 /// Ladder battle awards; the block read after the exploit values depends on PromotionMode.

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Tank;
-using DG.Tweening;
-using GameData;
 
 
 /// <summary>

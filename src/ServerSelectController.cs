@@ -1,8 +1,4 @@
 using UnityEngine;
-using Net.Const;
-using Net.Route;
-using Net.Route.Request;
-using Net.Route.Response;
 using Net.Model;
 using System.Collections.Generic;
 using System;

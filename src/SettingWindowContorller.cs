@@ -1,13 +1,6 @@
-using Engine;
-using Engine.Utility;
-using Logger = Engine.Utility.Logger;
 using UnityEngine;
 using System.Linq;
 using System;
-using Assets.Scripts.UI.QualityMenu;
-using Assets.Scripts.Manager;
-using Assets.Scripts.GameSystem;
-using Assets.Scripts.Interface;
 
 /// <summary>
 /// Lobby settings window. Graphics quality and audio apply locally, friend and team invite switches

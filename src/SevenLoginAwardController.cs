@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Net.Model;
 
-using Engine;
-using Engine.Utility;
-using Logger = Engine.Utility.Logger;
-using Assets.Scripts.Interface;
-using Assets.Scripts.Manager;
 
 /// <summary>
 /// Lobby screen that lists the seven-day login rewards, built from configuration tables.
@@ -193,7 +188,7 @@ public class SevenLoginAwardController : LobbyMenuBase
                 if (isPlayerComplete)
                 {
                     checkComplete(true);
-                    Engine.Utility.Logger.Log("玩家已经领取完所有的七日登录奖励");
+                    Logger.Log("玩家已经领取完所有的七日登录奖励");
                 }
                 else
                 {

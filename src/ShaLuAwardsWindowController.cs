@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Results window for the ZaoYuMatch mode, shown inside the WindowShaLU subtree. The flow is end
@@ -275,7 +274,7 @@ public class ShaLuAwardsWindowController : BaseAwards, IBattleModelAwards
                 _transbattleResultGrid.GetComponent<UIGrid>().Reposition();
             });
 
-            _lblPlayerTankType.text = GameSystem.Instance.CommonService.GetRightTankType((Net.Model.TankType)GameSystem.Instance.PlayerInfo.GetCurrentEquipmentTankTemplate().tonnage_type);
+            _lblPlayerTankType.text = GameSystem.Instance.CommonService.GetRightTankType((TankType)GameSystem.Instance.PlayerInfo.GetCurrentEquipmentTankTemplate().tonnage_type);
             _lblKillTanlNumber.text = _awards.KillTankCount.ToString();
             _lblDeathNunber.text = _awards.DeathCount.ToString();
             _lblFireStarterNumber.text = _awards.FireCount.ToString();
@@ -291,7 +290,7 @@ public class ShaLuAwardsWindowController : BaseAwards, IBattleModelAwards
                 {
                     continue;
                 }
-                if (_awards.AwardsList[i].BattleAwardType == (int)FighterPropsType.HP || _awards.AwardsList[i].BattleAwardType == (int)FighterPropsType.GasTankCount)
+                if (_awards.AwardsList[i].BattleAwardType == (int)FighterPropsType.HPCurrent || _awards.AwardsList[i].BattleAwardType == (int)FighterPropsType.OilCount)
                 {
                     continue;//屏蔽血量和油桶数
                 }

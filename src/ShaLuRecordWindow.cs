@@ -1,6 +1,6 @@
 using UnityEngine;
+using NetWork;
 using System.Collections.Generic;
-using Net.Message;
 using Net.Model;
 using System;
 
@@ -51,8 +51,8 @@ public class ShaLuRecordWindow : BaseRecord
         _gridRed = _windowShaLu.Find("GridRed").GetComponent<UIGrid>();
 
         //复活倒计时
-        _lblDeathCountdown = _windowShaLu.Find("LabelCountDown").GetComponent<UILabel>();
-        _lblDeathCountdown.gameObject.SetActive(false);
+        _lblCountDown = _windowShaLu.Find("LabelCountDown").GetComponent<UILabel>();
+        _lblCountDown.gameObject.SetActive(false);
 
         //钻石不足提示
         _lblDiamodNotEnough = _btnFuHuoBuyDiamond.transform.Find("LabelNotEnough").GetComponent<UILabel>();
@@ -75,7 +75,7 @@ public class ShaLuRecordWindow : BaseRecord
                 // The countdown is stopped before the request, so Update cannot send a second,
                 // free relive for the same death.
                 IsDeathCountdown = false;
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 GameSystem.Instance.NetworkProxy.RequestRelive(true);
                 //发送数据统计
                 GameSystem.Instance.TalkingDataInteraction.EventInteraction.SendEvent(TalkingDataEvent.ReliveInBattle, TalkDataEventOperation.Relive_Type, TalkDataEventOperation.Relive_CostDiamonds.ToString(), TalkDataEventOperation.Num, _fuHuoDiamond);
@@ -86,7 +86,7 @@ public class ShaLuRecordWindow : BaseRecord
             if (GameSystem.Instance.PlayerInfo.FreeResurrectionNum > 0)
             {
                 IsDeathCountdown = false;
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 // The free count is decremented here before the server answers.
                 GameSystem.Instance.PlayerInfo.FreeResurrectionNum -= 1;
                 GameSystem.Instance.NetworkProxy.RequestRelive(true);
@@ -100,7 +100,7 @@ public class ShaLuRecordWindow : BaseRecord
     {
         // Reopening must cancel any running close animation, because that animation would
         // otherwise hide the window again.
-        _closeWindowAnimation = false;
+        isClosing = false;
         gameObject.SetActive(true);
         // The close animation changes scale and position, so both are restored on every open.
         _windowShaLu.localScale = new Vector3(1, 1, 1);
@@ -108,7 +108,7 @@ public class ShaLuRecordWindow : BaseRecord
         switch (RecordState)
         {
             case OpenRecordState.Battle:
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 _btnContinue.gameObject.SetActive(true);
                 _btnFuHuoBuyDiamond.gameObject.SetActive(false);
                 _btnLiJiFuHuo.gameObject.SetActive(false);
@@ -134,7 +134,7 @@ public class ShaLuRecordWindow : BaseRecord
                 }
                 break;
             case OpenRecordState.Awards:
-                _lblDeathCountdown.gameObject.SetActive(false);
+                _lblCountDown.gameObject.SetActive(false);
                 _btnContinue.gameObject.SetActive(true);
                 _btnFuHuoBuyDiamond.gameObject.SetActive(false);
                 _btnLiJiFuHuo.gameObject.SetActive(false);
@@ -162,11 +162,11 @@ public class ShaLuRecordWindow : BaseRecord
         {
             case OpenRecordState.Battle:
                 RecordState = OpenRecordState.None;
-                _closeWindowAnimation = true;
+                isClosing = true;
                 break;
             case OpenRecordState.Death:
                 RecordState = OpenRecordState.None;
-                _closeWindowAnimation = true;
+                isClosing = true;
                 break;
             case OpenRecordState.Awards:
                 // Awards stays the state so the final board can be reopened. The window is hidden
@@ -198,14 +198,14 @@ public class ShaLuRecordWindow : BaseRecord
         _windowShaLu.position = Vector3.MoveTowards(_windowShaLu.position, des.position, Time.deltaTime * AnimationYiDoongSpeed);
         if (Vector3.Distance(_windowShaLu.position, des.position) <= CloseDistance)
         {
-            _closeWindowAnimation = false;
+            isClosing = false;
             gameObject.SetActive(false);
         }
     }
 
     private void Update()
     {
-        if (_closeWindowAnimation)
+        if (isClosing)
         {
             closeWindowAnimation();
         }
@@ -215,10 +215,10 @@ public class ShaLuRecordWindow : BaseRecord
         {
             // The extra second makes the label count down to 1 instead of 0. Relive is requested
             // once fewer than 1 second is left.
-            TimeSpan sp = _cansReliveLocalTime.AddSeconds(1) - DateTime.Now;
+            TimeSpan sp = _lastSecondTime.AddSeconds(1) - DateTime.Now;
             if (sp.TotalSeconds >= 1)
             {
-                _lblDeathCountdown.text = sp.Seconds.ToString();
+                _lblCountDown.text = sp.Seconds.ToString();
             }
             else
             {
@@ -344,10 +344,10 @@ public class ShaLuRecordWindow : BaseRecord
             RecordState = OpenRecordState.Death;
             // The relive deadline must be set before IsDeathCountdown becomes true, since Update
             // reads it from the next frame.
-            _cansReliveLocalTime = GetCanReliveLocalTime();
+            _lastSecondTime = GetCanReliveLocalTime();
             OpenWindow();
             fillRecordItem(recoed.MatchMode, recoed.RecordItemInfoList);
-            _lblDeathCountdown.gameObject.SetActive(true);
+            _lblCountDown.gameObject.SetActive(true);
             IsDeathCountdown = true;
         }
         else

@@ -1,5 +1,3 @@
-using Assets.Scripts.UI;
-using EffectTools;
 using Net.Model;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Battle;
 using UnityEngine;
 
 

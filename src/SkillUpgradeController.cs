@@ -2,12 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
-using DG.Tweening;
-using EffectTools;
-using Global;
 using Net.Model;
 using UnityEngine;
-using Global.TodaryTaskSystem;
 
 public class SkillUpgradeController : LobbyMenuBase
 {

@@ -2,15 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Logger;
-using Engine;
-using Engine.Utility;
 using Net.Model;
-using Pathfinding;
 using UnityEngine;
-using Net.NetModel;
-using CommonDLL.Model;
-using CommonDLL.GetCommonDataModel;
 
 /// <summary>
 /// Class StartMenuController.
@@ -225,22 +218,22 @@ public class StartMenuController : LobbyMenuBase
 
         GameObject goTechCellAccelerate = createTechCellGameObject();
         _techCellAccelerate = goTechCellAccelerate.AddComponent<StartMenuTechCellItemInfo>();
-        _techCellAccelerate.TechItemType = Engine.TechItemType.Accelerate;
+        _techCellAccelerate.TechItemType = TechItemType.Accelerate;
         _techCellAccelerate.InitUI();
 
         GameObject goTechCellShield = createTechCellGameObject();
         _techCellShield = goTechCellShield.AddComponent<StartMenuTechCellItemInfo>();
-        _techCellShield.TechItemType = Engine.TechItemType.Shield;
+        _techCellShield.TechItemType = TechItemType.Shield;
         _techCellShield.InitUI();
 
         GameObject goTechCellRocket = createTechCellGameObject();
         _techCellRocket = goTechCellRocket.AddComponent<StartMenuTechCellItemInfo>();
-        _techCellRocket.TechItemType = Engine.TechItemType.Rocket;
+        _techCellRocket.TechItemType = TechItemType.Rocket;
         _techCellRocket.InitUI();
 
         GameObject goTechCellFix = createTechCellGameObject();
         _techCellFix = goTechCellFix.AddComponent<StartMenuTechCellItemInfo>();
-        _techCellFix.TechItemType = Engine.TechItemType.Fix;
+        _techCellFix.TechItemType = TechItemType.Fix;
         _techCellFix.InitUI();
     }
 
@@ -1297,7 +1290,7 @@ public class StartMenuController : LobbyMenuBase
             GameObject goTankAttackEffect = null;
 
             WaitLoadingTask.BeginLoading(true);
-            Logger.Logger.Log("Begin Loading Tank Model!!!!!!");
+            Logger.Log("Begin Loading Tank Model!!!!!!");
             GameSystem.Instance.ResourseManager.WWWResourceManager.LoadResourceByID(tankTemplate.GetTankResID(), null,
                         (isLoadSuccess, tankObject) =>
                         {
@@ -1367,9 +1360,9 @@ public class StartMenuController : LobbyMenuBase
                                                                             onGetTankAndEffectObject.Execute(goFirstRechageTankModel, goTankAttackEffect);
                                                                             onFinshedLoad.Execute();
                                                                         }
-                                                                    }, isAnsyn: true);
+                                                                    }, true);
                             }
-                        }, isAnsyn: true);
+                        }, true);
         }
     }
 

@@ -1,5 +1,3 @@
-using Net;
-using Net.Component;
 using Net.Model;
 using UnityEngine;
 using System;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Net.Message;
-using Common.Utils;
 using Net.Model;
 
 public class TalkingDataPurchaseInteraction {

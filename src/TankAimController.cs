@@ -1,17 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Just.IO;
-using Logger;
-using Net.System;
-using Effect.Logic;
 using System;
 using System.Linq;
-using Net.Component;
-using Net.Event;
-using Just.Event;
-using Just.UI;
 using System.Xml.Serialization;
-using Net.Map;
 
 public class TankAimController : MonoBehaviour
 {

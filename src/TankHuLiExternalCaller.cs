@@ -1,4 +1,3 @@
-using ProtoBuf;
 using System.Security.Cryptography;
 using UnityEngine;
 

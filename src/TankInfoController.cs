@@ -1,5 +1,3 @@
-using Common.Utils;
-using Logger;
 using Net.Model;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Net.Structure;
 using Common;
-using Common.Utils;
 using System;
 
 /// <summary>

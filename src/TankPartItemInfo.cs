@@ -1,5 +1,4 @@
 using System;
-using GameSystemModel;
 using Net.Model;
 using UnityEngine;
 

@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Lobby.UILobby.Menus;
-using Assets.Scripts.ScopeInterface.Typedef;
-using Net.Client;
-using Net.Client.Protocol.Protoc;
-using UI.Scripts.UI;
 using UnityEngine;
-using Net.Engine;
 using System.Collections;
 using Net.Model;
 

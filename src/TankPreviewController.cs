@@ -1,6 +1,3 @@
-using Model.ConfigData;
-using Model.ConfigData.LocalModel;
-using Model.DataCenter;
 using System;
 using System.Collections;
 using System.Collections.Generic;

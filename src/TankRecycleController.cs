@@ -1,7 +1,4 @@
-using Common.CustomDataStructures;
 using Net.Model;
-using Net.Protocols;
-using Net.Structs;
 using UnityEngine;
 
 /// <summary>

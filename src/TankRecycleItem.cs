@@ -1,9 +1,5 @@
 using System;
-using Common.Utils;
-using Common.CustomDataStructures;
 using Net.Model;
-using Net.Protocols;
-using Net.Structs;
 using UnityEngine;
 
 /// <summary>

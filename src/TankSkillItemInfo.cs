@@ -1,5 +1,4 @@
 using System.Linq;
-using GameSystemModel;
 using Net.Model;
 using UnityEngine;
 

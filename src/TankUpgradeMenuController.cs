@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using Net.Model;
-using Server.Model;
 
 public class TankUpgradeMenuController : LobbyMenuBase
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Net.Model;
-using IntegratedPlatform;
 
 
     /// <summary>
@@ -332,7 +331,7 @@ using IntegratedPlatform;
                 //如果找不到该有战斗模式的窗口关系的时候，直接跳转不显示时间锁定
                 if (
                     curTaskRelateWindowMode.matchMode == MatchMode.None
-                    || curTaskRelateWindowMode.playMode == PlayMode.None
+                    || curTaskRelateWindowMode.playMode == PlayModeType.None
                     || curTaskRelateWindowMode.modeTemp == null
                     )
                 {

@@ -449,7 +449,7 @@ public class TeamBase : LobbyMenuBase, ITeam
         string matchModelTitle = GameSystem.Instance.CommonService.GetRightMatchModelTitleDes(CurMatchModeTemplete.id);
         // For PVE modes the current team difficulty is appended to the title in brackets before it
         // is posted.
-        if (CurMatchModeTemplete.modelType == (int) MatchMode.PVE.GetHashCode())
+        if (CurMatchModeTemplete.modelType == (int) MatchMode.GuardGlory.GetHashCode())
         {
             matchModelTitle = string.Format(matchModelTitle + "({0})", GameSystem.Instance.CommonService.GetRightDifficultyLevelDes((PVEDifficultyLevel) GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamDifficultyLevel));
         }
@@ -658,7 +658,7 @@ public class TeamBase : LobbyMenuBase, ITeam
         if (this is PVEZaoYuTeamController)
         {
             var playerLevel = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.Level;
-            var needLevel = GameSystem.Instance.ResourseManager.BaseData.t_playmodel_templete_List.Find(p => p.id == (int)MatchMode.LightingBattle).level_need;
+            var needLevel = GameSystem.Instance.ResourseManager.BaseData.t_playmodel_templete_List.Find(p => p.id == (int)MatchMode.ShanDianMatch).level_need;
 
             if (playerLevel >= needLevel)
             {

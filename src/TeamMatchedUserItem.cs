@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Net.Model;
-using Obsanex.JsonContracts;
 
 public class TeamMatchedUserItem
 {

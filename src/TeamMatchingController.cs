@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Net.Model;
 
 /// <summary>
 /// The waiting screen: shows elapsed match time, lists the tank groups being matched with their

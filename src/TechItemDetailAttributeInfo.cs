@@ -69,7 +69,7 @@ public class TechItemDetailAttributeInfo : MonoBehaviour
         _btnQiangHua.AddTankUIPlaySound(TankUIPlaySound.PlayTrigger.OnClick);
         // The event filter group is attached to the button's own object, so clicks on it pass
         // through that filter.
-        _btnQiangHua.gameObject.AddComponent<TTUIEventFilterSystem.UIEventFilterGroup>();
+        _btnQiangHua.gameObject.AddComponent<UIEventFilterGroup>();
 
         _transQianHuaTips = transform.Find("QianHuaTips");
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Net.Model;
 using UnityEngine;
-using Language;
-using Utility.ObjectPool;
 
 /// <summary>
 /// 科技武器窗口控制器
@@ -294,7 +292,7 @@ public class TechWindowController : LobbyMenuBase
 
     #endregion
 
-    public override void OnNavigatingFrom(Action<Navigation.Core.NavigationCancelEventArgs> onComplete)
+    public override void OnNavigatingFrom(Action<NavigationCancelEventArgs> onComplete)
     {
         // A full collection runs on every exit from this window, which costs a frame hitch on
         // navigation.
@@ -306,7 +304,7 @@ public class TechWindowController : LobbyMenuBase
     /// 从当前窗口返回到其它窗口时
     /// </summary>
     /// <param name="navigateToArgs"></param>
-    public override void OnNavigatedFrom(Navigation.Core.NavigationEventArgs navigateToArgs)
+    public override void OnNavigatedFrom(NavigationEventArgs navigateToArgs)
     {
         base.OnNavigatedFrom(navigateToArgs);
 
@@ -328,7 +326,7 @@ public class TechWindowController : LobbyMenuBase
     /// 从其它窗口导航到当前窗口时
     /// </summary>
     /// <param name="navigateFromArgs"></param>
-    public override void OnNavigatedTo(Navigation.Core.NavigationEventArgs navigateFromArgs)
+    public override void OnNavigatedTo(NavigationEventArgs navigateFromArgs)
     {
         base.OnNavigatedTo(navigateFromArgs);
 

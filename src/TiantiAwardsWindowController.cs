@@ -404,7 +404,7 @@ public class TiantiAwardsWindowController : BaseAwards, IBattleModelAwards
 					{
 						Logger.LogError("icon_duan load failed:" + exploitTemplate.id + "  " + exploitTemplate.icon_duan);
 					}
-				}, isFromLocal: true);
+				}, true);
 
 				GameSystem.Instance.ResourseManager.WWWResourceManager.LoadResource(exploitTemplate.icon_level, null, (isSuc, obj) =>
 				{
@@ -416,7 +416,7 @@ public class TiantiAwardsWindowController : BaseAwards, IBattleModelAwards
 					{
 						Logger.LogError("icon_duan load failed:" + exploitTemplate.id + "  " + exploitTemplate.icon_level);
 					}
-				}, isFromLocal: true);
+				}, true);
 
 				// The stored ladder state and queued lobby callbacks follow the server's promotion
 				// mode. A series that ends in success or failure both reset the state to UnActive.

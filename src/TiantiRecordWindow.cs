@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
+using NetWork;
 
 //天梯
 public class TiantiRecordWindow : BaseRecord

@@ -446,7 +446,7 @@ public class UIBattleLoadingController : MonoBehaviour
                     // Monster entries do not report their own loading. When the local player
                     // finishes, every unfinished monster row is forced to full and marked
                     // complete.
-                    var _monsterLoadingItems = PlayerLoadingList.FindAll(p => p.TeamMatchUser.PlayerType == Net.Model.PlayerType.Monster && p.TeamMatchUser.LoadingState != PlayerLoadingState.LoadComplate);
+                    var _monsterLoadingItems = PlayerLoadingList.FindAll(p => p.TeamMatchUser.PlayerType == PlayerType.Monster && p.TeamMatchUser.LoadingState != PlayerLoadingState.LoadComplate);
                     for (int i = 0; i < _monsterLoadingItems.Count; i++)
                     {
                         var playerLoadItem = _monsterLoadingItems[i];

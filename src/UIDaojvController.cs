@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Net.Model;
-using Net.Structure;
-using Photon.Interface;
 
 public class UIDaojvController : MonoBehaviour
 {
@@ -152,7 +150,7 @@ public class UIDaojvController : MonoBehaviour
             bool isCurretnUser = true;
             Int32 daojvTemplateID = 1001;
             int skillID = 1;
-            GameSystem.Instance.CurGameLevelInfo.BattleController.OnCurrentUserUseDaojv(isCurretnUser, userCurrent, daojvTemplateID, skillID);
+            GameSystem.Instance.CurGameLevelInfo.BattleController.OnCurrentUserUseDaojv(isCurretnUser, (int)userCurrent, daojvTemplateID, skillID);
 
             PlayerUseEffectInfo playerUseEffectInfo = new PlayerUseEffectInfo();
             t_item_templete daojvTemplate = GameSystem.Instance.ResourseManager.BaseData.t_item_templete_List.Find(p => p.id == uiDaojvItemInfo.EquippedPropInfo.PropID);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Net.Model;
-using Net.Structure;
-using Photon.Interface;
 
 public class UIDaojvDianCiGanRaoInfo : UIDaojvItemInfo
 {

@@ -47,7 +47,7 @@ public class UIGuideBase : MonoBehaviour
         GameSystem.Instance.UIController.LobbyController.MainMenuController.GuideTipsWindowController.CursorLockController.LockTargetToHighlight(widget);
     }
 
-    public void MoveCursor(UIWidget widget, System.Action onComplete, bool isAnimate)
+    public void MoveCursor(UIWidget widget, System.Action onComplete = null, bool isAnimate = true)
     {
         GameSystem.Instance.UIController.LobbyController.MainMenuController.GuideTipsWindowController.CursorLockController.MoveCursor(widget, onComplete, isAnimate);
     }

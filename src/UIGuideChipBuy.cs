@@ -1,4 +1,3 @@
-using Net.Proxy;
 using UnityEngine;
 
 /// <summary>

@@ -601,6 +601,33 @@ public class MatchModeBase : MonoBehaviour, IMatchMode {
         }
         return returnValue;
     }
+    /// <summary>
+    /// Icon of a reward prop (a FighterPropsType number), the same icons the battle awards use.
+    /// </summary>
+    string GetPropSpriteName(string propType) {
+        switch ((FighterPropsType)byte.Parse(propType)) {
+            case FighterPropsType.OilCount:
+                return "IconYouIcon";
+            case FighterPropsType.Coin:
+                return "IconGoldBig";
+            case FighterPropsType.Diamond:
+                return "IconDrillBig";
+            case FighterPropsType.Honor:
+                return "IconRongyuBig";
+            case FighterPropsType.Experience:
+                return "IconExp";
+            default:
+                return string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// Icon of a reward item: the res_id of its item template.
+    /// </summary>
+    string GetItemSpriteName(string itemID) {
+        var itemTemplete = GameSystem.Instance.ResourseManager.BaseData.t_item_templete_List.Find(p => p.id == int.Parse(itemID));
+        return itemTemplete != null ? itemTemplete.res_id : string.Empty;
+    }
 }
 
 public class MatchModeRewardItem {

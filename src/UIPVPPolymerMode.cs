@@ -4,8 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
-using AssetBundles;
-using Logger;
 
 
 /// <summary>

@@ -85,33 +85,33 @@ public class UITankSkillController : MonoBehaviour
 
         switch (skill.SkillType)
         {
-            case Net.Share.SkillType.None:
+            case SkillType.None:
                 break;
-            case Net.Share.SkillType.MultipleMissleAttack:
+            case SkillType.MultipleMissleAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillMultipleMissileController>();
                 break;
-            case Net.Share.SkillType.SingleMissleAttack:
+            case SkillType.SingleMissleAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillSingleMissileController>();
                 break;
-            case Net.Share.SkillType.MultipleLaserAttack:
+            case SkillType.MultipleLaserAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillMultipleLaserController>();
                 break;
-            case Net.Share.SkillType.SingleLaserAttack:
+            case SkillType.SingleLaserAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillSingleLaserController>();
                 break;
-            case Net.Share.SkillType.MultipleBulletAttack:
+            case SkillType.MultipleBulletAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillMultipleBulletController>();
                 break;
-            case Net.Share.SkillType.SingleBulletAttack:
+            case SkillType.SingleBulletAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillSingleBulletController>();
                 break;
-            case Net.Share.SkillType.MultipleMagneticAttack:
+            case SkillType.MultipleMagneticAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillMultipleMagneticController>();
                 break;
-            case Net.Share.SkillType.SingleMagneticAttack:
+            case SkillType.SingleMagneticAttack:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillSingleMagneticController>();
                 break;
-            case Net.Share.SkillType.ReleaseBuff:
+            case SkillType.ReleaseBuff:
                 tempUITankSkillController = skillUITransform.gameObject.AddComponent<UISkillReleaseBuffController>();
                 break;
             default:

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataResource;
-using EffectTools;
 using Net.Model;
-using Net.Share;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using LitJson;
 using System.Collections.Generic;
 using System.IO;
 using System;
-using LuaInterface;
 using System.Linq;
 using FileEncodingLib;
 

@@ -1,4 +1,3 @@
-using Battle.Client.Network.Effect.Projectile;
 
 /// <summary>
 /// Adds movement state on top of the pose fields it inherits from PosEulerInfo.

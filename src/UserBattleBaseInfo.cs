@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 using System.Linq;
 using Net.Model;
-using Net.MsgHanlder;
-using Net.Service;
-using PureMVC.Core;
-using PureMVC.Interfaces;
-using PureMVC.Patterns;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using Logger = Logger;
 using FileEncodingLib;
 using EffectTools.Common;
 
@@ -283,7 +282,7 @@ public class UserSettingManager
 		returnValue.UserID = "0";
 		int languageID = GameSystem.Instance.ResourseManager.LanguageService.GetDefaultLanguageID();
 		returnValue.LanguageType = languageID;
-		returnValue.CurTankControlMode = (int)TankControlMode.Through;
+		returnValue.CurTankControlMode = (int)TankControlMode.JiaShiMode;
 		returnValue.BuySkillInBattleNoticeTime = new System.DateTime(1970,1,1);
 		
 		saveUserSettingInfo(returnValue);

@@ -1,13 +1,7 @@
-using WhiteCat;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using WhiteCat.Framework.ResoursesManage;
 using System;
-using EffectTools;
-using com.proem.proempbase;
-using Com.Proem.Pool;
-using Com.Proem.Effect;
 
 public class WWWResourceManager
 {

@@ -69,7 +69,7 @@ public class WindowController : MonoBehaviour
         ShowDialog(msg, string.Empty, buttons, onComplete, isCover);
     }
 
-    public void ShowDialogByWordID(int worldResultCode, DialogButtons buttons, Action<DialogResult> onComplete, bool isCover = true)
+    public void ShowDialogByWordID(int worldResultCode, DialogButtons buttons, Action<DialogResult> onComplete = null, bool isCover = true)
     {
         // Unlike ShowDialogByErrorTemplateID, this has no fallback. An unknown code makes Find
         // return null and the word_id access throws.
@@ -86,7 +86,7 @@ public class WindowController : MonoBehaviour
         ShowDialog(content, string.Empty, buttons, onComplete, isCover);
     }
 
-    public void ShowDialog<T>(T content, DialogButtons buttons, Action<DialogResult> onComplete, bool isCover = true)
+    public void ShowDialog<T>(T content, DialogButtons buttons = DialogButtons.OK, Action<DialogResult> onComplete = null, bool isCover = true)
     {
         ShowDialog(content, string.Empty, buttons, onComplete, isCover);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Net.Model;
-using Core;
 
 public class ShopGoodsItem : MonoBehaviour 
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Net.Model;
-using com.message;
 
 public class UISevenLoginAward : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using DAO;
-using Telvarel;
 using Net.Model;
 using System;
 

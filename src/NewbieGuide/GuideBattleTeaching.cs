@@ -1,4 +1,3 @@
-using Assets.Scripts.Common.Util;
 
 namespace NewbieGuide
 {

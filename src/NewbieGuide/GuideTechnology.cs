@@ -1,4 +1,3 @@
-using AccountLogin;
 using Net.Model;
 
 namespace NewbieGuide

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using Net.System;
 using System.Collections.Generic;
-using DG.Tweening;
 
 namespace NewbieGuide
 {
