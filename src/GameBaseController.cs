@@ -223,7 +223,7 @@ public class GameBaseController : MonoBehaviour
     /// </summary>
     public void OnReveiveSystemMessage(int errorCode)
     {
-        GameSystem.Instance.UIController.GlobalUIWindowController.WindowController.ShowDialogByErrorTemplateID(errorCode, DialogButtons.OK, null);
+        GameSystem.Instance.UIController.GlobalUIWindowController.WindowController.ShowDialogByErrorTemplateID(errorCode, DialogButtons.OK, dlgResult => { });
     }
 
     /// <summary>

@@ -121,24 +121,37 @@ namespace UnityEngine
         }
 
         /// <summary>Recomputes activeInHierarchy after SetActive/reparenting and runs Awake/OnEnable/OnDisable as needed.</summary>
+        /// <summary>
+        /// Brings the hierarchy below go up to date after an active flag changed: first every object's
+        /// activeInHierarchy (so an Awake sees its children active, as in Unity), then the components'
+        /// Awake/OnEnable or OnDisable, parents first.
+        /// </summary>
         internal static void RefreshActive(GameObject go)
+        {
+            var changed = new List<GameObject>();
+            CollectActiveChanges(go, changed);
+            foreach (var g in changed)
+            {
+                bool now = g.activeCache;
+                foreach (var c in g.components.ToArray())
+                {
+                    if (g.activeCache != now || g.destroyed) break;
+                    if (c.destroyed || c.go != g) continue;
+                    if (now) Activate(c); else Deactivate(c);
+                }
+            }
+        }
+
+        static void CollectActiveChanges(GameObject go, List<GameObject> changed)
         {
             if (go.isAsset || go.destroyed) return;
             var p = go.transform.parentT;
             bool now = go.activeSelfFlag && (p == null || p.go.activeCache);
             if (now == go.activeCache) return;
             go.activeCache = now;
-            foreach (var c in go.components.ToArray())
-            {
-                if (go.activeCache != now) return;
-                if (c.destroyed || c.go != go) continue;
-                if (now) Activate(c); else Deactivate(c);
-            }
+            changed.Add(go);
             foreach (var child in go.transform.children.ToArray())
-            {
-                if (go.activeCache != now) return;
-                if (child.parentT == go.transform) RefreshActive(child.go);
-            }
+                if (child.parentT == go.transform) CollectActiveChanges(child.go, changed);
         }
 
         // ----- destruction -----
