@@ -79,11 +79,15 @@ public class GameBaseController : MonoBehaviour
         GameSystem.Instance.TalkingDataInteraction.OnStart();
         _heartController.InitData();
         // The splash runs first; the platform SDK is started when it ends, and its init callback
-        // starts the update check.
+        // starts the update check. A tester build instead starts from its server-select page,
+        // which shows the login page and runs the game itself.
         MoviePlayer moviePlayer = new GameObject("MoviePlayer").AddComponent<MoviePlayer>();
         moviePlayer.OnPlayComplate = () =>
         {
-            GameSystem.Instance.ExternalInteractionController.ExternalCaller.InitPlatform();
+            if (!GameSystem.Instance.UserSettingManager.IsShowLoginPage)
+            {
+                GameSystem.Instance.ExternalInteractionController.ExternalCaller.InitPlatform();
+            }
         };
     }
 

@@ -161,7 +161,8 @@ public class UICamera : MonoBehaviour
                 if (onSelect != null) onSelect(value, true);
                 Notify(value, "OnSelect", true);
             }
-            inputHasFocus = mSelected != null && mSelected.GetComponent<UIInput>() != null;
+            // GetComponents never adds: a tapped placeholder must not gain an input.
+            inputHasFocus = mSelected != null && mSelected.GetComponents<UIInput>().Length > 0;
         }
     }
 

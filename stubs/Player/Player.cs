@@ -22,6 +22,7 @@ public static class Player
     static string _host = "127.0.0.1";
     static int _httpPort = DefaultHttpPort;
     static int _fps = 30;
+    static bool _isTesterBuild;
     static TextWriter _out = Console.Out;
     static readonly Stopwatch _clock = Stopwatch.StartNew();
     static double _lastFrameTime;
@@ -42,8 +43,10 @@ public static class Player
                 case "--script": script = value; i++; break;
                 case "--log": logPath = value; i++; break;
                 case "--fps": _fps = int.Parse(value); i++; break;
+                case "--tester": _isTesterBuild = true; break;
+                case "--resources": PlayerHost.ResourcesPath = value; i++; break;
                 default:
-                    Console.Error.WriteLine("usage: Player [--host H] [--http-port N] [--data DIR] [--script FILE] [--log FILE] [--fps N]");
+                    Console.Error.WriteLine("usage: Player [--host H] [--http-port N] [--data DIR] [--script FILE] [--log FILE] [--fps N] [--tester] [--resources DIR]");
                     return 2;
             }
         }
@@ -73,10 +76,12 @@ public static class Player
     {
         Directory.CreateDirectory(dataPath);
         PlayerHost.PersistentDataPath = dataPath;
-        PlayerHost.SceneNames = new List<string> { "GameBase", "GameLoading" };
+        // A tester build starts from its server-select page instead of the release start scene.
+        string firstScene = _isTesterBuild ? "ServerSelect" : "GameBase";
+        PlayerHost.SceneNames = new List<string> { firstScene, "GameLoading" };
         PlayerHost.SceneLoader = loadScene;
         ChannelSdk.Install();
-        loadScene("GameBase");
+        loadScene(firstScene);
         runFrame();
     }
 
@@ -156,20 +161,13 @@ public static class Player
         switch (sceneName)
         {
             case "GameBase":
-                GameObject baseManager = PlayerHost.CreatePlaceholder("GameBaseManager");
-                baseManager.SetActive(false);
-                GameBaseController gameBaseController = baseManager.AddComponent<GameBaseController>();
-                gameBaseController.TestServerAddress = string.Format("http://{0}:{1}/ServerState", _host, _httpPort);
-                baseManager.AddComponent<NetMessageController>();
-                GameObject external = new GameObject("ExternalInteractionController") { IsPlaceholder = true };
-                external.transform.parent = baseManager.transform;
-                external.AddComponent<ExternalInteractionController>();
-                GameObject globalUI = new GameObject("GlobalUIWindow") { IsPlaceholder = true };
-                globalUI.transform.parent = baseManager.transform;
-                globalUI.AddComponent<GlobalUIWindowController>();
-                baseManager.SetActive(true);
-                // The first scene shows the loading screen from the start.
+                buildGameBaseManager();
+                // The release start scene shows the loading screen from the start.
                 PlayerHost.CreatePlaceholder("UILoading").AddComponent<UILoadingController>();
+                break;
+            case "ServerSelect":
+                buildGameBaseManager();
+                PlayerHost.CreatePlaceholder("ServerSelect").AddComponent<ServerSelectController>();
                 break;
             case "GameLoading":
                 PlayerHost.CreatePlaceholder("UILoading").AddComponent<UILoadingController>();
@@ -179,6 +177,23 @@ public static class Player
                 PlayerHost.CreatePlaceholder(sceneName).AddComponent<GameBattleSceneController>();
                 break;
         }
+    }
+
+    /// <summary>The GameBaseManager object of a start scene, as the game's code expects to find it.</summary>
+    static void buildGameBaseManager()
+    {
+        GameObject baseManager = PlayerHost.CreatePlaceholder("GameBaseManager");
+        baseManager.SetActive(false);
+        GameBaseController gameBaseController = baseManager.AddComponent<GameBaseController>();
+        gameBaseController.TestServerAddress = string.Format("http://{0}:{1}/ServerState", _host, _httpPort);
+        baseManager.AddComponent<NetMessageController>();
+        GameObject external = new GameObject("ExternalInteractionController") { IsPlaceholder = true };
+        external.transform.parent = baseManager.transform;
+        external.AddComponent<ExternalInteractionController>();
+        GameObject globalUI = new GameObject("GlobalUIWindow") { IsPlaceholder = true };
+        globalUI.transform.parent = baseManager.transform;
+        globalUI.AddComponent<GlobalUIWindowController>();
+        baseManager.SetActive(true);
     }
 
     #endregion

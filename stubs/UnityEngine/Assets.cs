@@ -177,7 +177,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Asset bundle of this stand-in. Bytes starting with the UTF-8 line "UnityStubBundle &lt;Kind&gt; &lt;name&gt;\n":
-    /// Kind GameObject → mainAsset is a placeholder GameObject &lt;name&gt; (Load(x) gives placeholders named x);
+    /// Kind GameObject → mainAsset is a placeholder GameObject &lt;name&gt; laid out by the payload (see
+    /// ApplyPrefabLayout; Load(x) gives placeholders named x);
     /// Kind TextAsset → mainAsset is a TextAsset of the bytes after the header; another asset type name → a blank
     /// asset of that type. Bytes without the header → a TextAsset over all bytes.
     /// </summary>
@@ -215,6 +216,7 @@ namespace UnityEngine
                     if (b.kind == null) Debug.LogWarning("AssetBundle: unknown asset kind '" + kindName + "', using GameObject");
                     b.kind ??= typeof(GameObject);
                     b.main = Resources.MakeBlank(b.kind, name);
+                    if (b.main is GameObject root) ApplyPrefabLayout(root, Encoding.UTF8.GetString(data, nl + 1, data.Length - nl - 1));
                 }
             }
             else
@@ -224,6 +226,45 @@ namespace UnityEngine
                 b.main = new TextAsset(data) { name = b.name };
             }
             return b;
+        }
+
+        /// <summary>
+        /// The payload of a GameObject bundle describes the prefab's layout where it matters, one object a line:
+        /// <c>[!]PATH [Component.member=value ...]</c>. PATH is a child path under the root ("." for the root),
+        /// made as placeholders; a leading '!' makes the object inactive in the prefab (a window shown later);
+        /// each Component.member=value sets a field or property of that component (added if missing), as the
+        /// prefab's saved values would. Blank lines and lines starting with '#' are skipped.
+        /// </summary>
+        static void ApplyPrefabLayout(GameObject root, string layout)
+        {
+            foreach (var raw in layout.Split('\n'))
+            {
+                var line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                var cells = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                bool inactive = cells[0].StartsWith("!");
+                string path = inactive ? cells[0].Substring(1) : cells[0];
+                var target = path == "." ? root.transform : root.transform.Find(path);
+                if (target == null) { Debug.LogWarning("AssetBundle layout: no object " + path + " in " + root.name); continue; }
+                for (int i = 1; i < cells.Length; i++) SetPrefabValue(target.gameObject, cells[i]);
+                if (inactive) target.gameObject.SetActive(false);
+            }
+        }
+
+        static void SetPrefabValue(GameObject go, string assignment)
+        {
+            int dot = assignment.IndexOf('.'), eq = assignment.IndexOf('=');
+            var type = dot > 0 && eq > dot ? Runtime.FindType(assignment.Substring(0, dot)) : null;
+            if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogWarning("AssetBundle layout: bad value " + assignment); return; }
+            var component = go.GetComponent(type);
+            string member = assignment.Substring(dot + 1, eq - dot - 1), text = assignment.Substring(eq + 1);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var field = type.GetField(member, flags);
+            var property = field == null ? type.GetProperty(member, flags) : null;
+            var valueType = field?.FieldType ?? property?.PropertyType;
+            if (valueType == null) { Debug.LogWarning("AssetBundle layout: " + type.Name + " has no " + member); return; }
+            object value = valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
+            if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)

@@ -1,0 +1,128 @@
+// The in-memory state of one account on the game server.
+using System;
+using System.Collections.Generic;
+
+namespace GameServerStandIn
+{
+    /// <summary>One part of an owned tank: its part-level template, state and upgrade end time.</summary>
+    public class OwnedPart
+    {
+        public int PartID;
+        public int State;
+        public long EndTimeMs;
+    }
+
+    /// <summary>The upgrade state of one skill of one tank.</summary>
+    public class OwnedSkill
+    {
+        public int TankID;
+        public int SkillID;
+        public byte State;
+        public long ReceiveableTimeMs;
+    }
+
+    /// <summary>One technology (skin) of a technology type and its equip state.</summary>
+    public class OwnedTech
+    {
+        public int TechType;
+        public int TechID;
+        public byte EquipState;
+    }
+
+    public class Account
+    {
+        public Account(long uid, string openID)
+        {
+            Uid = uid;
+            OpenID = openID;
+        }
+
+        public long Uid { get; private set; }
+
+        /// <summary>The login id the client sent (the channel's account id or the device id).</summary>
+        public string OpenID { get; private set; }
+
+        public bool HasRole;
+
+        /// <summary>The role's name; the default name made at role creation until the player names it.</summary>
+        public string Name = string.Empty;
+
+        /// <summary>True once the player chose a name (the newbie guide's naming step).</summary>
+        public bool IsNamed;
+
+        public int Level;
+        public int Exp;
+        public int Coin;
+        public int Diamond;
+        public int Oil;
+        public int Honor;
+        public int VipTemplateID;
+        public int VipScore;
+        public int CountryID;
+        public int ServerArea = 1;
+
+        /// <summary>The equipped tank (a t_player_tank_templete id).</summary>
+        public int CurrentTankID;
+
+        /// <summary>Owned tanks by t_player_tank_templete id, with their parts.</summary>
+        public Dictionary<int, List<OwnedPart>> Tanks = new Dictionary<int, List<OwnedPart>>();
+
+        public List<OwnedSkill> Skills = new List<OwnedSkill>();
+
+        public List<OwnedTech> Techs = new List<OwnedTech>();
+
+        /// <summary>Owned props (t_item_templete id → count).</summary>
+        public Dictionary<int, int> Props = new Dictionary<int, int>();
+
+        /// <summary>Equipped props by grid index (prop id, 0 for none).</summary>
+        public Dictionary<byte, int> EquippedProps = new Dictionary<byte, int>();
+
+        /// <summary>The newbie guide's completed status and the trigger steps done.</summary>
+        public int GuideCompleteStatus;
+        public List<int> GuideTriggers = new List<int>();
+
+        /// <summary>Days logged in (the seven-day login's day) and the last day whose award was taken.</summary>
+        public int LoginDays;
+        public DateTime LastLoginDate;
+        public int SevenLoginReceivedDay;
+
+        /// <summary>Days left on the month card (0: none) and whether today's reward was taken.</summary>
+        public int MonthCardDays;
+        public bool MonthCardReceivedToday;
+
+        /// <summary>Progress of daily tasks and achievements by template id.</summary>
+        public Dictionary<int, int> DailyTaskProgress = new Dictionary<int, int>();
+        public Dictionary<int, int> AchievementProgress = new Dictionary<int, int>();
+
+        /// <summary>Today's oil purchases and coin exchanges (free and for diamonds).</summary>
+        public int OilBoughtToday;
+        public int FreeCoinExchangesToday;
+        public int DiamondCoinExchangesToday;
+
+        /// <summary>Ladder merit points (jungong).</summary>
+        public int LadderJunGong;
+
+        /// <summary>Friends by UserID.</summary>
+        public List<long> Friends = new List<long>();
+
+        /// <summary>Counts a new day of login and starts the day's counts afresh.</summary>
+        public void CountLoginDay(DateTime today)
+        {
+            if (LastLoginDate == today)
+            {
+                return;
+            }
+            LastLoginDate = today;
+            LoginDays++;
+            OilBoughtToday = 0;
+            FreeCoinExchangesToday = 0;
+            DiamondCoinExchangesToday = 0;
+            MonthCardReceivedToday = false;
+            DailyTaskProgress.Clear();
+        }
+
+        /// <summary>Settings: accept friend applications, accept team invitations (1 on).</summary>
+        public byte AddFriendState = 1;
+        public byte TeamInvitedState = 1;
+    }
+}
