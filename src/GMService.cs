@@ -52,9 +52,7 @@ public class GMService
         }
 
         Logger.Log(string.Format("GM command {0} (request {1}) with {2} argument(s)", parts[0], requestID, args.Length));
-        // NetworkProxy has no sender for the GM requests, so the command cannot reach the server;
-        // the GM sees the failure dialog the server's answer would show.
-        GameSystem.Instance.UIController.LobbyController.MainMenuController.StartMenuController.OnGMSetResult(false, true);
+        GameSystem.Instance.NetworkProxy.SendGMCommand(requestID, args);
         return true;
     }
 

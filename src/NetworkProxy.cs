@@ -1166,6 +1166,24 @@ public class NetworkProxy
 
     #endregion
 
+    #region GM
+
+    /// <summary>
+    /// A GM request (FID ids 1300 to 1329) with its number arguments, as typed in the chat.
+    /// </summary>
+    public void SendGMCommand(ushort requestID, int[] args)
+    {
+        send(requestID, w =>
+        {
+            foreach (int arg in args)
+            {
+                w.Write(arg);
+            }
+        });
+    }
+
+    #endregion
+
     /// <summary>
     /// Builds one frame around the body the callback writes (an empty body when there is none)
     /// and queues it on the socket.
