@@ -152,56 +152,62 @@ public class ScGetLegionAction : NetMessageCommand
 
             for (int i = 0; i < legionActionCount; i++)
             {
-                LegionActionInfo legionActionInfo = new LegionActionInfo();
-                legionActionInfo.LegionAcitonID = ReadLong();
-                legionActionInfo.LegionActionTime = ReadLong();
-                legionActionInfo.LegionActionMode = (LegionActionMode)ReadByte();
-                legionActionInfo.OperateUserID = ReadLong();
-                legionActionInfo.OperateUserName = ReadString();
-                // Extra fields depend on the action type: job types for promotion and demotion,
-                // join modes, or the old and new names.
-                switch (legionActionInfo.LegionActionMode)
-                {
-                    case LegionActionMode.None:
-                    case LegionActionMode.军团申请:
-                    case LegionActionMode.退出军团:
-                    case LegionActionMode.踢出军团:
-                    case LegionActionMode.批准申请:
-                    case LegionActionMode.拒绝申请:
-                    case LegionActionMode.加入军团:
-                        break;
-                    case LegionActionMode.升职:
-                    case LegionActionMode.降职:
-                        legionActionInfo.OldJobType = (LegionJobType)ReadByte();
-                        legionActionInfo.NewJobType = (LegionJobType)ReadByte();
-                        break;
-                    case LegionActionMode.修改公告:
-                        break;
-                    case LegionActionMode.修改军团标志:
-                        break;
-                    case LegionActionMode.修改军团加入模式:
-                        legionActionInfo.OldJoinMode = (LegionJoinMode)ReadByte();
-                        legionActionInfo.NewJoinMode = (LegionJoinMode)ReadByte();
-                        break;
-                    case LegionActionMode.修改军团名:
-                        legionActionInfo.OldLegionName = ReadString();
-                        legionActionInfo.NewLegionName = ReadString();
-                        break;
-                    default:
-                        break;
-                }
-                // A target user id of -1 means no target name follows on the wire.
-                legionActionInfo.OperatedUserID = ReadLong();
-
-                if (legionActionInfo.OperatedUserID != -1)
-                {
-                    legionActionInfo.OperatedUserName = ReadString();
-                }
-
-                LegionAcionList.Add(legionActionInfo);
-
+                LegionAcionList.Add(ReadLegionAction(this));
             }
         }
+    }
+
+    /// <summary>
+    /// One legion action as the server writes it, here and in the ScNewLegionAcion push.
+    /// </summary>
+    public static LegionActionInfo ReadLegionAction(NetMessageCommand command)
+    {
+        LegionActionInfo legionActionInfo = new LegionActionInfo();
+        legionActionInfo.LegionAcitonID = command.ReadLong();
+        legionActionInfo.LegionActionTime = command.ReadLong();
+        legionActionInfo.LegionActionMode = (LegionActionMode)command.ReadByte();
+        legionActionInfo.OperateUserID = command.ReadLong();
+        legionActionInfo.OperateUserName = command.ReadString();
+        // Extra fields depend on the action type: job types for promotion and demotion,
+        // join modes, or the old and new names.
+        switch (legionActionInfo.LegionActionMode)
+        {
+            case LegionActionMode.None:
+            case LegionActionMode.军团申请:
+            case LegionActionMode.退出军团:
+            case LegionActionMode.踢出军团:
+            case LegionActionMode.批准申请:
+            case LegionActionMode.拒绝申请:
+            case LegionActionMode.加入军团:
+                break;
+            case LegionActionMode.升职:
+            case LegionActionMode.降职:
+                legionActionInfo.OldJobType = (LegionJobType)command.ReadByte();
+                legionActionInfo.NewJobType = (LegionJobType)command.ReadByte();
+                break;
+            case LegionActionMode.修改公告:
+                break;
+            case LegionActionMode.修改军团标志:
+                break;
+            case LegionActionMode.修改军团加入模式:
+                legionActionInfo.OldJoinMode = (LegionJoinMode)command.ReadByte();
+                legionActionInfo.NewJoinMode = (LegionJoinMode)command.ReadByte();
+                break;
+            case LegionActionMode.修改军团名:
+                legionActionInfo.OldLegionName = command.ReadString();
+                legionActionInfo.NewLegionName = command.ReadString();
+                break;
+            default:
+                break;
+        }
+        // A target user id of -1 means no target name follows on the wire.
+        legionActionInfo.OperatedUserID = command.ReadLong();
+
+        if (legionActionInfo.OperatedUserID != -1)
+        {
+            legionActionInfo.OperatedUserName = command.ReadString();
+        }
+        return legionActionInfo;
     }
 
     public override bool Execut()

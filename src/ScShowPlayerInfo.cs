@@ -1,22 +1,8 @@
 /// <summary>
-/// Reply to SendShowPlayerInfo: a player's profile and battle record for the player window. When
-/// ResultCode is not 1 it is an error-code template id and the other fields are zero.
+/// Reply to SendShowPlayerInfo: a player's profile and battle record for the player window.
 /// </summary>
-public class ScShowPlayerInfo : NetMessageCommand, IPlayerInformation
+public class ScShowPlayerInfo : ScPlayerInformation
 {
-    public int ResultCode { get; set; }
-    public long ShowUID { get; set; }
-    public string Name { get; set; }
-    public int VipTemplateID { get; set; }
-    public int BattleNum { get; set; }
-    public int WinNum { get; set; }
-    public int WinRate { get; set; }
-    public int MVPNum { get; set; }
-    public int KillTankNum { get; set; }
-    public int DeathNum { get; set; }
-    public int HitRate { get; set; }
-    public int TotalDamage { get; set; }
-
     public int UserLevel;
     public int UserExp;
     public int SeasonHonor;
@@ -37,18 +23,6 @@ public class ScShowPlayerInfo : NetMessageCommand, IPlayerInformation
     public override void ReadData()
     {
         base.ReadData();
-        ResultCode = ReadInt();
-        ShowUID = ReadLong();
-        Name = ReadString();
-        VipTemplateID = ReadInt();
-        BattleNum = ReadInt();
-        WinNum = ReadInt();
-        WinRate = ReadInt();
-        MVPNum = ReadInt();
-        KillTankNum = ReadInt();
-        DeathNum = ReadInt();
-        HitRate = ReadInt();
-        TotalDamage = ReadInt();
         UserLevel = ReadInt();
         UserExp = ReadInt();
         SeasonHonor = ReadInt();
@@ -56,11 +30,5 @@ public class ScShowPlayerInfo : NetMessageCommand, IPlayerInformation
         TotalHonor = ReadInt();
         TankID = ReadInt();
         JunTuan = ReadString();
-    }
-
-    public override bool Execut()
-    {
-        GameSystem.Instance.UIController.LobbyController.MainMenuController.PlayerInformation.ShowWindow(this);
-        return true;
     }
 }

@@ -3,34 +3,16 @@
 /// rank the failure left, the rank badge shows it and the player's ladder page opens with the
 /// promotion rules and penalty.
 /// </summary>
-public class TiantiPromotionFaieldCallback : IBattleCallback
+public class TiantiPromotionFaieldCallback : TiantiLadderCallback
 {
     /// <summary>
     /// The t_exploit_templete id of the rank held after the failed series.
     /// </summary>
     public int ExploitID { get; set; }
 
-    public void Execute()
+    public override void Execute()
     {
         GameSystem.Instance.PlayerInfo.JunGongTemplateID = ExploitID;
         GameSystem.Instance.PlayerInfo.OnReceiveMilitaryBack.Execute();
-    }
-
-    /// <summary>
-    /// Waits for the lobby.
-    /// </summary>
-    public bool IsQueue()
-    {
-        return true;
-    }
-
-    /// <summary>
-    /// Then the player's ladder page opens.
-    /// </summary>
-    public void OnComplete()
-    {
-        GameSystem.Instance.UIController.LobbyController.MainMenuController.StartMenuController.WaitLoadingTask.BeginLoading(true);
-        GameSystem.Instance.UIController.LobbyController.MainMenuController.PlayerInformation.SetTabType(PlayerInfoTabType.Ladder);
-        GameSystem.Instance.NetworkProxy.SendShowLadderInfo(GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID);
     }
 }
