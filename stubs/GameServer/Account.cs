@@ -29,6 +29,19 @@ namespace GameServerStandIn
         public byte EquipState;
     }
 
+    /// <summary>A battle record: battles, wins, MVPs, kills, deaths, shots and hits, damage dealt.</summary>
+    public class BattleRecord
+    {
+        public int Battles;
+        public int Wins;
+        public int Mvps;
+        public int Kills;
+        public int Deaths;
+        public int Shots;
+        public int Hits;
+        public int Damage;
+    }
+
     public class Account
     {
         public Account(long uid, string openID)
@@ -101,6 +114,10 @@ namespace GameServerStandIn
 
         /// <summary>Ladder merit points (jungong).</summary>
         public int LadderJunGong;
+
+        /// <summary>The battle record of all battles and that of ladder battles.</summary>
+        public BattleRecord Record = new BattleRecord();
+        public BattleRecord LadderRecord = new BattleRecord();
 
         /// <summary>Friends by UserID.</summary>
         public List<long> Friends = new List<long>();

@@ -38,6 +38,7 @@ namespace GameServerStandIn
             Log = message => Console.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + message);
             LoginMessages.Register(_messages);
             PlayerDataMessages.Register(_messages);
+            PlayerInfoMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
@@ -190,6 +191,18 @@ namespace GameServerStandIn
             lock (_sessions)
             {
                 return _sessions.Any(s => s.Account == account);
+            }
+        }
+
+        /// <summary>The sessions of the clients logged in to an account.</summary>
+        public List<ClientSession> OnlineSessions
+        {
+            get
+            {
+                lock (_sessions)
+                {
+                    return _sessions.Where(s => s.Account != null).ToList();
+                }
             }
         }
 

@@ -86,6 +86,7 @@ namespace GameServerStandIn
             sendActivities(session, data);
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
+            PlayerInfoMessages.SendHonorRank(session);
             sendExchangeCoin(session, data);
             session.Send(FID.ScChipCoreBuyInfo, session.Reply().WriteInt(1).WriteLong(0).WriteInt(PurpleChipEvery));
             session.Send(FID.ScBuyOilCount, session.Reply().WriteInt(account.OilBoughtToday));
