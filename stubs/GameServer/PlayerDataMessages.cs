@@ -35,14 +35,14 @@ namespace GameServerStandIn
                 .Select(p => new OwnedPart { PartID = p.id, State = (int)TankPartStateType.EnableUpdate })
                 .ToList();
             account.Tanks.Add(tankID, parts);
-            // Each skill group of the tank starts at its first level.
+            // Each skill group of the tank starts at its first level, received: ready to upgrade.
             t_player_tank_templete tank = data.Tank(tankID);
             foreach (int group in splitInts(tank.skill_group_id, ','))
             {
                 t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.Where(p => p.skill_group == group).OrderBy(p => p.skill_level).FirstOrDefault();
                 if (skill != null)
                 {
-                    account.Skills.Add(new OwnedSkill { TankID = tankID, SkillID = skill.id, State = (byte)SkillUpgradeState.None });
+                    account.Skills.Add(new OwnedSkill { TankID = tankID, SkillID = skill.id, State = (byte)SkillUpgradeState.Received });
                 }
             }
         }
