@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 16 (tank skill upgrades) and 17 (the tech tree) from the start: the server stand-in on free
+/// loopback ports, the game through stubs/Player, the screen driven and read as a person would.
+/// </summary>
+public class SkillTechTests : IDisposable
+{
+    private const string TopBar = "MainMenu/leftTolls/";
+    private const string SkillWindow = "SkillUpgradeWindow/Window/";
+    private const string TechWindow = "KejiWindow/";
+
+    /// <summary>Guides a player who has been through them all has passed (NewbieGuideManager indexes).</summary>
+    private static readonly int[] _passedGuides = { 60, 70, 80, 100, 110, 120, 130, 150 };
+
+    private GameServer _server;
+    private readonly List<string> _serverLog = new List<string>();
+    private string _dataCopy;
+
+    public void Dispose()
+    {
+        _server.Stop();
+        if (_dataCopy != null)
+        {
+            Directory.Delete(_dataCopy, true);
+        }
+    }
+
+    /// <summary>
+    /// Starts the server. The skill button shows once the client has counted skill_open_battle_times
+    /// battles joined since it started (PlayerBattleDataInfo); no battle is played here, so the skill
+    /// tests serve a copy of the data that opens skills after 0 battles.
+    /// </summary>
+    private void startServer(bool isSkillOpen)
+    {
+        if (isSkillOpen)
+        {
+            string source = Path.Combine(AppContext.BaseDirectory, "data");
+            _dataCopy = Path.Combine(Path.GetTempPath(), "tank-data-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(_dataCopy, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            string baseData = Path.Combine(_dataCopy, "GameBaseData.txt");
+            File.WriteAllText(baseData, File.ReadAllText(baseData).Replace("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n"));
+            _server = new GameServer(_dataCopy);
+        }
+        else
+        {
+            _server = new GameServer();
+        }
+        _server.Log = message =>
+        {
+            lock (_serverLog)
+            {
+                _serverLog.Add(message);
+            }
+        };
+        _server.Start(0, 0);
+    }
+
+    /// <summary>A new player makes the role, names it and takes the welcome award.</summary>
+    private static void makeRole(PlayerSession player)
+    {
+        player.Type("RegisterWindow/Window/Input", "车长", 60);
+        player.Click("RegisterWindow/Window/BtnCreate");
+        player.Click("AwardsWindow/BtnOK");
+    }
+
+    /// <summary>Makes the role on a first start and returns the device's data folder for the next start.</summary>
+    private string makeRoleOnNewDevice()
+    {
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            makeRole(player);
+            player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName");
+            return player.DataPath;
+        }
+    }
+
+    /// <summary>The account is one that has been through every newbie guide.</summary>
+    private Account veteranAccount()
+    {
+        Account account = _server.Accounts.Single();
+        account.GuideCompleteStatus = Math.Max(account.GuideCompleteStatus, 40);
+        account.GuideTriggers.AddRange(_passedGuides.Where(g => !account.GuideTriggers.Contains(g)));
+        return account;
+    }
+
+    /// <summary>Sets the level of one part type of an owned tank (the part template of that level).</summary>
+    private void setPartLevel(Account account, int tankID, int partType, int level)
+    {
+        List<OwnedPart> parts = account.Tanks[tankID];
+        int index = parts.FindIndex(p => _server.BaseData.t_tank_part_details_templete_List.Single(d => d.id == p.PartID).tank_part_type_id == partType);
+        parts[index].PartID = _server.BaseData.t_tank_part_details_templete_List
+            .Single(d => d.tank_template_id == tankID && d.tank_part_type_id == partType && d.level == level).id;
+    }
+
+    private static bool shows(List<string> screen, string pathEnd, string text)
+    {
+        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
+    }
+
+    private bool serverReceived(ushort requestID)
+    {
+        lock (_serverLog)
+        {
+            return _serverLog.Any(l => l.StartsWith("recv " + requestID + " "));
+        }
+    }
+
+    [Fact]
+    public void Job16_ASkillIsUpgradedForCoinAndFinishedAtOnceForDiamonds()
+    {
+        startServer(true);
+        string device = makeRoleOnNewDevice();
+        Account account = veteranAccount();
+        setPartLevel(account, 101, 1, 2);
+        int coin = account.Coin;
+        int diamond = account.Diamond;
+
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade", 60);
+            player.WaitFor(s => shows(s, "Grid/Param(Clone)/LabelTitle", "连射") && shows(s, "Upgrade/BtnSkillUpgrade/LabelMoney", "2000"));
+            player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
+
+            List<string> waiting = player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", (coin - 2000).ToString())
+                                                       && s.Any(l => l.Contains("BtnSkillUpgradeing/LabelMoney = ")));
+            int price = int.Parse(player.WaitForLabel("BtnSkillUpgradeing/LabelMoney"));
+            Assert.InRange(price, 1, 10);
+            player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgradeing");
+
+            player.WaitFor(s => shows(s, "Grid/Param(Clone)/LabelSkillLevel", "2级")
+                                && shows(s, "Table/LabelSkillDescription", "连射：造成200点伤害")
+                                && shows(s, TopBar + "DiamondInfo/LabelDiamondValue", account.Diamond.ToString()));
+        }
+        Assert.InRange(account.Diamond, diamond - 10, diamond - 1);
+        Assert.Contains(account.Skills, s => s.TankID == 101 && s.SkillID == 1102 && s.State == (byte)SkillUpgradeState.Received);
+    }
+
+    [Fact]
+    public void Job16_APartBelowTheNeededLevelStopsTheUpgradeAndADoneTimerIsCollected()
+    {
+        startServer(true);
+        string device;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            device = player.DataPath;
+            makeRole(player);
+            // The newbie guide's first offer (a teaching battle) is skipped.
+            player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button", 60);
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+            player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
+            List<string> dialog = player.WaitFor(s => s.Any(l => l.Contains("OKWindowController(Clone)/LblContent")));
+            Assert.Contains(dialog, l => l.Contains("LblContent = ") && l.Contains("主炮需要达到2级"));
+        }
+        Assert.False(serverReceived(FID.CsApplySkillUpgrade));
+
+        // Later the main gun reached level 2, and the upgrade applied then has run its time.
+        Account account = veteranAccount();
+        setPartLevel(account, 101, 1, 2);
+        OwnedSkill skill = account.Skills.Single(s => s.SkillID == 1101);
+        skill.State = (byte)SkillUpgradeState.Waiting;
+        skill.ReceiveableTimeMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - 1000;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade", 60);
+            Assert.Equal("领取", player.WaitForLabel("Upgrade/BtnReceive/Label"));
+            player.Click(SkillWindow + "Condition/Upgrade/BtnReceive");
+            player.WaitFor(s => shows(s, "Grid/Param(Clone)/LabelSkillLevel", "2级"));
+        }
+        Assert.Equal(1102, skill.SkillID);
+        Assert.Equal((byte)SkillUpgradeState.Received, skill.State);
+    }
+
+    [Fact]
+    public void Job17_ATechTypeIsUnlockedEquippedAndUpgraded()
+    {
+        startServer(false);
+        string device = makeRoleOnNewDevice();
+        Account account = veteranAccount();
+        account.Level = 5;
+        account.Diamond = 1500;
+        int coin = account.Coin;
+
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/kejiToolBar/kejiGrid/Param(Clone)/ToggleButton", 60);
+            Assert.Equal("护盾1级", player.WaitForLabel(TechWindow + "TankInfo/LabelName"));
+            player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
+            List<string> confirm = player.WaitFor(s => s.Any(l => l.Contains("OKCancelWindowController(Clone)/LblContent")));
+            Assert.Contains(confirm, l => l.Contains("花费1000钻石解锁"));
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+
+            player.WaitFor(s => shows(s, TopBar + "DiamondInfo/LabelDiamondValue", "500") && shows(s, "BtnEquip/LabelZhuangbei", "装备"));
+            player.Click(TechWindow + "TechnicalEquip/BtnEquip/Fg");
+            player.WaitFor(s => shows(s, "BtnEquip/LabelZhuangbei", "卸下") && shows(s, "BTNQiangHua/LabelPrice", "1000"));
+            player.Click(TechWindow + "TankInfo/BTNQiangHua/Fg");
+
+            player.WaitFor(s => shows(s, TechWindow + "TankInfo/LabelName", "护盾2级")
+                                && shows(s, "TankInfo/Level/ProgressBar/LabelLevel", "2/2")
+                                && shows(s, TopBar + "MoneyInfo/LabelMoneyValue", (coin - 1000).ToString()));
+        }
+        OwnedTech tech = account.Techs.Single();
+        Assert.Equal(102, tech.TechID);
+        Assert.Equal((byte)TechEquipState.Equiped, tech.EquipState);
+    }
+
+    [Fact]
+    public void Job17_TechNeedsLevelEarlierTypesAndDiamonds()
+    {
+        startServer(false);
+        string device;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            device = player.DataPath;
+            makeRole(player);
+            // Below MinLevelToUnlockTech the tool bar is not shown.
+            List<string> lobby = player.WaitFor(s => s.Any(l => l.Contains("StartMenu/LeftMenu/TankName/LabelTankName")));
+            Assert.DoesNotContain(lobby, l => l.Contains("kejiToolBar"));
+        }
+        Account account = veteranAccount();
+        account.Level = 5;
+        account.Diamond = 999;
+
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/kejiToolBar/kejiGrid/Param(Clone)/ToggleButton", 60);
+            player.WaitForLabel(TechWindow + "TankInfo/LabelName");
+            // The accelerator comes after the shield (order_num): it cannot be unlocked first.
+            player.Click(TechWindow + "TechnicalEquip/Grid/BtnAccelerate");
+            player.WaitFor(s => shows(s, TechWindow + "TankInfo/LabelName", "加速1级"));
+            player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
+            List<string> dialog = player.WaitFor(s => s.Any(l => l.Contains("OKWindowController(Clone)/LblContent")));
+            Assert.Contains(dialog, l => l.Contains("LblContent = ") && l.Contains("请先解锁前面的科技"));
+            Assert.False(serverReceived(FID.CsUnlockTechCell));
+            player.Click("OKWindowController(Clone)/BtnOK");
+
+            // The shield costs 1000 diamonds; with 999 the server refuses and it stays locked.
+            player.Click(TechWindow + "TechnicalEquip/Grid/BtnShield");
+            player.WaitFor(s => shows(s, TechWindow + "TankInfo/LabelName", "护盾1级"));
+            player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+            player.WaitFor(s => serverReceived(FID.CsUnlockTechCell));
+            player.Do("wait 1");
+            List<string> screen = player.Screen();
+            Assert.Contains(screen, l => l.EndsWith(TechWindow + "TechnicalEquip/Activation/Fg"));
+            Assert.True(shows(screen, TopBar + "DiamondInfo/LabelDiamondValue", "999"));
+        }
+        Assert.Empty(account.Techs);
+    }
+}
