@@ -188,7 +188,7 @@ public class SkillTechTests : IDisposable
         string device = makeRoleOnNewDevice();
         Account account = veteranAccount();
         account.Level = 5;
-        account.Diamond = 1500;
+        account.Diamond = 300;
         int coin = account.Coin;
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
@@ -197,10 +197,10 @@ public class SkillTechTests : IDisposable
             Assert.Equal("护盾1级", player.WaitForLabel(TechWindow + "TankInfo/LabelName"));
             player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
             List<string> confirm = player.WaitFor(s => s.Any(l => l.Contains("OKCancelWindowController(Clone)/LblContent")));
-            Assert.Contains(confirm, l => l.Contains("花费1000钻石解锁"));
+            Assert.Contains(confirm, l => l.Contains("花费100钻石解锁"));
             player.Click("OKCancelWindowController(Clone)/BtnOK");
 
-            player.WaitFor(s => shows(s, TopBar + "DiamondInfo/LabelDiamondValue", "500") && shows(s, "BtnEquip/LabelZhuangbei", "装备"));
+            player.WaitFor(s => shows(s, TopBar + "DiamondInfo/LabelDiamondValue", "200") && shows(s, "BtnEquip/LabelZhuangbei", "装备"));
             player.Click(TechWindow + "TechnicalEquip/BtnEquip/Fg");
             player.WaitFor(s => shows(s, "BtnEquip/LabelZhuangbei", "卸下") && shows(s, "BTNQiangHua/LabelPrice", "1000"));
             player.Click(TechWindow + "TankInfo/BTNQiangHua/Fg");
@@ -229,7 +229,7 @@ public class SkillTechTests : IDisposable
         }
         Account account = veteranAccount();
         account.Level = 5;
-        account.Diamond = 999;
+        account.Diamond = 99;
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
         {
@@ -244,7 +244,7 @@ public class SkillTechTests : IDisposable
             Assert.False(serverReceived(FID.CsUnlockTechCell));
             player.Click("OKWindowController(Clone)/BtnOK");
 
-            // The shield costs 1000 diamonds; with 999 the server refuses and it stays locked.
+            // The shield costs 100 diamonds; with 99 the server refuses and it stays locked.
             player.Click(TechWindow + "TechnicalEquip/Grid/BtnShield");
             player.WaitFor(s => shows(s, TechWindow + "TankInfo/LabelName", "护盾1级"));
             player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
@@ -253,7 +253,7 @@ public class SkillTechTests : IDisposable
             player.Do("wait 1");
             List<string> screen = player.Screen();
             Assert.Contains(screen, l => l.EndsWith(TechWindow + "TechnicalEquip/Activation/Fg"));
-            Assert.True(shows(screen, TopBar + "DiamondInfo/LabelDiamondValue", "999"));
+            Assert.True(shows(screen, TopBar + "DiamondInfo/LabelDiamondValue", "99"));
         }
         Assert.Empty(account.Techs);
     }
