@@ -49,7 +49,9 @@ public class SkillTechTests : IDisposable
                 File.Copy(file, target);
             }
             string baseData = Path.Combine(_dataCopy, "GameBaseData.txt");
-            File.WriteAllText(baseData, File.ReadAllText(baseData).Replace("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n"));
+            string text = File.ReadAllText(baseData);
+            Assert.Contains("\tskill_open_battle_times\t2\n", text);
+            File.WriteAllText(baseData, text.Replace("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n"));
             _server = new GameServer(_dataCopy);
         }
         else
