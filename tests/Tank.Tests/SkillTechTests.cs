@@ -149,7 +149,7 @@ public class SkillTechTests : IDisposable
     }
 
     [Fact]
-    public void Job16_APartBelowTheNeededLevelStopsTheUpgradeAndADoneTimerIsCollected()
+    public void Job16_PartLevelsAndTheServersCoinDecideAndADoneTimerIsCollected()
     {
         startServer(true);
         string device;
@@ -166,11 +166,29 @@ public class SkillTechTests : IDisposable
         }
         Assert.False(serverReceived(FID.CsApplySkillUpgrade));
 
-        // Later the main gun reached level 2, and the upgrade applied then has run its time.
+        // Later the main gun reached level 2; the coin the client was sent is spent before the tap.
         Account account = veteranAccount();
         setPartLevel(account, 101, 1, 2);
+        int coin = account.Coin;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade", 60);
+            player.WaitForLabel("Upgrade/BtnSkillUpgrade/LabelMoney");
+            account.Coin = 1999;
+            player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
+            List<string> dialog = player.WaitFor(s => s.Any(l => l.Contains("OKWindowController(Clone)/LblContent")));
+            Assert.Contains(dialog, l => l.Contains("LblContent = ") && l.Contains("金币不足"));
+            player.Click("OKWindowController(Clone)/BtnOK");
+
+            account.Coin = coin;
+            player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
+            player.WaitFor(s => s.Any(l => l.EndsWith(SkillWindow + "Condition/Upgrade/BtnSkillUpgradeing")));
+        }
+        Assert.Equal(coin - 2000, account.Coin);
+
+        // The upgrade's time has run when the player comes back.
         OwnedSkill skill = account.Skills.Single(s => s.SkillID == 1101);
-        skill.State = (byte)SkillUpgradeState.Waiting;
+        Assert.Equal((byte)SkillUpgradeState.Waiting, skill.State);
         skill.ReceiveableTimeMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - 1000;
         using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
         {
