@@ -134,8 +134,8 @@ public class SkillTechTests : IDisposable
             player.WaitFor(s => shows(s, "Grid/Param(Clone)/LabelTitle", "连射") && shows(s, "Upgrade/BtnSkillUpgrade/LabelMoney", "2000"));
             player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
 
-            List<string> waiting = player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", (coin - 2000).ToString())
-                                                       && s.Any(l => l.Contains("BtnSkillUpgradeing/LabelMoney = ")));
+            player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", (coin - 2000).ToString())
+                                && s.Any(l => l.Contains("BtnSkillUpgradeing/LabelMoney = ")));
             int price = int.Parse(player.WaitForLabel("BtnSkillUpgradeing/LabelMoney"));
             Assert.InRange(price, 1, 10);
             player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgradeing");
