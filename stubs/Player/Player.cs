@@ -223,9 +223,22 @@ public static class Player
         }
     }
 
+    /// <summary>The object's path; a child after a sibling of the same name gets its place, as in "Item[2]".</summary>
     static string pathOf(Transform t)
     {
-        return t.parent == null ? t.name : pathOf(t.parent) + "/" + t.name;
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int place = 1;
+        for (int i = 0; t.parent.GetChild(i) != t; i++)
+        {
+            if (t.parent.GetChild(i).name == t.name)
+            {
+                place++;
+            }
+        }
+        return pathOf(t.parent) + "/" + t.name + (place > 1 ? "[" + place + "]" : string.Empty);
     }
 
     static IEnumerable<GameObject> activeObjects()
