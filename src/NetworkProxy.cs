@@ -890,6 +890,14 @@ public class NetworkProxy
         });
     }
 
+    /// <summary>
+    /// CsOpenProp 1614: opens one owned box; answered by ScDaoJvChange and ScOpenProp 1615.
+    /// </summary>
+    public void SendOpenProp(int propTemplateID)
+    {
+        send(FID.CsOpenProp, w => w.Write(propTemplateID));
+    }
+
     #endregion
 
     #region Oil

@@ -154,6 +154,16 @@ public class PropBase : IProp
     }
 
     /// <summary>
+    /// Asks the server to open this box; the prop window shows the box and its awards when the
+    /// server answers (DaoJvWindowController.OnReceiveOpenProp).
+    /// </summary>
+    public void OnPropOpen()
+    {
+        GameSystem.Instance.UIController.LobbyController.MainMenuController.DaoJvWindowController.WaitLoadingTask.BeginLoading(true);
+        GameSystem.Instance.NetworkProxy.SendOpenProp(PropID);
+    }
+
+    /// <summary>
     /// Asks the server to take this prop out of its slot.
     /// </summary>
     public void OnPropUnload()

@@ -4,7 +4,7 @@ using UnityEngine;
 /// One prop of the prop window's warehouse list (a copy of the grid's "PropListItem"): icon, name,
 /// short description and the count kept in the warehouse (all of an unequipped prop, the part
 /// above the slot limit of an equipped one). The icon is the drag handle that equips the prop or
-/// sells it to the quartermaster; a tap on it shows the prop's tip.
+/// sells it to the quartermaster; a tap on it shows the prop's tip. A box has an open button.
 /// </summary>
 public class UICangKuPropItemInfo : MonoBehaviour
 {
@@ -25,6 +25,12 @@ public class UICangKuPropItemInfo : MonoBehaviour
         dragItem.PropID = PropInfo.PropID;
         dragItem.initData();
         dragItem.OnClickProp = showPropTips;
+
+        // A box is not equipped but opened, with the row's open button.
+        UIButton btnOpen = transform.Find("BtnOpen").GetComponent<UIButton>();
+        btnOpen.gameObject.SetActive(propTemplete.item_type == (int)PropType.PropBox);
+        btnOpen.AddTankUIPlaySound(TankUIPlaySound.PlayTrigger.OnClick);
+        EventDelegate.Set(btnOpen.onClick, () => (PropInfo as PropBase).OnPropOpen());
     }
 
     private void showPropTips(GameObject propIcon)

@@ -77,6 +77,9 @@ namespace GameServerStandIn
         /// <summary>Equipped props by grid index (prop id, 0 for none).</summary>
         public Dictionary<byte, int> EquippedProps = new Dictionary<byte, int>();
 
+        /// <summary>Skill props in the skill slot (PropPositionType.SkillPropction), one for each tank's skill.</summary>
+        public List<int> EquippedSkillProps = new List<int>();
+
         /// <summary>The newbie guide's completed status and the trigger steps done.</summary>
         public int GuideCompleteStatus;
         public List<int> GuideTriggers = new List<int>();

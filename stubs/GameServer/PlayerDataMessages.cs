@@ -218,7 +218,8 @@ namespace GameServerStandIn
             {
                 reply.WriteInt(prop.Key).WriteInt(prop.Value);
             }
-            List<KeyValuePair<byte, int>> equipped = account.EquippedProps.Where(p => p.Value != 0).ToList();
+            List<KeyValuePair<byte, int>> equipped = account.EquippedProps.Where(p => p.Value != 0)
+                .Concat(account.EquippedSkillProps.Select(id => new KeyValuePair<byte, int>((byte)PropPositionType.SkillPropction, id))).ToList();
             reply.WriteInt(equipped.Count);
             foreach (KeyValuePair<byte, int> prop in equipped)
             {

@@ -99,9 +99,9 @@ public class UIDragDropItem : MonoBehaviour
         else if (mCollider != null) mCollider.enabled = false;
         mTouchID = UICamera.currentTouchID;
         mParent = mTrans.parent;
-        mRoot = NGUITools.FindInParents<UIRoot>(mParent);
-        mGrid = NGUITools.FindInParents<UIGrid>(mParent);
-        mTable = NGUITools.FindInParents<UITable>(mParent);
+        mRoot = FindExistingInParents<UIRoot>(mParent);
+        mGrid = FindExistingInParents<UIGrid>(mParent);
+        mTable = FindExistingInParents<UITable>(mParent);
         if (UIDragDropRoot.root != null) mTrans.parent = UIDragDropRoot.root;
         Vector3 pos = mTrans.localPosition;
         pos.z = 0f;
@@ -128,7 +128,7 @@ public class UIDragDropItem : MonoBehaviour
         mTouchID = int.MinValue;
         if (mButton != null) mButton.isEnabled = true;
         else if (mCollider != null) mCollider.enabled = true;
-        UIDragDropContainer container = surface != null ? NGUITools.FindInParents<UIDragDropContainer>(surface) : null;
+        UIDragDropContainer container = surface != null ? FindExistingInParents<UIDragDropContainer>(surface.transform) : null;
         if (container != null)
         {
             mTrans.parent = container.reparentTarget != null ? container.reparentTarget : container.transform;
@@ -138,8 +138,8 @@ public class UIDragDropItem : MonoBehaviour
         }
         else mTrans.parent = mParent;
         mParent = mTrans.parent;
-        mGrid = NGUITools.FindInParents<UIGrid>(mParent);
-        mTable = NGUITools.FindInParents<UITable>(mParent);
+        mGrid = FindExistingInParents<UIGrid>(mParent);
+        mTable = FindExistingInParents<UITable>(mParent);
         if (mDragScrollView != null) mDragScrollView.enabled = true;
         NGUITools.MarkParentAsChanged(gameObject);
         if (mTable != null) mTable.repositionNow = true;
@@ -148,6 +148,20 @@ public class UIDragDropItem : MonoBehaviour
     }
 
     protected virtual void OnDragDropEnd() { }
+
+    /// <summary>
+    /// NGUITools.FindInParents that adds nothing: a placeholder adds a missing component on
+    /// GetComponent, where a real prefab's parents have none.
+    /// </summary>
+    static T FindExistingInParents<T>(Transform trans) where T : Component
+    {
+        for (; trans != null; trans = trans.parent)
+        {
+            T[] found = trans.gameObject.GetComponents<T>();
+            if (found.Length > 0) return found[0];
+        }
+        return null;
+    }
 }
 
 /// <summary>A surface that accepts dropped items (they are re-parented to reparentTarget or to it).</summary>

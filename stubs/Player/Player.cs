@@ -1,6 +1,6 @@
 // The start of the game: plays the Unity player's part on an Android device. It points the game at
 // this machine, builds the first scene's objects, runs frames, puts in the least each loaded scene
-// needs, and takes a person's commands (screen, click, type, wait, quit) from stdin or a script.
+// needs, and takes a person's commands (screen, click, type, drag, wait, quit) from stdin or a script.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -106,6 +106,9 @@ public static class Player
                 break;
             case "type":
                 type(rest);
+                break;
+            case "drag":
+                drag(rest);
                 break;
             case "wait":
                 wait(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
@@ -257,7 +260,16 @@ public static class Player
 
     static GameObject find(string path)
     {
-        GameObject go = activeObjects().FirstOrDefault(o => pathOf(o.transform) == path);
+        // PATH#N: the N-th object on screen with that path (the rows of a list share one path).
+        int number;
+        int hash = path.LastIndexOf('#');
+        if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out number) || number < 1)
+        {
+            number = 1;
+            hash = path.Length;
+        }
+        string objectPath = path.Substring(0, hash);
+        GameObject go = activeObjects().Where(o => pathOf(o.transform) == objectPath).Skip(number - 1).FirstOrDefault();
         if (go == null)
         {
             _out.WriteLine("not on screen: " + path);
@@ -271,6 +283,19 @@ public static class Player
         if (go != null)
         {
             UICamera.Tap(go);
+            runFrame();
+        }
+    }
+
+    /// <summary>A drag of the first object released over the second, as NGUI delivers it (UIDragDropItem).</summary>
+    static void drag(string paths)
+    {
+        string[] ends = paths.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        GameObject go = find(ends[0]);
+        GameObject surface = ends.Length > 1 ? find(ends[1]) : null;
+        if (go != null && surface != null)
+        {
+            UICamera.Drag(go, new Vector2(10f, 10f), surface);
             runFrame();
         }
     }
