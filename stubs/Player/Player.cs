@@ -290,9 +290,15 @@ public static class Player
     /// <summary>A drag of the first object released over the second, as NGUI delivers it (UIDragDropItem).</summary>
     static void drag(string paths)
     {
-        string[] ends = paths.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        // The paths have no spaces of their own.
+        string[] ends = paths.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (ends.Length != 2)
+        {
+            _out.WriteLine("usage: drag PATH TARGETPATH");
+            return;
+        }
         GameObject go = find(ends[0]);
-        GameObject surface = ends.Length > 1 ? find(ends[1]) : null;
+        GameObject surface = find(ends[1]);
         if (go != null && surface != null)
         {
             UICamera.Drag(go, new Vector2(10f, 10f), surface);
