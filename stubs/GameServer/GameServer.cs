@@ -40,6 +40,7 @@ namespace GameServerStandIn
             PlayerDataMessages.Register(_messages);
             PlayerInfoMessages.Register(_messages);
             SkillTechMessages.Register(_messages);
+            PropMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

@@ -1,6 +1,6 @@
 // The start of the game: plays the Unity player's part on an Android device. It points the game at
 // this machine, builds the first scene's objects, runs frames, puts in the least each loaded scene
-// needs, and takes a person's commands (screen, click, type, wait, quit) from stdin or a script.
+// needs, and takes a person's commands (screen, click, type, drag, wait, quit) from stdin or a script.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -106,6 +106,9 @@ public static class Player
                 break;
             case "type":
                 type(rest);
+                break;
+            case "drag":
+                drag(rest);
                 break;
             case "wait":
                 wait(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
@@ -284,6 +287,25 @@ public static class Player
         if (go != null)
         {
             UICamera.Tap(go);
+            runFrame();
+        }
+    }
+
+    /// <summary>A drag of the first object released over the second, as NGUI delivers it (UIDragDropItem).</summary>
+    static void drag(string paths)
+    {
+        // The paths have no spaces of their own.
+        string[] ends = paths.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (ends.Length != 2)
+        {
+            _out.WriteLine("usage: drag PATH TARGETPATH");
+            return;
+        }
+        GameObject go = find(ends[0]);
+        GameObject surface = find(ends[1]);
+        if (go != null && surface != null)
+        {
+            UICamera.Drag(go, new Vector2(10f, 10f), surface);
             runFrame();
         }
     }
