@@ -24,6 +24,7 @@ public class GameBaseController : MonoBehaviour
     private SystemActivityMarqueeManager _systemActivityMarqueeManager;
     private ThreadTaskController _threadTaskController;
     private FrameRateController _frameRateController;
+    private FeulRecoveryController _feulRecoveryController;
 
     /// <summary>
     /// Timed tasks of the current scene, stopped together by ClearCurrentSceneTask.
@@ -69,6 +70,7 @@ public class GameBaseController : MonoBehaviour
         _systemActivityMarqueeManager = new SystemActivityMarqueeManager();
         _threadTaskController = new ThreadTaskController();
         _frameRateController = new FrameRateController();
+        _feulRecoveryController = new FeulRecoveryController();
     }
 
     void Start()
@@ -113,6 +115,7 @@ public class GameBaseController : MonoBehaviour
     {
         GameSystem.Instance.SyncTimeManager.FixedUpdate();
         _heartController.OnFixedUpdate();
+        _feulRecoveryController.OnFixedUpdate();
     }
 
     void OnApplicationQuit()

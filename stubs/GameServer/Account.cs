@@ -112,6 +112,12 @@ namespace GameServerStandIn
         public int FreeCoinExchangesToday;
         public int DiamondCoinExchangesToday;
 
+        /// <summary>The time (ms since 1970 UTC) the next point of oil coming back counts from; 0: not counting.</summary>
+        public long OilRecoveryStartMs;
+
+        /// <summary>The day each activity reward (t_activity_templete id) was last taken.</summary>
+        public Dictionary<int, DateTime> ActivityRewardTakenOn = new Dictionary<int, DateTime>();
+
         /// <summary>Ladder merit points (jungong).</summary>
         public int LadderJunGong;
 

@@ -39,6 +39,7 @@ namespace GameServerStandIn
             LoginMessages.Register(_messages);
             PlayerDataMessages.Register(_messages);
             PlayerInfoMessages.Register(_messages);
+            OilCoinMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
@@ -59,6 +60,9 @@ namespace GameServerStandIn
 
         /// <summary>The error code of a refused login (a t_error_code_templete id).</summary>
         public int LoginRefusedErrorCode { get; set; } = 1;
+
+        /// <summary>The server's local time of day, which the daily activities' claim windows go by.</summary>
+        public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
 
         /// <summary>Writes one line of the server's log; the console by default.</summary>
         public Action<string> Log { get; set; }

@@ -87,7 +87,7 @@ namespace GameServerStandIn
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
             PlayerInfoMessages.SendHonorRank(session);
-            sendExchangeCoin(session, data);
+            SendExchangeCoin(session, data);
             session.Send(FID.ScChipCoreBuyInfo, session.Reply().WriteInt(1).WriteLong(0).WriteInt(PurpleChipEvery));
             session.Send(FID.ScBuyOilCount, session.Reply().WriteInt(account.OilBoughtToday));
             session.Send(FID.ScSettingInfo, session.Reply().WriteByte(account.AddFriendState).WriteByte(account.TeamInvitedState));
@@ -351,7 +351,7 @@ namespace GameServerStandIn
             {
                 reply.WriteInt(activity.id)
                     .WriteInt(activity.activity_group)
-                    .WriteByte((byte)ActivityState.TiaoJianNoReach)
+                    .WriteByte((byte)OilCoinMessages.ActivityStateOf(session.Server, session.Account, activity))
                     .WriteString(activity.activity_content)
                     .WriteInt(0)
                     .WriteInt(activity.activity_time)
@@ -380,7 +380,7 @@ namespace GameServerStandIn
         /// Coin exchanges left today: free ones (the FreeNumForCoin parameter) and for diamonds (the
         /// VIP level's exchange_coin_num); -1: no free-exchange cool down.
         /// </summary>
-        private static void sendExchangeCoin(ClientSession session, GameData data)
+        public static void SendExchangeCoin(ClientSession session, GameData data)
         {
             Account account = session.Account;
             int free = Math.Max(0, data.ParamInt("FreeNumForCoin") - account.FreeCoinExchangesToday);
