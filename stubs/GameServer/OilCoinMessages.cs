@@ -81,12 +81,12 @@ namespace GameServerStandIn
                 }
                 else
                 {
-                    int price = exchangePrice(data, account.FreeCoinExchangesToday + account.DiamondCoinExchangesToday + 1);
                     if (account.DiamondCoinExchangesToday >= data.VipTemplate(account.VipTemplateID).exchange_coin_num)
                     {
                         refusal = ErrorNoExchangeLeft;
                         break;
                     }
+                    int price = exchangePrice(data, account.FreeCoinExchangesToday + account.DiamondCoinExchangesToday + 1);
                     if (account.Diamond < price)
                     {
                         refusal = LoginMessages.ErrorNotEnoughDiamond;

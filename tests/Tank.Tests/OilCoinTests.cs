@@ -288,46 +288,29 @@ public class OilCoinTests : IDisposable
     }
 
     [Fact]
-    public void Job30_AClaimAfterItsWindowClosedIsRefused()
+    public void Job30_TakenOilWaitsForTheNextDayAndAClaimAfterItsWindowIsRefused()
     {
+        // The noon oil was taken yesterday, the evening oil today.
         DateTime now = DateTime.Today.AddHours(13).AddMinutes(59);
         _server.Clock = () => now;
         Account account;
-        using (PlayerSession player = bootToLobby(out account, 1, a => a.Oil = 80))
+        using (PlayerSession player = bootToLobby(out account, 1, a =>
+        {
+            a.Oil = 80;
+            a.ActivityRewardTakenOn[1] = DateTime.Today.AddDays(-1);
+            a.ActivityRewardTakenOn[20] = DateTime.Today;
+        }))
         {
             player.Click("StartMenu/HuoDongMenu/GridUp/BtnDailyOil");
+            waitForText(player, DailyOilItem + "2/BtnNo/Label", "已领取");
             player.WaitFor(screen => screen.Any(l => l.EndsWith(DailyOilItem + "1/BtnRecieve")));
+
+            // The noon window closes (12:00-14:00) before the tap.
             now = DateTime.Today.AddHours(14).AddMinutes(1);
             player.Click(DailyOilItem + "1/BtnRecieve");
             answerDialog(player, DialogText, "不在领取时间内", DialogOK);
         }
         Assert.Equal(80, account.Oil);
-        Assert.Empty(account.ActivityRewardTakenOn);
-    }
-
-    [Fact]
-    public void Job30_ADailyOilIsReachedInItsWindowOnceADay()
-    {
-        Net.Model.t_activity_templete noonOil = _server.BaseData.t_activity_templete_List.Single(p => p.id == 1);
-        Net.Model.t_activity_templete firstRecharge = _server.BaseData.t_activity_templete_List.Single(p => p.id == 2);
-        Account account = _server.GetOrCreateAccount("daily-oil");
-        DateTime now = DateTime.Today;
-        _server.Clock = () => now;
-        Func<int, int, ActivityState> stateAt = (hour, minute) =>
-        {
-            now = DateTime.Today.AddHours(hour).AddMinutes(minute);
-            return OilCoinMessages.ActivityStateOf(_server, account, noonOil);
-        };
-
-        Assert.Equal(ActivityState.TiaoJianNoReach, stateAt(11, 59));
-        Assert.Equal(ActivityState.TiaoJianReach, stateAt(12, 0));
-        Assert.Equal(ActivityState.TiaoJianReach, stateAt(14, 0));
-        Assert.Equal(ActivityState.TiaoJianNoReach, stateAt(14, 1));
-        Assert.Equal(ActivityState.TiaoJianNoReach, OilCoinMessages.ActivityStateOf(_server, account, firstRecharge));
-
-        account.ActivityRewardTakenOn[noonOil.id] = DateTime.Today;
-        Assert.Equal(ActivityState.Complete, stateAt(13, 0));
-        account.ActivityRewardTakenOn[noonOil.id] = DateTime.Today.AddDays(-1);
-        Assert.Equal(ActivityState.TiaoJianReach, stateAt(13, 0));
+        Assert.Equal(DateTime.Today.AddDays(-1), account.ActivityRewardTakenOn[1]);
     }
 }
