@@ -103,6 +103,18 @@ namespace GameServerStandIn
         public int MonthCardDays;
         public bool MonthCardReceivedToday;
 
+        /// <summary>Money paid in for goods (yuan); no purchase is ever paid here, so it stays as set.</summary>
+        public int RechargeTotal;
+
+        /// <summary>The bills created (bill id → shop template id); none is ever paid.</summary>
+        public Dictionary<string, int> Bills = new Dictionary<string, int>();
+
+        /// <summary>The day each activity's reward was last taken, by t_activity_templete id.</summary>
+        public Dictionary<int, DateTime> ActivityRewardDates = new Dictionary<int, DateTime>();
+
+        /// <summary>The modules closed to this player (every other module is open).</summary>
+        public List<Module> ClosedModules = new List<Module>();
+
         /// <summary>Progress of daily tasks and achievements by template id.</summary>
         public Dictionary<int, int> DailyTaskProgress = new Dictionary<int, int>();
         public Dictionary<int, int> AchievementProgress = new Dictionary<int, int>();

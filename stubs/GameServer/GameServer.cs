@@ -39,6 +39,7 @@ namespace GameServerStandIn
             LoginMessages.Register(_messages);
             PlayerDataMessages.Register(_messages);
             PlayerInfoMessages.Register(_messages);
+            ShopMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

@@ -77,13 +77,13 @@ namespace GameServerStandIn
             sendModuleStates(session);
             sendGuide(session);
             sendVip(session);
-            sendMonthCard(session);
+            SendMonthCard(session);
             sendSevenLogin(session, data);
             sendChips(session);
             sendDailyTasks(session, data);
             sendAchievements(session, data);
             sendFriends(session);
-            sendActivities(session, data);
+            SendActivities(session, data);
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
             PlayerInfoMessages.SendHonorRank(session);
@@ -228,14 +228,14 @@ namespace GameServerStandIn
             session.Send(FID.ScGetUserDaoJvList, reply);
         }
 
-        /// <summary>Every module the server has is open.</summary>
+        /// <summary>Every module the server has is open, but those closed to the account.</summary>
         private static void sendModuleStates(ClientSession session)
         {
             Module[] modules = (Module[])Enum.GetValues(typeof(Module));
             ReplyWriter reply = session.Reply().WriteInt(modules.Length);
             foreach (Module module in modules)
             {
-                reply.WriteInt((int)module).WriteInt((int)ModuleState.Open);
+                reply.WriteInt((int)module).WriteInt((int)(session.Account.ClosedModules.Contains(module) ? ModuleState.Close : ModuleState.Open));
             }
             session.Send(FID.ScGetModuleStateInfo, reply);
         }
@@ -257,7 +257,7 @@ namespace GameServerStandIn
             session.Send(FID.ScVipInfo, session.Reply().WriteInt(1).WriteInt(account.VipTemplateID).WriteInt(account.VipScore));
         }
 
-        private static void sendMonthCard(ClientSession session)
+        public static void SendMonthCard(ClientSession session)
         {
             Account account = session.Account;
             MonthCardState state = account.MonthCardDays <= 0 ? MonthCardState.NotHave
@@ -342,8 +342,8 @@ namespace GameServerStandIn
             session.Send(FID.ScGetFriendsList, reply);
         }
 
-        /// <summary>The activities of the data with their state for this account (conditions not reached yet).</summary>
-        private static void sendActivities(ClientSession session, GameData data)
+        /// <summary>The activities of the data with their state for this account (ShopMessages.StateOf).</summary>
+        public static void SendActivities(ClientSession session, GameData data)
         {
             List<t_activity_templete> activities = data.Base.t_activity_templete_List.ToList();
             ReplyWriter reply = session.Reply().WriteInt(activities.Count);
@@ -351,7 +351,7 @@ namespace GameServerStandIn
             {
                 reply.WriteInt(activity.id)
                     .WriteInt(activity.activity_group)
-                    .WriteByte((byte)ActivityState.TiaoJianNoReach)
+                    .WriteByte((byte)ShopMessages.StateOf(session.Account, data, activity, DateTime.Now))
                     .WriteString(activity.activity_content)
                     .WriteInt(0)
                     .WriteInt(activity.activity_time)
