@@ -113,8 +113,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Body: the t_activity_templete id. A reached activity gives its rewards (prop_reward
-        /// "attribute:count", item_reward "prop:count", tank_reward), is marked taken and answers
-        /// ScReceiveActivityReward(true, id) after the attribute update; any other gets (false).
+        /// "attribute:count", item_reward "prop:count", tank_reward with ScTankChange), is marked
+        /// taken and answers ScReceiveActivityReward(true, id) after the attribute update; any other
+        /// gets (false).
         /// The activity states follow.
         /// </summary>
         private static void receiveActivityReward(ClientSession session, RequestReader request)
@@ -131,9 +132,10 @@ namespace GameServerStandIn
             }
             List<PlayerAttributeType> changed = Rewards.Give(account, data, rewardList(AwardType.Property, activity.prop_reward));
             Rewards.Give(account, data, rewardList(AwardType.DaoJv, activity.item_reward));
-            if (activity.tank_reward > 0)
+            if (activity.tank_reward > 0 && !account.Tanks.ContainsKey(activity.tank_reward))
             {
                 PlayerDataMessages.GiveTank(account, data, activity.tank_reward);
+                sendTankChange(session, activity.tank_reward);
             }
             account.ActivityRewardDates[activity.id] = now.Date;
             if (changed.Count > 0)
@@ -167,6 +169,18 @@ namespace GameServerStandIn
                 PlayerDataMessages.SendMonthCard(session);
             }
             session.Send(FID.ScReciveMonthCardReward, session.Reply().WriteInt(result));
+        }
+
+        /// <summary>ScTankChange: a tank added, with its parts (template id, state, upgrade end).</summary>
+        private static void sendTankChange(ClientSession session, int tankID)
+        {
+            List<OwnedPart> parts = session.Account.Tanks[tankID];
+            ReplyWriter reply = session.Reply().WriteInt(Done).WriteInt(tankID).WriteInt(parts.Count);
+            foreach (OwnedPart part in parts)
+            {
+                reply.WriteInt(part.PartID).WriteInt(part.State).WriteLong(part.EndTimeMs);
+            }
+            session.Send(FID.ScTankChange, reply);
         }
 
         /// <summary>An activity's "id:count|..." reward as a Rewards list of the award type.</summary>

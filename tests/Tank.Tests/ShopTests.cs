@@ -251,6 +251,7 @@ public class ShopTests : IDisposable
             waitForText(player, TopBar + "DiamondInfo/LabelDiamondValue", "300");
             List<string> lobby = player.WaitFor(screen => !screen.Any(l => l.Contains(FirstRecharge)));
             Assert.DoesNotContain(lobby, l => l.EndsWith(HuoDong + "BtnFirstRecharge"));
+            Assert.Contains("坦克和坦克组件添加完毕", gameLog(player));
         }
         Assert.Equal(300, account.Diamond);
         Assert.True(account.Tanks.ContainsKey(201));
@@ -283,6 +284,7 @@ public class ShopTests : IDisposable
         {
             player.Click(TopBar + "PlayerInfo/Vip");
             waitForText(player, Vip + "MyVip/ProgressVip/LabelAmount", "320/500");
+            waitForText(player, Vip + "MyVip/LabelDesDown", "再获得180积分可升到VIP2");
             waitForText(player, Vip + "VipDes/LabelContent", "油量上限提升40，经验加成10%");
             player.Click(Vip + "VipDes/BtnUp");
             waitForText(player, Vip + "VipDes/LabelContent", "油量上限提升20，经验加成5%");
