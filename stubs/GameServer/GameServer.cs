@@ -42,6 +42,7 @@ namespace GameServerStandIn
             SkillTechMessages.Register(_messages);
             PropMessages.Register(_messages);
             OilCoinMessages.Register(_messages);
+            ShopMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

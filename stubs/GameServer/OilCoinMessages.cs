@@ -1,6 +1,6 @@
 // Money and refills: coins exchanged for diamonds or for one of the day's free exchanges, oil
-// bought with diamonds and oil coming back with time, and the daily free oil of the activities
-// inside their claim windows.
+// bought with diamonds and oil coming back with time. The daily free oil is an activity reward
+// (ShopMessages).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,9 +15,6 @@ namespace GameServerStandIn
         public const int ErrorNoExchangeLeft = 240;
         public const int ErrorNoOilBuyLeft = 241;
         public const int ErrorOilFull = 242;
-        public const int ErrorNotInClaimTime = 243;
-        public const int ErrorRewardTaken = 244;
-        public const int ErrorRewardNotReached = 245;
 
         /// <summary>ScExchangeCoin's crit multiplier of one exchange, in ten-thousandths: no crit (x1).</summary>
         private const int NoCritMultiplier = 10000;
@@ -27,28 +24,6 @@ namespace GameServerStandIn
             table.Add(FID.CsExchangeCoin, exchangeCoin);
             table.Add(FID.CsBuyOil, buyOil);
             table.Add(FID.CsOilReco, oilRecovery);
-            table.Add(FID.CsReceiveActivityReward, receiveActiveReward);
-        }
-
-        /// <summary>
-        /// The account's state in an activity: a daily oil activity is complete once taken today,
-        /// reached inside its claim window (its t_time_templete row, by the server's clock) and not
-        /// reached outside it; the other activities are not reached.
-        /// </summary>
-        public static ActivityState ActivityStateOf(GameServer server, Account account, t_activity_templete activity)
-        {
-            if (activity.activity_group != (int)AvtivityGroupType.DailyOil)
-            {
-                return ActivityState.TiaoJianNoReach;
-            }
-            DateTime now = server.Clock();
-            DateTime takenOn;
-            if (account.ActivityRewardTakenOn.TryGetValue(activity.id, out takenOn) && takenOn == now.Date)
-            {
-                return ActivityState.Complete;
-            }
-            t_time_templete time = server.BaseData.t_time_templete_List.FirstOrDefault(p => p.id == activity.activity_time);
-            return time != null && isInDailyWindow(time, now) ? ActivityState.TiaoJianReach : ActivityState.TiaoJianNoReach;
         }
 
         /// <summary>
@@ -192,48 +167,6 @@ namespace GameServerStandIn
             }
             long nextPoint = (account.OilRecoveryStartMs == 0 ? now : account.OilRecoveryStartMs) + period;
             session.Send(FID.ScOilCountDown, session.Reply().WriteLong(nextPoint));
-        }
-
-        /// <summary>
-        /// Body: int t_activity_templete id. A reached activity (ActivityStateOf: a daily oil one
-        /// inside its claim window, not taken today) gives its prop_reward ("attribute:count|...")
-        /// and is taken for the day. Refused (ScReceiveActivityReward false and the reason)
-        /// otherwise. Success: the changed attributes, then ScReceiveActivityReward true and the id.
-        /// </summary>
-        private static void receiveActiveReward(ClientSession session, RequestReader request)
-        {
-            int activityID = request.ReadInt();
-            Account account = session.Account;
-            GameServer server = session.Server;
-            t_activity_templete activity = server.BaseData.t_activity_templete_List.FirstOrDefault(p => p.id == activityID);
-            ActivityState state = activity == null ? ActivityState.None : ActivityStateOf(server, account, activity);
-            if (state != ActivityState.TiaoJianReach)
-            {
-                int refusal = state == ActivityState.Complete ? ErrorRewardTaken
-                    : activity != null && activity.activity_group == (int)AvtivityGroupType.DailyOil ? ErrorNotInClaimTime
-                    : ErrorRewardNotReached;
-                session.Send(FID.ScShowSystemMessage, session.Reply().WriteInt(refusal));
-                session.Send(FID.ScReceiveActivityReward, session.Reply().WriteBool(false));
-                return;
-            }
-            List<PlayerAttributeType> changed = new List<PlayerAttributeType>();
-            foreach (string entry in (activity.prop_reward ?? string.Empty).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                string[] cells = entry.Split(':');
-                PlayerAttributeType attribute = (PlayerAttributeType)int.Parse(cells[0], CultureInfo.InvariantCulture);
-                Rewards.AddAttribute(account, attribute, int.Parse(cells[1], CultureInfo.InvariantCulture));
-                changed.Add(attribute);
-            }
-            account.ActivityRewardTakenOn[activity.id] = server.Clock().Date;
-            PlayerDataMessages.SendAttributeUpdate(session, changed.ToArray());
-            session.Send(FID.ScReceiveActivityReward, session.Reply().WriteBool(true).WriteInt(activity.id));
-        }
-
-        /// <summary>True when the time of day lies from the row's from hour:minute to its to hour:minute (whole minute).</summary>
-        private static bool isInDailyWindow(t_time_templete time, DateTime now)
-        {
-            int minute = now.Hour * 60 + now.Minute;
-            return minute >= time.from_hour * 60 + time.from_minuter && minute <= time.to_hour * 60 + time.to_minuter;
         }
 
         /// <summary>The diamonds of the day's exchange of that number: the DiamondToExchangeNum range "from,to,diamonds" holding it, else 0.</summary>

@@ -284,7 +284,7 @@ public class OilCoinTests : IDisposable
             waitForText(player, TopBar + "OilInfo/LabelOilValue", "130/100");
             Assert.DoesNotContain(player.Screen(), l => l.EndsWith("BtnRecieve"));
         }
-        Assert.Equal(DateTime.Today, account.ActivityRewardTakenOn[1]);
+        Assert.Equal(DateTime.Today, account.ActivityRewardDates[1]);
     }
 
     [Fact]
@@ -297,8 +297,8 @@ public class OilCoinTests : IDisposable
         using (PlayerSession player = bootToLobby(out account, 1, a =>
         {
             a.Oil = 80;
-            a.ActivityRewardTakenOn[1] = DateTime.Today.AddDays(-1);
-            a.ActivityRewardTakenOn[20] = DateTime.Today;
+            a.ActivityRewardDates[1] = DateTime.Today.AddDays(-1);
+            a.ActivityRewardDates[20] = DateTime.Today;
         }))
         {
             player.Click("StartMenu/HuoDongMenu/GridUp/BtnDailyOil");
@@ -311,6 +311,6 @@ public class OilCoinTests : IDisposable
             answerDialog(player, DialogText, "不在领取时间内", DialogOK);
         }
         Assert.Equal(80, account.Oil);
-        Assert.Equal(DateTime.Today.AddDays(-1), account.ActivityRewardTakenOn[1]);
+        Assert.Equal(DateTime.Today.AddDays(-1), account.ActivityRewardDates[1]);
     }
 }
