@@ -163,7 +163,10 @@ public class MailMenuController : LobbyMenuBase {
 
     private void RecvieAllMail()
     {
-        
+        foreach (MailInfo mail in GameSystem.Instance.PlayerInfo.PlayerMailInfo.MailInfoList.Where(p => p.IsHaveAttachment))
+        {
+            GameSystem.Instance.NetworkProxy.ViewMail(mail.MailID);
+        }
     }
 
     public override void OnNavigatedFrom(NavigationEventArgs navigateToArgs)

@@ -125,6 +125,13 @@ namespace GameServerStandIn
         /// <summary>Friends by UserID.</summary>
         public List<long> Friends = new List<long>();
 
+        /// <summary>Players asking to be friends, and blocked players, by UserID.</summary>
+        public List<long> FriendApplies = new List<long>();
+        public List<long> Blocked = new List<long>();
+
+        /// <summary>The mailbox, oldest first.</summary>
+        public List<Mail> Mails = new List<Mail>();
+
         /// <summary>Counts a new day of login and starts the day's counts afresh.</summary>
         public void CountLoginDay(DateTime today)
         {

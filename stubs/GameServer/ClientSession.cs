@@ -108,6 +108,7 @@ namespace GameServerStandIn
             {
                 _client.Close();
                 _server.RemoveSession(this);
+                MailFriendMessages.SendLogoutPushes(this);
                 _server.Log("client " + UserID + " disconnected");
             }
         }

@@ -127,6 +127,7 @@ namespace GameServerStandIn
                 .WriteInt(account.CurrentTankID)
                 .WriteInt(account.ServerArea)
                 .WriteInt(account.CountryID));
+            MailFriendMessages.SendWelcomeMails(session.Server, account);
         }
 
         /// <summary>A few names made of the name parts that no role has yet.</summary>

@@ -83,6 +83,7 @@ namespace GameServerStandIn
             sendDailyTasks(session, data);
             sendAchievements(session, data);
             sendFriends(session);
+            MailFriendMessages.SendLoginPushes(session);
             sendActivities(session, data);
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
@@ -336,7 +337,7 @@ namespace GameServerStandIn
                     .WriteString(friend.Name)
                     .WriteString(string.Empty)
                     .WriteInt(friend.CurrentTankID)
-                    .WriteByte(session.Server.IsOnline(friend) ? (byte)1 : (byte)0)
+                    .WriteByte((byte)(session.Server.IsOnline(friend) ? OnlineState.OnLine : OnlineState.Offline))
                     .WriteLong(friend.Uid)
                     .WriteString(string.Empty);
             }
