@@ -43,6 +43,7 @@ namespace GameServerStandIn
             PropMessages.Register(_messages);
             OilCoinMessages.Register(_messages);
             ShopMessages.Register(_messages);
+            MailFriendMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
