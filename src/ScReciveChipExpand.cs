@@ -14,7 +14,6 @@
             IsSuccess = this.ReadInt();
             if (IsSuccess == 1)
             {
-                // On failure ChipExpandCount stays 0, and that value is still passed on.
                 ChipExpandCount = this.ReadInt();
             }
         }
@@ -23,7 +22,11 @@
 
         public override bool Execut()
         {
-            GameSystem.Instance.PlayerInfo.PlayerchipInfo.ChipLibraryExpand(ChipExpandCount);
+            // A refused extension keeps the store's size (ChipExpandCount is the new size, 0 here).
+            if (IsSuccess == 1)
+            {
+                GameSystem.Instance.PlayerInfo.PlayerchipInfo.ChipLibraryExpand(ChipExpandCount);
+            }
             return true;
         }
 

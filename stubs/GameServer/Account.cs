@@ -29,6 +29,22 @@ namespace GameServerStandIn
         public byte EquipState;
     }
 
+    /// <summary>One owned chip: its server id, template, load and lock states (1 no, 2 yes), slot (-1: none) and experience.</summary>
+    public class OwnedChip
+    {
+        public const byte NotLoaded = 1;
+        public const byte Loaded = 2;
+        public const byte Unlocked = 1;
+        public const byte Locked = 2;
+
+        public int ServerID;
+        public int ChipID;
+        public byte Load = NotLoaded;
+        public byte Lock = Unlocked;
+        public int Index = -1;
+        public int Exp;
+    }
+
     public class Account
     {
         public Account(long uid, string openID)
@@ -76,6 +92,16 @@ namespace GameServerStandIn
 
         /// <summary>Equipped props by grid index (prop id, 0 for none).</summary>
         public Dictionary<byte, int> EquippedProps = new Dictionary<byte, int>();
+
+        /// <summary>
+        /// Owned chips, the chip store's size (0: not extended yet), the next chip server id, the
+        /// end of the free chip-core draw's cool down (Unix ms) and the draws since the last purple chip.
+        /// </summary>
+        public List<OwnedChip> Chips = new List<OwnedChip>();
+        public int ChipStoreMax;
+        public int NextChipServerID = 1;
+        public long NextFreeChipBuyMs;
+        public int ChipDrawsSincePurple;
 
         /// <summary>The newbie guide's completed status and the trigger steps done.</summary>
         public int GuideCompleteStatus;

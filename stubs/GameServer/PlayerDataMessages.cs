@@ -13,7 +13,7 @@ namespace GameServerStandIn
         private const ushort ScGetTankPart = 402;
 
         /// <summary>Chip purchases a purple chip is guaranteed after.</summary>
-        private const int PurpleChipEvery = 10;
+        public const int PurpleChipEvery = 10;
 
         public static void Register(MessageTable table)
         {
@@ -87,7 +87,7 @@ namespace GameServerStandIn
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
             sendExchangeCoin(session, data);
-            session.Send(FID.ScChipCoreBuyInfo, session.Reply().WriteInt(1).WriteLong(0).WriteInt(PurpleChipEvery));
+            ChipMessages.SendChipCoreBuyInfo(session);
             session.Send(FID.ScBuyOilCount, session.Reply().WriteInt(account.OilBoughtToday));
             session.Send(FID.ScSettingInfo, session.Reply().WriteByte(account.AddFriendState).WriteByte(account.TeamInvitedState));
             session.Send(FID.ScLoginBanShuOrDuiWai, session.Reply().WriteBool(false));
@@ -281,11 +281,17 @@ namespace GameServerStandIn
                 .WriteByte(account.SevenLoginReceivedDay < day ? (byte)1 : (byte)0));
         }
 
-        /// <summary>The chip store: its size (the chip_store_add parameter) and the owned chips (none yet).</summary>
+        /// <summary>The chip store: its size (the chip_store_add parameter until extended) and the owned chips.</summary>
         private static void sendChips(ClientSession session)
         {
             GameData data = new GameData(session.Server.BaseData);
-            session.Send(FID.ScReciveChipInfo, session.Reply().WriteInt(1).WriteInt(data.ParamInt("chip_store_add")).WriteInt(0));
+            Account account = session.Account;
+            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(ChipMessages.StoreMax(account, data)).WriteInt(account.Chips.Count);
+            foreach (OwnedChip chip in account.Chips)
+            {
+                ChipMessages.WriteChip(reply, chip);
+            }
+            session.Send(FID.ScReciveChipInfo, reply);
         }
 
         /// <summary>The daily tasks of the account's VIP and plain kinds with their progress today.</summary>

@@ -257,7 +257,16 @@ public static class Player
 
     static GameObject find(string path)
     {
-        GameObject go = activeObjects().FirstOrDefault(o => pathOf(o.transform) == path);
+        // PATH#N: the N-th object on screen with that path (the items of a list share one path).
+        int hash = path.LastIndexOf('#');
+        int nth;
+        if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out nth) || nth < 1)
+        {
+            hash = path.Length;
+            nth = 1;
+        }
+        string itemPath = path.Substring(0, hash);
+        GameObject go = activeObjects().Where(o => pathOf(o.transform) == itemPath).Skip(nth - 1).FirstOrDefault();
         if (go == null)
         {
             _out.WriteLine("not on screen: " + path);
