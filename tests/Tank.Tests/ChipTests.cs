@@ -192,6 +192,126 @@ public class ChipTests : IDisposable
         Assert.Empty(requests(FID.CsReciveChipUpgrade));
     }
 
+    [Fact]
+    public void Job20_TheChipStoreIsExtendedForDiamonds()
+    {
+        string window = Library + "AddLimitWindow/Window/";
+        using (PlayerSession player = startInChipSystem(account => give(account, ArmorChip)))
+        {
+            player.Click(ChipSystem + "Buttons/BtnChipsLibrary");
+            Assert.Equal("1/20", player.WaitForLabel("TopRightBar/LblPackageNum"));
+            // Six steps of 20 slots cost 300 diamonds; the player has 250.
+            player.Click(Library + "TopRightBar/BtnExpand");
+            for (int i = 0; i < 5; i++)
+            {
+                player.Click(window + "transInfo/BtnAdd");
+            }
+            Assert.Equal("300", player.WaitForLabel(window + "GameObject/DiamondNum"));
+            player.Click(window + "BtnOK");
+            Assert.Equal("[33CCFF]钻石不足[-]", closeDialog(player));
+
+            player.Click(Library + "TopRightBar/BtnExpand");
+            for (int i = 0; i < 5; i++)
+            {
+                player.Click(window + "transInfo/BtnReduce");
+            }
+            Assert.Equal("20", player.WaitForLabel(window + "transInfo/Bg/Label"));
+            player.Click(window + "BtnOK");
+            player.WaitFor(s => s.Any(l => l.EndsWith("TopRightBar/LblPackageNum = 1/40")));
+        }
+        Assert.Equal(40, onlyAccount().ChipStoreMax);
+        Assert.Equal(250 - 50, onlyAccount().Diamond);
+    }
+
+    [Fact]
+    public void Job20_AStoreAtTheMaximumIsNotExtended()
+    {
+        using (PlayerSession player = startInChipSystem(account => account.ChipStoreMax = 200))
+        {
+            player.Click(ChipSystem + "Buttons/BtnChipsLibrary");
+            Assert.Equal("0/200", player.WaitForLabel("TopRightBar/LblPackageNum"));
+            player.Click(Library + "TopRightBar/BtnExpand");
+            player.Click(Library + "AddLimitWindow/Window/transInfo/BtnAdd");
+            Assert.Equal("[33CCFF]芯片仓库已达到最大容量[-]", closeDialog(player));
+
+            // The window's one step is sent as it is, and the server refuses it.
+            player.Click(Library + "AddLimitWindow/Window/BtnOK");
+            player.WaitFor(s => requests(FID.CsReciveChipExpand).Count == 1);
+            player.Do("wait 1");
+            Assert.Equal("0/200", player.WaitForLabel("TopRightBar/LblPackageNum"));
+        }
+        Assert.Equal(200, onlyAccount().ChipStoreMax);
+        Assert.Equal(250, onlyAccount().Diamond);
+    }
+
+    [Fact]
+    public void Job21_ChipCoresAreBoughtFreeOnceAndTenTimes()
+    {
+        using (PlayerSession player = startInChipSystem(account => { }, account => account.Diamond = 1000))
+        {
+            player.Click(ChipSystem + "Buttons/BtnChipsLibrary");
+            player.Click(Library + "BottomBar/LibraryButtonGrid/BtnGetChips");
+            Assert.Equal("本次购买免费", player.WaitForLabel("ChipBUyOnce/LblReaminFreeTime"));
+            player.Click(BuyWindow + "Window/TransChipBuy/ChipBUyOnce/BtnBuy");
+            player.WaitFor(s => onlyAccount().Chips.Count == 1);
+            waitForAward(player, onlyAccount().Chips);
+            Assert.Equal(string.Format("还有{0}次必出紫色芯片", drawsToPurple()), player.WaitForLabel("ChipBuyResultWindow/Mask/LblTips"));
+            Assert.EndsWith("后免费[-]", player.WaitForLabel("ChipBuyResultWindow/Mask/LblReaminFreeTime"));
+
+            // Again: the free draw is cooling down, so this one costs chip_lottery_diamond.
+            player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnBuy");
+            player.WaitFor(s => onlyAccount().Chips.Count == 2);
+            waitForAward(player, onlyAccount().Chips.Skip(1));
+            player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnOk");
+            Assert.Equal("100", player.WaitForLabel("ChipBUyOnce/DiamondBG/Label"));
+
+            player.Click(BuyWindow + "Window/TransChipBuy/ChipBUyMore/BtnBuy");
+            player.WaitFor(s => onlyAccount().Chips.Count == 12);
+            List<string> names = waitForAward(player, onlyAccount().Chips.Skip(2));
+            Assert.Contains(names, n => n == "强攻芯片" || n == "远射芯片");
+            Assert.Equal("再买十个", player.WaitForLabel("ChipBuyResultWindow/Mask/BtnBuy/Label"));
+            player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnOk");
+            player.Click(BuyWindow + "Window/BtnClose");
+            player.WaitFor(s => s.Any(l => l.EndsWith("TopRightBar/LblPackageNum = 12/20")));
+        }
+        Assert.Equal(0, onlyAccount().Diamond);
+    }
+
+    [Fact]
+    public void Job21_AFullStoreOrTooFewDiamondsStopTheBuy()
+    {
+        using (PlayerSession player = startInChipSystem(account => give(account, Enumerable.Repeat(ArmorChip, 20).ToArray())))
+        {
+            player.Click(ChipSystem + "Buttons/BtnChipsLibrary");
+            player.Click(Library + "BottomBar/LibraryButtonGrid/BtnGetChips");
+            player.Click(BuyWindow + "Window/TransChipBuy/ChipBUyOnce/BtnBuy");
+            Assert.Equal("当前芯片仓库容量已超上限，是否清理芯片仓库，或扩充芯片仓库上限", player.WaitForLabel("TipsWindow/Window/LabelDescription"));
+            player.Click(BuyWindow + "TipsWindow/Window/BtnAddLimit");
+            Assert.Equal("50", player.WaitForLabel("AddLimitWindow/Window/GameObject/DiamondNum"));
+            player.Click(BuyWindow + "AddLimitWindow/Window/BtnOK");
+            player.WaitFor(s => onlyAccount().ChipStoreMax == 40);
+
+            player.Click(BuyWindow + "Window/TransChipBuy/ChipBUyMore/BtnBuy");
+            Assert.Equal("[33CCFF]钻石不足[-]", closeDialog(player));
+        }
+        Assert.Equal(20, onlyAccount().Chips.Count);
+        Assert.Empty(requests(FID.CsGetAwardResultOnBuyChipCore));
+
+        // Another player, whose store is full at chip_store_max_end, cannot make it grow.
+        using (PlayerSession player = startInChipSystem(account =>
+        {
+            account.ChipStoreMax = 200;
+            give(account, Enumerable.Repeat(ArmorChip, 200).ToArray());
+        }))
+        {
+            player.Click(ChipSystem + "Buttons/BtnChipsLibrary");
+            player.Click(Library + "BottomBar/LibraryButtonGrid/BtnGetChips");
+            player.Click(BuyWindow + "Window/TransChipBuy/ChipBUyOnce/BtnBuy");
+            Assert.Equal("当前芯片背包已达到最大上限，不可扩充，是否清理芯片仓库。", player.WaitForLabel("TipsWindow/Window/LabelDescription"));
+        }
+        Assert.Empty(requests(FID.CsGetAwardResultOnBuyChipCore));
+    }
+
     private Account onlyAccount()
     {
         return _server.Accounts.Single();
@@ -200,6 +320,26 @@ public class ChipTests : IDisposable
     private OwnedChip chip(int chipID)
     {
         return onlyAccount().Chips.Single(c => c.ChipID == chipID);
+    }
+
+    private string chipName(OwnedChip owned)
+    {
+        return _server.BaseData.t_chip_templete_List.Single(t => t.id == owned.ChipID).name;
+    }
+
+    private int drawsToPurple()
+    {
+        return PlayerDataMessages.PurpleChipEvery - onlyAccount().ChipDrawsSincePurple;
+    }
+
+    /// <summary>Waits for the buy result window to show the names of the chips drawn, and returns them.</summary>
+    private List<string> waitForAward(PlayerSession player, IEnumerable<OwnedChip> drawn)
+    {
+        const string name = "ChipBuyResultWindow/Mask/Grid/Param(Clone)/transChipAward/LblChipName = ";
+        List<string> expected = drawn.Select(chipName).OrderBy(n => n).ToList();
+        Func<List<string>, List<string>> shown = s => s.Where(l => l.Contains(name)).Select(l => l.Substring(l.IndexOf(name) + name.Length)).ToList();
+        List<string> screen = player.WaitFor(s => shown(s).OrderBy(n => n).SequenceEqual(expected));
+        return shown(screen);
     }
 
     private static void give(Account account, params int[] chipIDs)
@@ -231,7 +371,7 @@ public class ChipTests : IDisposable
         File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
         seed(_server.GetOrCreateAccount(deviceID));
         PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.Type("RegisterWindow/Window/Input", "芯片兵", 60);
+        player.Type("RegisterWindow/Window/Input", "芯片兵" + _server.Accounts.Count, 60);
         player.Click("RegisterWindow/Window/BtnCreate");
         player.Click("AwardsWindow/BtnOK");
         player.Click("TransTipsWindow/Btn/BtnGoto/Image Button");
