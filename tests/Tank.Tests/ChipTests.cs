@@ -24,6 +24,7 @@ public class ChipTests : IDisposable
 
     /// <summary>Chip templates (t_chip_templete ids) the tests give.</summary>
     private const int AttackChipLv1 = 1;
+    private const int ArmorChipLv1 = 2;
     private const int AttackChip = 3;
     private const int ArmorChip = 8;
     private const int PurpleAttackChip = 25;
@@ -149,6 +150,30 @@ public class ChipTests : IDisposable
         }
         Assert.Equal(new[] { PurpleAttackChip }, onlyAccount().Chips.Select(c => c.ChipID));
         Assert.Equal(30, chip(PurpleAttackChip).Exp);
+    }
+
+    [Fact]
+    public void Job19_ExperiencePastThePlayersLevelIsLostAndNotPaid()
+    {
+        using (PlayerSession player = startInChipSystem(account => give(account, ArmorChip, ChipCore, ChipCore)))
+        {
+            int coin = onlyAccount().Coin;
+            player.Click(ChipSystem + "Buttons/BtnChipsUpgrade");
+            chooseMainChip(player, 1);
+            player.Click(Upgrade + "MainChipsMaterialsChoose/ChipMaterialGrid/Material1/ChipFrame");
+            tickMaterial(player, 1);
+            tickMaterial(player, 2);
+            player.Click(Library + "BottomBar/ChooseChipsMaterial/BtnAddMatrial");
+            // Two chip cores give 200; up to level 1 full takes 50 at 10 coins and 100 at 100 coins.
+            Assert.Equal("10500", player.WaitForLabel("NeedCostCoins/GameObject"));
+            player.Click(Upgrade + "BottomBar/BtnUpgrade");
+            Assert.Equal("[33CCFF]此次升级，经验会溢出，多余经验不会返还[-]", dialogText(player));
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+            player.WaitFor(s => s.Any(l => l.EndsWith("CurChipInfo/Level/LblLevel = 等级：1/1"))
+                                && s.Any(l => l.EndsWith("LevelUpNeedExp/LblNum = 100/100")));
+            Assert.Equal(coin - 10500, onlyAccount().Coin);
+        }
+        Assert.Equal(new[] { ArmorChipLv1 }, onlyAccount().Chips.Select(c => c.ChipID));
     }
 
     [Fact]
