@@ -271,7 +271,7 @@ namespace GameServerStandIn
         /// FreeBuyCooldownHours; once: chip_lottery_diamond; ten: chip_lottery_diamond_tentimes.
         /// Each chip is a level 0 chip drawn at random; every PurpleChipEvery-th draw, and the last
         /// of a ten-buy without one, is a purple chip. Refused with a full store or too few
-        /// diamonds. Sends the new chips (ScReciveGetChips), the buy info, then the drawn ids.
+        /// diamonds. Sends the new chips (ScReciveGetChips), the buy info, the drawn ids, then the diamonds.
         /// </summary>
         private static void buyChipCore(ClientSession session, RequestReader request)
         {
@@ -320,7 +320,6 @@ namespace GameServerStandIn
             {
                 account.NextFreeChipBuyMs = now + FreeBuyCooldownHours * 3600000L;
             }
-            PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
             ReplyWriter chips = session.Reply().WriteInt(Succeeded).WriteInt(drawn.Count);
             foreach (OwnedChip chip in drawn)
             {
@@ -334,6 +333,9 @@ namespace GameServerStandIn
                 award.WriteInt(chip.ChipID);
             }
             session.Send(FID.ScGetAwardResultOnBuyChipCore, award);
+            // After the result: showing it stops every coroutine of GameBaseController, the top
+            // bar's counting one too.
+            PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
         }
 
         /// <summary>The load/unload reply's chip: template, slot, server id, load, lock.</summary>

@@ -298,6 +298,8 @@ public class ChipTests : IDisposable
             player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnOk");
             player.Click(BuyWindow + "Window/BtnClose");
             player.WaitFor(s => s.Any(l => l.EndsWith("TopRightBar/LblPackageNum = 12/20")));
+            player.Click(Library + "BtnBack");
+            player.WaitFor(s => s.Any(l => l.EndsWith("DiamondInfo/LabelDiamondValue = 0")));
         }
         Assert.Equal(0, onlyAccount().Diamond);
     }
