@@ -344,6 +344,11 @@ public class ChipTests : IDisposable
         return _server.Accounts.Single();
     }
 
+    private Account onlyAccountOf(string deviceID)
+    {
+        return _server.Accounts.Single(a => a.OpenID == deviceID);
+    }
+
     private OwnedChip chip(int chipID)
     {
         return onlyAccount().Chips.Single(c => c.ChipID == chipID);
@@ -398,7 +403,9 @@ public class ChipTests : IDisposable
         File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
         seed(_server.GetOrCreateAccount(deviceID));
         PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.Type("RegisterWindow/Window/Input", "芯片兵" + _server.Accounts.Count, 60);
+        // The name is typed once the random name the window asks for is in.
+        player.WaitFor(s => s.Any(l => l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
+        player.Type("RegisterWindow/Window/Input", "芯片兵" + _server.Accounts.Count);
         player.Click("RegisterWindow/Window/BtnCreate");
         player.Click("AwardsWindow/BtnOK");
         player.Click("TransTipsWindow/Btn/BtnGoto/Image Button");
@@ -406,10 +413,14 @@ public class ChipTests : IDisposable
         {
             player.WaitFor(s => s.Any(l => l.EndsWith("StartMenu/LeftMenu/Grid/BtnChipSystem")));
             player.Dispose();
-            afterRole(onlyAccount());
-            onlyAccount().GuideTriggers.AddRange(_passedGuides);
+            afterRole(onlyAccountOf(deviceID));
+            onlyAccountOf(deviceID).GuideTriggers.AddRange(_passedGuides);
             player = new PlayerSession(_server.HttpPort, dataPath);
         }
+        // The top bar's counters have run up to the account's coins and diamonds.
+        Account account = onlyAccountOf(deviceID);
+        player.WaitFor(s => s.Any(l => l.EndsWith("MoneyInfo/LabelMoneyValue = " + account.Coin))
+                            && s.Any(l => l.EndsWith("DiamondInfo/LabelDiamondValue = " + account.Diamond)), 60);
         player.WaitFor(s =>
         {
             if (s.Any(l => l.EndsWith(ChipSystem + "Buttons/BtnChipsLibrary")))
