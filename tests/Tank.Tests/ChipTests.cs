@@ -66,6 +66,7 @@ public class ChipTests : IDisposable
     public void Dispose()
     {
         _server.Stop();
+        Directory.Delete(_dataFolder, true);
     }
 
     [Fact]
