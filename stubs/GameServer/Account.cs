@@ -42,6 +42,22 @@ namespace GameServerStandIn
         public int Damage;
     }
 
+    /// <summary>One owned chip: its server id, template, load and lock states (1 no, 2 yes), slot (-1: none) and experience.</summary>
+    public class OwnedChip
+    {
+        public const byte NotLoaded = 1;
+        public const byte Loaded = 2;
+        public const byte Unlocked = 1;
+        public const byte Locked = 2;
+
+        public int ServerID;
+        public int ChipID;
+        public byte Load = NotLoaded;
+        public byte Lock = Unlocked;
+        public int Index = -1;
+        public int Exp;
+    }
+
     public class Account
     {
         public Account(long uid, string openID)
@@ -92,6 +108,15 @@ namespace GameServerStandIn
 
         /// <summary>Skill props in the skill slot (PropPositionType.SkillPropction), one for each tank's skill.</summary>
         public List<int> EquippedSkillProps = new List<int>();
+        /// <summary>
+        /// Owned chips, the chip store's size (0: not extended yet), the next chip server id, the
+        /// end of the free chip-core draw's cool down (Unix ms) and the draws since the last purple chip.
+        /// </summary>
+        public List<OwnedChip> Chips = new List<OwnedChip>();
+        public int ChipStoreMax;
+        public int NextChipServerID = 1;
+        public long NextFreeChipBuyMs;
+        public int ChipDrawsSincePurple;
 
         /// <summary>The newbie guide's completed status and the trigger steps done.</summary>
         public int GuideCompleteStatus;
