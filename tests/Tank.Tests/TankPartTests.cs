@@ -53,7 +53,7 @@ public class TankPartTests : IDisposable
         player.Click(GuideSkip);
     }
 
-    /// <summary>Opens the part window from the lobby; a returning player first skips the parts guide's tip.</summary>
+    /// <summary>Opens the part window from the lobby, first skipping the parts guide's tip (shown on the next login after the teaching battle's).</summary>
     private static void openParts(PlayerSession player, bool skipGuide)
     {
         if (skipGuide)
@@ -161,7 +161,8 @@ public class TankPartTests : IDisposable
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            openParts(player, true);
+            // The parts guide was skipped on the last visit.
+            openParts(player, false);
             player.Click(PartWindow + "BtnUpgrade");
             Assert.Equal("5000", player.WaitForLabel(UpgradeWindow + "BtnUpgrade/LblCoin"));
             player.Click(UpgradeWindow + "BtnUpgrade/Fg");
@@ -188,7 +189,7 @@ public class TankPartTests : IDisposable
     }
 
     [Fact]
-    public void Job14_PartsSkillsAndMoneyBelowTheNeedStopTheStarUp()
+    public void Job14_PartsSkillsOrCoinsBelowTheNeedStopTheStarUp()
     {
         string dataPath;
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
@@ -211,6 +212,20 @@ public class TankPartTests : IDisposable
             player.Click(PartWindow + "BtnUpgrade");
             player.Click(UpgradeWindow + "BtnUpgrade/Fg");
             Assert.Equal("[33CCFF]技能连射等级未达到升级要求[-]", player.WaitForLabel(Dialog + "LblContent"));
+        }
+        setSkillLevels(account, 101, 2);
+
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+        {
+            // The parts guide was skipped on the last visit.
+            openParts(player, false);
+            player.Click(PartWindow + "BtnUpgrade");
+            // The screen shows 25000 coins; the server holds fewer than the 5000 asked.
+            account.Coin = 100;
+            player.Click(UpgradeWindow + "BtnUpgrade/Fg");
+            player.WaitFor(s => serverLogged("star-up refused: error " + TankPartMessages.ErrorNotEnoughCoin));
+            player.Do("wait 1");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(Dialog + "LblContent"));
         }
         Assert.Equal(101, account.CurrentTankID);
     }
