@@ -161,8 +161,7 @@ public class TankPartTests : IDisposable
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            // The parts guide was skipped on the last visit.
-            openParts(player, false);
+            openParts(player, true);
             player.Click(PartWindow + "BtnUpgrade");
             Assert.Equal("5000", player.WaitForLabel(UpgradeWindow + "BtnUpgrade/LblCoin"));
             player.Click(UpgradeWindow + "BtnUpgrade/Fg");
