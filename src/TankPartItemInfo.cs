@@ -95,9 +95,10 @@ public class TankPartItemInfo : MonoBehaviour
     /// </summary>
     public void OnTankPartReceivedComplete(int nextPartID)
     {
-        // Only an upgrading part has a timer listener to remove; this runs before the state is
-        // overwritten below.
-        if (PartModel.PartState == TankPartStateType.Updating)
+        // An upgrading part has a timer listener to remove, and so has one the menu's countdown
+        // already made collectable before the whole-second listener fired; this runs before the
+        // state is overwritten below.
+        if (PartModel.PartState != TankPartStateType.EnableUpdate)
         {
             GameSystem.Instance.PlayerInfo.PlayerTankPartInfo.RemoveTankPartTimeListener(PartModel);
         }

@@ -32,6 +32,12 @@ namespace GameServerStandIn
         private static readonly int[] _priceBandEnds = { 60, 120, 180, 240, 300, 600, 1800, 3600, 7200, 14400, 21600, 28800, 43200, 64800, 86400, 129600, 172800, 1728000 };
         private const int FlatPriceBands = 5;
 
+        /// <summary>
+        /// How early a collect may come: the client's part timers count whole seconds on a clock
+        /// synced to half a heartbeat's round trip, so its countdown can end before the server's.
+        /// </summary>
+        private const long CollectLeewayMs = 2000;
+
         public static void Register(MessageTable table)
         {
             table.Add(FID.CsUpdateOrReceviceTankPart, optionTankPart);
@@ -91,7 +97,7 @@ namespace GameServerStandIn
                 {
                     error = ErrorPartBusy;
                 }
-                else if (part.EndTimeMs > nowMs())
+                else if (part.EndTimeMs - CollectLeewayMs > nowMs())
                 {
                     error = ErrorPartNotDone;
                 }

@@ -47,7 +47,9 @@ public class TankPartTests : IDisposable
     /// <summary>A new player names the role, takes the welcome award and skips the teaching battle.</summary>
     private static void newRole(PlayerSession player, string name)
     {
-        player.Type("RegisterWindow/Window/Input", name, 60);
+        // The name is typed once the server's random name has filled the input.
+        player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
+        player.Type("RegisterWindow/Window/Input", name);
         player.Click("RegisterWindow/Window/BtnCreate");
         player.Click("AwardsWindow/BtnOK");
         player.Click(GuideSkip);
@@ -62,6 +64,16 @@ public class TankPartTests : IDisposable
         }
         player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade", 60);
         player.WaitFor(s => shows(s, PartWindow + "TankInfo/Level/ProgressBar/LabelLevel"));
+    }
+
+    /// <summary>
+    /// Taps a part button as a person does, not within the 0.2 s in which the buttons' double-tap
+    /// guard (UIEventFilterGroup) drops a second tap.
+    /// </summary>
+    private static void tap(PlayerSession player, string button)
+    {
+        player.Do("wait 0.5");
+        player.Click(button);
     }
 
     /// <summary>Sets every part of the tank to a level (its row of the tank_id*100+type*10+level pattern).</summary>
@@ -93,15 +105,15 @@ public class TankPartTests : IDisposable
             Assert.Equal("1000", player.WaitForLabel(Buy + "/LabelMoney"));
 
             // Level 1 takes 10 s: the countdown runs, then the part is collected at level 2.
-            player.Click(Buy);
+            tap(player, Buy);
             player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", "24000") && s.Any(l => l.EndsWith(QuickFinish)));
-            player.Click(Collect, 30);
+            tap(player, Collect);
             player.WaitFor(s => shows(s, PartWindow + "TankInfo/Level/ProgressBar/LabelLevel", "2/5"));
 
             // Level 2 takes 120 s; finishing it at once costs the time_diamond_2 price.
-            player.Click(Buy);
+            tap(player, Buy);
             Assert.Equal("4", player.WaitForLabel(QuickFinish + "/LabelMoney"));
-            player.Click(QuickFinish);
+            tap(player, QuickFinish);
             List<string> screen = player.WaitFor(s => shows(s, PartWindow + "TankInfo/Level/ProgressBar/LabelLevel", "3/5")
                                                      && shows(s, TopBar + "DiamondInfo/LabelDiamondValue", "246"));
             Assert.Contains(screen, l => l.EndsWith("LabelZuJianLevel = LV3"));
@@ -126,7 +138,7 @@ public class TankPartTests : IDisposable
 
             // The screen still shows 25000 coins, the server holds less than the 1000 asked.
             account.Coin = 500;
-            player.Click(Buy);
+            tap(player, Buy);
             player.WaitFor(s => serverLogged("refused: error " + TankPartMessages.ErrorNotEnoughCoin));
             // The refusal's reply ends the wait mask, which holds taps until then.
             player.Do("wait 1");
@@ -135,10 +147,10 @@ public class TankPartTests : IDisposable
             Assert.DoesNotContain(screen, l => l.EndsWith(QuickFinish));
 
             account.Coin = 25000;
-            player.Click(Buy);
+            tap(player, Buy);
             player.WaitFor(s => s.Any(l => l.EndsWith(QuickFinish)));
             account.Diamond = 0;
-            player.Click(QuickFinish);
+            tap(player, QuickFinish);
             player.WaitFor(s => serverLogged("quick finish refused: error " + LoginMessages.ErrorNotEnoughDiamond));
             Assert.Equal("1/5", player.WaitForLabel(PartWindow + "TankInfo/Level/ProgressBar/LabelLevel"));
             Assert.Equal((int)TankPartStateType.Updating, account.Tanks[101][0].State);
