@@ -45,6 +45,7 @@ namespace GameServerStandIn
             ShopMessages.Register(_messages);
             MailFriendMessages.Register(_messages);
             ChipMessages.Register(_messages);
+            TankPartMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
