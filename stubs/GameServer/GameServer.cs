@@ -38,6 +38,7 @@ namespace GameServerStandIn
             Log = message => Console.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + message);
             LoginMessages.Register(_messages);
             PlayerDataMessages.Register(_messages);
+            TankLibraryMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

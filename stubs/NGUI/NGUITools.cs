@@ -136,12 +136,14 @@ public static class NGUITools
 
     public static T FindInParents<T>(Transform trans) where T : Component
     {
-        for (; trans != null; trans = trans.parent)
+        // Components that exist come first: a placeholder's GetComponent would make one on the
+        // first object; only when none is found anywhere is the object's own (made) one taken.
+        for (Transform t = trans; t != null; t = t.parent)
         {
-            T comp = trans.GetComponent<T>();
-            if (comp != null) return comp;
+            T[] comps = t.GetComponents<T>();
+            if (comps.Length > 0) return comps[0];
         }
-        return null;
+        return trans == null ? null : trans.GetComponent<T>();
     }
 
     public static void Destroy(UnityEngine.Object obj)

@@ -263,6 +263,17 @@ namespace UnityEngine
             var property = field == null ? type.GetProperty(member, flags) : null;
             var valueType = field?.FieldType ?? property?.PropertyType;
             if (valueType == null) { Debug.LogWarning("AssetBundle layout: " + type.Name + " has no " + member); return; }
+            if (valueType.IsGenericType && valueType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // A list member gets one element more: its fields in declaration order, separated by '|'.
+                var itemType = valueType.GetGenericArguments()[0];
+                var item = Activator.CreateInstance(itemType);
+                var itemFields = itemType.GetFields();
+                var parts = text.Split('|');
+                for (int i = 0; i < parts.Length && i < itemFields.Length; i++) itemFields[i].SetValue(item, Convert.ChangeType(parts[i], itemFields[i].FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                ((System.Collections.IList)(field != null ? field.GetValue(component) : property.GetValue(component))).Add(item);
+                return;
+            }
             object value = valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
