@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 10, 12 and 15 from the start: the tank library (buy, equip), the growth line and preview,
+/// and recycling a tank; the server stand-in on free loopback ports, the game through stubs/Player.
+/// </summary>
+public class TankLibraryTests : IDisposable
+{
+    private const string Library = "UILobby(Clone)/Camera/TankLibraryWindow/";
+    private const string GrowthLine = "UILobby(Clone)/Camera/TankGrowthLine/GrowthLineContent/ScrollViewer/Grid/";
+    private const string Dialogs = "GameBaseManager/GlobalUIWindow/Camera/AnchorCenter/Panel/WindowController/";
+    private const string Back = "MainMenu/TopBar/BtnBack";
+
+    private readonly GameServer _server = new GameServer { Log = message => { } };
+
+    public TankLibraryTests()
+    {
+        _server.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+    }
+
+    private Account onlyAccount()
+    {
+        return _server.Accounts.Single();
+    }
+
+    /// <summary>
+    /// Boots a new player, names the role, takes the welcome award, skips the teaching battle and
+    /// opens the tank library. beforeNaming runs on the server's account while the naming window is up.
+    /// </summary>
+    private PlayerSession openLibrary(Action<Account> beforeNaming = null)
+    {
+        PlayerSession player = new PlayerSession(_server.HttpPort);
+        player.WaitFor(screen => screen.Any(l => l.Contains("RegisterWindow/Window/Input = ")), 60);
+        if (beforeNaming != null)
+        {
+            beforeNaming(onlyAccount());
+        }
+        player.Click("RegisterWindow/Window/BtnCreate");
+        player.Click("AwardsWindow/BtnOK");
+        player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button");
+        player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
+        player.WaitForLabel("TankLibraryWindow/TankName/LabelName");
+        return player;
+    }
+
+    /// <summary>Picks a tank in the library the way the screens allow: its growth line item, its preview, back twice.</summary>
+    private static void selectTank(PlayerSession player, int tankID, string name)
+    {
+        player.Click("TankLibraryWindow/ButtomBar/BtnGrowLine");
+        player.WaitForLabel(GrowthLine + "Tank" + tankID + "/TankName");
+        player.Do("click " + GrowthLine + "Tank" + tankID);
+        player.WaitFor(screen => shows(screen, "TankPreviewWindow/TankInfomation/LabelName", name));
+        player.Click(Back);
+        player.WaitForLabel(GrowthLine + "Tank" + tankID + "/TankName");
+        player.Click(Back);
+        player.WaitFor(screen => shows(screen, Library + "TankName/LabelName", name));
+    }
+
+    private static string dialogText(PlayerSession player, string window)
+    {
+        return player.WaitForLabel(window + "(Clone)/LblContent");
+    }
+
+    private static bool shows(List<string> screen, string labelPathEnd, string text)
+    {
+        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(labelPathEnd + " = " + text));
+    }
+
+    [Fact]
+    public void Job10_ATankIsBoughtForCoinThenTheFirstIsEquippedAgain()
+    {
+        using (PlayerSession player = openLibrary())
+        {
+            selectTank(player, 201, "雷霆");
+            player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
+            Assert.Contains("确定花费15000金币购买雷霆吗？", dialogText(player, "OKCancelWindowController"));
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+            player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备")
+                                     && shows(screen, "TankLibraryWindow/TankName/LabelName", "雷霆")
+                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "10000"));
+            Assert.Equal(201, onlyAccount().CurrentTankID);
+
+            selectTank(player, 101, "猎豹");
+            Assert.Equal("装备", player.WaitForLabel("TankZhuangbei/BTNZhuangbei/LabelZhuangbei"));
+            player.Click("TankZhuangbei/BTNZhuangbei/Fg");
+            player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备"));
+        }
+        Assert.Equal(101, onlyAccount().CurrentTankID);
+        Assert.Equal(new[] { 101, 201 }, onlyAccount().Tanks.Keys.OrderBy(id => id));
+    }
+
+    [Fact]
+    public void Job12_TheGrowthLineListsTheTanksAndOpensAPreview()
+    {
+        using (PlayerSession player = openLibrary())
+        {
+            player.Click("TankLibraryWindow/ButtomBar/BtnGrowLine");
+            List<string> screen = player.WaitFor(s => shows(s, GrowthLine + "Tank301/TankName", "重锤"));
+            Assert.True(shows(screen, GrowthLine + "Tank101/TankName", "猎豹"));
+            Assert.True(shows(screen, GrowthLine + "Tank102/TankName", "猎豹II"));
+            Assert.True(shows(screen, GrowthLine + "Tank201/TankName", "雷霆"));
+
+            player.Do("click " + GrowthLine + "Tank301");
+            screen = player.WaitFor(s => shows(s, "TankPreviewWindow/TankInfomation/LabelName", "重锤"));
+            Assert.True(shows(screen, "TankPreviewWindow/TankInfomation/Table/LabelDescription", "坚固的重型坦克"));
+            Assert.True(shows(screen, "TankPreviewWindow/TankAttributes/Table/Hp/SliderUp/LabelValue", "2600"));
+        }
+    }
+
+    [Fact]
+    public void Job15_ATankIsRecycledForTheCoinsTheServerOffers()
+    {
+        using (PlayerSession player = openLibrary())
+        {
+            selectTank(player, 201, "雷霆");
+            player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+            player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备"));
+            selectTank(player, 101, "猎豹");
+            player.Click("TankZhuangbei/BTNZhuangbei/Fg");
+            player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备"));
+
+            selectTank(player, 201, "雷霆");
+            player.Click("TankLibraryWindow/ButtomBar/BtnRecyclTank");
+            List<string> modes = player.WaitFor(screen => shows(screen, "RecycleItem3/CoinInfo/Coin/LblCoinOrgin", "30000"));
+            Assert.True(shows(modes, "RecycleItem1/CoinInfo/Coin/LblCoinOrgin", "15000"));
+            Assert.True(shows(modes, "RecycleItem2/BtnRecycle/LblRecyclePrice", "20"));
+            player.Click("RecycleItem1/BtnRecycle");
+            Assert.Contains("确定普通回收吗？获得15000金币", dialogText(player, "YesNoWindowController"));
+            player.Click("YesNoWindowController(Clone)/BtnYes");
+            player.WaitFor(screen => screen.Any(l => l.EndsWith("TankLibraryWindow/ButtomBar/BtnQuickBuyTank"))
+                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "25000"));
+        }
+        Assert.Equal(new[] { 101 }, onlyAccount().Tanks.Keys);
+    }
+
+    [Fact]
+    public void TooLittleMoneyLeadsToTheShopAndTheEquippedTankIsNotRecycled()
+    {
+        using (PlayerSession player = openLibrary(account =>
+        {
+            account.Coin = 0;
+            account.Diamond = 0;
+        }))
+        {
+            // The welcome award gives 5000 coin and 50 diamond: too little for either tank.
+            selectTank(player, 201, "雷霆");
+            player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
+            Assert.Contains("金币不足", dialogText(player, "OKCancelWindowController"));
+            player.Click("OKCancelWindowController(Clone)/BtnCancel");
+
+            selectTank(player, 301, "重锤");
+            player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
+            Assert.Contains("钻石不足", dialogText(player, "OKCancelWindowController"));
+            player.Click("OKCancelWindowController(Clone)/BtnCancel");
+
+            selectTank(player, 101, "猎豹");
+            player.Click("TankLibraryWindow/ButtomBar/BtnRecyclTank");
+            player.Click("RecycleItem1/BtnRecycle");
+            Assert.Contains("正在装备中的坦克无法被回收", dialogText(player, "OKWindowController"));
+        }
+        Assert.Equal(new[] { 101 }, onlyAccount().Tanks.Keys);
+        Assert.Equal(5000, onlyAccount().Coin);
+    }
+
+    [Fact]
+    public void TheServerRefusesWhatTheRulesDoNotAllow()
+    {
+        using (RawClient client = new RawClient(_server.Port))
+        {
+            client.Send(FID.CsLogin, w => w.WriteInt(0).WriteString("rules"));
+            client.Receive(FID.ScLogin);
+            client.Send(FID.CsCreateRole, w => w.WriteString("规则").WriteInt(1));
+            client.Receive(FID.ScCreateRole);
+            Account account = onlyAccount();
+
+            Assert.Equal(TankLibraryMessages.ErrorTankOwned, client.BuyTank(101, BuyTankType.PreUnlockBuy));
+            Assert.Equal(TankLibraryMessages.ErrorTankNotFound, client.BuyTank(999, BuyTankType.PreUnlockBuy));
+            // 201 unlocks at level 5: before that only the buy-while-locked price is offered.
+            Assert.Equal(TankLibraryMessages.ErrorTankLocked, client.BuyTank(201, BuyTankType.LaterUnlockBuy));
+            account.Coin = 14999;
+            Assert.Equal(TankLibraryMessages.ErrorNotEnoughCoin, client.BuyTank(201, BuyTankType.PreUnlockBuy));
+            account.Diamond = 239;
+            Assert.Equal(LoginMessages.ErrorNotEnoughDiamond, client.BuyTank(301, BuyTankType.PreUnlockBuy));
+            Assert.Equal(new[] { 101 }, account.Tanks.Keys);
+
+            client.Send(FID.CsPutOnTank, w => w.WriteInt(201));
+            Assert.Equal(TankLibraryMessages.ErrorTankNotOwned, client.Receive(FID.ScPutOnTank).ReadInt());
+
+            client.Send(FID.CsGetTankRecycleInfo, w => w.WriteInt(201));
+            RequestReader info = client.Receive(FID.ScGetTankRecycleInfo);
+            Assert.False(info.ReadBool());
+
+            // The equipped tank and the last tank are kept; ScRecycleTank has no result code, so
+            // the refusal has no answer.
+            client.Send(FID.CsRecycleTank, w => w.WriteInt(101).WriteByte((byte)RecycleMode.Normal));
+            account.CurrentTankID = 0;
+            client.Send(FID.CsRecycleTank, w => w.WriteInt(101).WriteByte((byte)RecycleMode.Normal));
+            client.Send(FID.CsGetTankRecycleInfo, w => w.WriteInt(101));
+            Assert.True(client.Receive(FID.ScGetTankRecycleInfo, FID.ScRecycleTank).ReadBool());
+            Assert.Equal(new[] { 101 }, account.Tanks.Keys);
+        }
+    }
+
+    /// <summary>A bare connection to the server stand-in, speaking the game's frames.</summary>
+    private sealed class RawClient : IDisposable
+    {
+        private readonly TcpClient _client;
+        private readonly NetworkStream _stream;
+
+        public RawClient(int port)
+        {
+            _client = new TcpClient("127.0.0.1", port);
+            _stream = _client.GetStream();
+            _stream.ReadTimeout = 10000;
+        }
+
+        public void Send(ushort requestID, Func<ReplyWriter, ReplyWriter> body)
+        {
+            // A request body has no leading UserID; the writer's first 8 bytes are dropped.
+            byte[] bytes = body(new ReplyWriter(0)).ToArray().Skip(8).ToArray();
+            byte[] frame = Frames.Build(requestID, bytes);
+            _stream.Write(frame, 0, frame.Length);
+        }
+
+        /// <summary>The body (after the UserID) of the next message with the id; fails on one of the unexpected ids.</summary>
+        public RequestReader Receive(ushort replyID, params ushort[] unexpected)
+        {
+            ushort messageID;
+            byte[] body;
+            while (Frames.Read(_stream, out messageID, out body))
+            {
+                Assert.DoesNotContain(messageID, unexpected);
+                if (messageID == replyID)
+                {
+                    RequestReader reader = new RequestReader(body);
+                    reader.ReadLong();
+                    return reader;
+                }
+            }
+            throw new EndOfStreamException("no message " + replyID);
+        }
+
+        public int BuyTank(int tankID, BuyTankType buyType)
+        {
+            Send(FID.CsBuyTank, w => w.WriteInt(tankID).WriteInt((int)buyType));
+            return Receive(FID.ScBuyTank).ReadInt();
+        }
+
+        public void Dispose()
+        {
+            _client.Dispose();
+        }
+    }
+}
