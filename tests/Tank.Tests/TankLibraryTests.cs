@@ -41,7 +41,8 @@ public class TankLibraryTests : IDisposable
     private PlayerSession openLibrary(Action<Account> beforeNaming = null)
     {
         PlayerSession player = new PlayerSession(_server.HttpPort);
-        player.WaitFor(screen => screen.Any(l => l.Contains("RegisterWindow/Window/Input = ")), 60);
+        // The window is ready once the server's random name is in the input.
+        player.WaitFor(screen => screen.Any(l => l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
         if (beforeNaming != null)
         {
             beforeNaming(onlyAccount());
