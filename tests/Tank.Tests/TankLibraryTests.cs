@@ -55,10 +55,27 @@ public class TankLibraryTests : IDisposable
         return player;
     }
 
+    /// <summary>
+    /// Opens the growth line from the library. While the library is still centring its list on
+    /// the shown tank the button does nothing, so it is tapped again, as a person would.
+    /// </summary>
+    private static void openGrowthLine(PlayerSession player)
+    {
+        for (int tap = 0; tap < 10; tap++)
+        {
+            player.Click("TankLibraryWindow/ButtomBar/BtnGrowLine");
+            player.Do("wait 0.5");
+            if (player.Screen().Any(l => l.Contains(GrowthLine)))
+            {
+                return;
+            }
+        }
+    }
+
     /// <summary>Picks a tank in the library the way the screens allow: its growth line item, its preview, back twice.</summary>
     private static void selectTank(PlayerSession player, int tankID, string name)
     {
-        player.Click("TankLibraryWindow/ButtomBar/BtnGrowLine");
+        openGrowthLine(player);
         player.WaitForLabel(GrowthLine + "Tank" + tankID + "/TankName");
         player.Do("click " + GrowthLine + "Tank" + tankID);
         player.WaitFor(screen => shows(screen, "TankPreviewWindow/TankInfomation/LabelName", name));
@@ -102,20 +119,24 @@ public class TankLibraryTests : IDisposable
     }
 
     [Fact]
-    public void Job12_TheGrowthLineListsTheTanksAndOpensAPreview()
+    public void Job12_TheGrowthLineOpensAPreviewThatStepsThroughStars()
     {
         using (PlayerSession player = openLibrary())
         {
-            player.Click("TankLibraryWindow/ButtomBar/BtnGrowLine");
+            openGrowthLine(player);
             List<string> screen = player.WaitFor(s => shows(s, GrowthLine + "Tank301/TankName", "重锤"));
-            Assert.True(shows(screen, GrowthLine + "Tank101/TankName", "猎豹"));
             Assert.True(shows(screen, GrowthLine + "Tank102/TankName", "猎豹II"));
             Assert.True(shows(screen, GrowthLine + "Tank201/TankName", "雷霆"));
 
-            player.Do("click " + GrowthLine + "Tank301");
-            screen = player.WaitFor(s => shows(s, "TankPreviewWindow/TankInfomation/LabelName", "重锤"));
-            Assert.True(shows(screen, "TankPreviewWindow/TankInfomation/Table/LabelDescription", "坚固的重型坦克"));
-            Assert.True(shows(screen, "TankPreviewWindow/TankAttributes/Table/Hp/SliderUp/LabelValue", "2600"));
+            player.Do("click " + GrowthLine + "Tank101");
+            screen = player.WaitFor(s => shows(s, "TankPreviewWindow/TankInfomation/LabelName", "猎豹"));
+            Assert.True(shows(screen, "TankPreviewWindow/TankInfomation/Table/LabelDescription", "灵活的轻型坦克"));
+            Assert.True(shows(screen, "TankPreviewWindow/TankInfomation/Table/LabelMaxLevel", "组件总等级上限：40"));
+            Assert.True(shows(screen, "TankPreviewWindow/TankAttributes/Table/Hp/SliderUp/LabelValue", "1200"));
+
+            player.Click("TankPreviewWindow/BtnDown");
+            player.WaitFor(s => shows(s, "TankPreviewWindow/TankInfomation/LabelName", "猎豹II")
+                                && shows(s, "TankPreviewWindow/TankAttributes/Table/Hp/SliderUp/LabelValue", "1600"));
         }
     }
 
