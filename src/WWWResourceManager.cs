@@ -421,6 +421,7 @@ public class WWWResourceManager
                             break;
                         case AssetLoadState.NotLoad:
                         case AssetLoadState.Loading:
+                        case AssetLoadState.LoadSuccessWaitCallback:
                             addResourseLoadingQueue(curItem, onProgress, (isLoadSuccess) =>
                             {
                                 ResourseItemInfo curLoadeditem = _loadingResourseItemList.Find(p => p.ResoursePath == curItem.ResoursePath);
@@ -428,10 +429,7 @@ public class WWWResourceManager
                             });
                             loadResourceFromDisk();
                             break;
-                        // Already loaded: answer at once, with no disk read. A bundle loaded but
-                        // still waiting for its own callback is answered at once too: queued behind
-                        // it, the request would wait for a later load to finish.
-                        case AssetLoadState.LoadSuccessWaitCallback:
+                        // Already loaded: answer at once, with no disk read.
                         case AssetLoadState.Loaded:
                             onComplete.Execute(true, preLoadResItemInfo.AssetBundle.mainAsset);
                             break;

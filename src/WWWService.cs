@@ -82,10 +82,9 @@ public class WWWService
     private IEnumerator loadAssetBundle(string url, Action<bool, string, AssetBundle> onComplete)
     {
         WWW www = new WWW(url);
-        while (!www.isDone)
-        {
-            yield return null;
-        }
+        // Yielding the WWW gives the bundle in a later frame, as Unity does even for a file, so a
+        // callback that loads again never runs inside the load that called it.
+        yield return www;
 
         bool isSuccess = false;
         string errorText = www.error;

@@ -6,10 +6,17 @@ using System.Net.Sockets;
 using GameServerStandIn;
 using Xunit;
 
+/// <summary>Runs these tests apart from the others: each boots a whole game.</summary>
+[CollectionDefinition("TankLibrary", DisableParallelization = true)]
+public class TankLibraryCollection
+{
+}
+
 /// <summary>
 /// Jobs 10, 12 and 15 from the start: the tank library (buy, equip), the growth line and preview,
 /// and recycling a tank; the server stand-in on free loopback ports, the game through stubs/Player.
 /// </summary>
+[Collection("TankLibrary")]
 public class TankLibraryTests : IDisposable
 {
     private const string Library = "UILobby(Clone)/Camera/TankLibraryWindow/";
