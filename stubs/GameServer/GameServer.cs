@@ -46,6 +46,7 @@ namespace GameServerStandIn
             MailFriendMessages.Register(_messages);
             ChipMessages.Register(_messages);
             TankPartMessages.Register(_messages);
+            TankLibraryMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
