@@ -125,6 +125,15 @@ namespace GameServerStandIn
         /// <summary>Friends by UserID.</summary>
         public List<long> Friends = new List<long>();
 
+        /// <summary>The legion the player is in (0: none).</summary>
+        public long LegionID;
+
+        /// <summary>The team room the player is in (0: none).</summary>
+        public int RoomID;
+
+        /// <summary>The end of a chat ban (UTC); DateTime.MaxValue bans for ever.</summary>
+        public DateTime ChatBanUntil;
+
         /// <summary>Counts a new day of login and starts the day's counts afresh.</summary>
         public void CountLoginDay(DateTime today)
         {

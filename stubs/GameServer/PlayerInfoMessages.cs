@@ -1,5 +1,5 @@
 // A player's info card (own or another's) and ladder card, a player's tank for the tank info
-// window, the honor rank push the tank window reads, and the world chat the tank is shown to.
+// window, and the honor rank push the tank window reads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +23,6 @@ namespace GameServerStandIn
             table.Add(FID.CsShowPlayerInfo, showPlayerInfo);
             table.Add(FID.CsShowLadderInfo, showLadderInfo);
             table.Add(FID.CsViewTankInfo, viewTankInfo);
-            table.Add(FID.CsSendChat, sendChat);
         }
 
         /// <summary>
@@ -152,41 +151,6 @@ namespace GameServerStandIn
                 reply.WriteInt(part.PartID);
             }
             session.Send(FID.ScViewTankInfo, reply);
-        }
-
-        /// <summary>
-        /// Body: channel, text, link type, link parameter, message id. A world message goes to every
-        /// player online (the sender too) as ScChatInfo; other channels are not kept.
-        /// </summary>
-        private static void sendChat(ClientSession session, RequestReader request)
-        {
-            ChatChannelType channel = (ChatChannelType)request.ReadByte();
-            string content = request.ReadString();
-            byte hyperlinkType = request.ReadByte();
-            request.ReadLong();
-            int chatID = request.ReadInt();
-            Account sender = session.Account;
-            if (channel != ChatChannelType.World || sender == null || !sender.HasRole)
-            {
-                session.Server.Log("chat on channel " + channel + " not kept");
-                return;
-            }
-            GameData data = new GameData(session.Server.BaseData);
-            long sendTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-            foreach (ClientSession listener in session.Server.OnlineSessions)
-            {
-                listener.Send(FID.ScChatInfo, listener.Reply()
-                    .WriteShort(1)
-                    .WriteByte((byte)channel)
-                    .WriteInt(chatID)
-                    .WriteLong(sendTime)
-                    .WriteLong(sender.Uid)
-                    .WriteString(sender.Name)
-                    .WriteByte(hyperlinkType)
-                    .WriteInt(data.VipTemplate(sender.VipTemplateID).type)
-                    .WriteBool(false)
-                    .WriteString(content));
-            }
         }
 
         /// <summary>The IPlayerInformation part: result, player, VIP and the record; zeros for no player.</summary>

@@ -293,10 +293,14 @@ public class UIPopupList : UIWidgetContainer
         finally { current = old; }
     }
 
+    /// <summary>Off (NGUI's default): the list acts as a menu, and Start chooses nothing and runs no onChange.</summary>
+    public bool keepValue = false;
+
+    /// <summary>As in NGUI 3.8+: only a list that keeps its value chooses it again (running onChange) at Start.</summary>
     protected virtual void Start()
     {
-        if (string.IsNullOrEmpty(mSelectedItem)) { if (items.Count > 0) value = items[0]; }
-        else { string s = mSelectedItem; mSelectedItem = null; value = s; }
+        if (keepValue) { string s = mSelectedItem; mSelectedItem = null; value = s; }
+        else mSelectedItem = null;
     }
 
     protected virtual void OnClick() { if (enabled) { if (mOpen) Close(); else Show(); } }
