@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
 using GameServerStandIn;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// Job 33 from the start: chat on the world and private channels between two players, the send
@@ -22,11 +24,8 @@ public class ChatTests : IDisposable
 
     private readonly GameServer _server = new GameServer();
     private readonly List<string> _serverLog = new List<string>();
-    private readonly ITestOutputHelper _output;
-
-    public ChatTests(ITestOutputHelper output)
+    public ChatTests()
     {
-        _output = output;
         _server.Log = message =>
         {
             lock (_serverLog)
@@ -63,8 +62,8 @@ public class ChatTests : IDisposable
         account.Oil = data.MaxOil(account);
         PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
         account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
+        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
+        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
         return account;
     }
 
@@ -89,8 +88,168 @@ public class ChatTests : IDisposable
         }
     }
 
+    private int repliesSent(ushort replyID, Account to)
+    {
+        lock (_serverLog)
+        {
+            return _serverLog.Count(l => l.StartsWith("send " + replyID + " (") && l.EndsWith(" to " + to.Uid));
+        }
+    }
+
+    private static bool shows(List<string> screen, string pathEnd, string text)
+    {
+        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
+    }
+
+    private static void waitForText(PlayerSession player, string pathEnd, string text)
+    {
+        player.WaitFor(screen => shows(screen, pathEnd, text));
+    }
+
+    /// <summary>Types into the chat input and taps send.</summary>
+    private static void send(PlayerSession player, string text)
+    {
+        player.Do("type " + player.PathOf(player.Screen(), "input", ChatInput) + " " + text);
+        player.Click(SendButton);
+    }
+
+    /// <summary>Taps the action button of a chat row, then the entry of the action menu with that text.</summary>
+    private static void act(PlayerSession player, string row, string entry)
+    {
+        player.Click(row + "/PopupOption");
+        string suffix = "/Label = " + entry;
+        List<string> menu = player.WaitFor(screen => screen.Any(l => l.Contains("PopuplistMenu/Window/Grid/") && l.EndsWith(suffix)));
+        string line = menu.First(l => l.Contains("PopuplistMenu/Window/Grid/") && l.EndsWith(suffix));
+        player.Do("click " + line.Substring(7, line.Length - 7 - suffix.Length));
+    }
+
+    /// <summary>Waits for the OK dialog, returns its text and closes it.</summary>
+    private static string dialog(PlayerSession player)
+    {
+        string text = player.WaitForLabel(DialogText);
+        player.Click(DialogOK);
+        player.WaitFor(screen => !screen.Any(l => l.Contains(DialogText)));
+        return text;
+    }
+
     [Fact]
-    public void Explore()
+    public void Job33_WorldAndPrivateMessagesReachTheirListeners()
+    {
+        string ownPath = newDataPath();
+        string otherPath = newDataPath();
+        string thirdPath = newDataPath();
+        makeRole(ownPath, "甲车长");
+        makeRole(otherPath, "乙车长");
+        Account third = makeRole(thirdPath, "丙车长");
+
+        using (PlayerSession thirdPlayer = bootToLobby(thirdPath))
+        using (PlayerSession other = bootToLobby(otherPath))
+        using (PlayerSession player = bootToLobby(ownPath))
+        {
+            // A world message: the sender sees it at once and waits out the send gap.
+            player.Click("StartMenu/bottemCenterBar/Chat");
+            send(player, "大家好");
+            waitForText(player, Row + "/Layout/LableContent", "大家好");
+            Assert.Matches(new Regex(@"= [23]\d秒$"), player.Screen().First(l => l.Contains(SendButton + "/Label = ")));
+
+            // Another player finds it in the world channel and answers in private from its menu.
+            other.Click("StartMenu/bottemCenterBar/Chat");
+            waitForText(other, Row + "/Layout/LableContent", "大家好");
+            Assert.True(shows(other.Screen(), Row + "/Layout/InTable/LabelName", "甲车长："));
+            act(other, Row, "私聊");
+            waitForText(other, Chat + "InputContainer/CurrentChannel/LblChannel", "甲车长");
+            Assert.True(shows(other.Screen(), Chat + "InputContainer/CurrentChannel", "私聊"));
+            send(other, "今晚一起打");
+            waitForText(other, Row + "/Layout/LableContent", "今晚一起打");
+            List<string> said = other.Screen();
+            Assert.True(shows(said, Row + "/Layout/InTable/LabelPrivate", "你对 "));
+            Assert.True(shows(said, Row + "/Layout/InTable/LabelName", "甲车长："));
+
+            // The target reads it on the private channel; the third player never gets it.
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnPrivate");
+            waitForText(player, Row + "/Layout/LableContent", "今晚一起打");
+            Assert.True(shows(player.Screen(), Row + "/Layout/InTable/LabelName", "乙车长[00B0F4]对你说[-]："));
+            Assert.Equal(1, repliesSent(FID.ScChatInfo, third));
+        }
+    }
+
+    [Fact]
+    public void Job33_TheSendChecksStopAMessageBeforeItIsSent()
+    {
+        string dataPath = newDataPath();
+        makeRole(dataPath, "甲车长");
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("StartMenu/bottemCenterBar/Chat");
+            player.Click(SendButton);
+            Assert.Equal("[33CCFF]不能发送空的消息[-]", dialog(player));
+            // 51 wide characters count 102 against the limit of 100.
+            send(player, new string('坦', 51));
+            Assert.Equal("[33CCFF]聊天内容超出字数：2[-]", dialog(player));
+
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnLegion");
+            send(player, "军团的兄弟们");
+            Assert.Equal("[33CCFF]请先加入一个军团[-]", dialog(player));
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnTeam");
+            send(player, "队友们");
+            Assert.Equal("[33CCFF]你还没有加入队伍[-]", dialog(player));
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnPrivate");
+            send(player, "悄悄话");
+            Assert.Equal("[33CCFF]请先选择私聊的对象[-]", dialog(player));
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnRecruitment");
+            player.WaitFor(screen => !screen.Any(l => l.Contains(ChatInput)));
+            Assert.Equal(0, requestsReceived(FID.CsSendChat));
+
+            // One message goes; the button then counts down the send gap.
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnWorld");
+            send(player, "大家好");
+            waitForText(player, Row + "/Layout/LableContent", "大家好");
+            Assert.Equal(1, requestsReceived(FID.CsSendChat));
+            Assert.Contains(player.Screen(), l => Regex.IsMatch(l, Regex.Escape(SendButton) + @"/Label = [23]\d秒$"));
+        }
+    }
+
+    [Fact]
+    public void Job33_ABannedPlayerIsToldAndTheMessageGoesNowhere()
+    {
+        string ownPath = newDataPath();
+        string otherPath = newDataPath();
+        makeRole(ownPath, "甲车长").ChatBanUntil = DateTime.UtcNow.AddMinutes(20);
+        Account otherAccount = makeRole(otherPath, "乙车长");
+        otherAccount.ChatBanUntil = DateTime.MaxValue;
+        using (PlayerSession other = bootToLobby(otherPath))
+        using (PlayerSession player = bootToLobby(ownPath))
+        {
+            player.Click("StartMenu/bottemCenterBar/Chat");
+            send(player, "大家好");
+            string warning = player.WaitForLabel(Chat + "InputContainer/LabelWarning");
+            Assert.Matches(new Regex("^你已被禁言，(19分5\\d秒|20分0秒)后解除$"), warning);
+
+            other.Click("StartMenu/bottemCenterBar/Chat");
+            send(other, "大家好");
+            other.WaitFor(screen => repliesSent(FID.ScChatBan, otherAccount) == 1);
+            // The send gap's count covers the notice at once; the window shows the ban when opened.
+            other.Click(Chat + "BtnClose");
+            other.Click("StartMenu/bottemCenterBar/Chat");
+            waitForText(other, SendButton + "/Label", "你已被永久禁言");
+
+            Assert.Equal(2, requestsReceived(FID.CsSendChat));
+            lock (_serverLog)
+            {
+                Assert.DoesNotContain(_serverLog, l => l.StartsWith("send " + FID.ScChatInfo + " "));
+            }
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(Row));
+        }
+    }
+
+    [Fact]
+    public void Job33_TheActionsOnAMessage()
     {
         string ownPath = newDataPath();
         string otherPath = newDataPath();
@@ -100,21 +259,30 @@ public class ChatTests : IDisposable
         using (PlayerSession player = bootToLobby(ownPath))
         {
             player.Click("StartMenu/bottemCenterBar/Chat");
-            player.Do("wait 1");
-            _output.WriteLine(string.Join("\n", player.Screen()));
-            player.Type("InputContainer/Input", "大家好");
-            player.Click("InputContainer/BtnSend");
-            player.Do("wait 1");
-            _output.WriteLine("=====");
-            _output.WriteLine(string.Join("\n", player.Screen()));
+            send(player, "大家好");
             other.Click("StartMenu/bottemCenterBar/Chat");
-            other.Do("wait 1");
-            _output.WriteLine("=====");
-            _output.WriteLine(string.Join("\n", other.Screen()));
-            lock (_serverLog)
-            {
-                _output.WriteLine(string.Join("\n", _serverLog.Where(l => l.StartsWith("recv"))));
-            }
+            waitForText(other, Row + "/Layout/LableContent", "大家好");
+            send(other, "我也在");
+            waitForText(other, Row + "[2]/Layout/LableContent", "我也在");
+
+            // On one's own message: no private chat, no block, no add friend.
+            act(other, Row + "[2]", "私聊");
+            Assert.Equal("[33CCFF]不能和自己私聊[-]", dialog(other));
+            act(other, Row + "[2]", "屏蔽");
+            Assert.Equal("[33CCFF]不能屏蔽自己[-]", dialog(other));
+            other.Click(Row + "[2]/PopupOption");
+            List<string> menu = other.WaitFor(screen => screen.Any(l => l.EndsWith("/Label = 个人信息")));
+            Assert.DoesNotContain(menu, l => l.EndsWith("/Label = 加为好友"));
+            other.Click("PopuplistMenu/Mask");
+
+            // On another's message: the sender's card, then block and add friend reach the server.
+            act(other, Row, "个人信息");
+            waitForText(other, "Camera/PlayerInfo/Window/BasicInfo/Name/LblNameTitle/LblNameValue", "甲车长");
+            other.Click("PlayerInfo/Close");
+            act(other, Row, "屏蔽");
+            other.WaitFor(screen => requestsReceived(FID.CsShieldFriend) == 1);
+            act(other, Row, "加为好友");
+            other.WaitFor(screen => requestsReceived(FID.CsSendAddFriend) == 1);
         }
     }
 }
