@@ -285,4 +285,113 @@ public class ChatTests : IDisposable
             other.WaitFor(screen => requestsReceived(FID.CsSendAddFriend) == 1);
         }
     }
+
+    /// <summary>
+    /// A client that speaks the game protocol itself, for the channels the game reaches only from
+    /// team rooms and legions (later jobs): it logs in and keeps the channel of each ScChatInfo.
+    /// </summary>
+    private sealed class ProtocolClient : IDisposable
+    {
+        private readonly TcpClient _client;
+        private readonly NetworkStream _stream;
+        public readonly List<ChatChannelType> Heard = new List<ChatChannelType>();
+
+        public ProtocolClient(int port, Account account)
+        {
+            _client = new TcpClient("127.0.0.1", port);
+            _stream = _client.GetStream();
+            NetMessageWriter login = new NetMessageWriter();
+            login.Write(0);
+            login.Write(account.OpenID);
+            write(FID.CsLogin, login);
+            new Thread(read) { IsBackground = true }.Start();
+        }
+
+        public void SendChat(ChatChannelType channel, string text, long parameter)
+        {
+            NetMessageWriter chat = new NetMessageWriter();
+            chat.Write((byte)channel);
+            chat.Write(text);
+            chat.Write((byte)ChatHyperlinkType.Normal);
+            chat.Write(parameter);
+            chat.Write(1);
+            write(FID.CsSendChat, chat);
+        }
+
+        private void write(ushort requestID, NetMessageWriter body)
+        {
+            byte[] frame = Frames.Build(requestID, body.ToArray());
+            _stream.Write(frame, 0, frame.Length);
+        }
+
+        private void read()
+        {
+            try
+            {
+                ushort replyID;
+                byte[] body;
+                while (Frames.Read(_stream, out replyID, out body))
+                {
+                    if (replyID == FID.ScChatInfo)
+                    {
+                        lock (Heard)
+                        {
+                            // After the UserID and the message count.
+                            Heard.Add((ChatChannelType)body[10]);
+                        }
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        public void Dispose()
+        {
+            _client.Close();
+        }
+    }
+
+    [Fact]
+    public void Job33_LegionTeamAndRecruitmentChatGoToTheirListenersOnly()
+    {
+        Account sender = makeRole(newDataPath(), "甲车长");
+        Account legionMate = makeRole(newDataPath(), "乙车长");
+        Account roomMate = makeRole(newDataPath(), "丙车长");
+        Account loner = makeRole(newDataPath(), "丁车长");
+        sender.LegionID = legionMate.LegionID = 7;
+        sender.RoomID = roomMate.RoomID = 3;
+
+        List<ProtocolClient> clients = new[] { sender, legionMate, roomMate, loner }.Select(a => new ProtocolClient(_server.Port, a)).ToList();
+        try
+        {
+            SpinWait.SpinUntil(() => _server.OnlineSessions.Count == 4, 5000);
+            clients[0].SendChat(ChatChannelType.Legion, "军团集合", 0);
+            clients[0].SendChat(ChatChannelType.Team, "准备开打", sender.RoomID);
+            clients[0].SendChat(ChatChannelType.Recruitment, "来一个", sender.RoomID);
+            // Out of a room or a legion, and to a player with no role: nobody hears it.
+            clients[3].SendChat(ChatChannelType.Team, "有人吗", 0);
+            clients[3].SendChat(ChatChannelType.Legion, "有人吗", 0);
+            clients[3].SendChat(ChatChannelType.Private, "有人吗", 99999);
+            SpinWait.SpinUntil(() => requestsReceived(FID.CsSendChat) == 6, 5000);
+            Thread.Sleep(300);
+
+            Func<int, string> heard = i =>
+            {
+                lock (clients[i].Heard)
+                {
+                    return string.Join(",", clients[i].Heard);
+                }
+            };
+            Assert.Equal("Legion,Team,Recruitment", heard(0));
+            Assert.Equal("Legion,Recruitment", heard(1));
+            Assert.Equal("Team,Recruitment", heard(2));
+            Assert.Equal("Recruitment", heard(3));
+        }
+        finally
+        {
+            clients.ForEach(c => c.Dispose());
+        }
+    }
 }
