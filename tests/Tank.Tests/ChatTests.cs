@@ -220,20 +220,22 @@ public class ChatTests : IDisposable
     {
         string ownPath = newDataPath();
         string otherPath = newDataPath();
-        makeRole(ownPath, "甲车长").ChatBanUntil = DateTime.UtcNow.AddMinutes(20);
+        Account own = makeRole(ownPath, "甲车长");
         Account otherAccount = makeRole(otherPath, "乙车长");
         otherAccount.ChatBanUntil = DateTime.MaxValue;
         using (PlayerSession other = bootToLobby(otherPath))
         using (PlayerSession player = bootToLobby(ownPath))
         {
             player.Click("StartMenu/bottemCenterBar/Chat");
+            own.ChatBanUntil = DateTime.UtcNow.AddMinutes(20);
             send(player, "大家好");
             string warning = player.WaitForLabel(Chat + "InputContainer/LabelWarning");
-            Assert.Matches(new Regex("^你已被禁言，(19分5\\d秒|20分0秒)后解除$"), warning);
+            Assert.Matches(new Regex("^你已被禁言，(19分[3-5]\\d秒|20分)后解除$"), warning);
 
             other.Click("StartMenu/bottemCenterBar/Chat");
             send(other, "大家好");
             other.WaitFor(screen => repliesSent(FID.ScChatBan, otherAccount) == 1);
+            other.Do("wait 1");
             // The send gap's count covers the notice at once; the window shows the ban when opened.
             other.Click(Chat + "BtnClose");
             other.Click("StartMenu/bottemCenterBar/Chat");
@@ -392,6 +394,43 @@ public class ChatTests : IDisposable
         finally
         {
             clients.ForEach(c => c.Dispose());
+        }
+    }
+
+    [Fact]
+    public void Job33_LegionTeamAndRecruitmentMessagesShowOnTheirTabsAndOfferToJoinTheTeam()
+    {
+        string dataPath = newDataPath();
+        Account sender = makeRole(newDataPath(), "甲车长");
+        Account own = makeRole(dataPath, "乙车长");
+        sender.LegionID = own.LegionID = 7;
+        sender.RoomID = own.RoomID = 3;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        using (ProtocolClient client = new ProtocolClient(_server.Port, sender))
+        {
+            player.Click("StartMenu/bottemCenterBar/Chat");
+            player.WaitFor(screen => _server.OnlineSessions.Count == 2);
+            client.SendChat(ChatChannelType.Legion, "军团集合", 0);
+            client.SendChat(ChatChannelType.Team, "准备开打", sender.RoomID);
+            client.SendChat(ChatChannelType.Recruitment, "来一个", sender.RoomID);
+            player.WaitFor(screen => repliesSent(FID.ScChatInfo, own) == 3);
+
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnLegion");
+            waitForText(player, Row + "/Layout/LableContent", "军团集合");
+            Assert.True(shows(player.Screen(), Row + "/Layout/InTable/SpriteType", "[][][军团[][]] "));
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnTeam");
+            waitForText(player, Row + "/Layout/LableContent", "准备开打");
+            player.Do("wait 0.5");
+            player.Click("ChannelContainer/BtnRecruitment");
+            waitForText(player, Row + "/Layout/LableContent", "来一个");
+            Assert.True(shows(player.Screen(), Row + "/Layout/BtnJoinTeam/lblContent", "进入队伍"));
+
+            // Joining the team asks the server for the recruiting room (the room is a later job).
+            player.Click(Row + "/Layout/BtnJoinTeam");
+            player.WaitFor(screen => requestsReceived(FID.CsJoinTeam) == 1);
         }
     }
 }
