@@ -9,9 +9,10 @@ using GameServerStandIn;
 using Xunit;
 
 /// <summary>
-/// Job 33 from the start: chat on the world and private channels between two players, the send
+/// Job 33 from the start: chat on the world and private channels between players, the send
 /// checks, chat bans and the actions on a message, driven through stubs/Player against the server
-/// stand-in on free loopback ports.
+/// stand-in on free loopback ports; legion, team and recruitment messages (sent in the game only
+/// from legions and team rooms, later jobs) come from a client speaking the protocol itself.
 /// </summary>
 public class ChatTests : IDisposable
 {
