@@ -47,6 +47,7 @@ namespace GameServerStandIn
             ChipMessages.Register(_messages);
             TankPartMessages.Register(_messages);
             TankLibraryMessages.Register(_messages);
+            ChatMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
