@@ -115,6 +115,16 @@ public class AndroidExternalCaller : ExternalCaller
         base.InitPlatform();
     }
 
+    /// <summary>
+    /// Callers without an SDK exit of their own (the build without a channel among them): after
+    /// the offline notifications the game quits.
+    /// </summary>
+    public override void ExitGame()
+    {
+        base.ExitGame();
+        Application.Quit();
+    }
+
     public override void BeginLoginPlatform()
     {
         if (CurrentOPPlatformType == OPPlatformType.None)

@@ -109,6 +109,28 @@ public class GameBaseController : MonoBehaviour
         _threadTaskController.OnUpdate();
         _frameRateController.OnUpdate();
         _systemActivityMarqueeManager.OnUpdate();
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            onBackKey();
+        }
+    }
+
+    /// <summary>
+    /// Android's back key: the top dialog goes back first, otherwise the lobby's menus do (from the
+    /// first menu that is the exit notice).
+    /// </summary>
+    private void onBackKey()
+    {
+        WindowController windowController = GameSystem.Instance.UIController.GlobalUIWindowController.WindowController;
+        UILobbyController lobbyController = GameSystem.Instance.UIController.LobbyController;
+        if (windowController.IsCanGoBack)
+        {
+            windowController.GoBack();
+        }
+        else if (lobbyController != null && lobbyController.MainMenuController.IsCanGoBack)
+        {
+            lobbyController.MainMenuController.GoBack();
+        }
     }
 
     void FixedUpdate()

@@ -166,5 +166,10 @@ namespace GameServerStandIn
         /// <summary>Settings: accept friend applications, accept team invitations (1 on).</summary>
         public byte AddFriendState = 1;
         public byte TeamInvitedState = 1;
+
+        /// <summary>The chosen language (a t_language_templete id), the feedback sent and the CD-keys used.</summary>
+        public byte LanguageID = 6;
+        public List<Feedback> Feedbacks = new List<Feedback>();
+        public List<string> UsedCDKeys = new List<string>();
     }
 }

@@ -18,6 +18,7 @@ namespace GameServerStandIn
         public const int ErrorNameTaken = 103;
         public const int ErrorNotEnoughDiamond = 104;
         public const int ErrorNoRole = 105;
+        public const int ErrorNameUnchanged = 360;
 
         /// <summary>Rename answer code for success (ScModifayPlayerName).</summary>
         public const int RenameSucceeded = 1;
@@ -156,7 +157,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Body: the new name. The first naming (the newbie guide's) is free; a later rename costs
-        /// the change_name_diamond game parameter. Empty and taken names are refused.
+        /// the change_name_diamond game parameter. Empty, unchanged and taken names are refused.
         /// </summary>
         private static void modifyPlayerName(ClientSession session, RequestReader request)
         {
@@ -172,6 +173,10 @@ namespace GameServerStandIn
             else if (name.Trim().Length == 0)
             {
                 result = ErrorNameEmpty;
+            }
+            else if (account.IsNamed && name == account.Name)
+            {
+                result = ErrorNameUnchanged;
             }
             else if (account.Diamond < price)
             {

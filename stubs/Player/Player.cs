@@ -113,6 +113,11 @@ public static class Player
             case "wait":
                 wait(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 break;
+            case "key":
+                // A device key, e.g. "key Escape" for Android's back key.
+                PlayerHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                runFrame();
+                break;
             case "quit":
                 return false;
             default:
@@ -263,6 +268,11 @@ public static class Player
             if (input != null)
             {
                 _out.WriteLine("input  " + path + " = " + input.value);
+            }
+            UIToggle toggle = go.GetComponents<UIToggle>().FirstOrDefault();
+            if (toggle != null)
+            {
+                _out.WriteLine("toggle " + path + " = " + (toggle.value ? "on" : "off"));
             }
             if (go.GetComponents<UIButton>().Any(b => b.enabled) || go.GetComponents<UIEventListener>().Any(l => l.onClick != null))
             {

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    /// <summary>No input device: no touches, keys or buttons are ever pressed.</summary>
+    /// <summary>No input device: no touches or buttons are ever pressed; a key only when the host presses it (PlayerHost.PressKey).</summary>
     public static class Input
     {
         public static int touchCount => 0;
@@ -31,7 +31,9 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => false;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKey(string name) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        /// <summary>The key the host pressed for this frame (PlayerHost.PressKey), else None.</summary>
+        internal static KeyCode keyDown = KeyCode.None;
+        public static bool GetKeyDown(KeyCode key) => key != KeyCode.None && key == keyDown;
         public static bool GetKeyDown(string name) => false;
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetKeyUp(string name) => false;

@@ -96,6 +96,13 @@ namespace UnityEngine
             Runtime.ProcessDestroys();
             Runtime.ProcessLoads();
             Runtime.Compact();
+            Input.keyDown = KeyCode.None;
+        }
+
+        /// <summary>Presses a key (e.g. Escape, Android's back key): Input.GetKeyDown sees it during the next frame.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            Input.keyDown = key;
         }
 
         static void DeliverMessages()

@@ -271,11 +271,16 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 3;
+        // As in the player, the chosen level is kept in PlayerPrefs ("UnityGraphicsQuality") across runs; -1: not read yet.
+        static int level = -1;
         public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        public static int GetQualityLevel() => level;
+        public static int GetQualityLevel() => level >= 0 ? level : (level = PlayerPrefs.GetInt("UnityGraphicsQuality", 3));
         public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        {
+            level = Mathf.Clamp(index, 0, names.Length - 1);
+            PlayerPrefs.SetInt("UnityGraphicsQuality", level);
+        }
         public static void IncreaseLevel() => SetQualityLevel(level + 1);
         public static void IncreaseLevel(bool applyExpensiveChanges) => SetQualityLevel(level + 1);
         public static void DecreaseLevel() => SetQualityLevel(level - 1);
@@ -291,7 +296,7 @@ namespace UnityEngine
         public static bool softVegetation { get; set; }
         public static int particleRaycastBudget { get; set; } = 256;
         public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
-        internal static void Reset() => level = 3;
+        internal static void Reset() => level = -1;
     }
 
     public static class RenderSettings
