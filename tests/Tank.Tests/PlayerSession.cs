@@ -124,6 +124,12 @@ public sealed class PlayerSession : IDisposable
         Do("type " + PathOf(screen, "input", pathEnd) + " " + text);
     }
 
+    /// <summary>Whether the game ended by itself within the time (e.g. after Application.Quit).</summary>
+    public bool HasExited(double seconds)
+    {
+        return _process.WaitForExit((int)(seconds * 1000));
+    }
+
     public void Dispose()
     {
         try

@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 44-48 and 50 from the start: the settings window (quality, music, sound, invite switches,
+/// switch account) kept across a restart, the game language, the paid rename, feedback, CD-keys and
+/// quitting from the first menu; the server stand-in in-process on free loopback ports, the game
+/// through stubs/Player.
+/// </summary>
+public class SettingsAccountTests : IDisposable
+{
+    private const string Lobby = "UILobby(Clone)/Camera/";
+    private const string BtnSetting = Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Setting";
+    private const string Settings = Lobby + "SettingWindow/Window/";
+    private const string Feedback = Lobby + "FeedbackWindow/Window/";
+    private const string FeedbackGrid = Feedback + "FeedbackInfo/Grid/";
+    private const string Card = Lobby + "PlayerInfo/";
+    private const string Dialogs = "GameBaseManager/GlobalUIWindow/Camera/AnchorCenter/Panel/WindowController/";
+
+    private readonly GameServer _server = new GameServer();
+
+    public SettingsAccountTests()
+    {
+        _server.Log = message => { };
+        _server.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+    }
+
+    /// <summary>An account with a role past the newbie guides.</summary>
+    private Account veteran(string name)
+    {
+        GameData data = new GameData(_server.BaseData);
+        Account account = _server.GetOrCreateAccount(Guid.NewGuid().ToString("N"));
+        account.HasRole = true;
+        account.Name = name;
+        account.IsNamed = true;
+        account.Level = LoginMessages.NewRoleLevel;
+        account.Coin = LoginMessages.NewRoleCoin;
+        account.Diamond = LoginMessages.NewRoleDiamond;
+        account.VipTemplateID = data.VipTemplateByScore(0).id;
+        account.Oil = data.MaxOil(account);
+        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
+        account.CurrentTankID = data.ParamInt("new_tank_id");
+        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
+        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
+        return account;
+    }
+
+    /// <summary>A new device folder of the account.</summary>
+    private static string deviceOf(Account account)
+    {
+        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataPath);
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), account.OpenID);
+        return dataPath;
+    }
+
+    /// <summary>Boots the game on the device and waits for its lobby.</summary>
+    private PlayerSession toLobby(string dataPath)
+    {
+        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
+        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
+        return player;
+    }
+
+    private static void waitForText(PlayerSession player, string path, string text)
+    {
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(path + " = " + text)));
+    }
+
+    private static void waitForToggle(PlayerSession player, string path, bool isOn)
+    {
+        player.WaitFor(screen => screen.Contains("toggle " + path + " = " + (isOn ? "on" : "off")));
+    }
+
+    [Fact]
+    public void Job44_SettingsAreKeptAcrossARestart()
+    {
+        Account account = veteran("老兵");
+        string dataPath = deviceOf(account);
+        using (PlayerSession player = toLobby(dataPath))
+        {
+            player.Click(BtnSetting);
+            waitForToggle(player, Settings + "SetContainer/Quality/ToggleMid", true);
+            waitForToggle(player, Settings + "SetContainer/Friend/Swith/SwithOpen", true);
+            player.Click(Settings + "SetContainer/Quality/ToggleHigh");
+            player.Click(Settings + "SetContainer/SoundMusic/Swith/SwithOpen");
+            player.Click(Settings + "SetContainer/Friend/Swith/SwithOpen");
+            player.Click(Settings + "SetContainer/Team/Swith/SwithOpen");
+            waitForToggle(player, Settings + "SetContainer/Quality/ToggleMid", false);
+            player.WaitFor(s => account.AddFriendState == AccountMessages.SwitchOff && account.TeamInvitedState == AccountMessages.SwitchOff);
+
+            // Switching the account asks first (this build has no channel account to switch to).
+            player.Click(Settings + "Btn/BtnSwithAccount");
+            waitForText(player, Dialogs + "OKCancelWindowController(Clone)/LblContent", "[33CCFF]确定要切换账号吗？[-]");
+            player.Click(Dialogs + "OKCancelWindowController(Clone)/BtnCancel");
+        }
+
+        using (PlayerSession player = toLobby(dataPath))
+        {
+            player.Click(BtnSetting);
+            waitForToggle(player, Settings + "SetContainer/Quality/ToggleHigh", true);
+            List<string> screen = player.Screen();
+            Assert.Contains("toggle " + Settings + "SetContainer/Quality/ToggleMid = off", screen);
+            Assert.Contains("toggle " + Settings + "SetContainer/SoundMusic/Swith/SwithOpen = on", screen);
+            Assert.Contains("toggle " + Settings + "SetContainer/SoundEffect/Swith/SwithOpen = off", screen);
+            Assert.Contains("toggle " + Settings + "SetContainer/Friend/Swith/SwithOpen = off", screen);
+            Assert.Contains("toggle " + Settings + "SetContainer/Team/Swith/SwithOpen = off", screen);
+        }
+    }
+
+    [Fact]
+    public void Job45_TheChosenLanguagesWordsAreShown()
+    {
+        Account account = veteran("老兵");
+        using (PlayerSession player = toLobby(deviceOf(account)))
+        {
+            player.Click(BtnSetting);
+            player.Click(Settings + "Btn/BtnAbout");
+            waitForText(player, FeedbackGrid + "TitleItem/InputArea/LabelDes", "必填");
+            player.Click(Feedback + "BtnClose");
+
+            player.Click(Settings + "Btn/BtnLanguage");
+            string list = Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)";
+            waitForText(player, list + "/LblLanguage", "简体中文");
+            waitForText(player, list + "[2]/LblLanguage", "English");
+            player.Do("click " + list + "[2]");
+            player.Click(Settings + "LanguageWindow/BtnOK");
+            player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
+            Assert.Equal(10, account.LanguageID);
+
+            player.Click(Settings + "Btn/BtnAbout");
+            waitForText(player, FeedbackGrid + "TitleItem/InputArea/LabelDes", "Required");
+            List<string> screen = player.Screen();
+            Assert.Contains(screen, l => l.EndsWith(FeedbackGrid + "QQItem/InputArea/LabelDes = Optional"));
+            Assert.Contains(screen, l => l.EndsWith(FeedbackGrid + "DesItem/InputArea/LabelDes = Tell us your advice"));
+        }
+    }
+
+    [Fact]
+    public void Job46_ThePlayerIsRenamedForDiamonds()
+    {
+        Account account = veteran("老兵");
+        using (PlayerSession player = toLobby(deviceOf(account)))
+        {
+            player.Click(Lobby + "MainMenu/leftTolls/PlayerInfo");
+            player.Click(Card + "Window/BasicInfo/Name/BtnChangeName");
+            waitForText(player, Card + "ChangNameWindow/BtnOK/Fg/LabelMoney", "100");
+
+            // Too short for the window; the same name is refused by the server.
+            player.Type(Card + "ChangNameWindow/InputField", "兵");
+            player.Click(Card + "ChangNameWindow/BtnOK/Fg");
+            waitForText(player, Card + "ChangNameWindow/LabelWarning", "请输入2到6个字的名字");
+            player.Type(Card + "ChangNameWindow/InputField", "老兵");
+            player.Click(Card + "ChangNameWindow/BtnOK/Fg");
+            player.Click(Dialogs + "OKCancelWindowController(Clone)/BtnOK");
+            waitForText(player, Dialogs + "OKWindowController(Clone)/LblContent", "[33CCFF]新名字与原名字相同[-]");
+            player.Click(Dialogs + "OKWindowController(Clone)/BtnOK");
+
+            player.Type(Card + "ChangNameWindow/InputField", "钢铁老兵");
+            player.Click(Card + "ChangNameWindow/BtnOK/Fg");
+            waitForText(player, Dialogs + "OKCancelWindowController(Clone)/LblContent", "[33CCFF]改名需要花费100钻石，确定吗？[-]");
+            player.Click(Dialogs + "OKCancelWindowController(Clone)/BtnOK");
+            waitForText(player, Card + "Window/BasicInfo/Name/LblNameTitle/LblNameValue", "钢铁老兵");
+            waitForText(player, Lobby + "MainMenu/leftTolls/PlayerInfo/LabelPlayerName", "钢铁老兵");
+            waitForText(player, Lobby + "MainMenu/leftTolls/DiamondInfo/LabelDiamondValue", "100");
+        }
+        Assert.Equal("钢铁老兵", account.Name);
+    }
+
+    [Fact]
+    public void Job47_FeedbackIsCheckedAndSent()
+    {
+        Account account = veteran("老兵");
+        using (PlayerSession player = toLobby(deviceOf(account)))
+        {
+            player.Click(BtnSetting);
+            player.Click(Settings + "Btn/BtnAbout");
+            waitForText(player, FeedbackGrid + "RoleItem/LabelName", "老兵");
+            player.Click(Feedback + "BtnSend");
+            waitForText(player, FeedbackGrid + "TitleItem/InputArea/LabelDes", "请输入反馈标题");
+            waitForText(player, FeedbackGrid + "DesItem/InputArea/LabelDes", "请输入反馈内容");
+
+            player.Type(FeedbackGrid + "TitleItem/InputArea", "大厅卡顿");
+            player.Type(FeedbackGrid + "MailItem/InputArea", "laobing@example.com");
+            player.Type(FeedbackGrid + "DesItem/InputArea", "打开设置时有点慢");
+            player.Click(Feedback + "BtnSend");
+            waitForText(player, Dialogs + "YesWindowController(Clone)/LblContent", "[33CCFF]发送成功，感谢您的反馈[-]");
+            player.Click(Dialogs + "YesWindowController(Clone)/BtnYes");
+            player.WaitFor(s => !s.Any(l => l.Contains("FeedbackWindow/")) && s.Any(l => l.Contains("SettingWindow/Window/Btn/BtnAbout")));
+        }
+        GameServerStandIn.Feedback sent = account.Feedbacks.Single();
+        Assert.Equal("大厅卡顿", sent.Title);
+        Assert.Equal("laobing@example.com", sent.Email);
+        Assert.Equal("打开设置时有点慢", sent.Content);
+    }
+
+    [Fact]
+    public void Job48_ACDKeyIsRedeemedOnce()
+    {
+        Account account = veteran("老兵");
+        using (PlayerSession player = toLobby(deviceOf(account)))
+        {
+            player.Click(Lobby + "MainMenu/leftTolls/PlayerInfo");
+            player.Click(Card + "Window/BtnCDKEY");
+            player.Type(Card + "TransCDKEY/InputCDKEY", "TANKGIFT2026");
+            player.Click(Card + "TransCDKEY/BtnExchange");
+            waitForText(player, Lobby + "AwardsWindow/Grid/Param(Clone)/Animation/LabelValue", "50");
+            waitForText(player, Lobby + "AwardsWindow/Grid/Param(Clone)[2]/Animation/LabelValue", "5000");
+            waitForText(player, Lobby + "MainMenu/leftTolls/DiamondInfo/LabelDiamondValue", "250");
+            waitForText(player, Lobby + "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue", "25000");
+            player.Click(Lobby + "AwardsWindow/BtnOK");
+
+            player.Click(Card + "Window/BtnCDKEY");
+            player.Type(Card + "TransCDKEY/InputCDKEY", "TANKGIFT2026");
+            player.Click(Card + "TransCDKEY/BtnExchange");
+            waitForText(player, Card + "TransCDKEYTips/LblContent", "您已经兑换过这个礼包");
+
+            player.Click(Card + "TransCDKEYTips/BtnReInput");
+            player.Type(Card + "TransCDKEY/InputCDKEY", "NOSUCHKEY");
+            player.Click(Card + "TransCDKEY/BtnExchange");
+            waitForText(player, Card + "TransCDKEYTips/LblContent", "兑换码错误，请重新输入");
+        }
+        Assert.Equal(250, account.Diamond);
+    }
+
+    [Fact]
+    public void Job50_BackFromTheFirstMenuAsksAndQuits()
+    {
+        Account account = veteran("老兵");
+        using (PlayerSession player = toLobby(deviceOf(account)))
+        {
+            player.Do("key Escape");
+            // The reasons to stay, one a line; the first is the oil left.
+            player.WaitFor(s => s.Any(l => l.Contains(Lobby + "ExitWindow/LabelTipsDes = 油量已满，记得回来使用")));
+            player.Click(Lobby + "ExitWindow/Window/BtnTryAgain");
+            player.WaitFor(s => !s.Any(l => l.Contains("ExitWindow/")));
+            Assert.False(player.HasExited(0.5));
+
+            player.Do("key Escape");
+            player.Click(Lobby + "ExitWindow/Window/BtnExit");
+            Assert.True(player.HasExited(10));
+        }
+    }
+
+    [Fact]
+    public void CDKeysTheServerRefuses()
+    {
+        Account first = veteran("甲车长");
+        Account second = veteran("乙车长");
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(client, first);
+            Assert.Equal(CDKEYState.CDKEYError, redeem(stream, ""));
+            Assert.Equal(CDKEYState.CDKEYError, redeem(stream, "NOSUCHKEY"));
+            Assert.Equal(CDKEYState.OverdueCDKEY, redeem(stream, "TANKSPRING2020"));
+            Assert.Equal(CDKEYState.ExchangeSucceed, redeem(stream, "tankhero888"));
+            Assert.Equal(CDKEYState.OwnAlreadyExchange, redeem(stream, "TANKHERO888"));
+        }
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(client, second);
+            // One account's key is gone for the others; a key per account is not.
+            Assert.Equal(CDKEYState.OtherAlreadyExChange, redeem(stream, "TANKHERO888"));
+            Assert.Equal(CDKEYState.ExchangeSucceed, redeem(stream, "TANKGIFT2026"));
+        }
+        Assert.Equal(LoginMessages.NewRoleDiamond + 300, first.Diamond);
+        Assert.Equal(LoginMessages.NewRoleDiamond + 50, second.Diamond);
+        Assert.Equal(LoginMessages.NewRoleCoin, first.Coin);
+    }
+
+    [Fact]
+    public void SettingsFeedbackAndRenamesTheServerRefuses()
+    {
+        Account account = veteran("老兵");
+        account.Diamond = 150;
+        veteran("新兵");
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(client, account);
+            // A state other than on/off and a language the table lacks keep what was kept.
+            Assert.Equal(AccountMessages.SwitchOff, setState(stream, AccountMessages.OperateFriend, AccountMessages.SwitchOff));
+            Assert.Equal(AccountMessages.SwitchOff, setState(stream, AccountMessages.OperateFriend, 7));
+            Assert.Equal(AccountMessages.SwitchOn, setState(stream, AccountMessages.OperateTeam, 9));
+            Assert.Equal(10, setState(stream, AccountMessages.OperateLanguage, 10));
+            Assert.Equal(10, setState(stream, AccountMessages.OperateLanguage, 99));
+
+            // Feedback without a title or a content is not kept.
+            Assert.False(sendFeedback(stream, "", "内容"));
+            Assert.False(sendFeedback(stream, "标题", " "));
+            Assert.True(sendFeedback(stream, "标题", "内容"));
+
+            // Empty, unchanged and taken names, then a rename the diamonds no longer cover.
+            Assert.Equal(LoginMessages.ErrorNameEmpty, rename(stream, " "));
+            Assert.Equal(LoginMessages.ErrorNameUnchanged, rename(stream, "老兵"));
+            Assert.Equal(LoginMessages.ErrorNameTaken, rename(stream, "新兵"));
+            Assert.Equal(LoginMessages.RenameSucceeded, rename(stream, "老兵二号"));
+            Assert.Equal(LoginMessages.ErrorNotEnoughDiamond, rename(stream, "老兵三号"));
+        }
+        Assert.Equal(AccountMessages.SwitchOff, account.AddFriendState);
+        Assert.Equal(AccountMessages.SwitchOn, account.TeamInvitedState);
+        Assert.Single(account.Feedbacks);
+        Assert.Equal("老兵二号", account.Name);
+        Assert.Equal(50, account.Diamond);
+    }
+
+    private static NetworkStream login(TcpClient client, Account account)
+    {
+        NetworkStream stream = client.GetStream();
+        send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
+        reply(stream, FID.ScLogin);
+        return stream;
+    }
+
+    private static CDKEYState redeem(NetworkStream stream, string key)
+    {
+        send(stream, FID.CsSendCDKEY, w => w.Write(key));
+        return (CDKEYState)reply(stream, FID.ScSendCDKEY).ReadInt();
+    }
+
+    /// <summary>Sends a settings change and returns the state the answer says is kept.</summary>
+    private static byte setState(NetworkStream stream, byte operateType, byte state)
+    {
+        send(stream, FID.CsSendFriendOrTeamState, w => { w.Write(operateType); w.Write(state); });
+        RequestReader answer = reply(stream, FID.ScSendFriendOrTeamState);
+        Assert.Equal(operateType, answer.ReadByte());
+        return answer.ReadByte();
+    }
+
+    private static bool sendFeedback(NetworkStream stream, string title, string content)
+    {
+        send(stream, FID.CsSendFeedBackInfo, w =>
+        {
+            w.Write(1);
+            w.Write(-1);
+            w.Write(title);
+            w.Write("老兵");
+            w.Write(1);
+            w.Write(string.Empty);
+            w.Write(string.Empty);
+            w.Write(content);
+        });
+        return reply(stream, FID.ScSendFeedBackInfo).ReadBool();
+    }
+
+    private static int rename(NetworkStream stream, string name)
+    {
+        send(stream, FID.CsModifyPlayerName, w => w.Write(name));
+        return reply(stream, FID.ScModifyPlayerName).ReadInt();
+    }
+
+    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
+    {
+        NetMessageWriter writer = new NetMessageWriter();
+        write(writer);
+        byte[] frame = Frames.Build(requestID, writer.ToArray());
+        stream.Write(frame, 0, frame.Length);
+    }
+
+    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
+    private static RequestReader reply(NetworkStream stream, ushort replyID)
+    {
+        stream.ReadTimeout = 10000;
+        ushort messageID;
+        byte[] body;
+        do
+        {
+            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
+        }
+        while (messageID != replyID);
+        RequestReader reader = new RequestReader(body);
+        reader.ReadLong();
+        return reader;
+    }
+}
