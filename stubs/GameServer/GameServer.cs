@@ -48,6 +48,7 @@ namespace GameServerStandIn
             TankPartMessages.Register(_messages);
             TankLibraryMessages.Register(_messages);
             ChatMessages.Register(_messages);
+            AccountMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
