@@ -59,6 +59,42 @@ namespace GameServerStandIn
             session.Send(FID.ScUpdateAttribute, reply);
         }
 
+        /// <summary>ScTankChange: result 1, the tank and its parts (id, state, upgrade end in ms).</summary>
+        public static void SendTankChange(ClientSession session, int tankID)
+        {
+            List<OwnedPart> parts = session.Account.Tanks[tankID];
+            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(tankID).WriteInt(parts.Count);
+            foreach (OwnedPart part in parts)
+            {
+                reply.WriteInt(part.PartID).WriteInt(part.State).WriteLong(part.EndTimeMs);
+            }
+            session.Send(FID.ScTankChange, reply);
+        }
+
+        /// <summary>ScTankSkillsUpdate: the tank's skills (id, upgrade state, collect time in ms).</summary>
+        public static void SendTankSkills(ClientSession session, int tankID)
+        {
+            List<OwnedSkill> skills = session.Account.Skills.Where(s => s.TankID == tankID).ToList();
+            ReplyWriter reply = session.Reply().WriteInt(tankID).WriteInt(skills.Count);
+            foreach (OwnedSkill skill in skills)
+            {
+                reply.WriteInt(skill.SkillID).WriteByte(skill.State).WriteLong(skill.ReceiveableTimeMs);
+            }
+            session.Send(FID.ScTankSkillsUpdate, reply);
+        }
+
+        /// <summary>ScUpdateAttribute with one tank's battle values (its type is the tank id).</summary>
+        public static void SendTankAttributes(ClientSession session, GameData data, int tankID)
+        {
+            Dictionary<PlayerAttributeType, int> values = TankAttributes(data, tankID, session.Account.Tanks[tankID]);
+            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(tankID).WriteInt(values.Count);
+            foreach (KeyValuePair<PlayerAttributeType, int> value in values)
+            {
+                reply.WriteByte((byte)value.Key).WriteInt(value.Value);
+            }
+            session.Send(FID.ScUpdateAttribute, reply);
+        }
+
         /// <summary>The whole player, in the pushes the client waits for, then ScSendAttributeEnd.</summary>
         private static void getPlayerInfo(ClientSession session, RequestReader request)
         {

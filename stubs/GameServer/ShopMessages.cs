@@ -143,7 +143,7 @@ namespace GameServerStandIn
             if (activity.tank_reward > 0 && !account.Tanks.ContainsKey(activity.tank_reward))
             {
                 PlayerDataMessages.GiveTank(account, data, activity.tank_reward);
-                sendTankChange(session, activity.tank_reward);
+                PlayerDataMessages.SendTankChange(session, activity.tank_reward);
             }
             account.ActivityRewardDates[activity.id] = now.Date;
             if (changed.Count > 0)
@@ -177,18 +177,6 @@ namespace GameServerStandIn
                 PlayerDataMessages.SendMonthCard(session);
             }
             session.Send(FID.ScReciveMonthCardReward, session.Reply().WriteInt(result));
-        }
-
-        /// <summary>ScTankChange: a tank added, with its parts (template id, state, upgrade end).</summary>
-        private static void sendTankChange(ClientSession session, int tankID)
-        {
-            List<OwnedPart> parts = session.Account.Tanks[tankID];
-            ReplyWriter reply = session.Reply().WriteInt(Done).WriteInt(tankID).WriteInt(parts.Count);
-            foreach (OwnedPart part in parts)
-            {
-                reply.WriteInt(part.PartID).WriteInt(part.State).WriteLong(part.EndTimeMs);
-            }
-            session.Send(FID.ScTankChange, reply);
         }
 
         /// <summary>An activity's "id:count|..." reward as a Rewards list of the award type.</summary>

@@ -91,7 +91,7 @@ namespace GameServerStandIn
             Rewards.AddAttribute(account, costType, -cost);
             skill.State = (byte)SkillUpgradeState.Waiting;
             skill.ReceiveableTimeMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + upgrade.levelup_time * 1000L;
-            sendTankSkills(session, tankID);
+            PlayerDataMessages.SendTankSkills(session, tankID);
             PlayerDataMessages.SendAttributeUpdate(session, costType);
             session.Send(FID.ScApplySkillUpgrade, session.Reply().WriteInt(1));
         }
@@ -138,7 +138,7 @@ namespace GameServerStandIn
             skill.SkillID = nextSkillLevel(data, skillID).id;
             skill.State = (byte)SkillUpgradeState.Received;
             skill.ReceiveableTimeMs = 0;
-            sendTankSkills(session, tankID);
+            PlayerDataMessages.SendTankSkills(session, tankID);
             if (cost > 0)
             {
                 PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
@@ -290,18 +290,6 @@ namespace GameServerStandIn
                 .WriteInt(next.id)
                 .WriteBool(nextPeriod != null)
                 .WriteInt(nextPeriod == null ? 0 : nextPeriod.id));
-        }
-
-        /// <summary>ScTankSkillsUpdate: the skill states of one tank.</summary>
-        private static void sendTankSkills(ClientSession session, int tankID)
-        {
-            List<OwnedSkill> skills = session.Account.Skills.Where(s => s.TankID == tankID).ToList();
-            ReplyWriter reply = session.Reply().WriteInt(tankID).WriteInt(skills.Count);
-            foreach (OwnedSkill skill in skills)
-            {
-                reply.WriteInt(skill.SkillID).WriteByte(skill.State).WriteLong(skill.ReceiveableTimeMs);
-            }
-            session.Send(FID.ScTankSkillsUpdate, reply);
         }
 
         private static OwnedSkill findSkill(Account account, int tankID, int skillID)

@@ -102,9 +102,9 @@ namespace GameServerStandIn
             }
             PlayerDataMessages.GiveTank(account, data, tankID);
             session.Server.Log("tank " + tankID + " bought for " + price + " " + costType);
-            sendTankChange(session, tankID);
-            sendTankSkills(session, tankID);
-            sendTankAttributes(session, data, tankID);
+            PlayerDataMessages.SendTankChange(session, tankID);
+            PlayerDataMessages.SendTankSkills(session, tankID);
+            PlayerDataMessages.SendTankAttributes(session, data, tankID);
             PlayerDataMessages.SendAttributeUpdate(session, paid);
             session.Send(FID.ScBuyTank, session.Reply().WriteInt(Succeeded).WriteInt(tankID));
         }
@@ -240,41 +240,6 @@ namespace GameServerStandIn
         private static int recycleParam(GameData data, string name, RecycleMode mode)
         {
             return int.Parse(data.ParamString(name).Split('|')[Array.IndexOf(_recycleModes, mode)]);
-        }
-
-        /// <summary>ScTankChange: result 1, the tank, then its parts (id, state, upgrade end time).</summary>
-        private static void sendTankChange(ClientSession session, int tankID)
-        {
-            List<OwnedPart> parts = session.Account.Tanks[tankID];
-            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(tankID).WriteInt(parts.Count);
-            foreach (OwnedPart part in parts)
-            {
-                reply.WriteInt(part.PartID).WriteInt(part.State).WriteLong(part.EndTimeMs);
-            }
-            session.Send(FID.ScTankChange, reply);
-        }
-
-        private static void sendTankSkills(ClientSession session, int tankID)
-        {
-            List<OwnedSkill> skills = session.Account.Skills.Where(s => s.TankID == tankID).ToList();
-            ReplyWriter reply = session.Reply().WriteInt(tankID).WriteInt(skills.Count);
-            foreach (OwnedSkill skill in skills)
-            {
-                reply.WriteInt(skill.SkillID).WriteByte(skill.State).WriteLong(skill.ReceiveableTimeMs);
-            }
-            session.Send(FID.ScTankSkillsUpdate, reply);
-        }
-
-        /// <summary>ScUpdateAttribute with one tank's battle values (its type is the tank id).</summary>
-        private static void sendTankAttributes(ClientSession session, GameData data, int tankID)
-        {
-            Dictionary<PlayerAttributeType, int> values = PlayerDataMessages.TankAttributes(data, tankID, session.Account.Tanks[tankID]);
-            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(tankID).WriteInt(values.Count);
-            foreach (KeyValuePair<PlayerAttributeType, int> value in values)
-            {
-                reply.WriteByte((byte)value.Key).WriteInt(value.Value);
-            }
-            session.Send(FID.ScUpdateAttribute, reply);
         }
     }
 }

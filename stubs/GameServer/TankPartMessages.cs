@@ -117,7 +117,7 @@ namespace GameServerStandIn
             // The tank's new values come before the reply, whose handler shows them.
             if (error == 0 && option == OptionTankPartType.Get)
             {
-                sendTankAttributeUpdate(session, data, tankID);
+                PlayerDataMessages.SendTankAttributes(session, data, tankID);
             }
             session.Send(FID.ScUpdateOrReceviecTankPart, session.Reply()
                 .WriteBool(error == 0)
@@ -164,7 +164,7 @@ namespace GameServerStandIn
             {
                 account.Diamond -= price;
                 finishUpgrade(part, next);
-                sendTankAttributeUpdate(session, data, tankID);
+                PlayerDataMessages.SendTankAttributes(session, data, tankID);
             }
             else
             {
@@ -264,9 +264,9 @@ namespace GameServerStandIn
             account.Coin -= coin;
             account.Diamond -= diamond;
             evolve(account, data, tankID, next.id);
-            sendTankChange(session, next.id);
-            sendTankAttributeUpdate(session, data, next.id);
-            sendTankSkills(session, next.id);
+            PlayerDataMessages.SendTankChange(session, next.id);
+            PlayerDataMessages.SendTankAttributes(session, data, next.id);
+            PlayerDataMessages.SendTankSkills(session, next.id);
             PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin, PlayerAttributeType.Diamond);
             session.Send(FID.ScTankEvolution, session.Reply().WriteInt(EvolutionSucceeded).WriteInt(tankID));
         }
@@ -378,42 +378,6 @@ namespace GameServerStandIn
         private static long nowMs()
         {
             return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-        }
-
-        /// <summary>ScUpdateAttribute with one tank's values (its template's plus its parts').</summary>
-        private static void sendTankAttributeUpdate(ClientSession session, GameData data, int tankID)
-        {
-            Dictionary<PlayerAttributeType, int> values = PlayerDataMessages.TankAttributes(data, tankID, session.Account.Tanks[tankID]);
-            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(tankID).WriteInt(values.Count);
-            foreach (KeyValuePair<PlayerAttributeType, int> value in values)
-            {
-                reply.WriteByte((byte)value.Key).WriteInt(value.Value);
-            }
-            session.Send(FID.ScUpdateAttribute, reply);
-        }
-
-        /// <summary>ScTankChange: result 1, the tank and its parts (id, state, upgrade end in ms).</summary>
-        private static void sendTankChange(ClientSession session, int tankID)
-        {
-            List<OwnedPart> parts = session.Account.Tanks[tankID];
-            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(tankID).WriteInt(parts.Count);
-            foreach (OwnedPart part in parts)
-            {
-                reply.WriteInt(part.PartID).WriteInt(part.State).WriteLong(part.EndTimeMs);
-            }
-            session.Send(FID.ScTankChange, reply);
-        }
-
-        /// <summary>ScTankSkillsUpdate: the tank's skills (id, upgrade state, collect time in ms).</summary>
-        private static void sendTankSkills(ClientSession session, int tankID)
-        {
-            List<OwnedSkill> skills = session.Account.Skills.Where(s => s.TankID == tankID).ToList();
-            ReplyWriter reply = session.Reply().WriteInt(tankID).WriteInt(skills.Count);
-            foreach (OwnedSkill skill in skills)
-            {
-                reply.WriteInt(skill.SkillID).WriteByte(skill.State).WriteLong(skill.ReceiveableTimeMs);
-            }
-            session.Send(FID.ScTankSkillsUpdate, reply);
         }
     }
 }
