@@ -104,6 +104,7 @@ public class LegionSettingController : MonoBehaviour
 
     private void beginPickLegionIcon()
     {
+        GameSystem.Instance.UIController.LobbyController.MainMenuController.LegionWindowController.LegionIconWindowController.PickLegionIcon(_spriteLegionIcon.spriteName, (icon, isSuc) => { if (isSuc) { _spriteLegionIcon.spriteName = icon; beginModifyLegionInfo(); } });
     }
 
     private void beginEditLegionName()

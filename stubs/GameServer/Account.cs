@@ -122,6 +122,9 @@ namespace GameServerStandIn
         public BattleRecord Record = new BattleRecord();
         public BattleRecord LadderRecord = new BattleRecord();
 
+        /// <summary>The legion the player is a member of (0: none).</summary>
+        public long LegionID;
+
         /// <summary>Friends by UserID.</summary>
         public List<long> Friends = new List<long>();
 

@@ -41,6 +41,7 @@ namespace GameServerStandIn
             PlayerInfoMessages.Register(_messages);
             SkillTechMessages.Register(_messages);
             PropMessages.Register(_messages);
+            LegionMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

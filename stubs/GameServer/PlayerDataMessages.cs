@@ -93,6 +93,7 @@ namespace GameServerStandIn
             session.Send(FID.ScSettingInfo, session.Reply().WriteByte(account.AddFriendState).WriteByte(account.TeamInvitedState));
             session.Send(FID.ScLoginBanShuOrDuiWai, session.Reply().WriteBool(false));
             session.Send(FID.ScSendAttributeEnd, session.Reply());
+            LegionMessages.SendLegionOnLogin(session);
         }
 
         private static readonly PlayerAttributeType[] _playerAttributes =

@@ -391,6 +391,8 @@ public class UIInput : MonoBehaviour
     /// <summary>Takes the label's text and colour as the default (shown while empty), as NGUI does on first use.</summary>
     protected void Init()
     {
+        // The prefab links an input to its label; without that link, a label the game put on a child stands for it.
+        if (label == null) foreach (Transform child in transform) { UILabel[] labels = child.GetComponents<UILabel>(); if (labels.Length > 0) { label = labels[0]; break; } }
         if (!mDoInit || label == null) return;
         mDoInit = false;
         mDefaultText = label.text;
