@@ -65,40 +65,119 @@ public class LegionTests : IDisposable
     }
 
     private const string Container = "LegionWindowContainer/";
+    private const string Search = Container + "LegionSearch/";
+    private const string SearchItem = Search + "ScrollViewClip/ScrollView/Grid/Param(Clone)/Table/";
+    private const string Create = Container + "CreateLegion/";
+    private const string Detail = Container + "SelfLegionDetailInfo/";
+    private const string Info = Detail + "LegionBaselInfo/LegionInfo/";
+    private const string Action = Detail + "LegionBaselInfo/LegionAction/";
+    private const string Setting = Detail + "LegionSetting/";
+    private const string Members = Detail + "LegionMember/ScrollViewClip/ScrollView/Grid/";
+    private const string LegionButton = "StartMenu/leftbottemBar/ToggleStart/Grid/JunTuan";
+    private const string DialogOK = "OKCancelWindowController(Clone)/BtnOK";
+    private const string Message = "OKWindowController(Clone)/LblContent";
 
-    private static void dump(PlayerSession player, string name)
+    private static void waitForText(PlayerSession player, string pathEnd, string text)
     {
-        player.Do("wait 1");
-        File.WriteAllLines("/tmp/j34/" + name + ".txt", player.Screen().Where(l => !l.Contains("StartMenu/") && !l.Contains("MainMenu/")));
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
+    }
+
+    /// <summary>Waits for a message dialog (OK only) with the text, and closes it.</summary>
+    private static void waitForMessage(PlayerSession player, string text)
+    {
+        waitForText(player, Message, "[33CCFF]" + text + "[-]");
+        player.Click("OKWindowController(Clone)/BtnOK");
     }
 
     [Fact]
-    public void Explore()
+    public void Job34_APlayerCreatesALegionAnotherFindsItAndJoins()
     {
         string leaderPath = newDataPath();
-        string memberPath = newDataPath();
-        makeRole(leaderPath, "甲团长", 10).Honor = 120;
-        makeRole(memberPath, "乙兵", 10).Honor = 50;
-        using (PlayerSession leader = bootToLobby(leaderPath))
-        using (PlayerSession member = bootToLobby(memberPath))
+        string playerPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        leader.Honor = 120;
+        makeRole(playerPath, "乙兵", 10);
+        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All);
+
+        using (PlayerSession player = bootToLobby(playerPath))
+        using (PlayerSession creator = bootToLobby(leaderPath))
         {
-            leader.Click("StartMenu/leftbottemBar/ToggleStart/Grid/JunTuan");
-            leader.Click(Container + "LegionSearch/SearchTools/BtnCreateLegion");
-            leader.Type(Container + "CreateLegion/Grid/LegionName/InputLegionName", "钢铁军团");
-            leader.Click(Container + "CreateLegion/Grid/LegionType/BtnRight");
-            leader.Click(Container + "CreateLegion/BtnCreate/Fg");
-            dump(leader, "a1");
-            leader.Click("OKCancelWindowController(Clone)/BtnOK");
-            dump(leader, "a2");
-            member.Click("StartMenu/leftbottemBar/ToggleStart/Grid/JunTuan");
-            dump(member, "b1");
-            member.Click("BtnView");
-            dump(member, "b2");
-            dump(leader, "a3");
-            leader.Click(Container + "SelfLegionDetailInfo/LegionBaselInfo/LegionInfo/BtnLegionAction");
-            dump(leader, "a4");
-            leader.Click("Window/Tabs/BtnTab2");
-            dump(leader, "a5");
+            creator.Click(LegionButton);
+            creator.Click(Search + "SearchTools/BtnCreateLegion");
+            waitForText(creator, Create + "Grid/LegionType/LabelTypeName", "需要验证");
+            creator.Type(Create + "Grid/LegionName/InputLegionName", "钢铁军团");
+            creator.Click(Create + "Grid/LegionType/BtnLeft");
+            waitForText(creator, Create + "Grid/LegionType/LabelTypeName", "任何人可加入");
+            creator.Click(Create + "BtnCreate/Fg");
+            Assert.Equal("[33CCFF]创建军团需要花费500钻石，确定吗？[-]", creator.WaitForLabel("OKCancelWindowController(Clone)/LblContent"));
+            creator.Click(DialogOK);
+            waitForText(creator, Info + "LabelLegionName", "钢铁军团");
+            List<string> detail = creator.Screen();
+            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/LegionLeader/LabelName = 甲团长"));
+            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/LegionType/LabelType = 任何人可加入"));
+            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/PlayerNum/LabelPlayerNum = 1/30"));
+            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/SeasonRanking/LabelSeasonRanking = 1"));
+            Assert.Contains(detail, l => l.EndsWith("DiamondInfo/LabelDiamondValue = 500"));
+
+            // The other player lists both legions (most honor first), searches one and joins it.
+            player.Click(LegionButton);
+            waitForText(player, SearchItem + "LegionName/LabelLegionName", "钢铁军团");
+            Assert.Contains(player.Screen(), l => l.EndsWith(Search + "ScrollViewClip/ScrollView/Grid/Param(Clone)[2]/Table/LegionName/LabelLegionName = 银狼"));
+            player.Type(Search + "SearchTools/Input", "钢铁");
+            player.Click(Search + "SearchTools/BtnSearchLegion");
+            player.WaitFor(screen => !screen.Any(l => l.Contains("Param(Clone)[2]")) && screen.Any(l => l.EndsWith(SearchItem + "LegionName/LabelLegionName = 钢铁军团")));
+            player.Click(SearchItem + "View/BtnView");
+            waitForText(player, Info + "LabelLegionName", "钢铁军团");
+            waitForText(player, Info + "Grid/PlayerNum/LabelPlayerNum", "2/30");
+            Assert.Equal(leader.LegionID, _server.Accounts.First(a => a.Name == "乙兵").LegionID);
+        }
+    }
+
+    [Fact]
+    public void Job34_LevelNameAndDiamondChecksOfApplyingAndCreating()
+    {
+        string lowPath = newDataPath();
+        string poorPath = newDataPath();
+        string richPath = newDataPath();
+        makeRole(lowPath, "新兵", 9);
+        makeRole(poorPath, "穷团长", 10).Diamond = 499;
+        Account rich = makeRole(richPath, "富团长", 10);
+        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.Forbidden);
+
+        using (PlayerSession low = bootToLobby(lowPath))
+        {
+            // Below legion__need_level: applying only tells so, and creating is disabled.
+            low.Click(LegionButton);
+            low.Click(SearchItem + "View/BtnView");
+            waitForMessage(low, "需要达到10级才能申请加入军团");
+            low.Click(Search + "SearchTools/BtnCreateLegion");
+            waitForText(low, Create + "LabelCreateCondition", "需要达到10级才能创建军团");
+        }
+        using (PlayerSession poor = bootToLobby(poorPath))
+        {
+            // A legion closed to joining is refused by the server.
+            poor.Click(LegionButton);
+            poor.Click(SearchItem + "View/BtnView");
+            waitForMessage(poor, "该军团禁止加入");
+
+            poor.Click(Search + "SearchTools/BtnCreateLegion");
+            poor.Click(Create + "BtnCreate/Fg");
+            waitForMessage(poor, "请输入军团名");
+            poor.Type(Create + "Grid/LegionName/InputLegionName", "钢铁军团");
+            poor.Click(Create + "BtnCreate/Fg");
+            waitForText(poor, "OKCancelWindowController(Clone)/LblContent", "[33CCFF]钻石不足[-]");
+        }
+        using (PlayerSession player = bootToLobby(richPath))
+        {
+            // A name already taken is refused by the server, and nothing is paid.
+            player.Click(LegionButton);
+            player.Click(Search + "SearchTools/BtnCreateLegion");
+            player.Type(Create + "Grid/LegionName/InputLegionName", "银狼");
+            player.Click(Create + "BtnCreate/Fg");
+            player.Click(DialogOK);
+            waitForMessage(player, "军团名已被使用");
+            Assert.Equal(0, rich.LegionID);
+            Assert.Equal(1000, rich.Diamond);
         }
     }
 }
