@@ -180,4 +180,81 @@ public class LegionTests : IDisposable
             Assert.Equal(1000, rich.Diamond);
         }
     }
+
+    /// <summary>Taps the entry of the open popup menu (a member's jobs, a chat sender's actions) with the text.</summary>
+    private static void clickMenu(PlayerSession player, string text)
+    {
+        List<string> screen = player.WaitFor(s => s.Any(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text)));
+        string line = screen.First(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text));
+        player.Do("click " + line.Substring(7, line.LastIndexOf("/Label = ") - 7));
+    }
+
+    [Fact]
+    public void Job35_TheLeaderSetsTheNoticeAndJobsKicksAndAMemberLeavesWhileTheOthersSeeIt()
+    {
+        string leaderPath = newDataPath();
+        string secondPath = newDataPath();
+        string thirdPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        leader.Honor = 120;
+        Account second = makeRole(secondPath, "乙兵", 10);
+        second.Honor = 50;
+        Account third = makeRole(thirdPath, "丙兵", 10);
+        third.Honor = 30;
+        LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, second, third);
+
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            chief.Click(LegionButton);
+            waitForText(chief, Info + "Grid/SeasonRanking/LabelSeasonRanking", "1");
+            waitForText(chief, Info + "Grid/PlayerNum/LabelPlayerNum", "3/30");
+            chief.Click(Detail + "Tab/BtnMember");
+            waitForText(chief, Members + "LegionUser_2/Table/LabelPlayerName", "乙兵");
+            waitForText(chief, Members + "LegionUser_2/Table/LabelOnline", "离线");
+
+            using (PlayerSession member = bootToLobby(secondPath))
+            using (PlayerSession leaving = bootToLobby(thirdPath))
+            {
+                // The members coming online are shown online in the leader's list.
+                waitForText(chief, Members + "LegionUser_2/Table/LabelOnline", "在线");
+                member.Click(LegionButton);
+                leaving.Click(LegionButton);
+                waitForText(leaving, Info + "LabelLegionName", "钢铁军团");
+
+                // The notice reaches the members.
+                chief.Click(Detail + "Tab/BtnBaseInfo");
+                chief.Click(Info + "BtnEditNotice");
+                chief.Type(Detail + "LegionBaselInfo/EditNotice/Window/InputLegionName", "周末一起打");
+                chief.Click(Detail + "LegionBaselInfo/EditNotice/Window/BtnOK");
+                waitForText(chief, Info + "LabelNotice", "周末一起打");
+                Assert.DoesNotContain(chief.Screen(), l => l.Contains("EditNotice/Window/BtnOK"));
+                waitForText(member, Info + "LabelNotice", "周末一起打");
+
+                // A job set and a kick, seen in the member's list.
+                member.Click(Detail + "Tab/BtnMember");
+                waitForText(member, Members + "LegionUser_2/Table/Job/LabelJob", "普通成员");
+                chief.Click(Detail + "Tab/BtnMember");
+                chief.Click(Members + "LegionUser_2/Table/Job/BtnMange");
+                clickMenu(chief, "副团长");
+                waitForText(chief, Members + "LegionUser_2/Table/Job/LabelJob", "副团长");
+                waitForText(member, Members + "LegionUser_2/Table/Job/LabelJob", "副团长");
+                chief.Click(Members + "LegionUser_3/Table/Job/BtnMange");
+                clickMenu(chief, "踢出军团");
+                leaving.WaitFor(screen => !screen.Any(l => l.Contains(Container)));
+                member.WaitFor(screen => !screen.Any(l => l.Contains(Members + "LegionUser_3/")));
+                Assert.Equal(0, third.LegionID);
+
+                // The member leaves; the leader's count follows.
+                chief.Click(Detail + "Tab/BtnBaseInfo");
+                waitForText(chief, Info + "Grid/PlayerNum/LabelPlayerNum", "2/30");
+                member.Click(Detail + "Tab/BtnBaseInfo");
+                member.Click(Info + "BtnJunTuan");
+                Assert.Equal("[33CCFF]确定要退出军团吗？[-]", member.WaitForLabel("YesNoWindowController(Clone)/LblContent"));
+                member.Click("YesNoWindowController(Clone)/BtnYes");
+                member.WaitFor(screen => !screen.Any(l => l.Contains(Container)));
+                waitForText(chief, Info + "Grid/PlayerNum/LabelPlayerNum", "1/30");
+                Assert.Equal(0, second.LegionID);
+            }
+        }
+    }
 }
