@@ -257,4 +257,157 @@ public class LegionTests : IDisposable
             }
         }
     }
+
+    [Fact]
+    public void Job36_TheLeaderChangesIconJoinModeAndNameAndTheMemberSeesThem()
+    {
+        string leaderPath = newDataPath();
+        string memberPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account member = makeRole(memberPath, "乙兵", 10);
+        Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, member);
+
+        using (PlayerSession other = bootToLobby(memberPath))
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            other.Click(LegionButton);
+            waitForText(other, Info + "Grid/LegionType/LabelType", "任何人可加入");
+            chief.Click(LegionButton);
+            chief.Click(Detail + "Tab/BtnManage");
+            waitForText(chief, Setting + "Grid/LegionName/LabelLegionName", "钢铁军团");
+
+            // A new icon and join mode.
+            chief.Click(Setting + "Grid/LegionLogo/BtnBrownLegionIcon");
+            chief.Click(Container + "LegionIconWindow/Window/ScrollView/Grid/Icon2");
+            chief.Click(Container + "LegionIconWindow/BtnSelect");
+            chief.Click(Setting + "Grid/LegionType/BtnRight");
+            waitForText(chief, Setting + "Grid/LegionType/LabelTypeName", "禁止加入");
+            chief.Click(Setting + "BtnOK");
+            waitForText(other, Info + "Grid/LegionType/LabelType", "禁止加入");
+            Assert.Equal("legion_icon_2", legion.Icon);
+
+            // A new name for diamonds.
+            chief.Click(Setting + "Grid/LegionName/BtnEdit");
+            chief.Type(Setting + "EditName/Window/InputLegionName", "钢铁雄师");
+            chief.Click(Setting + "EditName/Window/BtnBuy");
+            Assert.Equal("[33CCFF]修改军团名需要花费200钻石，确定吗？[-]", chief.WaitForLabel("OKCancelWindowController(Clone)/LblContent"));
+            chief.Click(DialogOK);
+            waitForText(chief, Setting + "Grid/LegionName/LabelLegionName", "钢铁雄师");
+            waitForText(chief, "DiamondInfo/LabelDiamondValue", "800");
+            Assert.DoesNotContain(chief.Screen(), l => l.Contains(Setting + "EditName/Window/BtnBuy"));
+            waitForText(other, Info + "LabelLegionName", "钢铁雄师");
+        }
+    }
+
+    [Fact]
+    public void Job36_AnEmptyUnchangedOrTakenNameOrTooFewDiamondsRenameNothing()
+    {
+        string leaderPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All);
+        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All);
+
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            chief.Click(LegionButton);
+            chief.Click(Detail + "Tab/BtnManage");
+            foreach (KeyValuePair<string, string> attempt in new Dictionary<string, string>
+            {
+                { string.Empty, "军团名不能为空" },
+                { "钢铁军团", "新军团名与当前相同" },
+                { "银狼", "军团名已被使用" },
+            })
+            {
+                chief.Click(Setting + "Grid/LegionName/BtnEdit");
+                chief.Type(Setting + "EditName/Window/InputLegionName", attempt.Key);
+                chief.Click(Setting + "EditName/Window/BtnBuy");
+                chief.Click(DialogOK);
+                waitForMessage(chief, attempt.Value);
+            }
+            Assert.Equal("钢铁军团", legion.Name);
+            Assert.Equal(1000, leader.Diamond);
+        }
+        leader.Diamond = 150;
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            chief.Click(LegionButton);
+            chief.Click(Detail + "Tab/BtnManage");
+            chief.Click(Setting + "Grid/LegionName/BtnEdit");
+            chief.Type(Setting + "EditName/Window/InputLegionName", "钢铁雄师");
+            chief.Click(Setting + "EditName/Window/BtnBuy");
+            waitForText(chief, "OKCancelWindowController(Clone)/LblContent", "[33CCFF]钻石不足[-]");
+            Assert.Equal("钢铁军团", legion.Name);
+        }
+    }
+
+    [Fact]
+    public void Job37_RequestsAreAgreedOrRefusedLoggedAndAChatSenderIsInvited()
+    {
+        string leaderPath = newDataPath();
+        string agreedPath = newDataPath();
+        string refusedPath = newDataPath();
+        string invitedPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account agreed = makeRole(agreedPath, "乙兵", 10);
+        Account refused = makeRole(refusedPath, "丙兵", 10);
+        Account invited = makeRole(invitedPath, "丁兵", 10);
+        Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.NeedVerify);
+
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        using (PlayerSession first = bootToLobby(agreedPath))
+        using (PlayerSession second = bootToLobby(refusedPath))
+        using (PlayerSession guest = bootToLobby(invitedPath))
+        {
+            chief.Click(LegionButton);
+            chief.Click(Info + "BtnLegionAction");
+            chief.Click(Action + "Window/Tabs/BtnTab2");
+            first.Click(LegionButton);
+            first.Click(SearchItem + "View/BtnView");
+            waitForMessage(first, "申请已发送，等待审核");
+            second.Click(LegionButton);
+            second.Click(SearchItem + "View/BtnView");
+            waitForMessage(second, "申请已发送，等待审核");
+
+            // Both requests reach the open request list; one is agreed, the other refused.
+            string rows = Action + "Window/ScrollView/Table/";
+            chief.WaitFor(s => s.Any(l => l.EndsWith("/LabelContent = 乙兵申请加入军团")) && s.Any(l => l.EndsWith("/LabelContent = 丙兵申请加入军团")));
+            chief.Do("click " + rowOf(chief.Screen(), "乙兵申请加入军团") + "/Button/BtnOK");
+            chief.WaitFor(s => !s.Any(l => l.EndsWith("/LabelContent = 乙兵申请加入军团")));
+            chief.Do("click " + rowOf(chief.Screen(), "丙兵申请加入军团") + "/Button/BtnCancel");
+            chief.WaitFor(s => !s.Any(l => l.Contains(rows + "Param(Clone)")));
+            Assert.Equal(legion.ID, agreed.LegionID);
+            Assert.Equal(0, refused.LegionID);
+
+            // The agreed player is in the legion; the leader's log tells it.
+            first.Click(Container + "BtnClose");
+            first.Click(LegionButton);
+            waitForText(first, Info + "Grid/PlayerNum/LabelPlayerNum", "2/30");
+            chief.Click(Action + "Window/Tabs/BtnTab1");
+            chief.WaitFor(s => s.Any(l => l.Contains(rows) && l.EndsWith("/LabelContent = 甲团长批准了乙兵的加入申请")));
+
+            // A player who writes in world chat is invited from the chat item's menu and agrees.
+            guest.Click("StartMenu/bottemCenterBar/Chat");
+            guest.Type("ChatWindow/InputContainer/Input", "有人组队吗");
+            guest.Click("ChatWindow/InputContainer/BtnSend");
+            chief.Click(Action + "BtnClose");
+            chief.Click(Container + "BtnClose");
+            chief.Click("StartMenu/bottemCenterBar/Chat");
+            waitForText(chief, "ChatWindow/ScrollViewClip/ChatContent/Table/Param(Clone)/Layout/LableContent", "有人组队吗");
+            chief.Click("ChatWindow/ScrollViewClip/ChatContent/Table/Param(Clone)/PopupOption");
+            clickMenu(chief, "军团邀请");
+            Assert.Equal("[33CCFF]甲团长邀请你加入军团钢铁军团，是否同意？[-]", guest.WaitForLabel("OKCancelWindowController(Clone)/LblContent"));
+            guest.Click(DialogOK);
+            chief.WaitFor(s => invited.LegionID == legion.ID);
+            guest.Click("ChatWindow/BtnClose");
+            guest.Click(LegionButton);
+            waitForText(guest, Info + "Grid/PlayerNum/LabelPlayerNum", "3/30");
+        }
+    }
+
+    /// <summary>The path of the log or request row whose content is the text.</summary>
+    private static string rowOf(List<string> screen, string content)
+    {
+        string line = screen.First(l => l.StartsWith("label  ") && l.EndsWith("/LabelContent = " + content));
+        return line.Substring(7, line.LastIndexOf("/LabelContent = ") - 7);
+    }
 }
