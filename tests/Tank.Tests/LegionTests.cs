@@ -184,6 +184,8 @@ public class LegionTests : IDisposable
     /// <summary>Taps the entry of the open popup menu (a member's jobs, a chat sender's actions) with the text.</summary>
     private static void clickMenu(PlayerSession player, string text)
     {
+        // The entries of a menu shown before are gone at the end of the frame.
+        player.Do("wait 0.2");
         List<string> screen = player.WaitFor(s => s.Any(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text)));
         string line = screen.First(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text));
         player.Do("click " + line.Substring(7, line.LastIndexOf("/Label = ") - 7));
@@ -255,6 +257,50 @@ public class LegionTests : IDisposable
                 waitForText(chief, Info + "Grid/PlayerNum/LabelPlayerNum", "1/30");
                 Assert.Equal(0, second.LegionID);
             }
+        }
+    }
+
+    [Fact]
+    public void Job35_AnEmptyNoticeIsNotSentAndALeaderLeavesOnlyAfterHandingTheLegionOver()
+    {
+        string leaderPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        leader.Honor = 120;
+        Account member = makeRole(newDataPath(), "乙兵", 10);
+        Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, member);
+
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            chief.Click(LegionButton);
+            chief.Click(Info + "BtnEditNotice");
+            chief.Click(Detail + "LegionBaselInfo/EditNotice/Window/BtnOK");
+            chief.Do("wait 1");
+            Assert.Contains(chief.Screen(), l => l.EndsWith(Detail + "LegionBaselInfo/EditNotice/Window/BtnOK"));
+            Assert.Equal(string.Empty, legion.Notice);
+            chief.Click(Detail + "LegionBaselInfo/EditNotice/Window/BtnCancel");
+
+            chief.Click(Info + "BtnJunTuan");
+            chief.Click("YesNoWindowController(Clone)/BtnYes");
+            waitForMessage(chief, "军团长需先转让军团才能退出");
+            Assert.Equal(legion.ID, leader.LegionID);
+
+            // Handing the legion over asks first; the old leader becomes a common member without the
+            // management tab, and may then leave.
+            chief.Click(Detail + "Tab/BtnMember");
+            chief.Click(Members + "LegionUser_2/Table/Job/BtnMange");
+            clickMenu(chief, "军团长");
+            Assert.Equal("[33CCFF]确定把军团长转让给乙兵吗？[-]", chief.WaitForLabel("YesNoWindowController(Clone)/LblContent"));
+            chief.Click("YesNoWindowController(Clone)/BtnYes");
+            chief.WaitFor(screen => screen.Any(l => l.EndsWith("/Table/LabelPlayerName = 乙兵")) && !screen.Any(l => l.EndsWith(Detail + "Tab/BtnManage")));
+            waitForText(chief, Members + "LegionUser_1/Table/Job/LabelJob", "普通成员");
+            waitForText(chief, Members + "LegionUser_2/Table/Job/LabelJob", "军团长");
+            chief.Click(Detail + "Tab/BtnBaseInfo");
+            waitForText(chief, Info + "Grid/LegionLeader/LabelName", "乙兵");
+            chief.Click(Info + "BtnJunTuan");
+            chief.Click("YesNoWindowController(Clone)/BtnYes");
+            chief.WaitFor(screen => !screen.Any(l => l.Contains(Container)));
+            Assert.Equal(0, leader.LegionID);
+            Assert.Single(legion.Members);
         }
     }
 
@@ -401,6 +447,61 @@ public class LegionTests : IDisposable
             guest.Click("ChatWindow/BtnClose");
             guest.Click(LegionButton);
             waitForText(guest, Info + "Grid/PlayerNum/LabelPlayerNum", "3/30");
+        }
+    }
+
+    [Fact]
+    public void Job37_ASecondRequestARefusedInvitationAndAnInvitationToAMemberJoinNothing()
+    {
+        string leaderPath = newDataPath();
+        string memberPath = newDataPath();
+        string guestPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account member = makeRole(memberPath, "乙兵", 10);
+        Account guest = makeRole(guestPath, "丁兵", 10);
+        leader.Honor = 100;
+        Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.NeedVerify);
+        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All, member);
+
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        using (PlayerSession other = bootToLobby(memberPath))
+        using (PlayerSession player = bootToLobby(guestPath))
+        {
+            player.Click(LegionButton);
+            player.Click(SearchItem + "View/BtnView");
+            waitForMessage(player, "申请已发送，等待审核");
+            player.Click(SearchItem + "View/BtnView");
+            waitForMessage(player, "已经申请过这个军团");
+            player.Click(Container + "BtnClose");
+
+            foreach (PlayerSession writer in new[] { other, player })
+            {
+                writer.Click("StartMenu/bottemCenterBar/Chat");
+                writer.Type("ChatWindow/InputContainer/Input", "我是" + (writer == other ? "乙兵" : "丁兵"));
+                writer.Click("ChatWindow/InputContainer/BtnSend");
+            }
+            chief.Click("StartMenu/bottemCenterBar/Chat");
+            string items = "ChatWindow/ScrollViewClip/ChatContent/Table/";
+            chief.WaitFor(screen => screen.Any(l => l.EndsWith("/Layout/LableContent = 我是乙兵")) && screen.Any(l => l.EndsWith("/Layout/LableContent = 我是丁兵")));
+            List<string> chat = chief.Screen();
+            string memberItem = chat.First(l => l.EndsWith("/Layout/LableContent = 我是乙兵"));
+            string guestItem = chat.First(l => l.EndsWith("/Layout/LableContent = 我是丁兵"));
+            Assert.Contains(items, memberItem);
+
+            // A member of another legion cannot be invited.
+            chief.Do("click " + memberItem.Substring(7, memberItem.IndexOf("/Layout/") - 7) + "/PopupOption");
+            clickMenu(chief, "军团邀请");
+            waitForMessage(chief, "已经在军团中");
+
+            // A refused invitation joins nothing.
+            chief.Do("click " + guestItem.Substring(7, guestItem.IndexOf("/Layout/") - 7) + "/PopupOption");
+            clickMenu(chief, "军团邀请");
+            waitForMessage(chief, "邀请已发送");
+            player.WaitForLabel("OKCancelWindowController(Clone)/LblContent");
+            player.Click("OKCancelWindowController(Clone)/BtnCancel");
+            player.Do("wait 1");
+            Assert.Equal(0, guest.LegionID);
+            Assert.Single(legion.Members);
         }
     }
 
