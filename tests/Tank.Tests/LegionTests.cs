@@ -112,12 +112,11 @@ public class LegionTests : IDisposable
             Assert.Equal("[33CCFF]创建军团需要花费500钻石，确定吗？[-]", creator.WaitForLabel("OKCancelWindowController(Clone)/LblContent"));
             creator.Click(DialogOK);
             waitForText(creator, Info + "LabelLegionName", "钢铁军团");
-            List<string> detail = creator.Screen();
-            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/LegionLeader/LabelName = 甲团长"));
-            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/LegionType/LabelType = 任何人可加入"));
-            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/PlayerNum/LabelPlayerNum = 1/30"));
-            Assert.Contains(detail, l => l.EndsWith(Info + "Grid/SeasonRanking/LabelSeasonRanking = 1"));
-            Assert.Contains(detail, l => l.EndsWith("DiamondInfo/LabelDiamondValue = 500"));
+            waitForText(creator, Info + "Grid/LegionLeader/LabelName", "甲团长");
+            waitForText(creator, Info + "Grid/LegionType/LabelType", "任何人可加入");
+            waitForText(creator, Info + "Grid/PlayerNum/LabelPlayerNum", "1/30");
+            waitForText(creator, Info + "Grid/SeasonRanking/LabelSeasonRanking", "1");
+            waitForText(creator, "DiamondInfo/LabelDiamondValue", "500");
 
             // The other player lists both legions (most honor first), searches one and joins it.
             player.Click(LegionButton);
