@@ -571,18 +571,11 @@ namespace GameServerStandIn
                     return;
                 }
                 Account applicant = findAccount(session.Server, application.OperatorID);
-                int error = 0;
-                if (mode == LegionActionMode.批准申请 && applicant.LegionID != 0)
+                bool agreed = mode == LegionActionMode.批准申请;
+                if (agreed && legion.Members.Count >= data.ParamInt("legion_num"))
                 {
-                    error = ErrorLegionAlreadyIn;
-                }
-                else if (mode == LegionActionMode.批准申请 && legion.Members.Count >= data.ParamInt("legion_num"))
-                {
-                    error = ErrorLegionFull;
-                }
-                if (error == ErrorLegionFull)
-                {
-                    refuse(session, error, FID.ScResponseApplyLegion);
+                    // The request stays for when there is room.
+                    refuse(session, ErrorLegionFull, FID.ScResponseApplyLegion);
                     return;
                 }
                 legion.Actions.Remove(application);
@@ -590,13 +583,13 @@ namespace GameServerStandIn
                 {
                     other.Send(FID.ScDeleteLegionAction, other.Reply().WriteShort(1).WriteLong(actionID));
                 }
-                if (error != 0)
+                if (agreed && applicant.LegionID != 0)
                 {
-                    refuse(session, error, FID.ScResponseApplyLegion);
+                    refuse(session, ErrorLegionAlreadyIn, FID.ScResponseApplyLegion);
                     return;
                 }
                 LegionAction answer = addAction(list, legion, mode, session.Account, applicant);
-                if (mode == LegionActionMode.批准申请)
+                if (agreed)
                 {
                     join(session.Server, list, legion, applicant, answer);
                 }
@@ -704,9 +697,17 @@ namespace GameServerStandIn
             legion.Members.Add(member);
             legion.Invitations.Remove(account.Uid);
             account.LegionID = legion.ID;
+            // The player's requests to other legions are dropped from their request lists.
             foreach (Legion other in list.Legions)
             {
-                other.Actions.RemoveAll(a => a.Mode == LegionActionMode.军团申请 && a.OperatorID == account.Uid);
+                foreach (LegionAction request in other.Actions.Where(a => a.Mode == LegionActionMode.军团申请 && a.OperatorID == account.Uid).ToList())
+                {
+                    other.Actions.Remove(request);
+                    foreach (ClientSession answerer in memberSessions(server, other, 0).Where(s => mayAnswer(other, s.Account)))
+                    {
+                        answerer.Send(FID.ScDeleteLegionAction, answerer.Reply().WriteShort(1).WriteLong(request.ID));
+                    }
+                }
             }
             foreach (ClientSession session in server.OnlineSessions.Where(s => s.Account == account))
             {

@@ -424,6 +424,7 @@ public class LegionTests : IDisposable
             Assert.Equal(0, refused.LegionID);
 
             // The agreed player is in the legion; the leader's log tells it.
+            first.Do("wait 1");
             first.Click(Container + "BtnClose");
             first.Click(LegionButton);
             waitForText(first, Info + "Grid/PlayerNum/LabelPlayerNum", "2/30");
@@ -443,6 +444,8 @@ public class LegionTests : IDisposable
             Assert.Equal("[33CCFF]甲团长邀请你加入军团钢铁军团，是否同意？[-]", guest.WaitForLabel("OKCancelWindowController(Clone)/LblContent"));
             guest.Click(DialogOK);
             chief.WaitFor(s => invited.LegionID == legion.ID);
+            // The legion reaches the guest's client (ScLegionInfo) within its next frames.
+            guest.Do("wait 1");
             guest.Click("ChatWindow/BtnClose");
             guest.Click(LegionButton);
             waitForText(guest, Info + "Grid/PlayerNum/LabelPlayerNum", "3/30");
