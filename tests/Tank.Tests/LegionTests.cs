@@ -181,11 +181,11 @@ public class LegionTests : IDisposable
     }
 
     /// <summary>Taps the entry of the open popup menu (a member's jobs, a chat sender's actions) with the text.</summary>
-    private static void clickMenu(PlayerSession player, string text)
+    private static void clickMenu(PlayerSession player, string text, double seconds = 30)
     {
         // The entries of a menu shown before are gone at the end of the frame.
         player.Do("wait 0.2");
-        List<string> screen = player.WaitFor(s => s.Any(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text)));
+        List<string> screen = player.WaitFor(s => s.Any(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text)), seconds);
         string line = screen.First(l => l.Contains("PopuplistMenu/") && l.EndsWith("/Label = " + text));
         player.Do("click " + line.Substring(7, line.LastIndexOf("/Label = ") - 7));
     }
@@ -439,8 +439,7 @@ public class LegionTests : IDisposable
             chief.Click(Container + "BtnClose");
             chief.Click("StartMenu/bottemCenterBar/Chat");
             waitForText(chief, "ChatWindow/ScrollViewClip/ChatContent/Table/Param(Clone)/Layout/LableContent", "有人组队吗");
-            chief.Click("ChatWindow/ScrollViewClip/ChatContent/Table/Param(Clone)/PopupOption");
-            clickMenu(chief, "军团邀请");
+            clickChatMenu(chief, chief.PathOf(chief.Screen(), "button", "ChatWindow/ScrollViewClip/ChatContent/Table/Param(Clone)/PopupOption").Replace("/PopupOption", string.Empty), "军团邀请");
             Assert.Equal("[33CCFF]甲团长邀请你加入军团钢铁军团，是否同意？[-]", guest.WaitForLabel("OKCancelWindowController(Clone)/LblContent"));
             guest.Click(DialogOK);
             chief.WaitFor(s => invited.LegionID == legion.ID);
@@ -491,19 +490,37 @@ public class LegionTests : IDisposable
             Assert.Contains(items, memberItem);
 
             // A member of another legion cannot be invited.
-            chief.Do("click " + memberItem.Substring(7, memberItem.IndexOf("/Layout/") - 7) + "/PopupOption");
-            clickMenu(chief, "军团邀请");
+            clickChatMenu(chief, memberItem.Substring(7, memberItem.IndexOf("/Layout/") - 7), "军团邀请");
             waitForMessage(chief, "已经在军团中");
 
             // A refused invitation joins nothing.
-            chief.Do("click " + guestItem.Substring(7, guestItem.IndexOf("/Layout/") - 7) + "/PopupOption");
-            clickMenu(chief, "军团邀请");
+            clickChatMenu(chief, guestItem.Substring(7, guestItem.IndexOf("/Layout/") - 7), "军团邀请");
             waitForMessage(chief, "邀请已发送");
             player.WaitForLabel("OKCancelWindowController(Clone)/LblContent");
             player.Click("OKCancelWindowController(Clone)/BtnCancel");
             player.Do("wait 1");
             Assert.Equal(0, guest.LegionID);
             Assert.Single(legion.Members);
+        }
+    }
+
+    /// <summary>
+    /// Opens a chat item's menu and taps the entry; a tap while the chat list is being laid out again
+    /// (a new message) may reach an item on its way out, so the menu is opened again then.
+    /// </summary>
+    private static void clickChatMenu(PlayerSession player, string itemPath, string text)
+    {
+        for (int attempt = 1; ; attempt++)
+        {
+            player.Do("click " + itemPath + "/PopupOption");
+            try
+            {
+                clickMenu(player, text, attempt < 3 ? 5 : 30);
+                return;
+            }
+            catch (TimeoutException) when (attempt < 3)
+            {
+            }
         }
     }
 
