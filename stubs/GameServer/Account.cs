@@ -162,6 +162,9 @@ namespace GameServerStandIn
         public BattleRecord Record = new BattleRecord();
         public BattleRecord LadderRecord = new BattleRecord();
 
+        /// <summary>The legion the player is a member of (0: none).</summary>
+        public long LegionID;
+
         /// <summary>Friends by UserID.</summary>
         public List<long> Friends = new List<long>();
 
@@ -171,8 +174,6 @@ namespace GameServerStandIn
 
         /// <summary>The mailbox, oldest first.</summary>
         public List<Mail> Mails = new List<Mail>();
-        /// <summary>The legion the player is in (0: none).</summary>
-        public long LegionID;
 
         /// <summary>The team room the player is in (0: none).</summary>
         public int RoomID;
