@@ -118,9 +118,17 @@ namespace GameServerStandIn
         /// <summary>The modules closed to this player (every other module is open).</summary>
         public List<Module> ClosedModules = new List<Module>();
 
-        /// <summary>Progress of daily tasks and achievements by template id.</summary>
+        /// <summary>Progress of daily tasks by template id, and of achievements by chain (achievement_id).</summary>
         public Dictionary<int, int> DailyTaskProgress = new Dictionary<int, int>();
         public Dictionary<int, int> AchievementProgress = new Dictionary<int, int>();
+
+        /// <summary>The daily tasks whose reward was taken today, and the achievement steps taken.</summary>
+        public List<int> DailyTasksReceived = new List<int>();
+        public List<int> AchievementsReceived = new List<int>();
+
+        /// <summary>The daily login awards taken (a round of days) and whether today's was.</summary>
+        public int DailyAwardsTaken;
+        public bool DailyAwardTakenToday;
 
         /// <summary>Today's oil purchases and coin exchanges (free and for diamonds).</summary>
         public int OilBoughtToday;
@@ -161,6 +169,8 @@ namespace GameServerStandIn
             DiamondCoinExchangesToday = 0;
             MonthCardReceivedToday = false;
             DailyTaskProgress.Clear();
+            DailyTasksReceived.Clear();
+            DailyAwardTakenToday = false;
         }
 
         /// <summary>Settings: accept friend applications, accept team invitations (1 on).</summary>

@@ -44,6 +44,7 @@ namespace GameServerStandIn
             OilCoinMessages.Register(_messages);
             ShopMessages.Register(_messages);
             MailFriendMessages.Register(_messages);
+            RewardMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

@@ -91,6 +91,7 @@ namespace GameServerStandIn
             session.Send(FID.ScExchangeCoin, reply);
             PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin, PlayerAttributeType.Diamond);
             PlayerDataMessages.SendExchangeCoin(session, data);
+            RewardMessages.CountCoinExchanges(session, made);
         }
 
         /// <summary>

@@ -78,10 +78,11 @@ namespace GameServerStandIn
             sendGuide(session);
             sendVip(session);
             SendMonthCard(session);
-            sendSevenLogin(session, data);
+            RewardMessages.SendSevenLogin(session, data);
             sendChips(session);
-            sendDailyTasks(session, data);
-            sendAchievements(session, data);
+            RewardMessages.SendDailyTasks(session, data);
+            RewardMessages.SendAchievements(session, data);
+            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins));
             sendFriends(session);
             MailFriendMessages.SendLoginPushes(session);
             SendActivities(session, data);
@@ -267,63 +268,11 @@ namespace GameServerStandIn
             session.Send(FID.ScPlayerMonthCardInfo, session.Reply().WriteInt((int)state).WriteInt(account.MonthCardDays));
         }
 
-        /// <summary>
-        /// The seven-day login: running (1) while fewer than seven awards were taken, with the award
-        /// of the current day and whether it is still to take (1).
-        /// </summary>
-        private static void sendSevenLogin(ClientSession session, GameData data)
-        {
-            Account account = session.Account;
-            int day = Math.Min(Math.Max(account.LoginDays, 1), 7);
-            t_seven_login_templete award = data.Base.t_seven_login_templete_List.FirstOrDefault(p => p.day_index == day);
-            bool running = account.SevenLoginReceivedDay < 7 && award != null;
-            session.Send(FID.ScSevenLoginInfo, session.Reply()
-                .WriteInt(1)
-                .WriteByte(running ? (byte)1 : (byte)0)
-                .WriteInt(award == null ? 0 : award.id)
-                .WriteByte(account.SevenLoginReceivedDay < day ? (byte)1 : (byte)0));
-        }
-
         /// <summary>The chip store: its size (the chip_store_add parameter) and the owned chips (none yet).</summary>
         private static void sendChips(ClientSession session)
         {
             GameData data = new GameData(session.Server.BaseData);
             session.Send(FID.ScReciveChipInfo, session.Reply().WriteInt(1).WriteInt(data.ParamInt("chip_store_add")).WriteInt(0));
-        }
-
-        /// <summary>The daily tasks of the account's VIP and plain kinds with their progress today.</summary>
-        private static void sendDailyTasks(ClientSession session, GameData data)
-        {
-            Account account = session.Account;
-            List<t_daily_quest_templete> tasks = data.Base.t_daily_quest_templete_List.ToList();
-            ReplyWriter reply = session.Reply().WriteInt(1);
-            int complete = tasks.Count(t => progress(account.DailyTaskProgress, t.id) >= t.threshold);
-            reply.WriteInt(complete).WriteInt(tasks.Count);
-            foreach (t_daily_quest_templete task in tasks)
-            {
-                int value = progress(account.DailyTaskProgress, task.id);
-                DailyTaskState state = value >= task.threshold ? DailyTaskState.NoReceive : DailyTaskState.Unfinished;
-                reply.WriteInt(task.id).WriteInt(value).WriteByte((byte)state);
-            }
-            session.Send(FID.ScDailyTasksInfo, reply);
-        }
-
-        /// <summary>The first step of every achievement chain, with its progress.</summary>
-        private static void sendAchievements(ClientSession session, GameData data)
-        {
-            Account account = session.Account;
-            List<t_achievement_templete> steps = data.Base.t_achievement_templete_List
-                .GroupBy(p => p.achievement_id)
-                .Select(g => g.OrderBy(p => p.seq_index).First())
-                .ToList();
-            ReplyWriter reply = session.Reply().WriteInt(1).WriteInt(steps.Count);
-            foreach (t_achievement_templete step in steps)
-            {
-                int value = progress(account.AchievementProgress, step.id);
-                AchievementState state = value >= step.threshold ? AchievementState.NoReceive : AchievementState.Unfinished;
-                reply.WriteInt(step.id).WriteInt(value).WriteByte((byte)state);
-            }
-            session.Send(FID.ScAchievementInfo, reply);
         }
 
         private static void sendFriends(ClientSession session)
@@ -392,13 +341,6 @@ namespace GameServerStandIn
                 .WriteInt(forDiamond)
                 .WriteLong(-1)
                 .WriteInt(account.FreeCoinExchangesToday + account.DiamondCoinExchangesToday));
-        }
-
-        private static int progress(Dictionary<int, int> progress, int id)
-        {
-            int value;
-            progress.TryGetValue(id, out value);
-            return value;
         }
 
         private static IEnumerable<int> splitInts(string text, char separator)
