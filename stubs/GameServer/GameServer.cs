@@ -50,6 +50,7 @@ namespace GameServerStandIn
             ChatMessages.Register(_messages);
             AccountMessages.Register(_messages);
             LegionMessages.Register(_messages);
+            RewardMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
