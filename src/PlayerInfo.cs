@@ -16,7 +16,7 @@ public class PlayerInfo
 	/// Defaults to true so the daily awards panel shows on first entry.
 	/// </summary>
 	private bool _isDailyAwardsShow=true;
-	private bool _isNoticeShow;
+	private bool _isNoticeShow = true;
 	private int _teamSelectModelIndex;
 	private bool _isTipedForHunZhanMatchMode;
 

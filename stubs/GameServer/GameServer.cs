@@ -44,6 +44,7 @@ namespace GameServerStandIn
             OilCoinMessages.Register(_messages);
             ShopMessages.Register(_messages);
             MailFriendMessages.Register(_messages);
+            RankNoticeMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }
@@ -67,6 +68,10 @@ namespace GameServerStandIn
 
         /// <summary>The server's local time of day, which the daily activities' claim windows go by.</summary>
         public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
+
+        /// <summary>The game notice shown at login (null: none) and its version (RankNoticeMessages.IssueGameNotice).</summary>
+        public string GameNotice { get; set; }
+        public int GameNoticeVersion { get; set; }
 
         /// <summary>Writes one line of the server's log; the console by default.</summary>
         public Action<string> Log { get; set; }

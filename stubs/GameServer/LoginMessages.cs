@@ -251,11 +251,11 @@ namespace GameServerStandIn
             session.Server.Log("newbie guide log step " + step + " of " + session.UserID);
         }
 
-        /// <summary>Body: the heart id; the answer echoes it with the server time in ms.</summary>
+        /// <summary>Body: the heart id; the answer echoes it with the server time (its Clock) in ms.</summary>
         private static void heart(ClientSession session, RequestReader request)
         {
             byte heartID = request.ReadByte();
-            session.Send(FID.ScHeart, session.Reply().WriteByte(heartID).WriteLong(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
+            session.Send(FID.ScHeart, session.Reply().WriteByte(heartID).WriteLong(new DateTimeOffset(session.Server.Clock()).ToUnixTimeMilliseconds()));
         }
     }
 }

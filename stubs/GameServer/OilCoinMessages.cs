@@ -145,7 +145,7 @@ namespace GameServerStandIn
             GameData data = new GameData(session.Server.BaseData);
             int maxOil = data.MaxOil(account);
             long period = data.ParamInt("oil_time") * 1000L;
-            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            long now = new DateTimeOffset(session.Server.Clock()).ToUnixTimeMilliseconds();
             if (account.Oil >= maxOil)
             {
                 account.OilRecoveryStartMs = 0;

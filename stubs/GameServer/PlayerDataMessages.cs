@@ -85,6 +85,7 @@ namespace GameServerStandIn
             sendFriends(session);
             MailFriendMessages.SendLoginPushes(session);
             SendActivities(session, data);
+            RankNoticeMessages.SendLoginNotice(session);
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
             PlayerInfoMessages.SendHonorRank(session);

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 42, 43 and 49 from the start: the activity marquee, the rank lists with the player's own
+/// place and the ranked players' cards, the game notice and the server's system notices, driven
+/// through stubs/Player against the server stand-in on free loopback ports.
+/// </summary>
+public class RankNoticeTests : IDisposable
+{
+    private const string Lobby = "UILobby(Clone)/Camera/";
+    private const string BtnCharts = Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Top";
+    private const string Charts = Lobby + "RankListWindow/Window/";
+    private const string LadderRows = Charts + "LadderStandings/LadderRank/Body/ScrollView/Grid/Param(Clone)";
+    private const string OwnLadderRow = Charts + "LadderStandings/LadderRank/Foot/RankLegion/Table/";
+    private const string OtherRows = Charts + "OtherRank/ScrollViewClipSeason/ScrollView/Grid/Param(Clone)";
+    private const string Popup = Lobby + "PopuplistMenu/Window/Grid/Param(Clone)";
+    private const string Card = Lobby + "PlayerInfo/Window/";
+    private const string NoticeText = Lobby + "Announcement/Window/Scrollview/LabelContent";
+    private const string Marquee = "SystemNoticeWindowController/Panel/LblSystemNotice";
+    private const string DialogText = "OKWindowController(Clone)/LblContent";
+    private const string DialogOK = "OKWindowController(Clone)/BtnOK";
+
+    private readonly GameServer _server = new GameServer();
+    private readonly List<string> _serverLog = new List<string>();
+
+    public RankNoticeTests()
+    {
+        _server.Log = message =>
+        {
+            lock (_serverLog)
+            {
+                _serverLog.Add(message);
+            }
+        };
+        _server.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+    }
+
+    /// <summary>
+    /// A role made on the server for a new device (its data folder), as role creation makes it, with
+    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
+    /// </summary>
+    private Account makeRole(string dataPath, string name, int tankID)
+    {
+        Directory.CreateDirectory(dataPath);
+        string deviceID = Guid.NewGuid().ToString("N");
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
+        GameData data = new GameData(_server.BaseData);
+        Account account = _server.GetOrCreateAccount(deviceID);
+        account.HasRole = true;
+        account.Name = name;
+        account.IsNamed = true;
+        account.Level = LoginMessages.NewRoleLevel;
+        account.Coin = LoginMessages.NewRoleCoin;
+        account.Diamond = LoginMessages.NewRoleDiamond;
+        account.VipTemplateID = data.VipTemplateByScore(0).id;
+        account.Oil = data.MaxOil(account);
+        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
+        PlayerDataMessages.GiveTank(account, data, tankID);
+        account.CurrentTankID = tankID;
+        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
+        account.GuideTriggers.Add(130);
+        return account;
+    }
+
+    private static string newDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
+    private PlayerSession bootToLobby(string dataPath)
+    {
+        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
+        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
+        return player;
+    }
+
+    private static void waitForText(PlayerSession player, string path, string text, double seconds = 30)
+    {
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(path + " = " + text)), seconds);
+    }
+
+    private int requestsReceived(ushort requestID)
+    {
+        lock (_serverLog)
+        {
+            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
+        }
+    }
+
+    [Fact]
+    public void Job42_TheMarqueeRemindsOfTheNoonOilBeforeItStarts()
+    {
+        // The server's clock runs from 11:50; the client takes its time from the heartbeat.
+        Stopwatch elapsed = Stopwatch.StartNew();
+        DateTime start = DateTime.Today.AddHours(11).AddMinutes(50);
+        _server.Clock = () => start + elapsed.Elapsed;
+        string dataPath = newDataPath();
+        makeRole(dataPath, "甲车长", 101);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.WaitFor(screen => requestsReceived(FID.CsUpdateActivityData) > 0);
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(Marquee + " = "));
+
+            // The server's time moves on to just before 11:55, five minutes before the noon oil.
+            start = DateTime.Today.AddHours(11).AddMinutes(54).AddSeconds(55) - elapsed.Elapsed;
+            waitForText(player, Marquee, "午间加油将在5分钟后开始");
+        }
+    }
+
+    [Fact]
+    public void Job43_TheRankListsShowTheServersPlayersAndTheirCards()
+    {
+        string dataPath = newDataPath();
+        Account own = makeRole(dataPath, "甲车长", 101);
+        own.LadderJunGong = 120;
+        own.Level = 3;
+        Account second = makeRole(newDataPath(), "乙车长", 201);
+        second.LadderJunGong = 350;
+        second.Level = 2;
+        Account third = makeRole(newDataPath(), "丙车长", 101);
+        third.Level = 5;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            // The ladder list: players with merit, most first, and the own place.
+            player.Click(BtnCharts);
+            waitForText(player, LadderRows + "/Table/LabelName", "乙车长");
+            waitForText(player, LadderRows + "[2]/Table/LabelName", "甲车长");
+            waitForText(player, LadderRows + "/Table/LabelLadder", "白银·白银III");
+            waitForText(player, OwnLadderRow + "LblLadder", "青铜·青铜II");
+            waitForText(player, OwnLadderRow + "LblMilitary", "120");
+
+            // The level list, and the card of the top player.
+            player.Click(Charts + "Menu/Tab/Level");
+            waitForText(player, OtherRows + "/Table/LabelName", "丙车长");
+            waitForText(player, OtherRows + "[2]/Table/LabelName", "甲车长");
+            waitForText(player, OtherRows + "[3]/Table/LabelLevel", "LV.2");
+            player.Do("click " + OtherRows + "/Bg");
+            player.Click(Popup);
+            waitForText(player, Card + "BasicInfo/Name/LblNameTitle/LblNameValue", "丙车长");
+        }
+    }
+
+    [Fact]
+    public void Job49_TheGameNoticeOpensAndTheServersNoticesReachThePlayer()
+    {
+        RankNoticeMessages.IssueGameNotice(_server, "新版本上线：夺旗模式开放");
+        string dataPath = newDataPath();
+        makeRole(dataPath, "甲车长", 101);
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+        {
+            waitForText(player, NoticeText, "新版本上线：夺旗模式开放", 90);
+            player.Click("Announcement/Window/BtnOK");
+            player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName");
+
+            RankNoticeMessages.IssueSystemNotice(_server, "今晚20点全服双倍收益");
+            waitForText(player, Marquee, "今晚20点全服双倍收益");
+
+            RankNoticeMessages.IssueSystemMessage(_server, 340);
+            waitForText(player, DialogText, "[33CCFF]服务器将于10分钟后停机维护，请及时下线[-]");
+            player.Click(DialogOK);
+        }
+    }
+}
