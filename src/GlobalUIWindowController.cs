@@ -85,7 +85,7 @@ public class SystemActivityMarqueeManager
     {
         _activityMarqueeSchedueTaskItemList = new List<ActivityMarqueeSchedueTaskItem>();
         _lastUpdateActivityMarqueeTime = 0;
-        _lastUpdateActivityTimeDataTime = float.MinValue;
+        _lastUpdateActivityTimeDataTime = 0;
         GameSystem.Instance.PlayerInfo.PlayerActivityInfo.OnUpdateActivityTimeDataCallBack = OnUpdateActivityTimeData;
 
     }
@@ -122,8 +122,8 @@ public class SystemActivityMarqueeManager
     {
         if (GameSystem.Instance.CurrentGameState != GameState.Login)
         {
-            // The data timestamp starts far in the past (Time.time starts at 0), so the first call
-            // after Init asks for the data at once; the reminder check follows within a second.
+            // The timestamps start at 0, so the first call after Init or Reset triggers both
+            // actions at once.
             if (Time.time - _lastUpdateActivityTimeDataTime >= UpdateActivityTimeDataIntervalSec)
             {
                 beginUpdateActivityTime();

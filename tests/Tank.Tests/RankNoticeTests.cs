@@ -102,20 +102,19 @@ public class RankNoticeTests : IDisposable
     [Fact]
     public void Job42_TheMarqueeRemindsOfTheNoonOilBeforeItStarts()
     {
-        // The server's clock runs from 11:50; the client takes its time from the heartbeat.
+        // The server's clock runs from 11:54:30 and the client takes its time from the heartbeat;
+        // the client asks for the activity data every UpdateActivityTimeDataIntervalSec (20 s) and
+        // schedules the reminders due before the next ask: the noon oil's, 5 minutes before 12:00.
         Stopwatch elapsed = Stopwatch.StartNew();
-        DateTime start = DateTime.Today.AddHours(11).AddMinutes(50);
+        DateTime start = DateTime.Today.AddHours(11).AddMinutes(54).AddSeconds(30);
         _server.Clock = () => start + elapsed.Elapsed;
         string dataPath = newDataPath();
         makeRole(dataPath, "甲车长", 101);
         using (PlayerSession player = bootToLobby(dataPath))
         {
-            player.WaitFor(screen => requestsReceived(FID.CsUpdateActivityData) > 0);
             Assert.DoesNotContain(player.Screen(), l => l.Contains(Marquee + " = "));
-
-            // The server's time moves on to just before 11:55, five minutes before the noon oil.
-            start = DateTime.Today.AddHours(11).AddMinutes(54).AddSeconds(55) - elapsed.Elapsed;
-            waitForText(player, Marquee, "午间加油将在5分钟后开始");
+            waitForText(player, Marquee, "午间加油将在5分钟后开始", 45);
+            Assert.True(requestsReceived(FID.CsUpdateActivityData) > 0);
         }
     }
 
