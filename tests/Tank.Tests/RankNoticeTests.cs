@@ -172,4 +172,66 @@ public class RankNoticeTests : IDisposable
             player.Click(DialogOK);
         }
     }
+
+    [Fact]
+    public void Ranks_AnUnrankedPlayerIsNotOnTheLadderAListIsReusedInsideItsIntervalAndNoOneBefriendsHimself()
+    {
+        string dataPath = newDataPath();
+        makeRole(dataPath, "甲车长", 101);
+        Account other = makeRole(newDataPath(), "乙车长", 201);
+        other.LadderJunGong = 50;
+        other.Level = 5;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            // Without merit the player is not on the ladder list.
+            player.Click(BtnCharts);
+            waitForText(player, LadderRows + "/Table/LabelName", "乙车长");
+            waitForText(player, OwnLadderRow + "LblRank", "未上榜");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(LadderRows + "[2]/"));
+
+            // No legions: the legion list is empty and says so; the ladder again inside the
+            // refresh interval shows the list kept, without asking the server.
+            player.Do("wait 0.6");
+            player.Click(Charts + "Menu/Tab/legion");
+            waitForText(player, Charts + "OtherRank/Legion/Foot/LegionOwn/LblNoLegion", "你还没有加入军团");
+            player.Do("wait 0.6");
+            player.Click(Charts + "Menu/Tab/Tianti");
+            waitForText(player, LadderRows + "/Table/LabelName", "乙车长");
+            Assert.Equal(2, requestsReceived(FID.CsSeeCharts));
+
+            // The own row of the level list: adding oneself as a friend is refused by the game.
+            player.Do("wait 0.6");
+            player.Click(Charts + "Menu/Tab/Level");
+            waitForText(player, OtherRows + "[2]/Table/LabelName", "甲车长");
+            player.Do("click " + OtherRows + "[2]/Bg");
+            player.Click(Popup + "[3]");
+            waitForText(player, DialogText, "[33CCFF]不能添加自己为好友[-]");
+        }
+        Assert.Equal(0, requestsReceived(FID.CsSendAddFriend));
+    }
+
+    [Fact]
+    public void Notice_NoneOpensNothingAndAReadNoticeIsKeptOnTheDevice()
+    {
+        string dataPath = newDataPath();
+        makeRole(dataPath, "甲车长", 101);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(NoticeText));
+        }
+        Assert.Equal(0, requestsReceived(FID.CsNoticeContent));
+
+        // A notice is issued: the next start shows it, asked once; the start after that shows it
+        // again from the device's copy.
+        RankNoticeMessages.IssueGameNotice(_server, "周末维护公告");
+        for (int start = 0; start < 2; start++)
+        {
+            using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+            {
+                waitForText(player, NoticeText, "周末维护公告", 90);
+            }
+        }
+        Assert.Equal(1, requestsReceived(FID.CsNoticeContent));
+    }
 }
