@@ -1,6 +1,7 @@
 // The game server stand-in's command line:
 //   GameServer [--port N] [--http-port M] [--data DIR] [--refuse-logins] [--refuse ACCOUNT]...
-// It runs until it is stopped (Ctrl+C).
+// It runs until it is stopped (Ctrl+C). Lines typed on its input issue notices: "notice TEXT" the
+// game notice, "system TEXT" a system notice, "message ID" a system message (an error code id).
 using System;
 using System.Threading;
 
@@ -37,6 +38,7 @@ namespace GameServerStandIn
                 server.SetLoginRefused(account, true);
             }
             server.Start(port, httpPort);
+            new Thread(() => readNotices(server)) { IsBackground = true }.Start();
             ManualResetEvent stopped = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) =>
             {
@@ -46,6 +48,25 @@ namespace GameServerStandIn
             stopped.WaitOne();
             server.Stop();
             return 0;
+        }
+
+        /// <summary>Issues the notices typed on the input (RankNoticeMessages), until the input ends.</summary>
+        private static void readNotices(GameServer server)
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] words = line.Trim().Split(new[] { ' ' }, 2);
+                string text = words.Length > 1 ? words[1] : string.Empty;
+                int id;
+                switch (words[0])
+                {
+                    case "notice": RankNoticeMessages.IssueGameNotice(server, text); break;
+                    case "system": RankNoticeMessages.IssueSystemNotice(server, text); break;
+                    case "message" when int.TryParse(text, out id): RankNoticeMessages.IssueSystemMessage(server, id); break;
+                    default: Console.Error.WriteLine("notice TEXT | system TEXT | message ID"); break;
+                }
+            }
         }
     }
 }
