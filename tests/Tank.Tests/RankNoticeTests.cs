@@ -130,6 +130,8 @@ public class RankNoticeTests : IDisposable
         second.Level = 2;
         Account third = makeRole(newDataPath(), "丙车长", 101);
         third.Level = 5;
+        third.Honor = 100;
+        second.Honor = 500;
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
@@ -141,7 +143,15 @@ public class RankNoticeTests : IDisposable
             waitForText(player, OwnLadderRow + "LblLadder", "青铜·青铜II");
             waitForText(player, OwnLadderRow + "LblMilitary", "120");
 
+            // The honor list, most honor first.
+            player.Do("wait 0.6");
+            player.Click(Charts + "Menu/Tab/Person");
+            waitForText(player, OtherRows + "/Table/LabelName", "乙车长");
+            waitForText(player, OtherRows + "/Table/Honor/LabelHonor", "500");
+            waitForText(player, OtherRows + "[2]/Table/LabelName", "丙车长");
+
             // The level list, and the card of the top player.
+            player.Do("wait 0.6");
             player.Click(Charts + "Menu/Tab/Level");
             waitForText(player, OtherRows + "/Table/LabelName", "丙车长");
             waitForText(player, OtherRows + "[2]/Table/LabelName", "甲车长");
