@@ -274,7 +274,9 @@ namespace UnityEngine
                 ((System.Collections.IList)(field != null ? field.GetValue(component) : property.GetValue(component))).Add(item);
                 return;
             }
-            object value = valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
+            // An asset member (e.g. Animation.clip) gets a blank asset of that name.
+            object value = typeof(Object).IsAssignableFrom(valueType) ? Resources.MakeBlank(valueType, text)
+                : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
