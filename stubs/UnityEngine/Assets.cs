@@ -255,6 +255,13 @@ namespace UnityEngine
         {
             int dot = assignment.IndexOf('.'), eq = assignment.IndexOf('=');
             var type = dot > 0 && eq > dot ? Runtime.FindType(assignment.Substring(0, dot)) : null;
+            if (type == typeof(GameObject))
+            {
+                // A value of the object itself, e.g. GameObject.IsPlaceholder=False for a child the prefab holds as it is.
+                var goProperty = typeof(GameObject).GetProperty(assignment.Substring(dot + 1, eq - dot - 1));
+                goProperty.SetValue(go, Convert.ChangeType(assignment.Substring(eq + 1), goProperty.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
             if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogWarning("AssetBundle layout: bad value " + assignment); return; }
             var component = go.GetComponent(type);
             string member = assignment.Substring(dot + 1, eq - dot - 1), text = assignment.Substring(eq + 1);
