@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Job 74 from the start: the offline teaching battle offered to a new role after naming, or
+/// replayed from the settings, driven through stubs/Player with the server stand-in in-process.
+/// </summary>
+public class BattleTeachingTests : IDisposable
+{
+    private const string Offer = "TipsWindow/Window/TransTipsWindow/";
+    private const string Hub = "UIGameBattleHub(Clone)/";
+    private const string Guide = Hub + "NewbieGuideBattle/";
+    private const string Dialog = "YesNoWindowController(Clone)/";
+    private const string LobbyTankName = "StartMenu/LeftMenu/TankName/LabelTankName";
+
+    private readonly GameServer _server = new GameServer();
+
+    public BattleTeachingTests()
+    {
+        _server.Log = message => { };
+        _server.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+    }
+
+    /// <summary>A new role names itself with the offered name and takes the welcome award; the teaching offer opens.</summary>
+    private PlayerSession newRoleAtTheOffer()
+    {
+        PlayerSession player = new PlayerSession(_server.HttpPort);
+        player.Click("RegisterWindow/Window/BtnCreate", 90);
+        player.Click("AwardsWindow/BtnOK");
+        Assert.Equal("欢迎来到坦克训练营", player.WaitForLabel(Offer + "LabelDes"));
+        return player;
+    }
+
+    /// <summary>A role with every guide done (as PlayerInfoTests' makeRole), booted to the lobby.</summary>
+    private PlayerSession veteranInLobby()
+    {
+        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataPath);
+        string deviceID = Guid.NewGuid().ToString("N");
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
+        GameData data = new GameData(_server.BaseData);
+        Account account = _server.GetOrCreateAccount(deviceID);
+        account.HasRole = true;
+        account.Name = "老车长";
+        account.IsNamed = true;
+        account.Level = LoginMessages.NewRoleLevel;
+        account.Coin = LoginMessages.NewRoleCoin;
+        account.Diamond = LoginMessages.NewRoleDiamond;
+        account.VipTemplateID = data.VipTemplateByScore(0).id;
+        account.Oil = data.MaxOil(account);
+        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
+        account.CurrentTankID = data.ParamInt("new_tank_id");
+        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
+        account.GuideTriggers.Add(130);
+        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
+        player.WaitForLabel(LobbyTankName, 90);
+        return player;
+    }
+
+    private static bool shows(List<string> screen, string pathEnd)
+    {
+        return screen.Any(l => l.Contains(pathEnd));
+    }
+
+    [Fact]
+    public void Job74_ANewRoleTakesTheTeachingBattleItsFirstStepsAndReturnsToTheLobby()
+    {
+        using (PlayerSession player = newRoleAtTheOffer())
+        {
+            player.Click(Offer + "Btn/BtnNext/Image Button");
+            Assert.Equal("新兵", player.WaitForLabel(Hub + "OwnBloodBar/LabelPlayerName", 60));
+            Assert.Equal("猎豹", player.WaitForLabel(Hub + "OwnBloodBar/LabelTankName"));
+            Assert.Equal("新手教学", player.WaitForLabel(Hub + "BattleStatsUI/Guide/LblModelTitle"));
+            // Opening the first step passes the teaching guide on the server.
+            Assert.Equal(40, _server.Accounts.Single().GuideCompleteStatus);
+
+            player.Click(Guide + "GuideTips/Mask");
+            Assert.Equal("屏幕中央的准心是炮塔瞄准的位置", player.WaitForLabel(Guide + "TipsWindow/Window/LabelDes"));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 拖动右侧区域可以旋转炮塔，改变瞄准方向")));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            Assert.Equal("向右旋转炮塔，用准心瞄准目标点", player.WaitForLabel(Guide + "ProgressBar/LabelDes"));
+
+            player.Click(Hub + "BtnGoBack");
+            Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
+            player.Click(Dialog + "BtnYes");
+            Assert.Equal("猎豹", player.WaitForLabel(LobbyTankName, 60));
+            Assert.False(shows(player.Screen(), Hub));
+        }
+    }
+
+    [Fact]
+    public void TheOfferCanBeSkippedAndTheBattleReplayedFromSettingsWhereLeavingAsksFirst()
+    {
+        using (PlayerSession player = newRoleAtTheOffer())
+        {
+            player.Click(Offer + "Btn/BtnGoto/Image Button");
+            player.WaitFor(s => !shows(s, Offer + "LabelDes = 欢迎来到坦克训练营"));
+            player.Do("wait 3");
+            Assert.False(shows(player.Screen(), Hub));
+            Assert.Equal(40, _server.Accounts.Single().GuideCompleteStatus);
+        }
+
+        using (PlayerSession player = veteranInLobby())
+        {
+            player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/Setting");
+            player.Click("SettingWindow/Window/Btn/BtnNewbie");
+            Assert.Equal("新兵", player.WaitForLabel(Hub + "OwnBloodBar/LabelPlayerName", 60));
+
+            player.Click(Hub + "BtnGoBack");
+            player.Click(Dialog + "BtnNo");
+            player.Do("wait 1");
+            List<string> screen = player.Screen();
+            Assert.True(shows(screen, Hub + "OwnBloodBar/LabelPlayerName"));
+            Assert.False(shows(screen, Dialog));
+
+            player.Click(Hub + "BtnGoBack");
+            player.Click(Dialog + "BtnYes");
+            Assert.Equal("猎豹", player.WaitForLabel(LobbyTankName, 60));
+        }
+    }
+}
