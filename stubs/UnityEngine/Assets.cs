@@ -255,6 +255,13 @@ namespace UnityEngine
         {
             int dot = assignment.IndexOf('.'), eq = assignment.IndexOf('=');
             var type = dot > 0 && eq > dot ? Runtime.FindType(assignment.Substring(0, dot)) : null;
+            if (type == typeof(GameObject))
+            {
+                // A value of the object itself, e.g. GameObject.IsPlaceholder=False for a child the prefab holds as it is.
+                var goProperty = typeof(GameObject).GetProperty(assignment.Substring(dot + 1, eq - dot - 1));
+                goProperty.SetValue(go, Convert.ChangeType(assignment.Substring(eq + 1), goProperty.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
             if (type == null || !typeof(Component).IsAssignableFrom(type)) { Debug.LogWarning("AssetBundle layout: bad value " + assignment); return; }
             var component = go.GetComponent(type);
             string member = assignment.Substring(dot + 1, eq - dot - 1), text = assignment.Substring(eq + 1);
@@ -274,7 +281,9 @@ namespace UnityEngine
                 ((System.Collections.IList)(field != null ? field.GetValue(component) : property.GetValue(component))).Add(item);
                 return;
             }
-            object value = valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
+            // An asset member (e.g. Animation.clip) gets a blank asset of that name.
+            object value = typeof(Object).IsAssignableFrom(valueType) ? Resources.MakeBlank(valueType, text)
+                : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
