@@ -137,6 +137,8 @@ public class GuardGloryController : LobbyMenuBase
     /// <param name="roomID"></param>
     private void onBtnJoinTeam(int roomID)
     {
+        WaitLoadingTask.BeginLoading(true);
+        GameSystem.Instance.NetworkProxy.JoinTeam(roomID);
     }
 
     /// <summary>
@@ -144,6 +146,8 @@ public class GuardGloryController : LobbyMenuBase
     /// </summary>
     private void onBtnCreateTeam()
     {
+        WaitLoadingTask.BeginLoading(true);
+        GameSystem.Instance.NetworkProxy.CreateRoom(MatchMode.GuardGlory, PlayModeType.PVEPlayMode, PVEDifficultyLevel.Simple);
     }
 
     /// <summary>
@@ -151,6 +155,18 @@ public class GuardGloryController : LobbyMenuBase
     /// </summary>
     private void onBtnQuickJoinTeam()
     {
+        GameSystem.Instance.PlayerInfo.PlayerGuardGloryInfo.checkIsGetConditionToPlayGuardGlory(isGetCondition =>
+        {
+            if (isGetCondition)
+            {
+                WaitLoadingTask.BeginLoading(true);
+                GameSystem.Instance.NetworkProxy.QuickJoinTeam();
+            }
+            else
+            {
+                GameSystem.Instance.UIController.LobbyController.MainMenuController.GuardGloryResetController.NavigateTo();
+            }
+        });
     }
 
     public void OnReceiveQuickJoinTeam(int isSucceed, int roomID)

@@ -358,6 +358,11 @@ public class NetworkProxy
         send(FID.CsGetGuardGloryTeamInfo);
     }
 
+    public void QuickJoinTeam()
+    {
+        send(FID.CsQuickJoinTeam);
+    }
+
     /// <summary>
     /// No reply.
     /// </summary>

@@ -204,5 +204,11 @@ namespace GameServerStandIn
         public byte LanguageID = 6;
         public List<Feedback> Feedbacks = new List<Feedback>();
         public List<string> UsedCDKeys = new List<string>();
+
+        /// <summary>Modes: a ladder promotion under way, Guard Glory joins and resets used, delay-download rewards taken (MatchMode).</summary>
+        public bool IsLadderPromotionActive;
+        public int GuardGloryJoinsUsed;
+        public int GuardGloryResetsUsed;
+        public List<int> DelayDownloadRewardsTaken = new List<int>();
     }
 }

@@ -87,6 +87,7 @@ namespace GameServerStandIn
             SendActivities(session, data);
             session.Send(FID.ScReceiveNationalFlag, session.Reply().WriteInt(1).WriteInt(account.CountryID));
             sendLadder(session, data);
+            ModeMessages.SendLoginPushes(session, data);
             PlayerInfoMessages.SendHonorRank(session);
             SendExchangeCoin(session, data);
             ChipMessages.SendChipCoreBuyInfo(session);
@@ -380,7 +381,7 @@ namespace GameServerStandIn
                 .WriteBool(rank != null)
                 .WriteInt(rank != null ? 1 : 0)
                 .WriteInt(rank == null ? 0 : rank.id)
-                .WriteByte((byte)PromotionMode.None)
+                .WriteByte((byte)ModeMessages.LadderPromotionState(data, account))
                 .WriteInt(account.LadderJunGong));
         }
 

@@ -69,7 +69,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Body: the player's UserID. ScShowLadderInfo: the card, the record of ladder battles, the
-        /// ladder rank of the player's merit (as in the login push), no promotion under way.
+        /// ladder rank of the player's merit (as in the login push), its promotion state.
         /// </summary>
         private static void showLadderInfo(ClientSession session, RequestReader request)
         {
@@ -89,7 +89,7 @@ namespace GameServerStandIn
                     .LastOrDefault();
                 reply.WriteInt(rank == null ? 0 : rank.id).WriteInt(shown.LadderJunGong);
             }
-            reply.WriteByte((byte)PromotionMode.None).WriteInt(0);
+            reply.WriteByte((byte)(shown == null ? PromotionMode.None : ModeMessages.LadderPromotionState(new GameData(session.Server.BaseData), shown))).WriteInt(0);
             session.Send(FID.ScShowLadderInfo, reply);
         }
 
