@@ -42,10 +42,10 @@ public class GuardGloryController : LobbyMenuBase
 
     public override void OnNavigatedTo(NavigationEventArgs navigateFromArgs)
     {
-        // The old items are cleared before the request, so stale teams from the previous visit are
-        // not shown while the new list loads.
-        _gridTeam.ClearChilddren();
         base.OnNavigatedTo(navigateFromArgs);
+        // The old items are cleared before the request (after the first visit's OnInitMenu in the
+        // base), so stale teams from the previous visit are not shown while the new list loads.
+        _gridTeam.ClearChilddren();
         // The data callbacks are hooked only while this screen is shown, and they are unhooked in
         // OnNavigatedFrom.
         GameSystem.Instance.PlayerInfo.PlayerGuardGloryInfo.OnReceiveGuardGloryData = initGuardGlory;

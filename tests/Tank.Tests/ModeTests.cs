@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 54-57 from the start: the ladder promotion, Guard Glory (team list, quick join, reset of the
+/// joins), the lightning battle and the delay-download reward, driven through stubs/Player against
+/// the server stand-in on free loopback ports.
+/// </summary>
+public class ModeTests : IDisposable
+{
+    private const string Card = "Camera/PlayerInfo/Window/";
+    private const string GuardGlory = "Camera/GuardGloryTeamWindow/";
+    private const string Reset = "Camera/ResetGuardGloryCountsWindow/Window/";
+
+    private readonly GameServer _server = new GameServer();
+    private readonly List<string> _serverLog = new List<string>();
+
+    public ModeTests()
+    {
+        _server.Log = message =>
+        {
+            lock (_serverLog)
+            {
+                _serverLog.Add(message);
+            }
+        };
+        _server.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+    }
+
+    /// <summary>
+    /// A role made on the server for a new device (its data folder), as role creation makes it, with
+    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
+    /// </summary>
+    private Account makeRole(string dataPath, string name)
+    {
+        Directory.CreateDirectory(dataPath);
+        string deviceID = Guid.NewGuid().ToString("N");
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
+        GameData data = new GameData(_server.BaseData);
+        Account account = _server.GetOrCreateAccount(deviceID);
+        account.HasRole = true;
+        account.Name = name;
+        account.IsNamed = true;
+        account.Level = LoginMessages.NewRoleLevel;
+        account.Coin = LoginMessages.NewRoleCoin;
+        account.Diamond = LoginMessages.NewRoleDiamond;
+        account.VipTemplateID = data.VipTemplateByScore(0).id;
+        account.Oil = data.MaxOil(account);
+        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
+        account.CurrentTankID = data.ParamInt("new_tank_id");
+        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
+        account.GuideTriggers.Add(130);
+        return account;
+    }
+
+    private static string newDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
+    private PlayerSession bootToLobby(string dataPath)
+    {
+        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
+        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
+        return player;
+    }
+
+    private static void waitForText(PlayerSession player, string pathEnd, string text)
+    {
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
+    }
+
+    private int requestsReceived(ushort requestID)
+    {
+        lock (_serverLog)
+        {
+            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
+        }
+    }
+
+    private void waitForRequest(PlayerSession player, ushort requestID, int count)
+    {
+        player.WaitFor(screen => requestsReceived(requestID) >= count);
+    }
+
+    [Fact]
+    public void Job54_TheLadderCardStartsAPromotion()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.LadderJunGong = 120;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            // The lobby's ladder badge shows the rank and the reminder of a promotion to start.
+            waitForText(player, "StartMenu/SpLadder/LblTitle", "青铜II");
+            waitForText(player, "StartMenu/SpLadder/SpReminder", "!");
+            player.Click("StartMenu/SpLadder");
+            waitForText(player, Card + "TianTiInfo/Grid/Jungong/Value", "120/100");
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+
+            // The promotion under way: the reminder goes, and the button, now off, sends no more.
+            player.WaitFor(screen => !screen.Any(l => l.Contains("StartMenu/SpLadder/SpReminder")));
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+            player.Do("wait 0.5");
+            Assert.Equal(1, requestsReceived(FID.CsActiveTiantiPromotion));
+            Assert.True(account.IsLadderPromotionActive);
+        }
+    }
+
+    [Fact]
+    public void Job54_APromotionNeedsMeritAndARankAbove()
+    {
+        GameData data = new GameData(_server.BaseData);
+        Account account = makeRole(newDataPath(), "甲车长");
+        Assert.Equal(PromotionMode.UnActive, ModeMessages.LadderPromotionState(data, account));
+        account.LadderJunGong = 90;
+        Assert.Equal(PromotionMode.CanActive, ModeMessages.LadderPromotionState(data, account));
+        account.LadderJunGong = 300;
+        Assert.Equal("白银III", ModeMessages.LadderRank(data, account).level_name);
+        Assert.Equal(PromotionMode.UnActive, ModeMessages.LadderPromotionState(data, account));
+        account.IsLadderPromotionActive = true;
+        Assert.Equal(PromotionMode.Actived, ModeMessages.LadderPromotionState(data, account));
+
+        // Without merit the card's button stays off and sends nothing.
+        string dataPath = newDataPath();
+        makeRole(dataPath, "乙车长");
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("StartMenu/SpLadder");
+            waitForText(player, Card + "TianTiInfo/Grid/Jungong/Value", "0/0");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains("StartMenu/SpLadder/SpReminder"));
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+            player.Do("wait 0.5");
+            Assert.Equal(0, requestsReceived(FID.CsActiveTiantiPromotion));
+        }
+    }
+
+    [Fact]
+    public void Job55_TheGuardGloryWindowListsTeamsAndJoinsOne()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        Account leader = makeRole(newDataPath(), "乙车长");
+        Account other = makeRole(newDataPath(), "丙车长");
+        _server.GuardGloryTeams.Add(new GuardGloryTeam { RoomID = 7, LeaderUid = leader.Uid, Members = { leader.Uid } });
+        _server.GuardGloryTeams.Add(new GuardGloryTeam { RoomID = 8, LeaderUid = other.Uid, Difficulty = PVEDifficultyLevel.Middle, Members = { other.Uid, leader.Uid } });
+        string team = GuardGlory + "TabWindow/ScrollView/Grid/Param(Clone)";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, team + "[2]/TeamName", "丙车长的队伍");
+            List<string> screen = player.Screen();
+            Assert.Contains(screen, l => l.EndsWith(GuardGlory + "BtnQuickJoin/LblJoinNum = 剩余次数3/3"));
+            Assert.Contains(screen, l => l.EndsWith(team + "/TeamName = 乙车长的队伍"));
+            Assert.Contains(screen, l => l.EndsWith(team + "/UsersNum = 1/4"));
+            Assert.Contains(screen, l => l.EndsWith(team + "[2]/FuBenDifficultyLevel = 普通"));
+            Assert.Contains(screen, l => l.EndsWith(team + "[2]/UsersNum = 2/4"));
+
+            // A team's join button and the quick join (the server picks the fullest team) both ask
+            // to join a room; the create button asks for a Guard Glory room. Rooms are answered by
+            // the team-room messages.
+            player.Click(team + "/BtnJoin");
+            waitForRequest(player, FID.CsJoinTeam, 1);
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForRequest(player, FID.CsJoinTeam, 2);
+            Assert.Equal(1, requestsReceived(FID.CsQuickJoinTeam));
+            player.Click(GuardGlory + "BtnCreateRoom");
+            waitForRequest(player, FID.CsCreateRoom, 1);
+        }
+    }
+}
