@@ -180,4 +180,66 @@ public class ModeTests : IDisposable
             waitForRequest(player, FID.CsCreateRoom, 1);
         }
     }
+
+    [Fact]
+    public void Job55_NoJoinsLeftLeadsToAResetThatCostsDiamondsWithinTheVipLimit()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.GuardGloryJoinsUsed = 3;
+        int diamonds = account.Diamond;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            // No joins left: the quick join button resets, and the quick join asks nothing.
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            waitForText(player, GuardGlory + "BtnQuickJoin/Label", "重置次数");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForText(player, Reset + "LblResetCountsTips", "花费20钻石重置守卫荣耀次数");
+            waitForText(player, Reset + "LblRemainCountsTips", "今日还可重置1/1次");
+            Assert.Equal(0, requestsReceived(FID.CsQuickJoinTeam));
+
+            // The reset takes the first price and gives the joins back.
+            player.Click(Reset + "BtnBuy");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数3/3");
+            waitForText(player, GuardGlory + "BtnQuickJoin/Label", "快速加入");
+            Assert.Equal(diamonds - 20, account.Diamond);
+            Assert.Equal(1, account.GuardGloryResetsUsed);
+
+            // VIP0 has one reset a day: the next is refused on the screen.
+            account.GuardGloryJoinsUsed = 3;
+            player.Click(GuardGlory + "Close");
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForText(player, Reset + "LblRemainCountsTips", "今日还可重置0/1次");
+            player.Click(Reset + "BtnBuy");
+            player.WaitFor(screen => screen.Any(l => l.Contains("OKWindowController(Clone)/LblContent = ") && l.Contains("今日重置次数已用完")));
+            Assert.Equal(1, requestsReceived(FID.CsResetCountsForGuardGlory));
+        }
+
+        // The server refuses a reset without the diamonds, and a quick join with no team open.
+        account.Diamond = 10;
+        account.GuardGloryResetsUsed = 0;
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            player.Click(Reset + "BtnBuy");
+            waitForRequest(player, FID.CsResetCountsForGuardGlory, 2);
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            Assert.Equal(10, account.Diamond);
+
+            account.GuardGloryJoinsUsed = 0;
+            player.Click(GuardGlory + "Close");
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数3/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForRequest(player, FID.CsQuickJoinTeam, 1);
+            player.Do("wait 0.5");
+            Assert.Equal(0, requestsReceived(FID.CsJoinTeam));
+        }
+    }
 }
