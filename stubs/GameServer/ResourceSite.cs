@@ -6,6 +6,8 @@
 //   /res/Android/<Path>                                         a bundle of the list
 // The bundles are listed in src/data/ResourceList.txt, one a line:
 //   ID<TAB>Kind<TAB>ResourceName[<TAB>Source]
+// An ID may start with a folder of the bundle: ScenesDuoqi/ and ScenesDefense/ hold the flag battle's
+// and Guard Glory's bundles, downloaded later (delay download).
 // Kind is the bundle's main asset type (GameObject, TextAsset, AudioClip, Texture2D). Source is
 // the payload: a file of the data folder, or @GameBaseData for the base data written by the
 // project's GameBaseDataDao. A bundle without a source is a placeholder of its kind. Bundles are
@@ -111,11 +113,12 @@ namespace GameServerStandIn
                 }
                 byte[] header = Encoding.UTF8.GetBytes("UnityStubBundle " + kind + " " + name + "\n");
                 byte[] bundle = header.Concat(payload).ToArray();
+                // An ID with a folder ("ScenesDefense/x") puts the bundle in that folder.
                 string path = "ResourseManager/Bundles/" + id + ".assetbundle";
                 _files[path] = bundle;
                 items.Add(new Dictionary<string, object>
                 {
-                    { "ID", id },
+                    { "ID", id.Substring(id.LastIndexOf('/') + 1) },
                     { "Path", path },
                     { "ResourceName", name },
                     { "Length", bundle.Length },

@@ -16,11 +16,27 @@ public class ModeTests : IDisposable
     private const string GuardGlory = "Camera/GuardGloryTeamWindow/";
     private const string Reset = "Camera/ResetGuardGloryCountsWindow/Window/";
 
-    private readonly GameServer _server = new GameServer();
     private readonly List<string> _serverLog = new List<string>();
+    private GameServer _server;
+    private string _dataCopy;
 
     public ModeTests()
     {
+        startServer(new GameServer());
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+        if (_dataCopy != null)
+        {
+            Directory.Delete(_dataCopy, true);
+        }
+    }
+
+    private void startServer(GameServer server)
+    {
+        _server = server;
         _server.Log = message =>
         {
             lock (_serverLog)
@@ -31,9 +47,26 @@ public class ModeTests : IDisposable
         _server.Start(0, 0);
     }
 
-    public void Dispose()
+    /// <summary>
+    /// Restarts the server on a copy of the data that opens the mode selection at once: it opens
+    /// after battle_protect_times wins, and no battle is played here.
+    /// </summary>
+    private void startServerWithModesOpen()
     {
         _server.Stop();
+        string source = Path.Combine(AppContext.BaseDirectory, "data");
+        _dataCopy = Path.Combine(Path.GetTempPath(), "tank-data-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(_dataCopy, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        string baseData = Path.Combine(_dataCopy, "GameBaseData.txt");
+        string text = File.ReadAllText(baseData);
+        Assert.Contains("\tbattle_protect_times\t3\n", text);
+        File.WriteAllText(baseData, text.Replace("\tbattle_protect_times\t3\n", "\tbattle_protect_times\t0\n"));
+        startServer(new GameServer(_dataCopy));
     }
 
     /// <summary>
@@ -240,6 +273,60 @@ public class ModeTests : IDisposable
             waitForRequest(player, FID.CsQuickJoinTeam, 1);
             player.Do("wait 0.5");
             Assert.Equal(0, requestsReceived(FID.CsJoinTeam));
+        }
+    }
+
+    [Fact]
+    public void Job57_DownloadingAModesMapsGivesItsRewardOnce()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.Level = 3;
+        string flag = "ModeSelectWindow/ModeGrid/Param(Clone)[2]/";
+        string guard = "ModeSelectWindow/ModeGrid/Param(Clone)[3]/";
+        string dialog = "YesNoWindowController(Clone)/";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "200");
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            waitForText(player, flag + "BottomBar/NoDownLoadTips/LblResPackName", "夺旗战资源包");
+            waitForText(player, guard + "BottomBar/NoDownLoadTips/LblResPackName", "守卫荣耀资源包");
+
+            // The flag battle's maps: downloaded, the reward offered, the diamonds given.
+            player.Click(flag + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.WaitFor(screen => screen.Any(l => l.Contains(dialog + "LblContent = ") && l.Contains("夺旗战资源下载完成，领取奖励后进入？")));
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "250");
+            player.Click(dialog + "BtnNo");
+
+            // Guard Glory's maps: its own reward.
+            player.Click(guard + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.WaitFor(screen => screen.Any(l => l.Contains(dialog + "LblContent = ") && l.Contains("守卫荣耀资源下载完成，领取奖励后进入？")));
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "330");
+            player.Click(dialog + "BtnNo");
+            player.WaitFor(screen => !screen.Any(l => l.Contains("NoDownLoadTips/BtnDownLoad")));
+            Assert.Equal(new List<int> { (int)MatchMode.GetFlagMatch, (int)MatchMode.GuardGlory }, account.DelayDownloadRewardsTaken);
+        }
+    }
+
+    [Fact]
+    public void Job57_ARewardTakenIsNotGivenAgainOnAnotherDevice()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
+        string guard = "ModeSelectWindow/ModeGrid/Param(Clone)[3]/";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "200");
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            player.Click(guard + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.WaitFor(screen => screen.Any(l => l.Contains("YesNoWindowController(Clone)/LblContent = ") && l.Contains("守卫荣耀资源下载完成，是否进入？")));
+            Assert.Equal(0, requestsReceived(FID.CsDelayDownload));
+            Assert.Equal(200, account.Diamond);
         }
     }
 }
