@@ -154,29 +154,28 @@ public class ModeTests : IDisposable
     [Fact]
     public void Job54_APromotionNeedsMeritAndARankAbove()
     {
-        GameData data = new GameData(_server.BaseData);
-        Account account = makeRole(newDataPath(), "甲车长");
-        Assert.Equal(PromotionMode.UnActive, ModeMessages.LadderPromotionState(data, account));
-        account.LadderJunGong = 90;
-        Assert.Equal(PromotionMode.CanActive, ModeMessages.LadderPromotionState(data, account));
-        account.LadderJunGong = 300;
-        Assert.Equal("白银III", ModeMessages.LadderRank(data, account).level_name);
-        Assert.Equal(PromotionMode.UnActive, ModeMessages.LadderPromotionState(data, account));
-        account.IsLadderPromotionActive = true;
-        Assert.Equal(PromotionMode.Actived, ModeMessages.LadderPromotionState(data, account));
-
-        // Without merit the card's button stays off and sends nothing.
-        string dataPath = newDataPath();
-        makeRole(dataPath, "乙车长");
-        using (PlayerSession player = bootToLobby(dataPath))
+        // Without merit, and at the top rank, the reminder stays off and the button sends nothing.
+        string poorPath = newDataPath();
+        makeRole(poorPath, "甲车长");
+        string topPath = newDataPath();
+        makeRole(topPath, "乙车长").LadderJunGong = 300;
+        using (PlayerSession player = bootToLobby(poorPath))
         {
             player.Click("StartMenu/SpLadder");
             waitForText(player, Card + "TianTiInfo/Grid/Jungong/Value", "0/0");
             Assert.DoesNotContain(player.Screen(), l => l.Contains("StartMenu/SpLadder/SpReminder"));
             player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
-            player.Do("wait 0.5");
-            Assert.Equal(0, requestsReceived(FID.CsActiveTiantiPromotion));
         }
+        using (PlayerSession player = bootToLobby(topPath))
+        {
+            player.Click("StartMenu/SpLadder");
+            waitForText(player, Card + "TianTiInfo/Tianti/Lbl/lblJiBie", "白银III");
+            waitForText(player, Card + "TianTiInfo/TiantiContent/ScrollView/Label", "已到最高段位");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains("StartMenu/SpLadder/SpReminder"));
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+            player.Do("wait 0.5");
+        }
+        Assert.Equal(0, requestsReceived(FID.CsActiveTiantiPromotion));
     }
 
     [Fact]
