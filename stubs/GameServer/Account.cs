@@ -194,6 +194,8 @@ namespace GameServerStandIn
             DiamondCoinExchangesToday = 0;
             MonthCardReceivedToday = false;
             DailyTaskProgress.Clear();
+            GuardGloryJoinsUsed = 0;
+            GuardGloryResetsUsed = 0;
         }
 
         /// <summary>Settings: accept friend applications, accept team invitations (1 on).</summary>
@@ -205,7 +207,7 @@ namespace GameServerStandIn
         public List<Feedback> Feedbacks = new List<Feedback>();
         public List<string> UsedCDKeys = new List<string>();
 
-        /// <summary>Modes: a ladder promotion under way, Guard Glory joins and resets used, delay-download rewards taken (MatchMode).</summary>
+        /// <summary>Modes: a ladder promotion under way, Guard Glory joins and resets used today, delay-download rewards taken (MatchMode).</summary>
         public bool IsLadderPromotionActive;
         public int GuardGloryJoinsUsed;
         public int GuardGloryResetsUsed;

@@ -218,6 +218,8 @@ public class ModeTests : IDisposable
     {
         string dataPath = newDataPath();
         Account account = makeRole(dataPath, "甲车长");
+        // Today's joins all used (the counts start afresh on the first login of a day).
+        account.CountLoginDay(DateTime.Today);
         account.GuardGloryJoinsUsed = 3;
         int diamonds = account.Diamond;
 
@@ -326,6 +328,43 @@ public class ModeTests : IDisposable
             player.WaitFor(screen => screen.Any(l => l.Contains("YesNoWindowController(Clone)/LblContent = ") && l.Contains("守卫荣耀资源下载完成，是否进入？")));
             Assert.Equal(0, requestsReceived(FID.CsDelayDownload));
             Assert.Equal(200, account.Diamond);
+        }
+    }
+
+    /// <summary>
+    /// Needs a PvE room of the lightning's mode (PVE ZaoYu, t_playmodel_templete id 7), which the
+    /// team-room messages of jobs 51-53 create (CsCreateRoom); run once they are merged in.
+    /// </summary>
+    [Fact(Skip = "needs the team rooms of jobs 51-53 (CsCreateRoom, the PVE ZaoYu mode row id 7)")]
+    public void Job56_ALightningBattleInAPveRoomGivesEachBattlesRewards()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.Props[1430] = 10;
+        string window = "LightningBattleWindow/BattleBeginWindow/";
+        string rewards = "LightningBattleWindow/BattleResultWindow/Scrollview/RewardTable/Param(Clone)";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            List<string> modes = player.WaitFor(screen => screen.Any(l => l.Contains("/LabelModeTitle = PVE")));
+            string card = modes.First(l => l.Contains("/LabelModeTitle = PVE"));
+            card = card.Substring(card.IndexOf("ModeSelectWindow/"), card.IndexOf("/LabelModeTitle") - card.IndexOf("ModeSelectWindow/"));
+            player.Click(card + "/BtnEnter");
+            player.Click("TeamMatch2/Window/CurUser/BtnChangeTank");
+            waitForText(player, window + "TimeJumpProp/PropCounts", "10");
+            waitForText(player, window + "BtnBattleOnce/CostNum", "3");
+
+            // Three battles at Simple: 3 sweep tickets and 6 oil; each battle 100 coins and 60 exp.
+            player.Click(window + "BtnBattleOnce/Fg");
+            waitForText(player, rewards + "[3]/RewardList/LblBattleIndex", "第3场");
+            List<string> screen = player.Screen();
+            Assert.Contains(screen, l => l.EndsWith(rewards + "/RewardList/RewardTable/Param(Clone)/LblNum = 100"));
+            Assert.Contains(screen, l => l.EndsWith(rewards + "[3]/RewardList/RewardTable/Param(Clone)[2]/LblNum = 60"));
+            Assert.Equal(94, account.Oil);
+            Assert.Equal(7, account.Props[1430]);
+            Assert.Equal(2, account.Level);
         }
     }
 }
