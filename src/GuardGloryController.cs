@@ -42,10 +42,10 @@ public class GuardGloryController : LobbyMenuBase
 
     public override void OnNavigatedTo(NavigationEventArgs navigateFromArgs)
     {
-        // The old items are cleared before the request, so stale teams from the previous visit are
-        // not shown while the new list loads.
-        _gridTeam.ClearChilddren();
         base.OnNavigatedTo(navigateFromArgs);
+        // The old items are cleared before the request (after the first visit's OnInitMenu in the
+        // base), so stale teams from the previous visit are not shown while the new list loads.
+        _gridTeam.ClearChilddren();
         // The data callbacks are hooked only while this screen is shown, and they are unhooked in
         // OnNavigatedFrom.
         GameSystem.Instance.PlayerInfo.PlayerGuardGloryInfo.OnReceiveGuardGloryData = initGuardGlory;
@@ -137,6 +137,8 @@ public class GuardGloryController : LobbyMenuBase
     /// <param name="roomID"></param>
     private void onBtnJoinTeam(int roomID)
     {
+        WaitLoadingTask.BeginLoading(true);
+        GameSystem.Instance.NetworkProxy.JoinTeam(roomID);
     }
 
     /// <summary>
@@ -144,6 +146,8 @@ public class GuardGloryController : LobbyMenuBase
     /// </summary>
     private void onBtnCreateTeam()
     {
+        WaitLoadingTask.BeginLoading(true);
+        GameSystem.Instance.NetworkProxy.CreateRoom(MatchMode.GuardGlory, PlayModeType.PVEPlayMode, PVEDifficultyLevel.Simple);
     }
 
     /// <summary>
@@ -151,6 +155,18 @@ public class GuardGloryController : LobbyMenuBase
     /// </summary>
     private void onBtnQuickJoinTeam()
     {
+        GameSystem.Instance.PlayerInfo.PlayerGuardGloryInfo.checkIsGetConditionToPlayGuardGlory(isGetCondition =>
+        {
+            if (isGetCondition)
+            {
+                WaitLoadingTask.BeginLoading(true);
+                GameSystem.Instance.NetworkProxy.QuickJoinTeam();
+            }
+            else
+            {
+                GameSystem.Instance.UIController.LobbyController.MainMenuController.GuardGloryResetController.NavigateTo();
+            }
+        });
     }
 
     public void OnReceiveQuickJoinTeam(int isSucceed, int roomID)

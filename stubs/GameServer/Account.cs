@@ -205,6 +205,8 @@ namespace GameServerStandIn
             DailyTaskProgress.Clear();
             DailyTasksReceived.Clear();
             DailyAwardTakenToday = false;
+            GuardGloryJoinsUsed = 0;
+            GuardGloryResetsUsed = 0;
         }
 
         /// <summary>Settings: accept friend applications, accept team invitations (1 on).</summary>
@@ -215,5 +217,11 @@ namespace GameServerStandIn
         public byte LanguageID = 6;
         public List<Feedback> Feedbacks = new List<Feedback>();
         public List<string> UsedCDKeys = new List<string>();
+
+        /// <summary>Modes: a ladder promotion under way, Guard Glory joins and resets used today, delay-download rewards taken (MatchMode).</summary>
+        public bool IsLadderPromotionActive;
+        public int GuardGloryJoinsUsed;
+        public int GuardGloryResetsUsed;
+        public List<int> DelayDownloadRewardsTaken = new List<int>();
     }
 }

@@ -1,0 +1,370 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 54-57 from the start: the ladder promotion, Guard Glory (team list, quick join, reset of the
+/// joins), the lightning battle and the delay-download reward, driven through stubs/Player against
+/// the server stand-in on free loopback ports.
+/// </summary>
+public class ModeTests : IDisposable
+{
+    private const string Card = "Camera/PlayerInfo/Window/";
+    private const string GuardGlory = "Camera/GuardGloryTeamWindow/";
+    private const string Reset = "Camera/ResetGuardGloryCountsWindow/Window/";
+
+    private readonly List<string> _serverLog = new List<string>();
+    private GameServer _server;
+    private string _dataCopy;
+
+    public ModeTests()
+    {
+        startServer(new GameServer());
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+        if (_dataCopy != null)
+        {
+            Directory.Delete(_dataCopy, true);
+        }
+    }
+
+    private void startServer(GameServer server)
+    {
+        _server = server;
+        _server.Log = message =>
+        {
+            lock (_serverLog)
+            {
+                _serverLog.Add(message);
+            }
+        };
+        _server.Start(0, 0);
+    }
+
+    /// <summary>
+    /// Restarts the server on a copy of the data that opens the mode selection at once: it opens
+    /// after battle_protect_times wins, and no battle is played here.
+    /// </summary>
+    private void startServerWithModesOpen()
+    {
+        _server.Stop();
+        string source = Path.Combine(AppContext.BaseDirectory, "data");
+        _dataCopy = Path.Combine(Path.GetTempPath(), "tank-data-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string target = Path.Combine(_dataCopy, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+        string baseData = Path.Combine(_dataCopy, "GameBaseData.txt");
+        string text = File.ReadAllText(baseData);
+        Assert.Contains("\tbattle_protect_times\t3\n", text);
+        File.WriteAllText(baseData, text.Replace("\tbattle_protect_times\t3\n", "\tbattle_protect_times\t0\n"));
+        startServer(new GameServer(_dataCopy));
+    }
+
+    /// <summary>
+    /// A role made on the server for a new device (its data folder), as role creation makes it, with
+    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
+    /// </summary>
+    private Account makeRole(string dataPath, string name)
+    {
+        Directory.CreateDirectory(dataPath);
+        string deviceID = Guid.NewGuid().ToString("N");
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
+        GameData data = new GameData(_server.BaseData);
+        Account account = _server.GetOrCreateAccount(deviceID);
+        account.HasRole = true;
+        account.Name = name;
+        account.IsNamed = true;
+        account.Level = LoginMessages.NewRoleLevel;
+        account.Coin = LoginMessages.NewRoleCoin;
+        account.Diamond = LoginMessages.NewRoleDiamond;
+        account.VipTemplateID = data.VipTemplateByScore(0).id;
+        account.Oil = data.MaxOil(account);
+        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
+        account.CurrentTankID = data.ParamInt("new_tank_id");
+        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
+        account.GuideTriggers.Add(130);
+        return account;
+    }
+
+    private static string newDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
+    private PlayerSession bootToLobby(string dataPath)
+    {
+        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
+        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
+        return player;
+    }
+
+    private static void waitForText(PlayerSession player, string pathEnd, string text)
+    {
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
+    }
+
+    private int requestsReceived(ushort requestID)
+    {
+        lock (_serverLog)
+        {
+            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
+        }
+    }
+
+    private void waitForRequest(PlayerSession player, ushort requestID, int count)
+    {
+        player.WaitFor(screen => requestsReceived(requestID) >= count);
+    }
+
+    [Fact]
+    public void Job54_TheLadderCardStartsAPromotion()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.LadderJunGong = 120;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            // The lobby's ladder badge shows the rank and the reminder of a promotion to start.
+            waitForText(player, "StartMenu/SpLadder/LblTitle", "青铜II");
+            waitForText(player, "StartMenu/SpLadder/SpReminder", "!");
+            player.Click("StartMenu/SpLadder");
+            waitForText(player, Card + "TianTiInfo/Grid/Jungong/Value", "120/100");
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+
+            // The promotion under way: the reminder goes, and the button, now off, sends no more.
+            player.WaitFor(screen => !screen.Any(l => l.Contains("StartMenu/SpLadder/SpReminder")));
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+            player.Do("wait 0.5");
+            Assert.Equal(1, requestsReceived(FID.CsActiveTiantiPromotion));
+            Assert.True(account.IsLadderPromotionActive);
+        }
+    }
+
+    [Fact]
+    public void Job54_APromotionNeedsMeritAndARankAbove()
+    {
+        // Without merit, and at the top rank, the reminder stays off and the button sends nothing.
+        string poorPath = newDataPath();
+        makeRole(poorPath, "甲车长");
+        string topPath = newDataPath();
+        makeRole(topPath, "乙车长").LadderJunGong = 300;
+        using (PlayerSession player = bootToLobby(poorPath))
+        {
+            player.Click("StartMenu/SpLadder");
+            waitForText(player, Card + "TianTiInfo/Grid/Jungong/Value", "0/0");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains("StartMenu/SpLadder/SpReminder"));
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+        }
+        using (PlayerSession player = bootToLobby(topPath))
+        {
+            player.Click("StartMenu/SpLadder");
+            waitForText(player, Card + "TianTiInfo/Tianti/Lbl/lblJiBie", "白银III");
+            waitForText(player, Card + "TianTiInfo/TiantiContent/ScrollView/Label", "已到最高段位");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains("StartMenu/SpLadder/SpReminder"));
+            player.Click(Card + "TianTiInfo/Grid/Jungong/BtnJinSheng");
+            player.Do("wait 0.5");
+        }
+        Assert.Equal(0, requestsReceived(FID.CsActiveTiantiPromotion));
+    }
+
+    [Fact]
+    public void Job55_TheGuardGloryWindowListsTeamsAndJoinsOne()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        Account leader = makeRole(newDataPath(), "乙车长");
+        Account other = makeRole(newDataPath(), "丙车长");
+        _server.GuardGloryTeams.Add(new GuardGloryTeam { RoomID = 7, LeaderUid = leader.Uid, Members = { leader.Uid } });
+        _server.GuardGloryTeams.Add(new GuardGloryTeam { RoomID = 8, LeaderUid = other.Uid, Difficulty = PVEDifficultyLevel.Middle, Members = { other.Uid, leader.Uid } });
+        string team = GuardGlory + "TabWindow/ScrollView/Grid/Param(Clone)";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, team + "[2]/TeamName", "丙车长的队伍");
+            List<string> screen = player.Screen();
+            Assert.Contains(screen, l => l.EndsWith(GuardGlory + "BtnQuickJoin/LblJoinNum = 剩余次数3/3"));
+            Assert.Contains(screen, l => l.EndsWith(team + "/TeamName = 乙车长的队伍"));
+            Assert.Contains(screen, l => l.EndsWith(team + "/UsersNum = 1/4"));
+            Assert.Contains(screen, l => l.EndsWith(team + "[2]/FuBenDifficultyLevel = 普通"));
+            Assert.Contains(screen, l => l.EndsWith(team + "[2]/UsersNum = 2/4"));
+
+            // A team's join button and the quick join (the server picks the fullest team) both ask
+            // to join a room; the create button asks for a Guard Glory room. Rooms are answered by
+            // the team-room messages.
+            player.Click(team + "/BtnJoin");
+            waitForRequest(player, FID.CsJoinTeam, 1);
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForRequest(player, FID.CsJoinTeam, 2);
+            Assert.Equal(1, requestsReceived(FID.CsQuickJoinTeam));
+            player.Click(GuardGlory + "BtnCreateRoom");
+            waitForRequest(player, FID.CsCreateRoom, 1);
+        }
+    }
+
+    [Fact]
+    public void Job55_NoJoinsLeftLeadsToAResetThatCostsDiamondsWithinTheVipLimit()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        // Today's joins all used (the counts start afresh on the first login of a day).
+        account.CountLoginDay(DateTime.Today);
+        account.GuardGloryJoinsUsed = 3;
+        int diamonds = account.Diamond;
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            // No joins left: the quick join button resets, and the quick join asks nothing.
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            waitForText(player, GuardGlory + "BtnQuickJoin/Label", "重置次数");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForText(player, Reset + "LblResetCountsTips", "花费20钻石重置守卫荣耀次数");
+            waitForText(player, Reset + "LblRemainCountsTips", "今日还可重置1/1次");
+            Assert.Equal(0, requestsReceived(FID.CsQuickJoinTeam));
+
+            // The reset takes the first price and gives the joins back.
+            player.Click(Reset + "BtnBuy");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数3/3");
+            waitForText(player, GuardGlory + "BtnQuickJoin/Label", "快速加入");
+            Assert.Equal(diamonds - 20, account.Diamond);
+            Assert.Equal(1, account.GuardGloryResetsUsed);
+
+            // VIP0 has one reset a day: the next is refused on the screen.
+            account.GuardGloryJoinsUsed = 3;
+            player.Click(GuardGlory + "Close");
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForText(player, Reset + "LblRemainCountsTips", "今日还可重置0/1次");
+            player.Click(Reset + "BtnBuy");
+            player.WaitFor(screen => screen.Any(l => l.Contains("OKWindowController(Clone)/LblContent = ") && l.Contains("今日重置次数已用完")));
+            Assert.Equal(1, requestsReceived(FID.CsResetCountsForGuardGlory));
+        }
+
+        // The server refuses a reset without the diamonds, and a quick join with no team open.
+        account.Diamond = 10;
+        account.GuardGloryResetsUsed = 0;
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            player.Click(Reset + "BtnBuy");
+            waitForRequest(player, FID.CsResetCountsForGuardGlory, 2);
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数0/3");
+            Assert.Equal(10, account.Diamond);
+
+            account.GuardGloryJoinsUsed = 0;
+            player.Click(GuardGlory + "Close");
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数3/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            waitForRequest(player, FID.CsQuickJoinTeam, 1);
+            player.Do("wait 0.5");
+            Assert.Equal(0, requestsReceived(FID.CsJoinTeam));
+        }
+    }
+
+    [Fact]
+    public void Job57_DownloadingAModesMapsGivesItsRewardOnce()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.Level = 3;
+        string flag = "ModeSelectWindow/ModeGrid/Param(Clone)[2]/";
+        string guard = "ModeSelectWindow/ModeGrid/Param(Clone)[3]/";
+        string dialog = "YesNoWindowController(Clone)/";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "200");
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            waitForText(player, flag + "BottomBar/NoDownLoadTips/LblResPackName", "夺旗战资源包");
+            waitForText(player, guard + "BottomBar/NoDownLoadTips/LblResPackName", "守卫荣耀资源包");
+
+            // The flag battle's maps: downloaded, the reward offered, the diamonds given.
+            player.Click(flag + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.WaitFor(screen => screen.Any(l => l.Contains(dialog + "LblContent = ") && l.Contains("夺旗战资源下载完成，领取奖励后进入？")));
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "250");
+            player.Click(dialog + "BtnNo");
+
+            // Guard Glory's maps: its own reward.
+            player.Click(guard + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.WaitFor(screen => screen.Any(l => l.Contains(dialog + "LblContent = ") && l.Contains("守卫荣耀资源下载完成，领取奖励后进入？")));
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "330");
+            player.Click(dialog + "BtnNo");
+            player.WaitFor(screen => !screen.Any(l => l.Contains("NoDownLoadTips/BtnDownLoad")));
+            Assert.Equal(new List<int> { (int)MatchMode.GetFlagMatch, (int)MatchMode.GuardGlory }, account.DelayDownloadRewardsTaken);
+        }
+    }
+
+    [Fact]
+    public void Job57_ARewardTakenIsNotGivenAgainOnAnotherDevice()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
+        string guard = "ModeSelectWindow/ModeGrid/Param(Clone)[3]/";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "200");
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            player.Click(guard + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.WaitFor(screen => screen.Any(l => l.Contains("YesNoWindowController(Clone)/LblContent = ") && l.Contains("守卫荣耀资源下载完成，是否进入？")));
+            Assert.Equal(0, requestsReceived(FID.CsDelayDownload));
+            Assert.Equal(200, account.Diamond);
+        }
+    }
+
+    /// <summary>
+    /// Needs a PvE room of the lightning's mode (PVE ZaoYu, t_playmodel_templete id 7), which the
+    /// team-room messages of jobs 51-53 create (CsCreateRoom); run once they are merged in.
+    /// </summary>
+    [Fact(Skip = "needs the team rooms of jobs 51-53 (CsCreateRoom, the PVE ZaoYu mode row id 7)")]
+    public void Job56_ALightningBattleInAPveRoomGivesEachBattlesRewards()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        account.Props[1430] = 10;
+        string window = "LightningBattleWindow/BattleBeginWindow/";
+        string rewards = "LightningBattleWindow/BattleResultWindow/Scrollview/RewardTable/Param(Clone)";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            List<string> modes = player.WaitFor(screen => screen.Any(l => l.Contains("/LabelModeTitle = PVE")));
+            string card = modes.First(l => l.Contains("/LabelModeTitle = PVE"));
+            card = card.Substring(card.IndexOf("ModeSelectWindow/"), card.IndexOf("/LabelModeTitle") - card.IndexOf("ModeSelectWindow/"));
+            player.Click(card + "/BtnEnter");
+            player.Click("TeamMatch2/Window/CurUser/BtnChangeTank");
+            waitForText(player, window + "TimeJumpProp/PropCounts", "10");
+            waitForText(player, window + "BtnBattleOnce/CostNum", "3");
+
+            // Three battles at Simple: 3 sweep tickets and 6 oil; each battle 100 coins and 60 exp.
+            player.Click(window + "BtnBattleOnce/Fg");
+            waitForText(player, rewards + "[3]/RewardList/LblBattleIndex", "第3场");
+            List<string> screen = player.Screen();
+            Assert.Contains(screen, l => l.EndsWith(rewards + "/RewardList/RewardTable/Param(Clone)/LblNum = 100"));
+            Assert.Contains(screen, l => l.EndsWith(rewards + "[3]/RewardList/RewardTable/Param(Clone)[2]/LblNum = 60"));
+            Assert.Equal(94, account.Oil);
+            Assert.Equal(7, account.Props[1430]);
+            Assert.Equal(2, account.Level);
+        }
+    }
+}
