@@ -76,14 +76,13 @@ namespace GameServerStandIn
                     .WriteString(sender.Name)
                     .WriteByte(hyperlinkType)
                     .WriteInt(data.VipTemplate(sender.VipTemplateID).type);
-                // No legion names are kept, so no legion is shown beside a name.
-                reply.WriteBool(false).WriteString(content);
+                writeLegion(reply, session.Server, sender).WriteString(content);
                 if (channel == ChatChannelType.Private)
                 {
                     reply.WriteLong(receiver.Uid)
                         .WriteString(receiver.Name)
-                        .WriteInt(data.VipTemplate(receiver.VipTemplateID).type)
-                        .WriteBool(false);
+                        .WriteInt(data.VipTemplate(receiver.VipTemplateID).type);
+                    writeLegion(reply, session.Server, receiver);
                 }
                 if (channel == ChatChannelType.Recruitment)
                 {
@@ -91,6 +90,17 @@ namespace GameServerStandIn
                 }
                 listener.Send(FID.ScChatInfo, reply);
             }
+        }
+
+        /// <summary>Whether the player is in a legion and, when so, the legion's name.</summary>
+        private static ReplyWriter writeLegion(ReplyWriter reply, GameServer server, Account account)
+        {
+            Legion legion = LegionMessages.LegionOf(server, account);
+            if (legion == null)
+            {
+                return reply.WriteBool(false);
+            }
+            return reply.WriteBool(true).WriteString(legion.Name);
         }
 
         /// <summary>ScChatBan: banned for ever, or for a while with the end of the ban.</summary>

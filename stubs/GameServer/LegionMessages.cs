@@ -190,6 +190,36 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>The role's legion, null without one.</summary>
+        public static Legion LegionOf(GameServer server, Account account)
+        {
+            LegionList list = listOf(server);
+            lock (list)
+            {
+                return legionOf(list, account);
+            }
+        }
+
+        /// <summary>The name of the role's legion, empty without one.</summary>
+        public static string LegionNameOf(GameServer server, Account account)
+        {
+            Legion legion = LegionOf(server, account);
+            return legion == null ? string.Empty : legion.Name;
+        }
+
+        /// <summary>The legions with honor and their total honor, most first (the order of their ranking).</summary>
+        public static List<KeyValuePair<Legion, long>> RankedLegions(GameServer server)
+        {
+            LegionList list = listOf(server);
+            lock (list)
+            {
+                return list.Legions.Select(l => new KeyValuePair<Legion, long>(l, totalHonor(server, l)))
+                    .Where(p => p.Value > 0)
+                    .OrderByDescending(p => p.Value)
+                    .ToList();
+            }
+        }
+
         /// <summary>
         /// Body: the highest legion id of the page before (0 for the first). ScPagingLegion: the next
         /// SearchLegionCountPerPage legions by id; a full page tells the client that more follow.

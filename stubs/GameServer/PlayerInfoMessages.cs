@@ -55,14 +55,13 @@ namespace GameServerStandIn
             }
             else
             {
-                // No legion state is kept yet, so the legion name is empty.
                 reply.WriteInt(shown.Level)
                     .WriteInt(shown.Exp)
                     .WriteInt(shown.Honor)
                     .WriteInt(honorTop(session.Server, shown))
                     .WriteInt(shown.Honor)
                     .WriteInt(shown.CurrentTankID)
-                    .WriteString(string.Empty);
+                    .WriteString(LegionMessages.LegionNameOf(session.Server, shown));
             }
             session.Send(FID.ScShowPlayerInfo, reply);
         }

@@ -129,14 +129,19 @@ namespace GameServerStandIn
         /// platform names, the rows (at most RankListMax) and, for the ladder, level and whole-server
         /// lists, the player's own row. Ranked are the roles of the server: the ladder by merit
         /// (players with merit only; without, the own place is NotOnTheRank), honor by honor, level by
-        /// level and experience, the whole server by the equipped tank's battle power; no legions are
-        /// kept, so the legion list is empty.
+        /// level and experience, the whole server by the equipped tank's battle power; rows show the
+        /// role's legion. The legion list: see sendLegionRank.
         /// </summary>
         private static void seeCharts(ClientSession session, RequestReader request)
         {
             RankMode mode = (RankMode)request.ReadInt();
             Account account = session.Account;
             GameServer server = session.Server;
+            if (mode == RankMode.LegionRank)
+            {
+                sendLegionRank(session);
+                return;
+            }
             GameData data = new GameData(server.BaseData);
             List<Account> roles = server.Accounts.Where(a => a.HasRole).OrderBy(a => a.Uid).ToList();
             List<Account> ranked;
@@ -163,7 +168,38 @@ namespace GameServerStandIn
             session.Send(FID.ScSeeChartsReturn, reply);
         }
 
-        /// <summary>One row of a list in the layout of its mode (no legion is kept: empty legion names).</summary>
+        /// <summary>
+        /// The legion list of ScSeeChartsReturn: the legions with honor by their members' total honor
+        /// (at most RankListMax), and the player's legion's row when it is on the list.
+        /// </summary>
+        private static void sendLegionRank(ClientSession session)
+        {
+            List<KeyValuePair<Legion, long>> rows = LegionMessages.RankedLegions(session.Server).Take(RankListMax).ToList();
+            Legion own = LegionMessages.LegionOf(session.Server, session.Account);
+            int ownIndex = rows.FindIndex(r => r.Key == own);
+            ReplyWriter reply = session.Reply().WriteInt((int)RankMode.LegionRank).WriteByte(ownIndex >= 0 ? (byte)1 : (byte)0).WriteByte(0).WriteByte((byte)rows.Count);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                writeLegionRankRow(reply, i + 1, rows[i]);
+            }
+            if (ownIndex >= 0)
+            {
+                writeLegionRankRow(reply, ownIndex + 1, rows[ownIndex]);
+            }
+            session.Send(FID.ScSeeChartsReturn, reply);
+        }
+
+        private static void writeLegionRankRow(ReplyWriter reply, int index, KeyValuePair<Legion, long> row)
+        {
+            reply.WriteInt(index)
+                .WriteLong(row.Key.ID)
+                .WriteString(row.Key.Name)
+                .WriteLong(row.Value)
+                .WriteInt(row.Key.Members.Count)
+                .WriteString(row.Key.Icon);
+        }
+
+        /// <summary>One row of a list in the layout of its mode.</summary>
         private static void writeRankRow(ReplyWriter reply, GameServer server, GameData data, RankMode mode, int index, Account role)
         {
             reply.WriteInt(index).WriteLong(role.Uid).WriteString(role.Name);
@@ -177,14 +213,14 @@ namespace GameServerStandIn
                     reply.WriteLong(role.LadderJunGong).WriteInt(rank == null ? 0 : rank.id).WriteInt(role.Level);
                     break;
                 case RankMode.LevelRank:
-                    reply.WriteInt(role.Level).WriteString(string.Empty);
+                    reply.WriteInt(role.Level).WriteString(LegionMessages.LegionNameOf(server, role));
                     break;
                 default:
                     long score = mode == RankMode.HonorRank ? role.Honor : battlePower(data, role);
                     reply.WriteLong(score)
                         .WriteByte((byte)(server.IsOnline(role) ? OnlineState.OnLine : OnlineState.Offline))
                         .WriteInt(role.Level)
-                        .WriteString(string.Empty);
+                        .WriteString(LegionMessages.LegionNameOf(server, role));
                     break;
             }
         }

@@ -404,7 +404,7 @@ public class ChatTests : IDisposable
         string dataPath = newDataPath();
         Account sender = makeRole(newDataPath(), "甲车长");
         Account own = makeRole(dataPath, "乙车长");
-        sender.LegionID = own.LegionID = 7;
+        LegionMessages.MakeLegion(_server, sender, "钢铁军团", "legion_icon_1", LegionJoinMode.All, own);
         sender.RoomID = own.RoomID = 3;
 
         using (PlayerSession player = bootToLobby(dataPath))
@@ -421,6 +421,7 @@ public class ChatTests : IDisposable
             player.Click("ChannelContainer/BtnLegion");
             waitForText(player, Row + "/Layout/LableContent", "军团集合");
             Assert.True(shows(player.Screen(), Row + "/Layout/InTable/SpriteType", "[][][军团[][]] "));
+            Assert.True(shows(player.Screen(), Row + "/Layout/InTable/LabelLegio", "[][][钢铁军团[][]] "));
             player.Do("wait 0.5");
             player.Click("ChannelContainer/BtnTeam");
             waitForText(player, Row + "/Layout/LableContent", "准备开打");

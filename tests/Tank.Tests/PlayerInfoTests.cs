@@ -107,6 +107,7 @@ public class PlayerInfoTests : IDisposable
         other.LadderRecord = new BattleRecord { Battles = 4, Wins = 1 };
         makeRole(newDataPath(), "丙车长", 101).Honor = 500;
         own.Friends.Add(other.Uid);
+        LegionMessages.MakeLegion(_server, other, "钢铁军团", "legion_icon_1", LegionJoinMode.All);
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
@@ -125,6 +126,7 @@ public class PlayerInfoTests : IDisposable
             Assert.Contains(card, l => l.EndsWith(Card + "PlayerInfo/Grid/Level/Value = 5"));
             Assert.Contains(card, l => l.EndsWith(Card + "PlayerInfo/Grid/Top/Value = 2"));
             Assert.Contains(card, l => l.EndsWith(Card + "PlayerInfo/Grid/CurrTank/Value = 雷霆"));
+            Assert.Contains(card, l => l.EndsWith(Card + "PlayerInfo/Grid/JunTuan/Value = 钢铁军团"));
             Assert.Contains(card, l => l.EndsWith(Card + "RightGrid/Gird/WinRate/Value = 75%"));
             Assert.Contains(card, l => l.EndsWith(Card + "RightGrid/Gird/HitRate/Value = 75%"));
             Assert.Contains(card, l => l.EndsWith(Card + "BasicInfo/Name/BtnAddFriend/Label = 已是好友"));

@@ -132,6 +132,7 @@ public class RankNoticeTests : IDisposable
         third.Level = 5;
         third.Honor = 100;
         second.Honor = 500;
+        LegionMessages.MakeLegion(_server, second, "钢铁军团", "legion_icon_1", LegionJoinMode.All, third);
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
@@ -150,10 +151,17 @@ public class RankNoticeTests : IDisposable
             waitForText(player, OtherRows + "/Table/Honor/LabelHonor", "500");
             waitForText(player, OtherRows + "[2]/Table/LabelName", "丙车长");
 
-            // The level list, and the card of the top player.
+            // The legion list: the legion by its members' honor.
+            player.Do("wait 0.6");
+            player.Click(Charts + "Menu/Tab/legion");
+            waitForText(player, OtherRows + "/Table/Legion/LblLegionName", "钢铁军团");
+            waitForText(player, OtherRows + "/Table/Honor/LabelHonor", "600");
+
+            // The level list with the players' legions, and the card of the top player.
             player.Do("wait 0.6");
             player.Click(Charts + "Menu/Tab/Level");
             waitForText(player, OtherRows + "/Table/LabelName", "丙车长");
+            waitForText(player, OtherRows + "/Table/Legion/LabelLegionName", "钢铁军团");
             waitForText(player, OtherRows + "[2]/Table/LabelName", "甲车长");
             waitForText(player, OtherRows + "[3]/Table/LabelLevel", "LV.2");
             player.Do("click " + OtherRows + "/Bg");
@@ -200,7 +208,7 @@ public class RankNoticeTests : IDisposable
             waitForText(player, OwnLadderRow + "LblRank", "未上榜");
             Assert.DoesNotContain(player.Screen(), l => l.Contains(LadderRows + "[2]/"));
 
-            // No legions: the legion list is empty and says so; the ladder again inside the
+            // No legion: the legion list is empty and says so; the ladder again inside the
             // refresh interval shows the list kept, without asking the server.
             player.Do("wait 0.6");
             player.Click(Charts + "Menu/Tab/legion");
