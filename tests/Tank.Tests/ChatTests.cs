@@ -14,7 +14,7 @@ using Xunit;
 /// stand-in on free loopback ports; legion, team and recruitment messages (sent in the game only
 /// from legions and team rooms, later jobs) come from a client speaking the protocol itself.
 /// </summary>
-public class ChatTests : IDisposable
+public class ChatTests : GameServerTestBase
 {
     private const string Chat = "Camera/ChatWindow/";
     private const string Row = Chat + "ScrollViewClip/ChatContent/Table/Param(Clone)";
@@ -23,88 +23,12 @@ public class ChatTests : IDisposable
     private const string DialogText = "OKWindowController(Clone)/LblContent";
     private const string DialogOK = "OKWindowController(Clone)/BtnOK";
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-    public ChatTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder), as role creation makes it, with
-    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
-    /// </summary>
-    private Account makeRole(string dataPath, string name)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
-        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
-        return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
-    private PlayerSession bootToLobby(string dataPath)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private int requestsReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
-
     private int repliesSent(ushort replyID, Account to)
     {
         lock (_serverLog)
         {
             return _serverLog.Count(l => l.StartsWith("send " + replyID + " (") && l.EndsWith(" to " + to.Uid));
         }
-    }
-
-    private static bool shows(List<string> screen, string pathEnd, string text)
-    {
-        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
-    {
-        player.WaitFor(screen => shows(screen, pathEnd, text));
     }
 
     /// <summary>Types into the chat input and taps send.</summary>

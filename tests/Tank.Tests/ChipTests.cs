@@ -12,7 +12,7 @@ using Xunit;
 /// which the client counts only within a session, so the server here serves its data with both
 /// parameters at 0.
 /// </summary>
-public class ChipTests : IDisposable
+public class ChipTests : GameServerTestBase
 {
     private const string Lobby = "UILobby(Clone)/Camera/";
     private const string ChipSystem = Lobby + "ChipSystemWindow/ChipMainMenu/";
@@ -31,42 +31,12 @@ public class ChipTests : IDisposable
     private const int ChipCore = 31;
     private const int SpeedChip = 32;
 
-    /// <summary>The lobby guides a player who played a while has passed (guide trigger indices).</summary>
-    private static readonly int[] _passedGuides = { 60, 70, 80, 100, 110, 120, 130, 150 };
-
-    private readonly string _dataFolder;
-    private readonly GameServer _server;
-    private readonly List<string> _serverLog = new List<string>();
-
     public ChipTests()
+        : base(false)
     {
-        _dataFolder = Path.Combine(Path.GetTempPath(), "tank-chip-data-" + Guid.NewGuid().ToString("N"));
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(_dataFolder, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        string baseData = Path.Combine(_dataFolder, "GameBaseData.txt");
-        File.WriteAllText(baseData, File.ReadAllText(baseData)
-            .Replace("\tchip_open_battle_times\t3", "\tchip_open_battle_times\t0")
-            .Replace("\tchip_lottery_open_battle_times\t5", "\tchip_lottery_open_battle_times\t0"));
-        _server = new GameServer(_dataFolder);
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-        Directory.Delete(_dataFolder, true);
+        startServer(dataCopy(
+            "\tchip_open_battle_times\t3", "\tchip_open_battle_times\t0",
+            "\tchip_lottery_open_battle_times\t5", "\tchip_lottery_open_battle_times\t0"));
     }
 
     [Fact]
@@ -340,11 +310,6 @@ public class ChipTests : IDisposable
         Assert.Empty(requests(FID.CsGetAwardResultOnBuyChipCore));
     }
 
-    private Account onlyAccount()
-    {
-        return _server.Accounts.Single();
-    }
-
     private Account onlyAccountOf(string deviceID)
     {
         return _server.Accounts.Single(a => a.OpenID == deviceID);
@@ -380,14 +345,6 @@ public class ChipTests : IDisposable
         foreach (int chipID in chipIDs)
         {
             account.Chips.Add(new OwnedChip { ServerID = account.NextChipServerID++, ChipID = chipID });
-        }
-    }
-
-    private List<string> requests(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Where(l => l.StartsWith("recv " + requestID + " ")).ToList();
         }
     }
 

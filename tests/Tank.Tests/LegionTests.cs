@@ -11,57 +11,16 @@ using Xunit;
 /// join requests and invitations; several players against the server stand-in in-process on free
 /// loopback ports, the game through stubs/Player.
 /// </summary>
-public class LegionTests : IDisposable
+public class LegionTests : GameServerTestBase
 {
-    private readonly GameServer _server = new GameServer();
-
-    public LegionTests()
+    /// <summary>A veteran role (see makeRole) at the level, with diamonds enough for a legion.</summary>
+    private Account makeRoleAtLevel(string dataPath, string name, int level)
     {
-        _server.Log = message => { };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder) with the newbie guides done, so
-    /// the game boots straight to a lobby that takes taps.
-    /// </summary>
-    private Account makeRole(string dataPath, string name, int level)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
+        Account account = makeRole(dataPath, name);
         account.Level = level;
-        account.Coin = LoginMessages.NewRoleCoin;
         account.Diamond = 1000;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
-        account.GuideTriggers.Add(130);
+        account.Oil = new GameData(_server.BaseData).MaxOil(account);
         return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    private PlayerSession bootToLobby(string dataPath)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
     }
 
     private const string Container = "LegionWindowContainer/";
@@ -77,11 +36,6 @@ public class LegionTests : IDisposable
     private const string DialogOK = "OKCancelWindowController(Clone)/BtnOK";
     private const string Message = "OKWindowController(Clone)/LblContent";
 
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
-    }
-
     /// <summary>Waits for a message dialog (OK only) with the text, and closes it.</summary>
     private static void waitForMessage(PlayerSession player, string text)
     {
@@ -94,10 +48,10 @@ public class LegionTests : IDisposable
     {
         string leaderPath = newDataPath();
         string playerPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
         leader.Honor = 120;
-        makeRole(playerPath, "乙兵", 10);
-        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All);
+        makeRoleAtLevel(playerPath, "乙兵", 10);
+        LegionMessages.MakeLegion(_server, makeRoleAtLevel(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All);
 
         using (PlayerSession player = bootToLobby(playerPath))
         using (PlayerSession creator = bootToLobby(leaderPath))
@@ -138,10 +92,10 @@ public class LegionTests : IDisposable
         string lowPath = newDataPath();
         string poorPath = newDataPath();
         string richPath = newDataPath();
-        makeRole(lowPath, "新兵", 9);
-        makeRole(poorPath, "穷团长", 10).Diamond = 499;
-        Account rich = makeRole(richPath, "富团长", 10);
-        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.Forbidden);
+        makeRoleAtLevel(lowPath, "新兵", 9);
+        makeRoleAtLevel(poorPath, "穷团长", 10).Diamond = 499;
+        Account rich = makeRoleAtLevel(richPath, "富团长", 10);
+        LegionMessages.MakeLegion(_server, makeRoleAtLevel(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.Forbidden);
 
         using (PlayerSession low = bootToLobby(lowPath))
         {
@@ -196,11 +150,11 @@ public class LegionTests : IDisposable
         string leaderPath = newDataPath();
         string secondPath = newDataPath();
         string thirdPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
         leader.Honor = 120;
-        Account second = makeRole(secondPath, "乙兵", 10);
+        Account second = makeRoleAtLevel(secondPath, "乙兵", 10);
         second.Honor = 50;
-        Account third = makeRole(thirdPath, "丙兵", 10);
+        Account third = makeRoleAtLevel(thirdPath, "丙兵", 10);
         third.Honor = 30;
         LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, second, third);
 
@@ -263,9 +217,9 @@ public class LegionTests : IDisposable
     public void Job35_AnEmptyNoticeIsNotSentAndALeaderLeavesOnlyAfterHandingTheLegionOver()
     {
         string leaderPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
         leader.Honor = 120;
-        Account member = makeRole(newDataPath(), "乙兵", 10);
+        Account member = makeRoleAtLevel(newDataPath(), "乙兵", 10);
         Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, member);
 
         using (PlayerSession chief = bootToLobby(leaderPath))
@@ -308,8 +262,8 @@ public class LegionTests : IDisposable
     {
         string leaderPath = newDataPath();
         string memberPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
-        Account member = makeRole(memberPath, "乙兵", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
+        Account member = makeRoleAtLevel(memberPath, "乙兵", 10);
         Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, member);
 
         using (PlayerSession other = bootToLobby(memberPath))
@@ -348,9 +302,9 @@ public class LegionTests : IDisposable
     public void Job36_AnEmptyUnchangedOrTakenNameOrTooFewDiamondsRenameNothing()
     {
         string leaderPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
         Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All);
-        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All);
+        LegionMessages.MakeLegion(_server, makeRoleAtLevel(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All);
 
         using (PlayerSession chief = bootToLobby(leaderPath))
         {
@@ -392,10 +346,10 @@ public class LegionTests : IDisposable
         string agreedPath = newDataPath();
         string refusedPath = newDataPath();
         string invitedPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
-        Account agreed = makeRole(agreedPath, "乙兵", 10);
-        Account refused = makeRole(refusedPath, "丙兵", 10);
-        Account invited = makeRole(invitedPath, "丁兵", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
+        Account agreed = makeRoleAtLevel(agreedPath, "乙兵", 10);
+        Account refused = makeRoleAtLevel(refusedPath, "丙兵", 10);
+        Account invited = makeRoleAtLevel(invitedPath, "丁兵", 10);
         Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.NeedVerify);
 
         using (PlayerSession chief = bootToLobby(leaderPath))
@@ -457,12 +411,12 @@ public class LegionTests : IDisposable
         string leaderPath = newDataPath();
         string memberPath = newDataPath();
         string guestPath = newDataPath();
-        Account leader = makeRole(leaderPath, "甲团长", 10);
-        Account member = makeRole(memberPath, "乙兵", 10);
-        Account guest = makeRole(guestPath, "丁兵", 10);
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
+        Account member = makeRoleAtLevel(memberPath, "乙兵", 10);
+        Account guest = makeRoleAtLevel(guestPath, "丁兵", 10);
         leader.Honor = 100;
         Legion legion = LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.NeedVerify);
-        LegionMessages.MakeLegion(_server, makeRole(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All, member);
+        LegionMessages.MakeLegion(_server, makeRoleAtLevel(newDataPath(), "丙团长", 10), "银狼", "legion_icon_2", LegionJoinMode.All, member);
 
         using (PlayerSession chief = bootToLobby(leaderPath))
         using (PlayerSession other = bootToLobby(memberPath))

@@ -13,7 +13,7 @@ using Xunit;
 /// unblock, the pushes between two players); the server stand-in in-process on free loopback ports,
 /// the game through stubs/Player, one PlayerSession a device.
 /// </summary>
-public class MailFriendTests : IDisposable
+public class MailFriendTests : GameServerTestBase
 {
     private const string Lobby = "UILobby(Clone)/Camera/";
     private const string BtnMail = Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/BtnMail";
@@ -26,59 +26,10 @@ public class MailFriendTests : IDisposable
     private const string Popup = Lobby + "PopuplistMenu/Window/Grid/Param(Clone)";
     private const string Dialogs = "GameBaseManager/GlobalUIWindow/Camera/AnchorCenter/Panel/WindowController/";
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public MailFriendTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>An account with a role past the newbie guides.</summary>
-    private Account veteran(string name)
-    {
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(Guid.NewGuid().ToString("N"));
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
-        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
-        return account;
-    }
-
-    /// <summary>Starts the game on the account's device; see toLobby.</summary>
+    /// <summary>Starts the game on a new device of the account; see waitForLobby.</summary>
     private PlayerSession device(Account account)
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataPath);
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), account.OpenID);
-        return new PlayerSession(_server.HttpPort, dataPath);
-    }
-
-    private static PlayerSession toLobby(PlayerSession player)
-    {
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
+        return new PlayerSession(_server.HttpPort, deviceOf(account));
     }
 
     /// <summary>The path of the list row (list, list[2], ...) whose label shows the text, or null.</summary>
@@ -87,11 +38,6 @@ public class MailFriendTests : IDisposable
         Regex line = new Regex("^label  (" + Regex.Escape(list) + @"(\[\d+\])?)/" + label + " = " + Regex.Escape(text) + "$");
         Match match = screen.Select(l => line.Match(l)).FirstOrDefault(m => m.Success);
         return match == null ? null : match.Groups[1].Value;
-    }
-
-    private static void waitForText(PlayerSession player, string path, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(path + " = " + text)));
     }
 
     /// <summary>Opens the row's menu and picks its entry (1 the first).</summary>
@@ -108,20 +54,12 @@ public class MailFriendTests : IDisposable
         player.Click(Friends + "TabWindow/Tab/" + name);
     }
 
-    private bool received(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Any(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
-
     [Fact]
     public void Job31_MailIsReadAndItsAttachmentsCollected()
     {
         Account account = veteran("老兵");
         MailFriendMessages.SendWelcomeMails(_server, account);
-        using (PlayerSession player = toLobby(device(account)))
+        using (PlayerSession player = waitForLobby(device(account)))
         {
             Assert.Equal("NEW", player.WaitForLabel(BtnMail + "/NewMessage"));
             player.Click(BtnMail);
@@ -165,8 +103,8 @@ public class MailFriendTests : IDisposable
         {
             using (PlayerSession player = device(own))
             {
-                toLobby(player);
-                toLobby(otherPlayer);
+                waitForLobby(player);
+                waitForLobby(otherPlayer);
                 player.Click(BtnFriend);
                 player.Click(Friends + "AddFriendBTN");
 
@@ -224,7 +162,7 @@ public class MailFriendTests : IDisposable
         own.Friends.Add(friend.Uid);
         friend.Friends.Add(own.Uid);
         own.FriendApplies.AddRange(new[] { refused.Uid, blocked.Uid });
-        using (PlayerSession player = toLobby(device(own)))
+        using (PlayerSession player = waitForLobby(device(own)))
         {
             Assert.Equal("NEW", player.WaitForLabel(BtnFriend + "/NewMessage"));
             player.Click(BtnFriend);
@@ -273,9 +211,7 @@ public class MailFriendTests : IDisposable
         closed.AddFriendState = 0;
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(own.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, own);
 
             // The search finds the others by part of their name, never the player.
             send(stream, FID.CsSearchFriend, w => w.Write("车长"));
@@ -315,9 +251,7 @@ public class MailFriendTests : IDisposable
         old.MailSendTime = DateTime.Now.AddDays(-MailFriendMessages.MailKeepDays);
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, account);
 
             // A mail not in the box, and a mail collected twice.
             Assert.False(see(stream, 999999));
@@ -349,29 +283,5 @@ public class MailFriendTests : IDisposable
         RequestReader answer = reply(stream, FID.ScSeeMail);
         Assert.Equal(mailID, answer.ReadLong());
         return answer.ReadBool();
-    }
-
-    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
-    {
-        NetMessageWriter writer = new NetMessageWriter();
-        write(writer);
-        byte[] frame = Frames.Build(requestID, writer.ToArray());
-        stream.Write(frame, 0, frame.Length);
-    }
-
-    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
-    private static RequestReader reply(NetworkStream stream, ushort replyID)
-    {
-        stream.ReadTimeout = 10000;
-        ushort messageID;
-        byte[] body;
-        do
-        {
-            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
-        }
-        while (messageID != replyID);
-        RequestReader reader = new RequestReader(body);
-        reader.ReadLong();
-        return reader;
     }
 }

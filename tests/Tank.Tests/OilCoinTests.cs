@@ -10,7 +10,7 @@ using Xunit;
 /// time, and the daily free oil inside its claim window, driven through stubs/Player against the
 /// server stand-in on free loopback ports.
 /// </summary>
-public class OilCoinTests : IDisposable
+public class OilCoinTests : GameServerTestBase
 {
     private const string TopBar = "MainMenu/leftTolls/";
     private const string ExchangeWindow = "Camera/ExchangeCoinWindow/Window/";
@@ -23,69 +23,15 @@ public class OilCoinTests : IDisposable
     private const string ConfirmOK = "OKCancelWindowController(Clone)/BtnOK";
     private const string ConfirmCancel = "OKCancelWindowController(Clone)/BtnCancel";
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public OilCoinTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder), as role creation makes it, with
-    /// the newbie guide done and today's login counted, so the game boots straight to a lobby that
-    /// takes taps and keeps the day's counts the test sets.
-    /// </summary>
-    private Account makeRole(string dataPath, int vipTemplateID)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = "加油车长";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = vipTemplateID;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
-        account.LoginDays = 1;
-        account.LastLoginDate = DateTime.Today;
-        return account;
-    }
-
-    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
+    /// <summary>Boots the game of a made role of the VIP level, set up by the test, and waits for its lobby.</summary>
     private PlayerSession bootToLobby(out Account account, int vipTemplateID, Action<Account> setUp)
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-        account = makeRole(dataPath, vipTemplateID);
-        setUp(account);
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
+        return bootToLobby(out account, "加油车长", a =>
+        {
+            a.VipTemplateID = vipTemplateID;
+            a.Oil = new GameData(_server.BaseData).MaxOil(a);
+            setUp(a);
+        });
     }
 
     /// <summary>Waits for a dialog's text (shown in colour tags) and answers it.</summary>
@@ -95,18 +41,10 @@ public class OilCoinTests : IDisposable
         player.Click(button);
     }
 
-    private int requestsReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
-
     /// <summary>Sends the account's changed attributes to its game, as the server does when a battle spends oil.</summary>
     private void pushAttributes(Account account, params PlayerAttributeType[] attributes)
     {
-        PlayerDataMessages.SendAttributeUpdate(_server.OnlineSessions.Single(s => s.Account == account), attributes);
+        PlayerDataMessages.SendAttributeUpdate(sessionOf(account), attributes);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 /// info window (own and another's) and showing the tank to world chat, driven through stubs/Player
 /// against the server stand-in on free loopback ports.
 /// </summary>
-public class PlayerInfoTests : IDisposable
+public class PlayerInfoTests : GameServerTestBase
 {
     private const string Card = "Camera/PlayerInfo/Window/";
     private const string TankWindow = "Camera/TankInfoWindow/Window/";
@@ -19,79 +19,6 @@ public class PlayerInfoTests : IDisposable
     private const string DialogCancel = "OKCancelWindowController(Clone)/BtnCancel";
     private const string DialogText = "OKCancelWindowController(Clone)/LblContent";
     private const string ChatItem = "ChatWindow/ScrollViewClip/ChatContent/Table/Param(Clone)/Layout/";
-
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public PlayerInfoTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder), as role creation makes it, with
-    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
-    /// </summary>
-    private Account makeRole(string dataPath, string name, int tankID)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        PlayerDataMessages.GiveTank(account, data, tankID);
-        account.CurrentTankID = tankID;
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
-        return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
-    private PlayerSession bootToLobby(string dataPath)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
-    }
-
-    private int requestsReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
 
     [Fact]
     public void Job9_TheCardShowsOwnAndAnotherPlayersRecordAndLadderRank()

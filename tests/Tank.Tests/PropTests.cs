@@ -12,7 +12,7 @@ using Xunit;
 /// equipped and unloaded by drag and drop, bought from the quartermaster, sold to him and boxes
 /// opened; the server stand-in in-process on free loopback ports, the game through stubs/Player.
 /// </summary>
-public class PropTests : IDisposable
+public class PropTests : GameServerTestBase
 {
     private const string Window = "UILobby(Clone)/Camera/PropWindows/";
     private const string Warehouse = Window + "Window/CangKu/Scrollview/CangKuGrid/Param(Clone)";
@@ -29,46 +29,13 @@ public class PropTests : IDisposable
     private const int SilverBox = 1026;
     private const int GoldBox = 1024;
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public PropTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
     /// <summary>
     /// An account with a role past the newbie guides, on the device of a new data folder, holding
     /// the props given as id, count pairs.
     /// </summary>
-    private Account veteran(string deviceID, params int[] propsAndCounts)
+    private Account veteranWith(string deviceID, params int[] propsAndCounts)
     {
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = "老兵";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
-        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
+        Account account = veteran("老兵", deviceID);
         for (int i = 0; i < propsAndCounts.Length; i += 2)
         {
             account.Props[propsAndCounts[i]] = propsAndCounts[i + 1];
@@ -79,10 +46,7 @@ public class PropTests : IDisposable
     /// <summary>Boots the game as the veteran's device and opens the prop window from the lobby.</summary>
     private PlayerSession openPropWindow(Account account)
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataPath);
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), account.OpenID);
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
+        PlayerSession player = new PlayerSession(_server.HttpPort, deviceOf(account));
         player.Click("StartMenu/PropContainerBTN", 90);
         player.WaitFor(screen => screen.Any(l => l.StartsWith("button " + Window + "Window/Close")));
         return player;
@@ -117,18 +81,10 @@ public class PropTests : IDisposable
         return _server.BaseData.t_item_templete_List.Single(p => p.id == propID).name;
     }
 
-    private bool received(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Any(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
-
     [Fact]
     public void Job22_DraggedPropsAreEquippedOnTheTankAndTakenOff()
     {
-        Account account = veteran("prop-equip", Ammo, 10, LiebaSkillProp, 5);
+        Account account = veteranWith("prop-equip", Ammo, 10, LiebaSkillProp, 5);
         using (PlayerSession player = openPropWindow(account))
         {
             List<string> screen = player.Screen();
@@ -156,7 +112,7 @@ public class PropTests : IDisposable
     [Fact]
     public void Job22_APropThatDoesNotFitTheTankOrTheSlotIsNotEquipped()
     {
-        Account account = veteran("prop-misfit", LeitingSkillProp, 5, SilverBox, 1);
+        Account account = veteranWith("prop-misfit", LeitingSkillProp, 5, SilverBox, 1);
         using (PlayerSession player = openPropWindow(account))
         {
             // The client's check: the skill slot takes only the current tank's skill prop.
@@ -185,7 +141,7 @@ public class PropTests : IDisposable
     [Fact]
     public void Job23_PropsAreBoughtSoldAndABoxIsOpened()
     {
-        Account account = veteran("prop-trade", SilverBox, 2);
+        Account account = veteranWith("prop-trade", SilverBox, 2);
         using (PlayerSession player = openPropWindow(account))
         {
             // Two packs of five ammo at 4 diamonds each: 40 diamonds.
@@ -219,7 +175,7 @@ public class PropTests : IDisposable
     [Fact]
     public void Job23_ABuyTheDiamondsDoNotCoverGoesToTheShopInstead()
     {
-        Account account = veteran("prop-poor");
+        Account account = veteranWith("prop-poor");
         account.Diamond = 30;
         using (PlayerSession player = openPropWindow(account))
         {
@@ -234,13 +190,11 @@ public class PropTests : IDisposable
     [Fact]
     public void PropRequestsTheAccountCannotMakeAreRefused()
     {
-        Account account = veteran("prop-rules", Ammo, 4, Jammer, 5, SilverBox, 1);
+        Account account = veteranWith("prop-rules", Ammo, 4, Jammer, 5, SilverBox, 1);
         account.Diamond = 10;
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, account);
 
             // Buy: 5 ammo cost 20 diamonds, 10 owned; 3 are not whole packs of 5; no such prop.
             send(stream, FID.CsDaoJvBuy, w => { w.Write(Ammo); w.Write(5); });
@@ -267,35 +221,6 @@ public class PropTests : IDisposable
         Assert.Equal(100, account.Diamond);
         Assert.Equal(new Dictionary<int, int> { { Ammo, 4 }, { Jammer, 5 }, { SilverBox, 1 } }, account.Props);
         Assert.Equal(new Dictionary<byte, int> { { 0, Ammo } }, account.EquippedProps);
-    }
-
-    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
-    {
-        NetMessageWriter writer = new NetMessageWriter();
-        write(writer);
-        byte[] frame = Frames.Build(requestID, writer.ToArray());
-        stream.Write(frame, 0, frame.Length);
-    }
-
-    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
-    private static RequestReader reply(NetworkStream stream, ushort replyID)
-    {
-        stream.ReadTimeout = 10000;
-        ushort messageID;
-        byte[] body;
-        do
-        {
-            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
-        }
-        while (messageID != replyID);
-        RequestReader reader = new RequestReader(body);
-        reader.ReadLong();
-        return reader;
-    }
-
-    private static int[] ints(RequestReader reader, int count)
-    {
-        return Enumerable.Range(0, count).Select(i => reader.ReadInt()).ToArray();
     }
 
     /// <summary>Sends an equip or unload and returns the error code of its ScDaoJvEquipmentInfo (0 done).</summary>

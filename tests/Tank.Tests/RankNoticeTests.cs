@@ -11,7 +11,7 @@ using Xunit;
 /// place and the ranked players' cards, the game notice and the server's system notices, driven
 /// through stubs/Player against the server stand-in on free loopback ports.
 /// </summary>
-public class RankNoticeTests : IDisposable
+public class RankNoticeTests : GameServerTestBase
 {
     private const string Lobby = "UILobby(Clone)/Camera/";
     private const string BtnCharts = Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Top";
@@ -25,79 +25,6 @@ public class RankNoticeTests : IDisposable
     private const string Marquee = "SystemNoticeWindowController/Panel/LblSystemNotice";
     private const string DialogText = "OKWindowController(Clone)/LblContent";
     private const string DialogOK = "OKWindowController(Clone)/BtnOK";
-
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public RankNoticeTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder), as role creation makes it, with
-    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
-    /// </summary>
-    private Account makeRole(string dataPath, string name, int tankID)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        PlayerDataMessages.GiveTank(account, data, tankID);
-        account.CurrentTankID = tankID;
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
-        return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
-    private PlayerSession bootToLobby(string dataPath)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string path, string text, double seconds = 30)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(path + " = " + text)), seconds);
-    }
-
-    private int requestsReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
 
     [Fact]
     public void Job42_TheMarqueeRemindsOfTheNoonOilBeforeItStarts()

@@ -13,7 +13,7 @@ using Xunit;
 /// the lobby's activities menu; the server stand-in in-process on free loopback ports, the game
 /// through stubs/Player.
 /// </summary>
-public class RewardTests : IDisposable
+public class RewardTests : GameServerTestBase
 {
     private const string TopBar = "MainMenu/leftTolls/";
     private const string HuoDong = "StartMenu/HuoDongMenu/GridUp/";
@@ -31,61 +31,10 @@ public class RewardTests : IDisposable
     private const int FirstBox = 11;
     private const int SecondBox = 12;
 
-    private GameServer _server = new GameServer();
-
-    public RewardTests()
-    {
-        _server.Log = message => { };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder), with the newbie guide done and
-    /// today's login counted as its first day, so the game boots straight to a lobby that takes taps.
-    /// </summary>
-    private Account makeRole(string dataPath)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = "奖励车长";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
-        account.LoginDays = 1;
-        account.LastLoginDate = DateTime.Today;
-        return account;
-    }
-
     /// <summary>Boots the game of a made role, set up by the test, and waits for its lobby.</summary>
     private PlayerSession bootToLobby(out Account account, Action<Account> setUp)
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-        account = makeRole(dataPath);
-        setUp(account);
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
+        return bootToLobby(out account, "奖励车长", setUp);
     }
 
     /// <summary>The list row (taskItemN/) whose label at the part has the text.</summary>
@@ -95,11 +44,6 @@ public class RewardTests : IDisposable
             .First(l => l.Contains(list) && l.EndsWith(part + " = " + text));
         string path = line.Substring(7, line.IndexOf(" = ") - 7);
         return path.Substring(path.IndexOf(list), path.Length - path.IndexOf(list) - part.Length);
-    }
-
-    private ClientSession sessionOf(Account account)
-    {
-        return _server.OnlineSessions.Single(s => s.Account == account);
     }
 
     [Fact]
@@ -296,15 +240,14 @@ public class RewardTests : IDisposable
     [Fact]
     public void RewardsTheAccountHasNotReachedOrHasTakenAreRefused()
     {
-        Account account = makeRole(Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N")));
+        Account account = veteran("奖励车长");
+        account.LastLoginDate = DateTime.Today;
         account.LoginDays = 2;
         account.DailyTaskProgress[ExchangeTask] = 1;
         account.AchievementProgress[3] = 1;
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, account);
 
             // Daily tasks: one not finished, the second box (three tasks) not reached; a finished one once.
             Assert.Equal(ShopMessages.ErrorRewardNotReached, refusal(stream, FID.CsDailyTasksReward, FlagTask, FID.ScDailyTasksRewardReturn));
@@ -342,35 +285,6 @@ public class RewardTests : IDisposable
         account.CountLoginDay(DateTime.Today.AddDays(1));
         Assert.Empty(account.DailyTasksReceived);
         Assert.False(account.DailyAwardTakenToday);
-    }
-
-    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
-    {
-        NetMessageWriter writer = new NetMessageWriter();
-        write(writer);
-        byte[] frame = Frames.Build(requestID, writer.ToArray());
-        stream.Write(frame, 0, frame.Length);
-    }
-
-    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
-    private static RequestReader reply(NetworkStream stream, ushort replyID)
-    {
-        stream.ReadTimeout = 10000;
-        ushort messageID;
-        byte[] body;
-        do
-        {
-            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
-        }
-        while (messageID != replyID);
-        RequestReader reader = new RequestReader(body);
-        reader.ReadLong();
-        return reader;
-    }
-
-    private static int[] ints(RequestReader reader, int count)
-    {
-        return Enumerable.Range(0, count).Select(i => reader.ReadInt()).ToArray();
     }
 
     /// <summary>Sends a claim of the id and returns the refusal's error code; its reply says not done (0).</summary>

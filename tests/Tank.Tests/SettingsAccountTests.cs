@@ -12,7 +12,7 @@ using Xunit;
 /// quitting from the first menu; the server stand-in in-process on free loopback ports, the game
 /// through stubs/Player.
 /// </summary>
-public class SettingsAccountTests : IDisposable
+public class SettingsAccountTests : GameServerTestBase
 {
     private const string Lobby = "UILobby(Clone)/Camera/";
     private const string BtnSetting = Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Setting";
@@ -21,61 +21,6 @@ public class SettingsAccountTests : IDisposable
     private const string FeedbackGrid = Feedback + "FeedbackInfo/Grid/";
     private const string Card = Lobby + "PlayerInfo/";
     private const string Dialogs = "GameBaseManager/GlobalUIWindow/Camera/AnchorCenter/Panel/WindowController/";
-
-    private readonly GameServer _server = new GameServer();
-
-    public SettingsAccountTests()
-    {
-        _server.Log = message => { };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>An account with a role past the newbie guides.</summary>
-    private Account veteran(string name)
-    {
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(Guid.NewGuid().ToString("N"));
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
-        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
-        return account;
-    }
-
-    /// <summary>A new device folder of the account.</summary>
-    private static string deviceOf(Account account)
-    {
-        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataPath);
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), account.OpenID);
-        return dataPath;
-    }
-
-    /// <summary>Boots the game on the device and waits for its lobby.</summary>
-    private PlayerSession toLobby(string dataPath)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string path, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(path + " = " + text)));
-    }
 
     private static void waitForToggle(PlayerSession player, string path, bool isOn)
     {
@@ -87,7 +32,7 @@ public class SettingsAccountTests : IDisposable
     {
         Account account = veteran("老兵");
         string dataPath = deviceOf(account);
-        using (PlayerSession player = toLobby(dataPath))
+        using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click(BtnSetting);
             waitForToggle(player, Settings + "SetContainer/Quality/ToggleMid", true);
@@ -105,7 +50,7 @@ public class SettingsAccountTests : IDisposable
             player.Click(Dialogs + "OKCancelWindowController(Clone)/BtnCancel");
         }
 
-        using (PlayerSession player = toLobby(dataPath))
+        using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click(BtnSetting);
             waitForToggle(player, Settings + "SetContainer/Quality/ToggleHigh", true);
@@ -122,7 +67,7 @@ public class SettingsAccountTests : IDisposable
     public void Job45_TheChosenLanguagesWordsAreShown()
     {
         Account account = veteran("老兵");
-        using (PlayerSession player = toLobby(deviceOf(account)))
+        using (PlayerSession player = bootToLobby(deviceOf(account)))
         {
             player.Click(BtnSetting);
             player.Click(Settings + "Btn/BtnAbout");
@@ -150,7 +95,7 @@ public class SettingsAccountTests : IDisposable
     public void Job46_ThePlayerIsRenamedForDiamonds()
     {
         Account account = veteran("老兵");
-        using (PlayerSession player = toLobby(deviceOf(account)))
+        using (PlayerSession player = bootToLobby(deviceOf(account)))
         {
             player.Click(Lobby + "MainMenu/leftTolls/PlayerInfo");
             player.Click(Card + "Window/BasicInfo/Name/BtnChangeName");
@@ -181,7 +126,7 @@ public class SettingsAccountTests : IDisposable
     public void Job47_FeedbackIsCheckedAndSent()
     {
         Account account = veteran("老兵");
-        using (PlayerSession player = toLobby(deviceOf(account)))
+        using (PlayerSession player = bootToLobby(deviceOf(account)))
         {
             player.Click(BtnSetting);
             player.Click(Settings + "Btn/BtnAbout");
@@ -208,7 +153,7 @@ public class SettingsAccountTests : IDisposable
     public void Job48_ACDKeyIsRedeemedOnce()
     {
         Account account = veteran("老兵");
-        using (PlayerSession player = toLobby(deviceOf(account)))
+        using (PlayerSession player = bootToLobby(deviceOf(account)))
         {
             player.Click(Lobby + "MainMenu/leftTolls/PlayerInfo");
             player.Click(Card + "Window/BtnCDKEY");
@@ -237,7 +182,7 @@ public class SettingsAccountTests : IDisposable
     public void Job50_BackFromTheFirstMenuAsksAndQuits()
     {
         Account account = veteran("老兵");
-        using (PlayerSession player = toLobby(deviceOf(account)))
+        using (PlayerSession player = bootToLobby(deviceOf(account)))
         {
             player.Do("key Escape");
             // The reasons to stay, one a line; the first is the oil left.
@@ -313,14 +258,6 @@ public class SettingsAccountTests : IDisposable
         Assert.Equal(50, account.Diamond);
     }
 
-    private static NetworkStream login(TcpClient client, Account account)
-    {
-        NetworkStream stream = client.GetStream();
-        send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-        reply(stream, FID.ScLogin);
-        return stream;
-    }
-
     private static CDKEYState redeem(NetworkStream stream, string key)
     {
         send(stream, FID.CsSendCDKEY, w => w.Write(key));
@@ -356,29 +293,5 @@ public class SettingsAccountTests : IDisposable
     {
         send(stream, FID.CsModifyPlayerName, w => w.Write(name));
         return reply(stream, FID.ScModifyPlayerName).ReadInt();
-    }
-
-    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
-    {
-        NetMessageWriter writer = new NetMessageWriter();
-        write(writer);
-        byte[] frame = Frames.Build(requestID, writer.ToArray());
-        stream.Write(frame, 0, frame.Length);
-    }
-
-    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
-    private static RequestReader reply(NetworkStream stream, ushort replyID)
-    {
-        stream.ReadTimeout = 10000;
-        ushort messageID;
-        byte[] body;
-        do
-        {
-            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
-        }
-        while (messageID != replyID);
-        RequestReader reader = new RequestReader(body);
-        reader.ReadLong();
-        return reader;
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 /// answers unpaid), the first-recharge reward, the VIP window and the month card, driven through
 /// stubs/Player against the server stand-in on free loopback ports.
 /// </summary>
-public class ShopTests : IDisposable
+public class ShopTests : GameServerTestBase
 {
     private const string TopBar = "MainMenu/leftTolls/";
     private const string Shop = "Camera/ShopWindow/Window/";
@@ -24,83 +24,8 @@ public class ShopTests : IDisposable
     private const string OKDialog = "OKWindowController(Clone)/";
     private const string OKCancelDialog = "OKCancelWindowController(Clone)/";
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public ShopTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role made on the server, as role creation makes it, with the newbie guide done, so the
-    /// game boots straight to a lobby that takes taps. Its login id is the device id of a new data
-    /// folder, or the channel SDK's test account when one is given.
-    /// </summary>
-    private Account makeRole(string dataPath, string openID = null)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(openID ?? deviceID);
-        account.HasRole = true;
-        account.Name = "甲车长";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
-        return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    /// <summary>A copy of the game's Resources whose GameConfig names the channel.</summary>
-    private static string resourcesOfChannel(string channel)
-    {
-        string resources = Path.Combine(Path.GetTempPath(), "tank-res-" + Guid.NewGuid().ToString("N"));
-        string source = Path.Combine(AppContext.BaseDirectory, "Resources");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(resources, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        string config = Path.Combine(resources, "Config", "GameConfig.txt");
-        File.WriteAllText(config, File.ReadAllText(config).Replace("Channel=None", "Channel=" + channel));
-        return resources;
-    }
-
-    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
-    private PlayerSession bootToLobby(string dataPath, string resourcesPath = null)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath, resourcesPath: resourcesPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
+    /// <summary>Waits for the label at the path's end to show the text, in any row of a list (see rowless).</summary>
+    private static void waitForRowText(PlayerSession player, string pathEnd, string text)
     {
         player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && rowless(l).EndsWith(pathEnd + " = " + text)));
     }
@@ -136,24 +61,16 @@ public class ShopTests : IDisposable
         }
     }
 
-    private int requestsReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
-        }
-    }
-
     [Fact]
     public void Job24_TheShopListsTheDiamondGoodsAndAPurchaseEndsUnpaidAtTheChannelSdk()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath, ChannelSdk.TestAccount);
+        Account account = makeRole(dataPath, "甲车长", openID: ChannelSdk.TestAccount);
 
         using (PlayerSession player = bootToLobby(dataPath, resourcesOfChannel("TankFeizhi")))
         {
             player.Click(TopBar + "DiamondInfo/BtnDiamondAdd");
-            waitForText(player, Goods + "RMB/LabelMoney", "98元");
+            waitForRowText(player, Goods + "RMB/LabelMoney", "98元");
             List<string> shop = player.Screen();
             Assert.Equal(new[] { "6元", "98元", "30元" }, labels(shop, Goods + "RMB/LabelMoney"));
             Assert.Equal(new[] { "×60", "×1000", "×300" }, labels(shop, Goods + "Money/LabelMoney"));
@@ -175,7 +92,7 @@ public class ShopTests : IDisposable
     public void Job24_WithoutAChannelSdkAGoodsTapMakesNoBillAndAFailedListOffersARetry()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath);
+        Account account = makeRole(dataPath, "甲车长");
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
@@ -185,7 +102,7 @@ public class ShopTests : IDisposable
             Assert.Equal("[33CCFF]获取商品列表失败[-]", player.WaitForLabel(OKCancelDialog + "LblContent"));
             _server.BaseData.t_shop_templete_List = goods;
             player.Click(OKCancelDialog + "BtnOK");
-            waitForText(player, Goods + "RMB/LabelMoney", "6元");
+            waitForRowText(player, Goods + "RMB/LabelMoney", "6元");
 
             // The build of no channel has no SDK to pay with: the tap ends in the game.
             tapFirstGoods(player);
@@ -199,7 +116,7 @@ public class ShopTests : IDisposable
     public void Job24_AClosedShopIsNotOpened()
     {
         string dataPath = newDataPath();
-        makeRole(dataPath).ClosedModules.Add(Module.shop);
+        makeRole(dataPath, "甲车长").ClosedModules.Add(Module.shop);
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
@@ -219,18 +136,18 @@ public class ShopTests : IDisposable
     public void Job24_TheServerMakesNoBillOfAChangedPriceOrOfGoodsNoLongerOnSale()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath, ChannelSdk.TestAccount);
+        Account account = makeRole(dataPath, "甲车长", openID: ChannelSdk.TestAccount);
 
         using (PlayerSession player = bootToLobby(dataPath, resourcesOfChannel("TankFeizhi")))
         {
             player.Click(TopBar + "DiamondInfo/BtnDiamondAdd");
-            waitForText(player, Goods + "RMB/LabelMoney", "6元");
+            waitForRowText(player, Goods + "RMB/LabelMoney", "6元");
             t_shop_templete cheapest = _server.BaseData.t_shop_templete_List.First(p => p.id == 1);
             cheapest.goods_price = 8;
             tapFirstGoods(player);
             Assert.Equal("[33CCFF]商品价格已变化，请重新选择[-]", player.WaitForLabel(OKDialog + "LblContent"));
             player.Click(OKDialog + "BtnOK");
-            waitForText(player, Goods + "RMB/LabelMoney", "8元");
+            waitForRowText(player, Goods + "RMB/LabelMoney", "8元");
 
             cheapest.goods_state = 3;
             tapFirstGoods(player);
@@ -247,15 +164,15 @@ public class ShopTests : IDisposable
     public void Job25_TheFirstRechargeRewardIsClaimedOnceTheServerHasARecharge()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath);
+        Account account = makeRole(dataPath, "甲车长");
         account.RechargeTotal = 6;
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click(HuoDong + "BtnFirstRecharge");
-            waitForText(player, FirstRecharge + "BtnRecharge/lblReceive", "领取首充奖励");
+            waitForRowText(player, FirstRecharge + "BtnRecharge/lblReceive", "领取首充奖励");
             player.Click(FirstRecharge + "BtnRecharge");
-            waitForText(player, TopBar + "DiamondInfo/LabelDiamondValue", "300");
+            waitForRowText(player, TopBar + "DiamondInfo/LabelDiamondValue", "300");
             List<string> lobby = player.WaitFor(screen => !screen.Any(l => l.Contains(FirstRecharge)));
             Assert.DoesNotContain(lobby, l => l.EndsWith(HuoDong + "BtnFirstRecharge"));
             Assert.Contains("坦克和坦克组件添加完毕", gameLog(player));
@@ -268,13 +185,13 @@ public class ShopTests : IDisposable
     public void Job25_WithoutARechargeTheFirstRechargeButtonGoesToTheShopAndClaimsNothing()
     {
         string dataPath = newDataPath();
-        makeRole(dataPath);
+        makeRole(dataPath, "甲车长");
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click(HuoDong + "BtnFirstRecharge");
             player.Click(FirstRecharge + "BtnRecharge");
-            waitForText(player, Goods + "RMB/LabelMoney", "6元");
+            waitForRowText(player, Goods + "RMB/LabelMoney", "6元");
         }
         Assert.Equal(0, requestsReceived(FID.CsReceiveActivityReward));
     }
@@ -283,26 +200,26 @@ public class ShopTests : IDisposable
     public void Job26_TheVipWindowShowsTheScoreAndPagesThroughThePrivilegesAndGoesToTheShop()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath);
+        Account account = makeRole(dataPath, "甲车长");
         account.VipScore = 320;
         account.VipTemplateID = new GameData(_server.BaseData).VipTemplateByScore(320).id;
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click(TopBar + "PlayerInfo/Vip");
-            waitForText(player, Vip + "MyVip/ProgressVip/LabelAmount", "320/500");
-            waitForText(player, Vip + "MyVip/LabelDesDown", "再获得180积分可升到VIP2");
-            waitForText(player, Vip + "VipDes/LabelContent", "油量上限提升40，经验加成10%");
+            waitForRowText(player, Vip + "MyVip/ProgressVip/LabelAmount", "320/500");
+            waitForRowText(player, Vip + "MyVip/LabelDesDown", "再获得180积分可升到VIP2");
+            waitForRowText(player, Vip + "VipDes/LabelContent", "油量上限提升40，经验加成10%");
             player.Click(Vip + "VipDes/BtnUp");
-            waitForText(player, Vip + "VipDes/LabelContent", "油量上限提升20，经验加成5%");
+            waitForRowText(player, Vip + "VipDes/LabelContent", "油量上限提升20，经验加成5%");
             Assert.DoesNotContain(player.Screen(), l => l.EndsWith(Vip + "VipDes/BtnUp"));
             player.Click(Vip + "VipDes/BtnDown");
             player.Click(Vip + "VipDes/BtnDown");
-            waitForText(player, Vip + "VipDes/LabelContent", "油量上限提升60，经验加成15%");
+            waitForRowText(player, Vip + "VipDes/LabelContent", "油量上限提升60，经验加成15%");
             Assert.DoesNotContain(player.Screen(), l => l.EndsWith(Vip + "VipDes/BtnDown"));
 
             player.Click(Vip + "MyVip/BtnBuy");
-            waitForText(player, Goods + "RMB/LabelMoney", "6元");
+            waitForRowText(player, Goods + "RMB/LabelMoney", "6元");
         }
     }
 
@@ -310,16 +227,16 @@ public class ShopTests : IDisposable
     public void Job27_TheMonthCardsDailyRewardIsClaimed()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath);
+        Account account = makeRole(dataPath, "甲车长");
         account.MonthCardDays = 30;
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click(HuoDong + "BtnMonthCard");
-            waitForText(player, MonthCard + "Button/BtnRecive/Label", "领取");
+            waitForRowText(player, MonthCard + "Button/BtnRecive/Label", "领取");
             player.Click(MonthCard + "Button/BtnRecive");
-            waitForText(player, TopBar + "DiamondInfo/LabelDiamondValue", "300");
-            waitForText(player, MonthCard + "Button/BtnRecive/Label", "已领取");
+            waitForRowText(player, TopBar + "DiamondInfo/LabelDiamondValue", "300");
+            waitForRowText(player, MonthCard + "Button/BtnRecive/Label", "已领取");
             List<string> awards = player.Screen();
             Assert.Contains(awards, l => rowless(l).EndsWith("AwardsWindow/Grid/Param(Clone)/Animation/LabelValue = 100"));
             Assert.Contains(awards, l => rowless(l).EndsWith("AwardsWindow/Grid/Param(Clone)/Animation/LabelValue = 20"));
@@ -332,7 +249,7 @@ public class ShopTests : IDisposable
     public void Job27_TheMonthCardIsBoughtThroughTheShopAndStaysUnboughtWhenThePaymentIsNotMade()
     {
         string dataPath = newDataPath();
-        Account account = makeRole(dataPath, ChannelSdk.TestAccount);
+        Account account = makeRole(dataPath, "甲车长", openID: ChannelSdk.TestAccount);
 
         using (PlayerSession player = bootToLobby(dataPath, resourcesOfChannel("TankFeizhi")))
         {

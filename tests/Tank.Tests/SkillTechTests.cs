@@ -9,26 +9,15 @@ using Xunit;
 /// Jobs 16 (tank skill upgrades) and 17 (the tech tree) from the start: the server stand-in on free
 /// loopback ports, the game through stubs/Player, the screen driven and read as a person would.
 /// </summary>
-public class SkillTechTests : IDisposable
+public class SkillTechTests : GameServerTestBase
 {
     private const string TopBar = "MainMenu/leftTolls/";
     private const string SkillWindow = "SkillUpgradeWindow/Window/";
     private const string TechWindow = "KejiWindow/";
 
-    /// <summary>Guides a player who has been through them all has passed (NewbieGuideManager indexes).</summary>
-    private static readonly int[] _passedGuides = { 60, 70, 80, 100, 110, 120, 130, 150 };
-
-    private GameServer _server;
-    private readonly List<string> _serverLog = new List<string>();
-    private string _dataCopy;
-
-    public void Dispose()
+    public SkillTechTests()
+        : base(false)
     {
-        _server.Stop();
-        if (_dataCopy != null)
-        {
-            Directory.Delete(_dataCopy, true);
-        }
     }
 
     /// <summary>
@@ -38,42 +27,7 @@ public class SkillTechTests : IDisposable
     /// </summary>
     private void startServer(bool isSkillOpen)
     {
-        if (isSkillOpen)
-        {
-            string source = Path.Combine(AppContext.BaseDirectory, "data");
-            _dataCopy = Path.Combine(Path.GetTempPath(), "tank-data-" + Guid.NewGuid().ToString("N"));
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(_dataCopy, Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-            string baseData = Path.Combine(_dataCopy, "GameBaseData.txt");
-            string text = File.ReadAllText(baseData);
-            Assert.Contains("\tskill_open_battle_times\t2\n", text);
-            File.WriteAllText(baseData, text.Replace("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n"));
-            _server = new GameServer(_dataCopy);
-        }
-        else
-        {
-            _server = new GameServer();
-        }
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    /// <summary>A new player makes the role, names it and takes the welcome award.</summary>
-    private static void makeRole(PlayerSession player)
-    {
-        player.Type("RegisterWindow/Window/Input", "车长", 60);
-        player.Click("RegisterWindow/Window/BtnCreate");
-        player.Click("AwardsWindow/BtnOK");
+        startServer(isSkillOpen ? dataCopy("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n") : null);
     }
 
     /// <summary>Makes the role on a first start and returns the device's data folder for the next start.</summary>
@@ -81,7 +35,7 @@ public class SkillTechTests : IDisposable
     {
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
         {
-            makeRole(player);
+            nameRole(player, "车长");
             player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName");
             return player.DataPath;
         }
@@ -103,19 +57,6 @@ public class SkillTechTests : IDisposable
         int index = parts.FindIndex(p => _server.BaseData.t_tank_part_details_templete_List.Single(d => d.id == p.PartID).tank_part_type_id == partType);
         parts[index].PartID = _server.BaseData.t_tank_part_details_templete_List
             .Single(d => d.tank_template_id == tankID && d.tank_part_type_id == partType && d.level == level).id;
-    }
-
-    private static bool shows(List<string> screen, string pathEnd, string text)
-    {
-        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
-    }
-
-    private bool serverReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Any(l => l.StartsWith("recv " + requestID + " "));
-        }
     }
 
     [Fact]
@@ -156,7 +97,7 @@ public class SkillTechTests : IDisposable
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
         {
             device = player.DataPath;
-            makeRole(player);
+            nameRole(player, "车长");
             // The newbie guide's first offer (a teaching battle) is skipped.
             player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button", 60);
             player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
@@ -164,7 +105,7 @@ public class SkillTechTests : IDisposable
             List<string> dialog = player.WaitFor(s => s.Any(l => l.Contains("OKWindowController(Clone)/LblContent")));
             Assert.Contains(dialog, l => l.Contains("LblContent = ") && l.Contains("主炮需要达到2级"));
         }
-        Assert.False(serverReceived(FID.CsApplySkillUpgrade));
+        Assert.False(received(FID.CsApplySkillUpgrade));
 
         // Later the main gun reached level 2; the coin the client was sent is spent before the tap.
         Account account = veteranAccount();
@@ -242,7 +183,7 @@ public class SkillTechTests : IDisposable
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
         {
             device = player.DataPath;
-            makeRole(player);
+            nameRole(player, "车长");
             // Below MinLevelToUnlockTech the tool bar is not shown.
             List<string> lobby = player.WaitFor(s => s.Any(l => l.Contains("StartMenu/LeftMenu/TankName/LabelTankName")));
             Assert.DoesNotContain(lobby, l => l.Contains("kejiToolBar"));
@@ -261,7 +202,7 @@ public class SkillTechTests : IDisposable
             player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
             List<string> dialog = player.WaitFor(s => s.Any(l => l.Contains("OKWindowController(Clone)/LblContent")));
             Assert.Contains(dialog, l => l.Contains("LblContent = ") && l.Contains("请先解锁前面的科技"));
-            Assert.False(serverReceived(FID.CsUnlockTechCell));
+            Assert.False(received(FID.CsUnlockTechCell));
             player.Click("OKWindowController(Clone)/BtnOK");
 
             // The shield costs 100 diamonds; with 99 the server refuses and it stays locked.
@@ -269,7 +210,7 @@ public class SkillTechTests : IDisposable
             player.WaitFor(s => shows(s, TechWindow + "TankInfo/LabelName", "护盾1级"));
             player.Click(TechWindow + "TechnicalEquip/Activation/Fg");
             player.Click("OKCancelWindowController(Clone)/BtnOK");
-            player.WaitFor(s => serverReceived(FID.CsUnlockTechCell));
+            player.WaitFor(s => received(FID.CsUnlockTechCell));
             player.Do("wait 1");
             List<string> screen = player.Screen();
             Assert.Contains(screen, l => l.EndsWith(TechWindow + "TechnicalEquip/Activation/Fg"));

@@ -9,44 +9,10 @@ using Xunit;
 /// Jobs 1–8 from the start: the server stand-in on free loopback ports, the game through
 /// stubs/Player, the screen driven and read as a person would.
 /// </summary>
-public class StartToLobbyTests : IDisposable
+public class StartToLobbyTests : GameServerTestBase
 {
     private const string NameInput = "RegisterWindow/Window/Input";
     private const string TopBar = "MainMenu/leftTolls/";
-
-    private readonly GameServer _server = new GameServer();
-    /// <summary>What the server logged: requests received, HTTP gets, ...</summary>
-    private readonly List<string> _serverLog = new List<string>();
-
-    public StartToLobbyTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    private Account onlyAccount()
-    {
-        return _server.Accounts.Single();
-    }
-
-    /// <summary>A new player names the role in the guide's window and takes the welcome award.</summary>
-    private static void nameRole(PlayerSession player, string name)
-    {
-        player.Type(NameInput, name, 60);
-        player.Click("RegisterWindow/Window/BtnCreate");
-        player.Click("AwardsWindow/BtnOK");
-    }
 
     [Fact]
     public void Job1_BootShowsTheLoadingScreenWithTheAppVersion()
@@ -127,16 +93,7 @@ public class StartToLobbyTests : IDisposable
     [Fact]
     public void Job4_ChannelSdkLoginReachesTheGameServerWithItsAccount()
     {
-        string resources = Path.Combine(Path.GetTempPath(), "tank-res-" + Guid.NewGuid().ToString("N"));
-        string source = Path.Combine(AppContext.BaseDirectory, "Resources");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(resources, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        string config = Path.Combine(resources, "Config", "GameConfig.txt");
-        File.WriteAllText(config, File.ReadAllText(config).Replace("Channel=None", "Channel=Tank360"));
+        string resources = resourcesOfChannel("Tank360");
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, resourcesPath: resources))
         {
@@ -158,8 +115,8 @@ public class StartToLobbyTests : IDisposable
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            player.WaitFor(screen => shows(screen, "PlayerInfo/LabelPlayerName", "老兵")
-                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "12345"), 60);
+            player.WaitFor(screen => topBarShows(screen, "PlayerInfo/LabelPlayerName", "老兵")
+                                     && topBarShows(screen, "MoneyInfo/LabelMoneyValue", "12345"), 60);
         }
     }
 
@@ -217,15 +174,15 @@ public class StartToLobbyTests : IDisposable
             nameRole(player, "指挥官");
             Account account = onlyAccount();
             // The counters run up to the values, so each is waited for.
-            player.WaitFor(screen => shows(screen, "PlayerInfo/LabelPlayerName", "指挥官")
-                                     && shows(screen, "PlayerInfo/Level/LabelLevel", "LV." + account.Level)
-                                     && shows(screen, "MoneyInfo/LabelMoneyValue", account.Coin.ToString())
-                                     && shows(screen, "DiamondInfo/LabelDiamondValue", account.Diamond.ToString())
-                                     && shows(screen, "OilInfo/LabelOilValue", account.Oil + "/100"));
+            player.WaitFor(screen => topBarShows(screen, "PlayerInfo/LabelPlayerName", "指挥官")
+                                     && topBarShows(screen, "PlayerInfo/Level/LabelLevel", "LV." + account.Level)
+                                     && topBarShows(screen, "MoneyInfo/LabelMoneyValue", account.Coin.ToString())
+                                     && topBarShows(screen, "DiamondInfo/LabelDiamondValue", account.Diamond.ToString())
+                                     && topBarShows(screen, "OilInfo/LabelOilValue", account.Oil + "/100"));
         }
     }
 
-    private static bool shows(List<string> screen, string topBarLabel, string text)
+    private static bool topBarShows(List<string> screen, string topBarLabel, string text)
     {
         return screen.Any(l => l.EndsWith(TopBar + topBarLabel + " = " + text));
     }

@@ -17,29 +17,12 @@ public class TankLibraryCollection
 /// and recycling a tank; the server stand-in on free loopback ports, the game through stubs/Player.
 /// </summary>
 [Collection("TankLibrary")]
-public class TankLibraryTests : IDisposable
+public class TankLibraryTests : GameServerTestBase
 {
     private const string Library = "UILobby(Clone)/Camera/TankLibraryWindow/";
     private const string GrowthLine = "UILobby(Clone)/Camera/TankGrowthLine/GrowthLineContent/ScrollViewer/Grid/";
     private const string Dialogs = "GameBaseManager/GlobalUIWindow/Camera/AnchorCenter/Panel/WindowController/";
     private const string Back = "MainMenu/TopBar/BtnBack";
-
-    private readonly GameServer _server = new GameServer { Log = message => { } };
-
-    public TankLibraryTests()
-    {
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    private Account onlyAccount()
-    {
-        return _server.Accounts.Single();
-    }
 
     /// <summary>
     /// Boots a new player, names the role, takes the welcome award, skips the teaching battle and
@@ -95,11 +78,6 @@ public class TankLibraryTests : IDisposable
     private static string dialogText(PlayerSession player, string window)
     {
         return player.WaitForLabel(window + "(Clone)/LblContent");
-    }
-
-    private static bool shows(List<string> screen, string labelPathEnd, string text)
-    {
-        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(labelPathEnd + " = " + text));
     }
 
     [Fact]

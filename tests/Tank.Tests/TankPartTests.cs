@@ -8,7 +8,7 @@ using Xunit;
 /// Jobs 13 (tank parts: upgrade, collect, quick finish) and 14 (the tank's star-up and its bonus)
 /// from the start: the server stand-in on free loopback ports, the game through stubs/Player.
 /// </summary>
-public class TankPartTests : IDisposable
+public class TankPartTests : GameServerTestBase
 {
     private const string TopBar = "MainMenu/leftTolls/";
     private const string PartWindow = "Camera/ZujianWindow/";
@@ -19,39 +19,12 @@ public class TankPartTests : IDisposable
     private const string GuideSkip = "TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button";
     private const string Dialog = "OKWindowController(Clone)/";
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public TankPartTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    private Account onlyAccount()
-    {
-        return _server.Accounts.Single();
-    }
-
     /// <summary>A new player names the role, takes the welcome award and skips the teaching battle.</summary>
     private static void newRole(PlayerSession player, string name)
     {
         // The name is typed once the server's random name has filled the input.
         player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
-        player.Type("RegisterWindow/Window/Input", name);
-        player.Click("RegisterWindow/Window/BtnCreate");
-        player.Click("AwardsWindow/BtnOK");
+        nameRole(player, name);
         player.Click(GuideSkip);
     }
 
@@ -250,10 +223,5 @@ public class TankPartTests : IDisposable
         {
             return _serverLog.Any(l => l.Contains(text));
         }
-    }
-
-    private static bool shows(List<string> screen, string labelPathEnd, string text = null)
-    {
-        return screen.Any(l => l.StartsWith("label  ") && (text == null ? l.Contains(labelPathEnd + " = ") : l.EndsWith(labelPathEnd + " = " + text)));
     }
 }
