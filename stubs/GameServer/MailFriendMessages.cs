@@ -270,7 +270,7 @@ namespace GameServerStandIn
             }
             foreach (ClientSession target in sessionsOf(session.Server, other))
             {
-                target.Send(FID.ScNewApplyFriend, writePlayer(target.Reply(), account));
+                target.Send(FID.ScNewApplyFriend, writePlayer(session.Server, target.Reply(), account));
             }
         }
 
@@ -323,7 +323,7 @@ namespace GameServerStandIn
             ReplyWriter reply = session.Reply().WriteInt(0).WriteShort((ushort)friends.Count);
             foreach (Account friend in friends)
             {
-                writeFriendEntry(session.Server, reply, friend);
+                WriteFriendEntry(session.Server, reply, friend);
             }
             session.Send(FID.ScGetFriendsList, reply);
         }
@@ -375,7 +375,7 @@ namespace GameServerStandIn
             {
                 session.Send(FID.ScDealApply, session.Reply().WriteLong(uid));
             }
-            session.Send(FID.ScShieldFriend, writePlayer(session.Reply(), other));
+            session.Send(FID.ScShieldFriend, writePlayer(session.Server, session.Reply(), other));
         }
 
         /// <summary>Body: UserID. Takes the player out of the block list (ScCancelShiled).</summary>
@@ -420,11 +420,11 @@ namespace GameServerStandIn
         }
 
         /// <summary>An apply or block list entry: level, name, legion name, current tank, UserID.</summary>
-        private static ReplyWriter writePlayer(ReplyWriter reply, Account player)
+        private static ReplyWriter writePlayer(GameServer server, ReplyWriter reply, Account player)
         {
             return reply.WriteInt(player.Level)
                 .WriteString(player.Name)
-                .WriteString(string.Empty)
+                .WriteString(LegionMessages.LegionNameOf(server, player))
                 .WriteInt(player.CurrentTankID)
                 .WriteLong(player.Uid);
         }
@@ -440,7 +440,7 @@ namespace GameServerStandIn
             ReplyWriter reply = session.Reply().WriteShort((ushort)players.Count);
             foreach (Account player in players)
             {
-                writePlayer(reply, player);
+                writePlayer(session.Server, reply, player);
             }
             return reply;
         }
@@ -449,16 +449,16 @@ namespace GameServerStandIn
         private static ReplyWriter writeFriend(ClientSession session, Account friend)
         {
             ReplyWriter reply = session.Reply();
-            writeFriendEntry(session.Server, reply, friend);
+            WriteFriendEntry(session.Server, reply, friend);
             return reply;
         }
 
         /// <summary>A friend list entry: level, name, legion name, tank, online state, UserID, platform name.</summary>
-        private static void writeFriendEntry(GameServer server, ReplyWriter reply, Account friend)
+        public static void WriteFriendEntry(GameServer server, ReplyWriter reply, Account friend)
         {
             reply.WriteInt(friend.Level)
                 .WriteString(friend.Name)
-                .WriteString(string.Empty)
+                .WriteString(LegionMessages.LegionNameOf(server, friend))
                 .WriteInt(friend.CurrentTankID)
                 .WriteByte((byte)(server.IsOnline(friend) ? OnlineState.OnLine : OnlineState.Offline))
                 .WriteLong(friend.Uid)

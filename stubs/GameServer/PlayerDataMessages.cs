@@ -327,13 +327,7 @@ namespace GameServerStandIn
             ReplyWriter reply = session.Reply().WriteInt(0).WriteShort((ushort)friends.Count);
             foreach (Account friend in friends)
             {
-                reply.WriteInt(friend.Level)
-                    .WriteString(friend.Name)
-                    .WriteString(string.Empty)
-                    .WriteInt(friend.CurrentTankID)
-                    .WriteByte((byte)(session.Server.IsOnline(friend) ? OnlineState.OnLine : OnlineState.Offline))
-                    .WriteLong(friend.Uid)
-                    .WriteString(string.Empty);
+                MailFriendMessages.WriteFriendEntry(session.Server, reply, friend);
             }
             session.Send(FID.ScGetFriendsList, reply);
         }

@@ -187,10 +187,14 @@ public abstract class GameServerTestBase : IDisposable
         return player;
     }
 
-    /// <summary>A new player names the role in the guide's window and takes the welcome award.</summary>
+    /// <summary>
+    /// A new player names the role in the guide's window and takes the welcome award; the name is
+    /// typed once the server's random name has filled the input, so it does not overwrite it.
+    /// </summary>
     protected static void nameRole(PlayerSession player, string name)
     {
-        player.Type("RegisterWindow/Window/Input", name, 60);
+        player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
+        player.Type("RegisterWindow/Window/Input", name);
         player.Click("RegisterWindow/Window/BtnCreate");
         player.Click("AwardsWindow/BtnOK");
     }

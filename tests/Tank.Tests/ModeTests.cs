@@ -10,42 +10,11 @@ using Xunit;
 /// joins), the lightning battle and the delay-download reward, driven through stubs/Player against
 /// the server stand-in on free loopback ports.
 /// </summary>
-public class ModeTests : IDisposable
+public class ModeTests : GameServerTestBase
 {
     private const string Card = "Camera/PlayerInfo/Window/";
     private const string GuardGlory = "Camera/GuardGloryTeamWindow/";
     private const string Reset = "Camera/ResetGuardGloryCountsWindow/Window/";
-
-    private readonly List<string> _serverLog = new List<string>();
-    private GameServer _server;
-    private string _dataCopy;
-
-    public ModeTests()
-    {
-        startServer(new GameServer());
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-        if (_dataCopy != null)
-        {
-            Directory.Delete(_dataCopy, true);
-        }
-    }
-
-    private void startServer(GameServer server)
-    {
-        _server = server;
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
 
     /// <summary>
     /// Restarts the server on a copy of the data that opens the mode selection at once: it opens
@@ -54,71 +23,7 @@ public class ModeTests : IDisposable
     private void startServerWithModesOpen()
     {
         _server.Stop();
-        string source = Path.Combine(AppContext.BaseDirectory, "data");
-        _dataCopy = Path.Combine(Path.GetTempPath(), "tank-data-" + Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(_dataCopy, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        string baseData = Path.Combine(_dataCopy, "GameBaseData.txt");
-        string text = File.ReadAllText(baseData);
-        Assert.Contains("\tbattle_protect_times\t3\n", text);
-        File.WriteAllText(baseData, text.Replace("\tbattle_protect_times\t3\n", "\tbattle_protect_times\t0\n"));
-        startServer(new GameServer(_dataCopy));
-    }
-
-    /// <summary>
-    /// A role made on the server for a new device (its data folder), as role creation makes it, with
-    /// the newbie guide done, so the game boots straight to a lobby that takes taps.
-    /// </summary>
-    private Account makeRole(string dataPath, string name)
-    {
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = name;
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
-        account.GuideTriggers.Add(130);
-        return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    /// <summary>Boots the game of a made role and waits for its lobby.</summary>
-    private PlayerSession bootToLobby(string dataPath)
-    {
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
-        return player;
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text)
-    {
-        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
-    }
-
-    private int requestsReceived(ushort requestID)
-    {
-        lock (_serverLog)
-        {
-            return _serverLog.Count(l => l.StartsWith("recv " + requestID + " "));
-        }
+        startServer(dataCopy("\tbattle_protect_times\t3\n", "\tbattle_protect_times\t0\n"));
     }
 
     private void waitForRequest(PlayerSession player, ushort requestID, int count)

@@ -54,17 +54,19 @@ public class StartToLobbyTests : GameServerTestBase
             player.WaitFor(screen => screen.Any(l => l.Contains(NameInput + " = ")), 60);
         }
         Assert.True(File.Exists(Path.Combine(dataPath, "ResourseManager", "Config", "ResourseListInfo.json")));
-        Assert.Contains(_serverLog, l => l.Contains("/Bundles/"));
-
         lock (_serverLog)
         {
+            Assert.Contains(_serverLog, l => l.Contains("/Bundles/"));
             _serverLog.Clear();
         }
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
             player.WaitFor(screen => screen.Any(l => l.Contains(NameInput + " = ")), 60);
         }
-        Assert.DoesNotContain(_serverLog, l => l.Contains("/Bundles/"));
+        lock (_serverLog)
+        {
+            Assert.DoesNotContain(_serverLog, l => l.Contains("/Bundles/"));
+        }
     }
 
     [Fact]
