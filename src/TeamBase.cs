@@ -237,6 +237,8 @@ public class TeamBase : LobbyMenuBase, ITeam
 
         EventDelegate.Set(_btnLightingBattle.onClick, BeginLightningBattle);
         EventDelegate.Set(_btnGoBack.onClick, onClose);
+        EventDelegate.Set(_btnChangeTankOk.onClick, changeTankOk);
+        UIEventListener.Get(_tankPrevTexture.gameObject).onClick = go => OnBtnShowChangeTank();
 
         EventDelegate.Add(_btnInviteFriend.onClick, onBtnInviteFriend);
 

@@ -49,6 +49,7 @@ namespace GameServerStandIn
             TankLibraryMessages.Register(_messages);
             ChatMessages.Register(_messages);
             AccountMessages.Register(_messages);
+            RoomMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

@@ -260,7 +260,7 @@ namespace GameServerStandIn
         private static void heart(ClientSession session, RequestReader request)
         {
             byte heartID = request.ReadByte();
-            session.Send(FID.ScHeart, session.Reply().WriteByte(heartID).WriteLong(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
+            session.Send(FID.ScHeart, session.Reply().WriteByte(heartID).WriteLong(new DateTimeOffset(session.Server.Clock()).ToUnixTimeMilliseconds()));
         }
     }
 }

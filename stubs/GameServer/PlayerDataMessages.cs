@@ -91,6 +91,7 @@ namespace GameServerStandIn
             SendExchangeCoin(session, data);
             ChipMessages.SendChipCoreBuyInfo(session);
             session.Send(FID.ScBuyOilCount, session.Reply().WriteInt(account.OilBoughtToday));
+            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins));
             session.Send(FID.ScSettingInfo, session.Reply().WriteByte(account.AddFriendState).WriteByte(account.TeamInvitedState));
             session.Send(FID.ScLoginBanShuOrDuiWai, session.Reply().WriteBool(false));
             session.Send(FID.ScSendAttributeEnd, session.Reply());
