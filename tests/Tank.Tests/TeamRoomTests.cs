@@ -12,6 +12,12 @@ using Xunit;
 /// </summary>
 public class TeamRoomTests : IDisposable
 {
+    private const string Room = "TeamMatch2/Window/";
+    private const string InviteWindow = "UILobby(Clone)/Camera/TeamMatch2/Window/InviteFriendWindow/Window/";
+    private const string Matching = "TeamMatching/Window/";
+    private const string OKDialog = "OKWindowController(Clone)/";
+    private const string StartMenuTankName = "StartMenu/LeftMenu/TankName/LabelTankName";
+
     private readonly GameServer _server = new GameServer();
     private readonly List<string> _serverLog = new List<string>();
 
@@ -79,41 +85,100 @@ public class TeamRoomTests : IDisposable
         File.WriteAllLines("/tmp/j51/" + name + ".txt", player.Screen());
     }
 
+
+    private static void waitForText(PlayerSession player, string pathEnd, string text)
+    {
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text)));
+    }
+
+    private static void waitForTextContaining(PlayerSession player, string pathEnd, string text)
+    {
+        player.WaitFor(screen => screen.Any(l => l.StartsWith("label  ") && l.Contains(pathEnd + " = ") && l.Contains(text)));
+    }
+
+    private static bool shows(List<string> screen, string pathEnd, string text)
+    {
+        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
+    }
+
+    /// <summary>From the lobby, opens mode selection and creates a room of the mode on the card at that place.</summary>
+    private static void createRoom(PlayerSession player, string card)
+    {
+        player.Click("MatchMenu/BtnSelectMode");
+        player.Click("ModeSelectWindow/ModeGrid/" + card + "/BtnEnter");
+        player.WaitForLabel(Room + "ModelInfo/LblModeTitle");
+    }
+
+    /// <summary>The leader invites the player listed first among the recommended players, who accepts.</summary>
+    private static void inviteAndAccept(PlayerSession leader, PlayerSession invitee)
+    {
+        leader.Click("TeamUserList/TeamUser1/BG/InviteBG");
+        leader.WaitForLabel("TeamReferrerList/UIGrid/Param(Clone)/Name/Label");
+        leader.Do("click " + InviteWindow + "TeamReferrerList/UIGrid/Param(Clone)/Select/Toggle");
+        leader.Click("InviteFriendWindow/Window/btnInviteOk");
+        invitee.Click("YesNoWindowController(Clone)/BtnYes");
+        invitee.WaitForLabel(Room + "ModelInfo/LblModeTitle");
+    }
+
+    /// <summary>
+    /// Job 51: mode selection lists the play modes; a mode's card creates a room of it, which the
+    /// server holds with the player as its leader and the client opens as that mode's team room.
+    /// </summary>
     [Fact]
-    public void Explore()
+    public void Job51_ChooseAModeAndCreateARoom()
     {
         string dataPath = newDataPath();
         Account own = makeRole(dataPath, "甲车长", 201);
         using (PlayerSession player = bootToLobby(dataPath))
         {
-            dump(player, "01lobby");
-            player.Click("BtnSelectMode");
-            player.Do("wait 1");
-            dump(player, "02select");
-            Account other = makeRole(newDataPath(), "乙车长", 101);
-            string otherPath = newDataPath();
-            Account b2 = makeRole(otherPath, "丙车长", 301);
-            using (PlayerSession second = bootToLobby(otherPath))
-            {
-                player.Click("Param(Clone)[3]/BtnEnter");
-                player.Do("wait 1");
-                dump(player, "03room");
-                player.Click("TeamUserList/TeamUser1/BG/InviteBG");
-                player.Do("wait 1");
-                dump(player, "04invite");
-                player.Do("click UILobby(Clone)/Camera/TeamMatch2/Window/InviteFriendWindow/Window/TeamReferrerList/UIGrid/Param(Clone)/Select/Toggle");
-                player.Do("wait 0.5");
-                dump(player, "05checked");
-                player.Click("Window/btnInviteOk");
-                second.Do("wait 1");
-                dump(second, "06invited");
-                second.Click("YesNoWindowController(Clone)/BtnYes");
-                second.Do("wait 2");
-                dump(second, "07joined");
-                player.Do("wait 0.5");
-                dump(player, "08leader");
-            }
+            player.Click("MatchMenu/BtnSelectMode");
+            waitForText(player, "ModeGrid/Param(Clone)[3]/LabelModeTitle", "遭遇战");
+            List<string> cards = player.Screen();
+            Assert.True(shows(cards, "ModeGrid/Param(Clone)/LabelModeTitle", "团队赛"));
+            Assert.True(shows(cards, "ModeGrid/Param(Clone)[2]/LabelModeTitle", "夺旗战"));
+            Assert.True(shows(cards, "ModeGrid/Param(Clone)[4]/LabelModeTitle", "人机夺旗"));
+
+            player.Click("ModeSelectWindow/ModeGrid/Param(Clone)[3]/BtnEnter");
+            waitForText(player, Room + "ModelInfo/LblModeTitle", "遭遇战");
+            List<string> room = player.Screen();
+            Assert.True(shows(room, Room + "ModelInfo/LblModeGold", "先击毁20辆坦克"));
+            Assert.True(shows(room, Room + "CurUser/BtnReady/Label", "开始匹配"));
+            Room held = RoomMessages.RoomOf(_server, own);
+            Assert.Equal(MatchMode.ZaoYuMatch, held.Mode);
+            Assert.Equal(PlayModeType.PVPPlayMode, held.PlayMode);
+            Assert.Same(own, held.Leader);
         }
-        File.WriteAllLines("/tmp/j51/server.txt", _serverLog);
+    }
+
+    /// <summary>
+    /// Job 51's checks: a mode above the player's level shows its level and refuses; a mode outside
+    /// its open hours (by the server's clock) shows them and refuses; oil below the mode's need
+    /// offers the oil window; the server creates no room for any of them.
+    /// </summary>
+    [Fact]
+    public void Job51_LevelOpenHoursAndOilChecks()
+    {
+        _server.Clock = () => DateTime.Today.AddHours(23);
+        string dataPath = newDataPath();
+        Account own = makeRole(dataPath, "甲车长", 201);
+        own.Level = 3;
+        own.Oil = 4;
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Do("wait 2");
+            player.Click("MatchMenu/BtnSelectMode");
+            waitForText(player, "ModeGrid/Param(Clone)[4]/lblModeCondition", "4级开放");
+            waitForText(player, "ModeGrid/Param(Clone)/lblModeCondition", "开放时间：10:00-22:00");
+
+            player.Click("ModeSelectWindow/ModeGrid/Param(Clone)[4]/BtnEnter");
+            waitForTextContaining(player, OKDialog + "LblContent", "4级开放");
+            player.Click(OKDialog + "BtnOK");
+            player.Click("ModeSelectWindow/ModeGrid/Param(Clone)/BtnEnter");
+            waitForTextContaining(player, OKDialog + "LblContent", "开放时间：10:00-22:00");
+            player.Click(OKDialog + "BtnOK");
+            player.Click("ModeSelectWindow/ModeGrid/Param(Clone)[3]/BtnEnter");
+            waitForTextContaining(player, "OKCancelWindowController(Clone)/LblContent", "油量不足");
+            Assert.Null(RoomMessages.RoomOf(_server, own));
+        }
     }
 }
