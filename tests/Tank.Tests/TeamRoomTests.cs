@@ -181,4 +181,65 @@ public class TeamRoomTests : IDisposable
             Assert.Null(RoomMessages.RoomOf(_server, own));
         }
     }
+
+    /// <summary>
+    /// Job 52: the leader invites a player online, who accepts and joins (both see each other);
+    /// starting with a member not ready is refused; the member changes tank and readies; the
+    /// leader kicks the member; the leader recruits in chat and the player joins from the chat
+    /// link; the leader leaves (the member leads), then the member leaves and the room is gone.
+    /// </summary>
+    [Fact]
+    public void Job52_InviteJoinReadyTankKickRecruitLeave()
+    {
+        string leaderPath = newDataPath();
+        string memberPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲车长", 201);
+        Account member = makeRole(memberPath, "丙车长", 301);
+        using (PlayerSession player = bootToLobby(leaderPath))
+        using (PlayerSession other = bootToLobby(memberPath))
+        {
+            createRoom(player, "Param(Clone)[3]");
+            inviteAndAccept(player, other);
+            waitForText(player, Room + "TeamUserList/TeamUser1/TankInfo/UserName", "丙车长");
+            waitForText(other, Room + "TeamUserList/TeamUser1/TankInfo/UserName", "甲车长");
+            Assert.True(shows(other.Screen(), Room + "CurUser/BtnReady/Label", "准备"));
+
+            player.Click(Room + "CurUser/BtnReady");
+            waitForText(player, OKDialog + "LblContent", "[33CCFF]还有队员没有准备[-]");
+            player.Click(OKDialog + "BtnOK");
+
+            other.Click(Room + "CurUser/textureTankPrev");
+            waitForText(other, "ChangeTankWindow/Window/ScrollView/Grid/Param(Clone)/TankName", "猎豹");
+            other.Do("click UILobby(Clone)/Camera/" + Room + "ChangeTankWindow/Window/ScrollView/Grid/Param(Clone)");
+            other.Click("ChangeTankWindow/Window/BtnOk");
+            other.Click(Room + "CurUser/BtnReady");
+            waitForText(other, Room + "CurUser/BtnReady/Label", "取消准备");
+            RoomMember held = RoomMessages.RoomOf(_server, leader).Find(member.Uid);
+            Assert.Equal(101, held.TankID);
+            Assert.True(held.IsReady);
+
+            player.Click("TeamUserList/TeamUser1/BG/KickBG");
+            waitForText(player, OKDialog + "LblContent", "[33CCFF]已将该玩家请出房间[-]");
+            waitForText(other, OKDialog + "LblContent", "[33CCFF]你被房主请出了房间[-]");
+            other.Click(OKDialog + "BtnOK");
+            waitForText(other, StartMenuTankName, "猎豹");
+            player.Click(OKDialog + "BtnOK");
+            Assert.Null(RoomMessages.RoomOf(_server, member));
+
+            player.Click(Room + "ChatWindow/BtnOneKeyRecruitment");
+            other.Click("StartMenu/bottemCenterBar/Chat");
+            other.Click("ChannelContainer/BtnRecruitment");
+            other.Click("Layout/BtnJoinTeam");
+            waitForText(player, Room + "TeamUserList/TeamUser1/TankInfo/UserName", "丙车长");
+            waitForText(other, Room + "ModelInfo/LblModeTitle", "遭遇战");
+
+            player.Click(Room + "SpriteClose");
+            waitForText(player, "ModeGrid/Param(Clone)[3]/LabelModeTitle", "遭遇战");
+            waitForText(other, Room + "CurUser/BtnReady/Label", "开始匹配");
+            other.Click(Room + "SpriteClose");
+            other.WaitFor(screen => !screen.Any(l => l.Contains(Room)));
+            Assert.Empty(RoomMessages.RoomsOf(_server).Rooms);
+            Assert.Equal(0, member.RoomID);
+        }
+    }
 }
