@@ -242,4 +242,53 @@ public class TeamRoomTests : IDisposable
             Assert.Equal(0, member.RoomID);
         }
     }
+
+    /// <summary>
+    /// Job 52's rules: in a PvE room the leader's difficulty reaches the member; a friend below the
+    /// mode's level cannot be picked for an invitation ("inviteTips"), and the server refuses that
+    /// player's join from the recruitment link.
+    /// </summary>
+    [Fact]
+    public void Job52_DifficultyAndLevelRefusals()
+    {
+        string leaderPath = newDataPath();
+        string memberPath = newDataPath();
+        string lowPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲车长", 201);
+        Account member = makeRole(memberPath, "丙车长", 301);
+        Account low = makeRole(lowPath, "丁车长", 101);
+        low.Level = 3;
+        leader.Friends.Add(low.Uid);
+        low.Friends.Add(leader.Uid);
+        using (PlayerSession lowPlayer = bootToLobby(lowPath))
+        using (PlayerSession player = bootToLobby(leaderPath))
+        using (PlayerSession other = bootToLobby(memberPath))
+        {
+            createRoom(player, "Param(Clone)[4]");
+            waitForText(player, Room + "ModelInfo/LblModeTitle", "人机夺旗");
+            inviteAndAccept(player, other);
+            waitForText(other, "CurDifficultyLevel/LblDifficultyLevel", "简单");
+            player.Click("DifficultyLevel/BtnMiddle");
+            waitForText(other, "CurDifficultyLevel/LblDifficultyLevel", "中级");
+            Assert.Equal(PVEDifficultyLevel.Middle, RoomMessages.RoomOf(_server, leader).Difficulty);
+
+            player.Click("TeamUserList/TeamUser2/BG/InviteBG");
+            player.Do("wait 1");
+            player.Click("InviteFriendWindow/Window/Tab/toggleFriend");
+            waitForText(player, "TeamFriendList/UIGrid/Param(Clone)/Name/Label", "丁车长");
+            player.Do("click " + InviteWindow + "TeamFriendList/UIGrid/Param(Clone)/Select/Toggle");
+            waitForText(player, OKDialog + "LblContent", "[33CCFF]丁车长的等级不足，不能参加人机夺旗[-]");
+            player.Click(OKDialog + "BtnOK");
+            player.Click("InviteFriendWindow/Window/btnInviteOk");
+
+            player.Click(Room + "ChatWindow/BtnOneKeyRecruitment");
+            lowPlayer.Click("StartMenu/bottemCenterBar/Chat");
+            lowPlayer.Click("ChannelContainer/BtnRecruitment");
+            lowPlayer.Click("Layout/BtnJoinTeam");
+            lowPlayer.Do("wait 1");
+            Assert.Equal(0, low.RoomID);
+            Assert.Equal(2, RoomMessages.RoomOf(_server, leader).Members.Count);
+            Assert.DoesNotContain(lowPlayer.Screen(), l => l.Contains(Room));
+        }
+    }
 }
