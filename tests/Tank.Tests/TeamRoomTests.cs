@@ -80,10 +80,6 @@ public class TeamRoomTests : IDisposable
         return player;
     }
 
-    private static void dump(PlayerSession player, string name)
-    {
-        File.WriteAllLines("/tmp/j51/" + name + ".txt", player.Screen());
-    }
 
 
     private static void waitForText(PlayerSession player, string pathEnd, string text)
@@ -289,6 +285,73 @@ public class TeamRoomTests : IDisposable
             Assert.Equal(0, low.RoomID);
             Assert.Equal(2, RoomMessages.RoomOf(_server, leader).Members.Count);
             Assert.DoesNotContain(lowPlayer.Screen(), l => l.Contains(Room));
+        }
+    }
+
+    /// <summary>
+    /// Job 53: quick start puts the player alone in matching (the tanks waiting shown) and cancel
+    /// takes it back to the lobby; then a room's leader starts with the member ready, both wait in
+    /// matching, and the server makes the battle with its robots filling the sides: both clients
+    /// leave the lobby to load it.
+    /// </summary>
+    [Fact]
+    public void Job53_QuickStartCancelAndRoomMatchCompletes()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 60;
+        string leaderPath = newDataPath();
+        string memberPath = newDataPath();
+        Account leader = makeRole(leaderPath, "甲车长", 201);
+        makeRole(memberPath, "丙车长", 301);
+        using (PlayerSession player = bootToLobby(leaderPath))
+        using (PlayerSession other = bootToLobby(memberPath))
+        {
+            player.Click("MatchMenu/BtnQuickStart");
+            waitForText(player, Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)/LblTankName", "雷霆");
+            Assert.True(shows(player.Screen(), Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)/LblTankNum", "1"));
+            player.Click(Matching + "BtnCancelMatching");
+            waitForText(player, StartMenuTankName, "雷霆");
+            Assert.Empty(RoomMessages.RoomsOf(_server).Matching);
+
+            RoomMessages.RoomsOf(_server).MatchSeconds = 3;
+            createRoom(player, "Param(Clone)[3]");
+            inviteAndAccept(player, other);
+            other.Click(Room + "CurUser/BtnReady");
+            waitForText(other, Room + "CurUser/BtnReady/Label", "取消准备");
+            player.Do("wait 1");
+            player.Click(Room + "CurUser/BtnReady");
+            waitForText(player, Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)[2]/LblTankName", "雷霆");
+            waitForText(other, Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)/LblTankName", "重锤");
+            Assert.DoesNotContain(other.Screen(), l => l.EndsWith(Matching + "BtnCancelMatching"));
+
+            player.WaitFor(screen => !screen.Any(l => l.Contains(Matching)));
+            other.WaitFor(screen => !screen.Any(l => l.Contains(Matching)));
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => l.Contains(": 2 players, 8 robots"));
+            }
+            Assert.Empty(RoomMessages.RoomsOf(_server).Matching);
+            Assert.False(RoomMessages.RoomOf(_server, leader).IsMatching);
+        }
+    }
+
+    /// <summary>
+    /// Job 53's checks: below quick start's mode level the client refuses with the level needed
+    /// and nothing matches; mode selection stays shut, showing the wins still needed, until the
+    /// server's win count (pushed at login) reaches battle_protect_times.
+    /// </summary>
+    [Fact]
+    public void Job53_QuickStartLevelAndSelectModeWinGate()
+    {
+        string dataPath = newDataPath();
+        Account own = makeRole(dataPath, "甲车长", 201);
+        own.Level = 2;
+        own.Record.Wins = 1;
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            waitForText(player, "MatchMenu/BtnSelectMode/TipBG/Label", "胜利2场后开启");
+            player.Click("MatchMenu/BtnQuickStart");
+            waitForText(player, OKDialog + "LblContent", "[33CCFF]需要达到3级才能进入遭遇战[-]");
+            Assert.Empty(RoomMessages.RoomsOf(_server).Matching);
         }
     }
 }
