@@ -502,7 +502,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Body: room (-1: quick start alone), match mode (int), play mode, difficulty. A room's
+        /// Body: room (-1: quick start alone, out of any room), match mode (int), play mode, difficulty. A room's
         /// leader starts when every other member is ready; each player must meet the mode's level
         /// and oil. All of the party get ScBeginTeamMatch (false on a refusal, to the sender), then
         /// every player matching the mode gets the tanks waiting (ScUpdateUsersInfoOnMatching);
@@ -521,7 +521,6 @@ namespace GameServerStandIn
             string refusal = null;
             if (roomID == -1)
             {
-                leaveRoom(server, account);
                 party.Players.Add(account);
             }
             else
@@ -554,6 +553,10 @@ namespace GameServerStandIn
                 server.Log("match of " + account.Uid + " refused: " + refusal);
                 session.Send(FID.ScBeginMatch, session.Reply().WriteBool(false));
                 return;
+            }
+            if (party.Room == null)
+            {
+                leaveRoom(server, account);
             }
             lock (list.Lock)
             {
