@@ -208,7 +208,12 @@ public class TeamRoomTests : IDisposable
             waitForText(other, "ChangeTankWindow/Window/ScrollView/Grid/Param(Clone)/TankName", "猎豹");
             other.Do("click UILobby(Clone)/Camera/" + Room + "ChangeTankWindow/Window/ScrollView/Grid/Param(Clone)");
             other.Click("ChangeTankWindow/Window/BtnOk");
-            other.Click(Room + "CurUser/BtnReady");
+            other.Do("wait 0.5");
+            // The member readies by tapping, unless the room's auto-ready countdown did it first.
+            if (shows(other.Screen(), Room + "CurUser/BtnReady/Label", "准备"))
+            {
+                other.Click(Room + "CurUser/BtnReady");
+            }
             waitForText(other, Room + "CurUser/BtnReady/Label", "取消准备");
             RoomMember held = RoomMessages.RoomOf(_server, leader).Find(member.Uid);
             Assert.Equal(101, held.TankID);
