@@ -56,6 +56,7 @@ namespace GameServerStandIn
             RewardMessages.Register(_messages);
             RankNoticeMessages.Register(_messages);
             ModeMessages.Register(_messages);
+            RoomMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

@@ -199,6 +199,14 @@ public abstract class GameServerTestBase : IDisposable
         player.Click("AwardsWindow/BtnOK");
     }
 
+    /// <summary>The path of the mode selection's card whose title is the text, once it is on screen.</summary>
+    protected static string modeCard(PlayerSession player, string title)
+    {
+        string titleEnd = "/LabelModeTitle = " + title;
+        string line = player.WaitFor(s => s.Any(l => l.StartsWith("label  ") && l.EndsWith(titleEnd))).First(l => l.StartsWith("label  ") && l.EndsWith(titleEnd));
+        return line.Substring(7, line.Length - 7 - titleEnd.Length);
+    }
+
     protected Account onlyAccount()
     {
         return _server.Accounts.Single();

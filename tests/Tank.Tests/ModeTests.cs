@@ -189,27 +189,21 @@ public class ModeTests : GameServerTestBase
         string dataPath = newDataPath();
         Account account = makeRole(dataPath, "甲车长");
         account.Level = 3;
-        string flag = "ModeSelectWindow/ModeGrid/Param(Clone)[2]/";
-        string guard = "ModeSelectWindow/ModeGrid/Param(Clone)[3]/";
+        // The flag battle's maps come with the game; their download reward was taken.
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GetFlagMatch);
         string dialog = "YesNoWindowController(Clone)/";
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
             waitForText(player, "DiamondInfo/LabelDiamondValue", "200");
             player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
-            waitForText(player, flag + "BottomBar/NoDownLoadTips/LblResPackName", "夺旗战资源包");
+            string guard = modeCard(player, "守卫荣耀") + "/";
             waitForText(player, guard + "BottomBar/NoDownLoadTips/LblResPackName", "守卫荣耀资源包");
-
-            // The flag battle's maps: downloaded, the reward offered, the diamonds given.
-            player.Click(flag + "BottomBar/NoDownLoadTips/BtnDownLoad");
-            player.WaitFor(screen => screen.Any(l => l.Contains(dialog + "LblContent = ") && l.Contains("夺旗战资源下载完成，领取奖励后进入？")));
-            waitForText(player, "DiamondInfo/LabelDiamondValue", "250");
-            player.Click(dialog + "BtnNo");
 
             // Guard Glory's maps: its own reward.
             player.Click(guard + "BottomBar/NoDownLoadTips/BtnDownLoad");
             player.WaitFor(screen => screen.Any(l => l.Contains(dialog + "LblContent = ") && l.Contains("守卫荣耀资源下载完成，领取奖励后进入？")));
-            waitForText(player, "DiamondInfo/LabelDiamondValue", "330");
+            waitForText(player, "DiamondInfo/LabelDiamondValue", "280");
             player.Click(dialog + "BtnNo");
             player.WaitFor(screen => !screen.Any(l => l.Contains("NoDownLoadTips/BtnDownLoad")));
             Assert.Equal(new List<int> { (int)MatchMode.GetFlagMatch, (int)MatchMode.GuardGlory }, account.DelayDownloadRewardsTaken);
@@ -222,25 +216,22 @@ public class ModeTests : GameServerTestBase
         startServerWithModesOpen();
         string dataPath = newDataPath();
         Account account = makeRole(dataPath, "甲车长");
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GetFlagMatch);
         account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
-        string guard = "ModeSelectWindow/ModeGrid/Param(Clone)[3]/";
 
         using (PlayerSession player = bootToLobby(dataPath))
         {
             waitForText(player, "DiamondInfo/LabelDiamondValue", "200");
             player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
-            player.Click(guard + "BottomBar/NoDownLoadTips/BtnDownLoad");
+            player.Click(modeCard(player, "守卫荣耀") + "/BottomBar/NoDownLoadTips/BtnDownLoad");
             player.WaitFor(screen => screen.Any(l => l.Contains("YesNoWindowController(Clone)/LblContent = ") && l.Contains("守卫荣耀资源下载完成，是否进入？")));
             Assert.Equal(0, requestsReceived(FID.CsDelayDownload));
             Assert.Equal(200, account.Diamond);
         }
     }
 
-    /// <summary>
-    /// Needs a PvE room of the lightning's mode (PVE ZaoYu, t_playmodel_templete id 7), which the
-    /// team-room messages of jobs 51-53 create (CsCreateRoom); run once they are merged in.
-    /// </summary>
-    [Fact(Skip = "needs the team rooms of jobs 51-53 (CsCreateRoom, the PVE ZaoYu mode row id 7)")]
+    /// <summary>The lightning battle is started from a PvE room of the PVE ZaoYu mode (人机遭遇).</summary>
+    [Fact]
     public void Job56_ALightningBattleInAPveRoomGivesEachBattlesRewards()
     {
         startServerWithModesOpen();
@@ -253,10 +244,7 @@ public class ModeTests : GameServerTestBase
         using (PlayerSession player = bootToLobby(dataPath))
         {
             player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
-            List<string> modes = player.WaitFor(screen => screen.Any(l => l.Contains("/LabelModeTitle = PVE")));
-            string card = modes.First(l => l.Contains("/LabelModeTitle = PVE"));
-            card = card.Substring(card.IndexOf("ModeSelectWindow/"), card.IndexOf("/LabelModeTitle") - card.IndexOf("ModeSelectWindow/"));
-            player.Click(card + "/BtnEnter");
+            player.Click(modeCard(player, "人机遭遇") + "/BtnEnter");
             player.Click("TeamMatch2/Window/CurUser/BtnChangeTank");
             waitForText(player, window + "TimeJumpProp/PropCounts", "10");
             waitForText(player, window + "BtnBattleOnce/CostNum", "3");
