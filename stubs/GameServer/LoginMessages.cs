@@ -41,13 +41,21 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Body: int login type, then the account id (the empty listener's opid). A refused account
+        /// Body: int login type, then the channel's login strings; the account is the channel's user
+        /// (a channel's token is taken as verified): the open id after the QQ/WeChat or MuZhiWan
+        /// platform (type 3), the channel user after channel and product (type 4), else the first
+        /// string (the empty listener's opid, a uid or a token). A refused account
         /// gets ScLoginFaield with the refusal code; otherwise ScLogin with the role, if there is one.
         /// </summary>
         private static void login(ClientSession session, RequestReader request)
         {
             int loginType = request.ReadInt();
-            string openID = request.ReadString();
+            List<string> fields = new List<string>();
+            while (request.Remaining > 0)
+            {
+                fields.Add(request.ReadString());
+            }
+            string openID = fields[loginType == 3 ? 1 : loginType == 4 ? 2 : 0];
             GameServer server = session.Server;
             server.Log("login type " + loginType + " account " + openID);
             if (server.IsLoginRefused(openID))

@@ -172,6 +172,11 @@ public static class Player
                 buildGameBaseManager();
                 // The release start scene shows the loading screen from the start.
                 PlayerHost.CreatePlaceholder("UILoading").AddComponent<UILoadingController>();
+                // The start page's own root, whose panel (holding its start button) YingYongBao's
+                // caller puts its QQ/WeChat login window on, once.
+                GameObject lobbyLoading = PlayerHost.CreatePlaceholder("UIRootLobbyLoading");
+                lobbyLoading.transform.Find("Camera/Anchor/Panel/BtnStartGame");
+                lobbyLoading.transform.Find("Camera/Anchor/Panel").GetComponent<UIPanel>().gameObject.IsPlaceholder = false;
                 break;
             case "ServerSelect":
                 buildGameBaseManager();

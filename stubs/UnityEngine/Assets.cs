@@ -34,6 +34,8 @@ namespace UnityEngine
             {
                 result = MakeBlank(type, assetName);
                 if (result is Texture2D tex && file != null && KindOf(file) == typeof(Texture2D)) tex.LoadImage(ReadBytes(file));
+                // A .prefab file holds the prefab's layout where it matters, as a GameObject bundle's payload does.
+                if (result is GameObject prefab && file != null && KindOf(file) == typeof(GameObject)) AssetBundle.ApplyPrefabLayout(prefab, File.ReadAllText(file));
             }
             if (result != null) lock (cache) cache[(path, systemTypeInstance ?? typeof(Object))] = result;
             return result;
@@ -235,7 +237,7 @@ namespace UnityEngine
         /// each Component.member=value sets a field or property of that component (added if missing), as the
         /// prefab's saved values would. Blank lines and lines starting with '#' are skipped.
         /// </summary>
-        static void ApplyPrefabLayout(GameObject root, string layout)
+        internal static void ApplyPrefabLayout(GameObject root, string layout)
         {
             foreach (var raw in layout.Split('\n'))
             {
