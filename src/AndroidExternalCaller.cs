@@ -136,4 +136,29 @@ public class AndroidExternalCaller : ExternalCaller
             Try(() => ActivityObject.Call("BeginLoginPlatform"));
         }
     }
+
+    /// <summary>
+    /// A channel whose caller has no bill request of its own asks the server for a plain bill
+    /// (ScCreateBill, a long bill id); the build with no channel has no SDK to pay with.
+    /// </summary>
+    public override void OnUserBuyInShopPage(int shopTemplateID, int price)
+    {
+        if (CurrentOPPlatformType != OPPlatformType.None)
+        {
+            GameSystem.Instance.NetworkProxy.CreateBill(shopTemplateID, price);
+        }
+    }
+
+    /// <summary>
+    /// The channels that use this class as their caller pay the bill with the SDK's BeginBuy (bill
+    /// id, goods name, price); the other callers pay in their own way.
+    /// </summary>
+    public override void OnCreateBillComplate(long billID, int shopItemID)
+    {
+        if (GetType() == typeof(AndroidExternalCaller))
+        {
+            int price = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID).goods_price;
+            Try(() => ActivityObject.Call("BeginBuy", billID.ToString(), GetGoodsName(shopItemID), price));
+        }
+    }
 }

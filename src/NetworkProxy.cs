@@ -1000,6 +1000,18 @@ public class NetworkProxy
     }
 
     /// <summary>
+    /// Body: shop template id, price. Answered by ScCreateBill.
+    /// </summary>
+    public void CreateBill(int shopTemplateID, int price)
+    {
+        send(FID.CsCreateBill, w =>
+        {
+            w.Write(shopTemplateID);
+            w.Write(price);
+        });
+    }
+
+    /// <summary>
     /// Body: shop template id, price, int count of the extra strings given (0 to 3), the strings.
     /// ScCreateBillSpecial hands extra strings back the same way.
     /// </summary>

@@ -73,6 +73,9 @@ namespace GameServerStandIn
         /// <summary>The server's local time of day, which the daily activities' claim windows go by.</summary>
         public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
 
+        /// <summary>The build's channel (OPPlatformType) as its server-state request names it; -1 none.</summary>
+        public int Platform { get; set; } = -1;
+
         /// <summary>Writes one line of the server's log; the console by default.</summary>
         public Action<string> Log { get; set; }
 

@@ -214,6 +214,7 @@ namespace GameServerStandIn
         {
             int plat;
             int.TryParse(request.QueryString["plat"], out plat);
+            _server.Platform = plat;
             Dictionary<string, object> state = new Dictionary<string, object>
             {
                 { "resourceVersion", _resourceVersion },

@@ -28,6 +28,7 @@ namespace GameServerStandIn
         {
             table.Add(FID.CsGetShopTemplateList, getShopTemplateList);
             table.Add(FID.CsCreateBillSpecial, createBillSpecial);
+            table.Add(FID.CsCreateBill, createBill);
             table.Add(FID.CsReceiveActivityReward, receiveActivityReward);
             table.Add(FID.CsReciveMonthCardReward, receiveMonthCardReward);
         }
@@ -105,6 +106,7 @@ namespace GameServerStandIn
                 string billID = account.Uid + "-" + (account.Bills.Count + 1);
                 account.Bills.Add(billID, shopID);
                 session.Server.Log("bill " + billID + " of goods " + shopID + " at " + price + " created, unpaid");
+                extras = platformOrder(session.Server.Platform, extras, billID, shopID, account, session.Server.Clock());
                 reply.WriteInt(0).WriteString(billID).WriteInt(shopID).WriteInt(extras.Count);
                 foreach (string extra in extras)
                 {
@@ -112,6 +114,52 @@ namespace GameServerStandIn
                 }
             }
             session.Send(FID.ScCreateBillSpecial, reply);
+        }
+
+        /// <summary>
+        /// What the channel's payment platform answers when the bill is registered with it, for the
+        /// channels whose callers pay with it: JL the submit time and its order id, KuPai its goods
+        /// number, the open id and the login token, Vivo the access key, the bill and its order id;
+        /// the other channels get the request's strings handed back.
+        /// </summary>
+        private static List<string> platformOrder(int platform, List<string> extras, string billID, int shopID, Account account, DateTime now)
+        {
+            switch ((OPPlatformType)platform)
+            {
+                case OPPlatformType.TankJL:
+                    return new List<string> { now.ToString("yyyyMMddHHmmss"), "jl-" + billID };
+                case OPPlatformType.TankKuPai:
+                    return new List<string> { shopID.ToString(), account.OpenID, account.OpenID };
+                case OPPlatformType.TankVivo:
+                    return new List<string> { "key-" + billID, billID, "vivo-" + billID };
+                default:
+                    return extras;
+            }
+        }
+
+        /// <summary>
+        /// Body: shop template id, price. A bill of goods on sale at that price is kept (unpaid) and
+        /// answered with ScCreateBill: 1, the bill id (a number: the uid's thousands and the bill's
+        /// count), the goods. Otherwise the error code alone.
+        /// </summary>
+        private static void createBill(ClientSession session, RequestReader request)
+        {
+            int shopID = request.ReadInt();
+            int price = request.ReadInt();
+            Account account = session.Account;
+            GameData data = new GameData(session.Server.BaseData);
+            t_shop_templete goods = data.Base.t_shop_templete_List.FirstOrDefault(p => p.id == shopID);
+            int result = goods == null || goods.goods_state != GoodsOnSale ? ErrorGoodsNotOnSale
+                : goods.goods_price != price ? ErrorWrongPrice : Done;
+            ReplyWriter reply = session.Reply().WriteInt(result);
+            if (result == Done)
+            {
+                long billID = account.Uid * 1000 + account.Bills.Count + 1;
+                account.Bills.Add(billID.ToString(), shopID);
+                session.Server.Log("bill " + billID + " of goods " + shopID + " at " + price + " created, unpaid");
+                reply.WriteLong(billID).WriteInt(shopID);
+            }
+            session.Send(FID.ScCreateBill, reply);
         }
 
         /// <summary>
