@@ -5,7 +5,6 @@ using System.Linq;
 using GameServerStandIn;
 using Net.Model;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// Job 4 from the start: the build's channel (GameConfig's Channel) initialises its platform, logs
@@ -24,11 +23,9 @@ public class ChannelTests : IDisposable
 
     private readonly GameServer _server = new GameServer();
     private readonly List<string> _serverLog = new List<string>();
-    private readonly ITestOutputHelper _output;
 
-    public ChannelTests(ITestOutputHelper output)
+    public ChannelTests()
     {
-        _output = output;
         _server.Log = message =>
         {
             lock (_serverLog)
@@ -109,16 +106,6 @@ public class ChannelTests : IDisposable
         }
     }
 
-    /// <summary>The top bar and the player's name, as `screen` shows them.</summary>
-    private void show(string title, List<string> screen)
-    {
-        _output.WriteLine(title);
-        foreach (string line in screen.Where(l => l.Contains(TopBar) && l.StartsWith("label") || l.Contains("OKWindowController")))
-        {
-            _output.WriteLine(line);
-        }
-    }
-
     /// <summary>
     /// From the lobby: opens the shop, taps the first goods (60 diamonds for 6), and waits for the
     /// SDK's unpaid answer; the server keeps the bill unpaid and the diamonds stay as they were.
@@ -133,9 +120,7 @@ public class ChannelTests : IDisposable
         Assert.Contains("channel SDK " + channel + ": BeginBuy(", gameLog(player));
         Assert.Equal(1, account.Bills.Values.Single());
         player.Do("wait 1");
-        List<string> lobby = player.Screen();
-        show(channel + " after the purchase:", lobby);
-        Assert.Contains(lobby, l => l.EndsWith(TopBar + "DiamondInfo/LabelDiamondValue = 200"));
+        Assert.Contains(player.Screen(), l => l.EndsWith(TopBar + "DiamondInfo/LabelDiamondValue = 200"));
         Assert.Equal(LoginMessages.NewRoleDiamond, account.Diamond);
     }
 
@@ -192,7 +177,6 @@ public class ChannelTests : IDisposable
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath, resourcesPath: resourcesOfChannel(channel)))
         {
             Assert.Equal("甲车长", player.WaitForLabel(TopBar + "PlayerInfo/LabelPlayerName", 90));
-            show(channel + " at the lobby:", player.Screen());
             Assert.True(serverLogged("login type " + loginType + " account " + ChannelSdk.TestAccount));
             Assert.Contains("channel SDK " + channel + ": BeginLoginPlatform()", gameLog(player));
             if (loginReport != null)
