@@ -84,6 +84,8 @@ namespace GameServerStandIn
         /// <summary>The game notice shown at login (null: none) and its version (RankNoticeMessages.IssueGameNotice).</summary>
         public string GameNotice { get; set; }
         public int GameNoticeVersion { get; set; }
+        /// <summary>The build's channel (OPPlatformType) as its server-state request names it; -1 none.</summary>
+        public int Platform { get; set; } = -1;
 
         /// <summary>Writes one line of the server's log; the console by default.</summary>
         public Action<string> Log { get; set; }
