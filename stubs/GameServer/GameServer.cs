@@ -49,6 +49,7 @@ namespace GameServerStandIn
             TankLibraryMessages.Register(_messages);
             ChatMessages.Register(_messages);
             AccountMessages.Register(_messages);
+            GmMessages.Register(_messages);
         }
 
         public string DataFolder { get; private set; }

@@ -218,6 +218,12 @@ public class UICamera : MonoBehaviour
         {
             UICamera cam = FindCameraForLayer(go.layer);
             if (cam != null) { current = cam; currentCamera = cam.cachedCamera; }
+            // Without layers, the camera an object is drawn by is the one above it (e.g. the global UI's).
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                Camera[] cameras = t.GetComponents<Camera>();
+                if (cameras.Length > 0) { currentCamera = cameras[0]; break; }
+            }
             if (currentTouch == null) currentTouch = new MouseOrTouch { current = go, pressed = go, last = go };
             mHover = currentTouch.current != null ? currentTouch.current : go;
             if (OnNotifyEvent != null && !OnNotifyEvent(go)) return;
