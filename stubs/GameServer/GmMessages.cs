@@ -1,11 +1,15 @@
 // GM commands, typed into the lobby chat of a debug build ("gm.AddCoin 1000"; GMService): the
-// player's attributes added to and the newbie guide skipped, each answered with ScGMSetResult.
+// player's attributes added to and the newbie guide skipped, each answered with ScGMSetResult;
+// the operator's system messages to every player online.
 using System;
 
 namespace GameServerStandIn
 {
     public static class GmMessages
     {
+        /// <summary>System message (t_error_code_templete id): the server is going down for maintenance.</summary>
+        public const int MessageServerMaintain = 460;
+
         public static void Register(MessageTable table)
         {
             table.Add(FID.CsAddCoin, (session, request) => addAttribute(session, request, PlayerAttributeType.Coin));
@@ -55,6 +59,15 @@ namespace GameServerStandIn
                 }
             }
             session.Send(FID.ScGMSetResult, session.Reply().WriteBool(success).WriteBool(true));
+        }
+
+        /// <summary>Shows the system message (ScShowSystemMessage) to every player online.</summary>
+        public static void SendSystemMessage(GameServer server, int messageID)
+        {
+            foreach (ClientSession session in server.OnlineSessions)
+            {
+                session.Send(FID.ScShowSystemMessage, session.Reply().WriteInt(messageID));
+            }
         }
 
         private static int attributeValue(Account account, PlayerAttributeType attribute)

@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using GameServerStandIn;
+using Xunit;
+
+/// <summary>
+/// Jobs 73, 75 and 76 from the start: the newbie guide that leads a new role through the lobby,
+/// staying connected (heartbeat, the lost connection and its restart, the server's system
+/// messages) and GM commands typed in the chat; the server stand-in in-process on free loopback
+/// ports, the game through stubs/Player.
+/// </summary>
+public class GuideConnectionTests : IDisposable
+{
+    private const string Tip = "TipsWindow/Window/TransTipsWindow/LabelDes";
+    private const string TipSkip = "TransTipsWindow/Btn/BtnGoto/Image Button";
+    private const string TipContinue = "TransTipsWindow/Btn/BtnNext/Image Button";
+    private const string TipContinueOnly = "TransTipsWindow/Btn/BtnContinue/Image Button";
+    private const string DialogText = "OKWindowController(Clone)/LblContent";
+    private const string DialogOK = "OKWindowController(Clone)/BtnOK";
+    private const string Coins = "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue";
+    private const string TankName = "StartMenu/LeftMenu/TankName/LabelTankName";
+
+    private GameServer _server = new GameServer();
+
+    public GuideConnectionTests()
+    {
+        _server.Start(0, 0);
+    }
+
+    public void Dispose()
+    {
+        _server.Stop();
+    }
+
+    /// <summary>
+    /// A role past the newbie guides on a new data folder's device (GuideCompleteStatus and the
+    /// trigger indices of a finished guide).
+    /// </summary>
+    private Account veteran(GameServer server, string dataPath, string deviceID)
+    {
+        Directory.CreateDirectory(dataPath);
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
+        GameData data = new GameData(server.BaseData);
+        Account account = server.GetOrCreateAccount(deviceID);
+        account.HasRole = true;
+        account.Name = "老兵";
+        account.IsNamed = true;
+        account.Level = LoginMessages.NewRoleLevel;
+        account.Coin = LoginMessages.NewRoleCoin;
+        account.Diamond = LoginMessages.NewRoleDiamond;
+        account.VipTemplateID = data.VipTemplateByScore(0).id;
+        account.Oil = data.MaxOil(account);
+        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
+        account.CurrentTankID = data.ParamInt("new_tank_id");
+        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
+        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
+        return account;
+    }
+
+    private static string newDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    private static bool shows(List<string> screen, string pathEnd, string text)
+    {
+        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
+    }
+
+    private static void waitForText(PlayerSession player, string pathEnd, string text, double seconds = 30)
+    {
+        player.WaitFor(screen => shows(screen, pathEnd, text), seconds);
+    }
+
+    /// <summary>Goes to another lobby window and back, so the start menu is navigated to again.</summary>
+    private static void reopenStartMenu(PlayerSession player)
+    {
+        player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/Setting");
+        player.Do("key Escape");
+    }
+
+    [Fact]
+    public void Job73_ANewRoleIsLedStepByStepAndAFinishedGuideIsNotShownAgain()
+    {
+        string dataPath = newDataPath();
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+        {
+            // Create role and name: the naming step gives the userguide_reward coins.
+            player.Click("RegisterWindow/Window/BtnCreate", 90);
+            player.Click("AwardsWindow/BtnOK");
+            waitForText(player, Coins, "25000");
+            Account account = _server.OnlineSessions.Single().Account;
+            Assert.Equal((int)GuideStatus.Guide_EnterNickName, account.GuideCompleteStatus);
+
+            // The battle teaching is offered; skipped, its status is stored.
+            waitForText(player, Tip, "欢迎来到坦克训练营");
+            player.Click(TipSkip);
+            player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+
+            // Tank part: the tip leads to the part window and its upgrade button, one step after another.
+            reopenStartMenu(player);
+            waitForText(player, Tip, "坦克可以升级部件，提升战斗力，去看看吧");
+            player.Click(TipContinue);
+            player.Do("wait 2");
+            player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade");
+            waitForText(player, Tip, "点击“升级”，提升这个部件");
+            player.Click("ZujianWindow/TankZhuangbei/BTNZhuangbeiBuy");
+            waitForText(player, Tip, "部件升级成功，坦克更强了");
+            Assert.Contains(player.Screen(), l => l.EndsWith("grid/Param(Clone)/LabelZuJianLevel = LV2"));
+            Assert.Contains((int)GuideStatus.Guide_TankPart, account.GuideTriggers);
+            player.Click(TipContinueOnly);
+            waitForText(player, Tip, "部件升级完成，点击返回");
+            player.Do("wait 2");
+            player.Click("MainMenu/TopBar/BtnBack");
+
+            // The next guide: props.
+            waitForText(player, Tip, "战斗中可以使用道具，去装备道具吧");
+        }
+
+        // Next login: the passed guides stay passed, the prop guide comes first.
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+        {
+            waitForText(player, Tip, "战斗中可以使用道具，去装备道具吧", 90);
+            Assert.DoesNotContain(player.Screen(), l => l.EndsWith("欢迎来到坦克训练营") || l.EndsWith("坦克可以升级部件，提升战斗力，去看看吧"));
+        }
+    }
+
+    [Fact]
+    public void GuideStepsAreStoredOnlyForwardAndTheNamingAwardIsGivenOnce()
+    {
+        Account account = veteran(_server, newDataPath(), "guide-rules");
+        account.GuideCompleteStatus = 0;
+        account.GuideTriggers.Clear();
+        int coins = account.Coin;
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = client.GetStream();
+            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
+            reply(stream, FID.ScLogin);
+
+            // The naming step awards once; a step back is not stored.
+            RequestReader answer = guideNumber(stream, 1, (int)GuideStatus.Guide_EnterNickName);
+            Assert.True(answer.ReadBool());
+            Assert.True(answer.ReadBool());
+            Assert.Equal(10, answer.ReadInt());
+            answer = guideNumber(stream, 2, (int)GuideStatus.Guide_BattleTeaching);
+            Assert.True(answer.ReadBool());
+            Assert.False(answer.ReadBool());
+            Assert.Equal(40, answer.ReadInt());
+            answer = guideNumber(stream, 1, (int)GuideStatus.Guide_EnterNickName);
+            Assert.True(answer.ReadBool());
+            Assert.False(answer.ReadBool());
+            Assert.Equal(40, answer.ReadInt());
+
+            // Triggers: each answered, stored once.
+            send(stream, FID.CsNewbieGuideTigger, w => { w.Write(2); w.Write(110); w.Write(60); });
+            Assert.True(reply(stream, FID.ScNewbieGuideTigger).ReadBool());
+            RequestReader second = reply(stream, FID.ScNewbieGuideTigger);
+            Assert.True(second.ReadBool());
+            Assert.Equal(60, second.ReadShort());
+            send(stream, FID.CsNewbieGuideTigger, w => { w.Write(1); w.Write(110); });
+            reply(stream, FID.ScNewbieGuideTigger);
+        }
+        Assert.Equal(40, account.GuideCompleteStatus);
+        Assert.Equal(new List<int> { 110, 60 }, account.GuideTriggers);
+        Assert.Equal(coins + 5000, account.Coin);
+
+        // Before a role exists nothing is stored.
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = client.GetStream();
+            send(stream, FID.CsLogin, w => { w.Write(1); w.Write("guide-no-role"); });
+            reply(stream, FID.ScLogin);
+            Assert.False(guideNumber(stream, 1, (int)GuideStatus.Guide_EnterNickName).ReadBool());
+        }
+    }
+
+    [Fact]
+    public void Job75_SystemMessagesAndALostConnectionAreShownAndTheGameRestarts()
+    {
+        string dataPath = newDataPath();
+        Account account = veteran(_server, dataPath, Guid.NewGuid().ToString("N"));
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+        {
+            player.WaitForLabel(TankName, 90);
+
+            // The server's system message, shown as its error-code words.
+            GmMessages.SendSystemMessage(_server, GmMessages.MessageServerMaintain);
+            waitForText(player, DialogText, "[33CCFF]服务器即将维护，请尽快结束战斗[-]");
+            player.Click(DialogOK);
+
+            // Heartbeats keep the connection; a stopped server is a lost connection.
+            player.Do("wait 6");
+            Assert.DoesNotContain(player.Screen(), l => l.EndsWith(DialogText + " = [33CCFF]网络连接已断开[-]"));
+            int port = _server.Port;
+            int httpPort = _server.HttpPort;
+            _server.Stop();
+            waitForText(player, DialogText, "[33CCFF]网络连接已断开[-]");
+
+            // The server back on its ports: OK restarts the game into the lobby.
+            _server = new GameServer();
+            _server.Start(port, httpPort);
+            veteran(_server, dataPath, account.OpenID).Name = "重连车长";
+            player.Click(DialogOK);
+            waitForText(player, "MainMenu/leftTolls/PlayerInfo/LabelPlayerName", "重连车长", 90);
+        }
+    }
+
+    [Fact]
+    public void HeartbeatsAreEchoedWithTheServerTime()
+    {
+        Account account = veteran(_server, newDataPath(), "heart-rules");
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = client.GetStream();
+            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
+            reply(stream, FID.ScLogin);
+            long before = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            send(stream, FID.CsHeart, w => w.Write((byte)7));
+            RequestReader heart = reply(stream, FID.ScHeart);
+            Assert.Equal(7, heart.ReadByte());
+            long time = heart.ReadLong();
+            Assert.InRange(time, before, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+        }
+    }
+
+    [Fact]
+    public void Job76_AGmCommandTypedInTheChatIsDoneByTheServer()
+    {
+        string dataPath = newDataPath();
+        Account account = veteran(_server, dataPath, Guid.NewGuid().ToString("N"));
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
+        {
+            player.WaitForLabel(TankName, 90);
+            player.Click("StartMenu/bottemCenterBar/Chat");
+            string input = "Camera/ChatWindow/InputContainer/Input";
+            player.WaitFor(screen => screen.Any(l => l.StartsWith("input  ") && l.Contains(input + " = ")));
+            player.Do("type " + player.PathOf(player.Screen(), "input", input) + " gm.AddCoin 1500");
+            player.Click("Camera/ChatWindow/InputContainer/BtnSend");
+            waitForText(player, DialogText, "[33CCFF]GM 命令执行成功！[-]");
+            waitForText(player, Coins, "21500");
+            Assert.Equal(21500, account.Coin);
+            Assert.DoesNotContain(player.Screen(), l => l.Contains("ChatContent/Table/Param(Clone)"));
+        }
+    }
+
+    [Fact]
+    public void GmCommandsTheAccountCannotMakeAreRefused()
+    {
+        Account account = veteran(_server, newDataPath(), "gm-rules");
+        account.Oil = 10;
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = client.GetStream();
+            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
+            reply(stream, FID.ScLogin);
+
+            // No amount; more oil taken than held; a diamond grant and the guide skipped.
+            send(stream, FID.CsAddDiamond, w => { });
+            Assert.False(reply(stream, FID.ScGMSetResult).ReadBool());
+            send(stream, FID.CsAddOil, w => w.Write(-11));
+            Assert.False(reply(stream, FID.ScGMSetResult).ReadBool());
+            send(stream, FID.CsAddDiamond, w => w.Write(30));
+            Assert.True(reply(stream, FID.ScGMSetResult).ReadBool());
+            send(stream, FID.CsSkipNewbieGuide, w => { });
+            Assert.True(reply(stream, FID.ScGMSetResult).ReadBool());
+        }
+        Assert.Equal(10, account.Oil);
+        Assert.Equal(LoginMessages.NewRoleDiamond + 30, account.Diamond);
+        Assert.Equal((int)GuideStatus.Guide_Team, account.GuideCompleteStatus);
+        Assert.Contains((int)GuideStatus.Guide_Prop, account.GuideTriggers);
+    }
+
+    private static RequestReader guideNumber(NetworkStream stream, int guideIndex, int status)
+    {
+        send(stream, FID.CsNewbieGuideNumber, w => { w.Write(guideIndex); w.Write(status); });
+        return reply(stream, FID.ScNewbieGuideNumber);
+    }
+
+    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
+    {
+        NetMessageWriter writer = new NetMessageWriter();
+        write(writer);
+        byte[] frame = Frames.Build(requestID, writer.ToArray());
+        stream.Write(frame, 0, frame.Length);
+    }
+
+    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
+    private static RequestReader reply(NetworkStream stream, ushort replyID)
+    {
+        stream.ReadTimeout = 10000;
+        ushort messageID;
+        byte[] body;
+        do
+        {
+            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
+        }
+        while (messageID != replyID);
+        RequestReader reader = new RequestReader(body);
+        reader.ReadLong();
+        return reader;
+    }
+}
