@@ -177,11 +177,21 @@ public static partial class Extensions
 
     /// <summary>
     /// The object a window keeps for building its items: the GameParamItemInfo on the child of
-    /// that name.
+    /// that name, or on the component's own object when it has no such child.
     /// </summary>
     public static UnityEngine.Object GetGameParam(this Component component, string paramName)
     {
-        Transform paramTransform = component.transform.Find(paramName);
+        // The child of that name, else the component's own object; looked up without making a
+        // child, so the first child of a grid stays its first item.
+        Transform paramTransform = component.transform;
+        foreach (Transform child in component.transform)
+        {
+            if (child.name == paramName)
+            {
+                paramTransform = child;
+                break;
+            }
+        }
         if (paramTransform == null)
         {
             Logger.LogError("GetGameParam: " + component.name + " has no param " + paramName);

@@ -200,7 +200,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Body: guide index, completed status. The status only goes forward; passing the naming
-        /// step (GuideStatus.Guide_EnterNickName) gives the userguide_reward game parameter's rewards.
+        /// step (GuideStatus.Guide_EnterNickName) gives the userguide_reward game parameter's rewards
+        /// (the changed attributes and props pushed).
         /// </summary>
         private static void newbieGuideNumber(ClientSession session, RequestReader request)
         {
@@ -210,12 +211,14 @@ namespace GameServerStandIn
             bool success = account != null && account.HasRole;
             bool award = false;
             List<PlayerAttributeType> changed = new List<PlayerAttributeType>();
+            Dictionary<int, int> givenProps = null;
             if (success && completeStatus > account.GuideCompleteStatus)
             {
                 int naming = (int)GuideStatus.Guide_EnterNickName;
                 if (account.GuideCompleteStatus < naming && completeStatus >= naming)
                 {
                     GameData data = new GameData(session.Server.BaseData);
+                    givenProps = new Dictionary<int, int>(account.Props);
                     changed = Rewards.Give(account, data, data.ParamString("userguide_reward"));
                     award = true;
                 }
@@ -229,6 +232,16 @@ namespace GameServerStandIn
             if (changed.Count > 0)
             {
                 PlayerDataMessages.SendAttributeUpdate(session, changed.ToArray());
+            }
+            if (givenProps != null)
+            {
+                List<int> propIDs = account.Props.Keys.Where(id => !givenProps.ContainsKey(id) || givenProps[id] != account.Props[id]).ToList();
+                ReplyWriter props = session.Reply().WriteInt(1).WriteInt(propIDs.Count);
+                foreach (int propID in propIDs)
+                {
+                    props.WriteInt(propID).WriteInt(account.Props[propID]);
+                }
+                session.Send(FID.ScDaoJvChange, props);
             }
         }
 

@@ -116,15 +116,29 @@ public class GuideConnectionTests : IDisposable
             player.Do("wait 2");
             player.Click("MainMenu/TopBar/BtnBack");
 
-            // The next guide: props.
+            // Props: the window, then the prop of the naming award dragged onto the first slot.
             waitForText(player, Tip, "战斗中可以使用道具，去装备道具吧");
+            player.Click(TipContinue);
+            player.Do("wait 2");
+            player.Click("StartMenu/PropContainerBTN");
+            waitForText(player, Tip, "把道具拖到道具栏，装备道具");
+            player.Click(TipContinueOnly);
+            player.Do("drag " + player.PathOf(player.Screen(), "button", "CangKuGrid/Param(Clone)/SpritePropIcon")
+                + " UILobby(Clone)/Camera/PropWindows/PropContainer/EquipmentGrid/GridPropContainer0");
+            waitForText(player, Tip, "道具已装备，点击返回");
+            Assert.Contains((int)GuideStatus.Guide_Prop, account.GuideTriggers);
+            Assert.Equal(new Dictionary<byte, int> { { 0, 1004 } }, account.EquippedProps);
+            player.Do("wait 1");
+            player.Click("PropWindows/Window/Close");
+            player.WaitFor(screen => !screen.Any(l => l.Contains(Tip)));
         }
 
-        // Next login: the passed guides stay passed, the prop guide comes first.
+        // Next login: the finished guides are not shown again.
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            waitForText(player, Tip, "战斗中可以使用道具，去装备道具吧", 90);
-            Assert.DoesNotContain(player.Screen(), l => l.EndsWith("欢迎来到坦克训练营") || l.EndsWith("坦克可以升级部件，提升战斗力，去看看吧"));
+            player.WaitForLabel(TankName, 90);
+            player.Do("wait 3");
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(Tip));
         }
     }
 
