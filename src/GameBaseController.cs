@@ -231,6 +231,8 @@ public class GameBaseController : MonoBehaviour
         GameSystem.Instance.NetworkProxy.CloseServer();
         _heartController.Reset();
         _systemActivityMarqueeManager.Reset();
+        // A guide's input lock belongs to the lobby that is left.
+        UICamera.OnNotifyEvent = null;
         GameSystem.Instance.PlayerInfo = new PlayerInfo();
         GameSystem.Instance.GameLoadingManager.RunGame(true);
     }

@@ -192,6 +192,8 @@ namespace NewbieGuide
             // Every GuideStatus value needs a case in beginInitGuideManagerItem; a value without
             // one adds null, which would then reach the Order comparison.
             var values = Enum.GetValues(typeof (GuideStatus));
+            // A later login (the game restarted) builds the guides anew, for the new lobby's UI.
+            AllGuideList.Clear();
             foreach (GuideStatus item in values)
             {
                 AllGuideList.Add(beginInitGuideManagerItem(item));

@@ -88,10 +88,12 @@ public class GuideConnectionTests : IDisposable
         string dataPath = newDataPath();
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            // Create role and name: the naming step gives the userguide_reward coins.
+            // Create role and name: the naming step gives the userguide_reward coins. (The award
+            // window is closed once the step's answer is in, as a person would: closed before it,
+            // the guide of the name would start again.)
             player.Click("RegisterWindow/Window/BtnCreate", 90);
-            player.Click("AwardsWindow/BtnOK");
             waitForText(player, Coins, "25000");
+            player.Click("AwardsWindow/BtnOK");
             Account account = _server.OnlineSessions.Single().Account;
             Assert.Equal((int)GuideStatus.Guide_EnterNickName, account.GuideCompleteStatus);
 
@@ -196,30 +198,44 @@ public class GuideConnectionTests : IDisposable
     public void Job75_SystemMessagesAndALostConnectionAreShownAndTheGameRestarts()
     {
         string dataPath = newDataPath();
-        Account account = veteran(_server, dataPath, Guid.NewGuid().ToString("N"));
+        string deviceID = Guid.NewGuid().ToString("N");
+        Directory.CreateDirectory(dataPath);
+        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            player.WaitForLabel(TankName, 90);
+            // A new role, at the battle teaching's prompt (its guide locks the lobby's input).
+            player.Click("RegisterWindow/Window/BtnCreate", 90);
+            waitForText(player, Coins, "25000");
+            player.Click("AwardsWindow/BtnOK");
+            waitForText(player, Tip, "欢迎来到坦克训练营");
 
-            // The server's system message, shown as its error-code words.
+            // The server's system message, shown as its error-code words; its dialog can be closed.
             GmMessages.SendSystemMessage(_server, GmMessages.MessageServerMaintain);
             waitForText(player, DialogText, "[33CCFF]服务器即将维护，请尽快结束战斗[-]");
             player.Click(DialogOK);
+            player.WaitFor(screen => !screen.Any(l => l.Contains(DialogText)));
 
             // Heartbeats keep the connection; a stopped server is a lost connection.
             player.Do("wait 6");
-            Assert.DoesNotContain(player.Screen(), l => l.EndsWith(DialogText + " = [33CCFF]网络连接已断开[-]"));
+            Assert.DoesNotContain(player.Screen(), l => l.Contains(DialogText));
             int port = _server.Port;
             int httpPort = _server.HttpPort;
             _server.Stop();
             waitForText(player, DialogText, "[33CCFF]网络连接已断开[-]");
 
-            // The server back on its ports: OK restarts the game into the lobby.
+            // The server back on its ports: OK restarts the game into the lobby, where the guide
+            // goes on from the step the server holds.
             _server = new GameServer();
             _server.Start(port, httpPort);
-            veteran(_server, dataPath, account.OpenID).Name = "重连车长";
+            Account account = veteran(_server, dataPath, deviceID);
+            account.Name = "重连车长";
+            account.GuideCompleteStatus = (int)GuideStatus.Guide_EnterNickName;
+            account.GuideTriggers.Clear();
             player.Click(DialogOK);
             waitForText(player, "MainMenu/leftTolls/PlayerInfo/LabelPlayerName", "重连车长", 90);
+            waitForText(player, Tip, "欢迎来到坦克训练营");
+            player.Click(TipSkip);
+            player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
         }
     }
 
