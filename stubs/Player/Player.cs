@@ -110,6 +110,9 @@ public static class Player
             case "drag":
                 drag(rest);
                 break;
+            case "swipe":
+                swipe(rest);
+                break;
             case "wait":
                 wait(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 break;
@@ -181,8 +184,11 @@ public static class Player
                 PlayerHost.CreatePlaceholder("UILoading").AddComponent<UILoadingController>();
                 break;
             default:
-                // A map or the warehouse.
-                PlayerHost.CreatePlaceholder(sceneName).AddComponent<GameBattleSceneController>();
+                // A map or the warehouse; a map whose scene bundle has a layout gets its objects.
+                GameObject layout = PlayerHost.BundledScene(sceneName);
+                GameObject scene = layout != null ? (GameObject)UnityEngine.Object.Instantiate(layout) : PlayerHost.CreatePlaceholder(sceneName);
+                scene.name = sceneName;
+                scene.AddComponent<GameBattleSceneController>();
                 break;
         }
     }
@@ -318,6 +324,47 @@ public static class Player
             UICamera.Drag(go, new Vector2(10f, 10f), surface);
             runFrame();
         }
+    }
+
+    /// <summary>
+    /// A finger pressed on an object (a pad, a stick), moved by DX DY screen pixels and held there SECONDS
+    /// (none: lifted at once), as NGUI sends it: OnPress(true), OnDrag(delta), the frames held, OnPress(false).
+    /// </summary>
+    static void swipe(string pathAndOffset)
+    {
+        string[] cells = pathAndOffset.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (cells.Length != 3 && cells.Length != 4)
+        {
+            _out.WriteLine("usage: swipe PATH DX DY [SECONDS]");
+            return;
+        }
+        GameObject go = find(cells[0]);
+        if (go == null)
+        {
+            return;
+        }
+        System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+        Vector2 delta = new Vector2(float.Parse(cells[1], invariant), float.Parse(cells[2], invariant));
+        UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch { current = go, pressed = go, last = go, pressStarted = true };
+        UICamera.currentTouch = touch;
+        UICamera.Notify(go, "OnPress", true);
+        touch.touchBegan = false;
+        touch.dragged = go;
+        touch.dragStarted = true;
+        touch.delta = delta;
+        touch.totalDelta = delta;
+        touch.pos = touch.lastPos + delta;
+        UICamera.Notify(go, "OnDrag", delta);
+        UICamera.currentTouch = null;
+        runFrame();
+        if (cells.Length == 4)
+        {
+            wait(double.Parse(cells[3], invariant));
+        }
+        UICamera.currentTouch = touch;
+        UICamera.Notify(go, "OnPress", false);
+        UICamera.currentTouch = null;
+        runFrame();
     }
 
     static void type(string pathAndText)

@@ -190,6 +190,9 @@ namespace UnityEngine
         bool unloaded;
         readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
 
+        // The GameObject bundles by name: a scene bundle's layout is its scene's objects (PlayerHost.BundledScene).
+        internal static readonly Dictionary<string, GameObject> laidOut = new Dictionary<string, GameObject>();
+
         AssetBundle() { }
         public Object mainAsset => unloaded ? null : main;
 
@@ -217,6 +220,7 @@ namespace UnityEngine
                     b.kind ??= typeof(GameObject);
                     b.main = Resources.MakeBlank(b.kind, name);
                     if (b.main is GameObject root) ApplyPrefabLayout(root, Encoding.UTF8.GetString(data, nl + 1, data.Length - nl - 1));
+                    if (b.main is GameObject sceneRoot) laidOut[name] = sceneRoot;
                 }
             }
             else
@@ -282,9 +286,17 @@ namespace UnityEngine
                 return;
             }
             // An asset member (e.g. Animation.clip) gets a blank asset of that name.
-            object value = typeof(Object).IsAssignableFrom(valueType) ? Resources.MakeBlank(valueType, text)
+            // A Vector3 member (Transform.localPosition, BoxCollider.size) is written x,y,z.
+            object value = valueType == typeof(Vector3) ? parseVector3(text)
+                : typeof(Object).IsAssignableFrom(valueType) ? Resources.MakeBlank(valueType, text)
                 : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
+        }
+
+        static Vector3 parseVector3(string text)
+        {
+            var xyz = text.Split(',');
+            return new Vector3(float.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)

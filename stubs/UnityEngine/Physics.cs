@@ -4,7 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>No physics simulation: ray casts never hit, overlap queries are empty.</summary>
+    /// <summary>
+    /// No physics simulation. RaycastAll and OverlapSphere test the enabled colliders of active scene objects by
+    /// their bounds (boxes); the other casts never hit.
+    /// </summary>
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
@@ -18,8 +21,32 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
         public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => false;
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => new RaycastHit[0];
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers) => new RaycastHit[0];
+        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => RaycastAll(ray.origin, ray.direction, distance, layerMask);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero) return hits.ToArray();
+            foreach (var c in sceneColliders(layermask))
+            {
+                // Slab test of the ray against the collider's bounds.
+                Bounds b = c.bounds;
+                float near = 0f, far = distance;
+                bool missed = false;
+                for (int axis = 0; axis < 3 && !missed; axis++)
+                {
+                    float o = origin[axis], d = dir[axis], min = b.min[axis], max = b.max[axis];
+                    if (Mathf.Abs(d) < 1e-6f) { missed = o < min || o > max; continue; }
+                    float t1 = (min - o) / d, t2 = (max - o) / d;
+                    if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                    near = Mathf.Max(near, t1);
+                    far = Mathf.Min(far, t2);
+                    missed = near > far;
+                }
+                if (!missed) hits.Add(new RaycastHit { collider = c, distance = near, point = origin + dir * near, normal = -dir });
+            }
+            return hits.ToArray();
+        }
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => false;
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
@@ -30,7 +57,24 @@ namespace UnityEngine
         public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => false;
         public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
         public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers) => new RaycastHit[0];
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) => new Collider[0];
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        {
+            var found = new List<Collider>();
+            foreach (var c in sceneColliders(layerMask))
+            {
+                if ((c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
+            }
+            return found.ToArray();
+        }
+
+        static IEnumerable<Collider> sceneColliders(int layerMask)
+        {
+            foreach (var g in Runtime.LiveObjects())
+            {
+                if (!g.activeInHierarchy || (layerMask & (1 << g.layer)) == 0) continue;
+                foreach (var c in g.GetComponents<Collider>()) if (c.enabled) yield return c;
+            }
+        }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) => false;
         public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layermask = DefaultRaycastLayers) => false;
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }

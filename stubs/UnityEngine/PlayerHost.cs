@@ -40,6 +40,8 @@ namespace UnityEngine
         static List<string> sceneNames = new List<string>();
         /// <summary>Every live scene object in creation order (prefab assets from Resources/AssetBundle are not scene objects).</summary>
         public static IEnumerable<GameObject> AllGameObjects => Runtime.LiveObjects().ToArray();
+        /// <summary>The laid-out GameObject of a loaded bundle named as a scene (a map's scene bundle), or null.</summary>
+        public static GameObject BundledScene(string sceneName) => AssetBundle.laidOut.TryGetValue(sceneName, out var g) && !g.destroyed ? g : null;
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
         /// <summary>Receives every log line; default writes "[LogType] message" to Console.Error. May be called from any thread.</summary>

@@ -90,6 +90,11 @@ public class BattleTeachingTests : IDisposable
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             Assert.Equal("向右旋转炮塔，用准心瞄准目标点", player.WaitForLabel(Guide + "ProgressBar/LabelDes"));
 
+            // Holding the stick to the right turns the tank (the stick only turns it here) until the aim
+            // sweeps over the right marker.
+            player.Do("swipe " + Hub + "TankMoveController/Collider 100 0 1");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 向上旋转炮塔，用准心瞄准目标点")));
+
             player.Click(Hub + "BtnGoBack");
             Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
             player.Click(Dialog + "BtnYes");
