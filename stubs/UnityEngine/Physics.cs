@@ -67,6 +67,40 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        static HashSet<(Collider trigger, Collider other)> touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// After each fixed step: a trigger collider whose bounds come to meet another collider's gets
+        /// OnTriggerEnter(other) and the other OnTriggerEnter(trigger); OnTriggerExit both ways when they part.
+        /// </summary>
+        internal static void RunTriggers()
+        {
+            var colliders = new List<Collider>(sceneColliders(AllLayers));
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var trigger in colliders)
+            {
+                if (!trigger.isTrigger) continue;
+                foreach (var other in colliders)
+                {
+                    if (other.isTrigger || other.gameObject == trigger.gameObject) continue;
+                    if (trigger.bounds.Intersects(other.bounds)) now.Add((trigger, other));
+                }
+            }
+            foreach (var pair in now)
+            {
+                if (touching.Contains(pair)) continue;
+                pair.Item1.gameObject.SendMessage("OnTriggerEnter", pair.Item2, SendMessageOptions.DontRequireReceiver);
+                if (pair.Item2) pair.Item2.gameObject.SendMessage("OnTriggerEnter", pair.Item1, SendMessageOptions.DontRequireReceiver);
+            }
+            foreach (var pair in touching)
+            {
+                if (now.Contains(pair) || !pair.trigger || !pair.other) continue;
+                pair.trigger.gameObject.SendMessage("OnTriggerExit", pair.other, SendMessageOptions.DontRequireReceiver);
+                pair.other.gameObject.SendMessage("OnTriggerExit", pair.trigger, SendMessageOptions.DontRequireReceiver);
+            }
+            touching = now;
+        }
+
         static IEnumerable<Collider> sceneColliders(int layerMask)
         {
             foreach (var g in Runtime.LiveObjects())

@@ -81,7 +81,7 @@ namespace UnityEngine
                     Time.fixedAccumulator -= step;
                     Time.fixedTimeValue += step;
                     Time.inFixedStep = true; // deltaTime/time read fixedDeltaTime/fixedTime, as in Unity
-                    try { Runtime.RunUpdates(s => s.FixedUpdate); Scheduler.ResumeFixed(); }
+                    try { Runtime.RunUpdates(s => s.FixedUpdate); Physics.RunTriggers(); Scheduler.ResumeFixed(); }
                     finally { Time.inFixedStep = false; }
                 }
             }

@@ -94,6 +94,14 @@ public class BattleTeachingTests : IDisposable
             // sweeps over the right marker.
             player.Do("swipe " + Hub + "TankMoveController/Collider 100 0 1");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 向上旋转炮塔，用准心瞄准目标点")));
+            // Back to the left over the up marker: the turning lesson ends and walking begins.
+            player.Do("swipe " + Hub + "TankMoveController/Collider -100 0 1");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = Newbie_ProgressBar2")));
+            // Holding the stick forward drives the tank over both walk targets; the next lesson's tip opens.
+            player.Do("swipe " + Hub + "TankMoveController/Collider 0 100 6");
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = Newbie_TipsWindow13")));
+            File.WriteAllLines("/tmp/j74b-screen.txt", player.Screen());
+            File.WriteAllText("/tmp/j74b-datapath.txt", player.DataPath);
 
             player.Click(Hub + "BtnGoBack");
             Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
