@@ -207,7 +207,19 @@ namespace UnityEngine
         public PhysicMaterial material { get; set; }
         public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody => go != null ? go.GetComponentInParent<Rigidbody>() : null;
-        public virtual Bounds bounds => go != null ? new Bounds(transform.position, transform.lossyScale) : new Bounds();
+        public virtual Bounds bounds => go != null ? WorldBox(Vector3.zero, Vector3.one) : new Bounds();
+
+        /// <summary>The world bounds of a local box (center, size) turned, scaled and moved with the object.</summary>
+        protected Bounds WorldBox(Vector3 center, Vector3 size)
+        {
+            var box = new Bounds(transform.TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+            {
+                var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                box.Encapsulate(transform.TransformPoint(center + Vector3.Scale(corner, size)));
+            }
+            return box;
+        }
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default; return false; }
     }
@@ -215,7 +227,7 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds => go != null ? new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)) : new Bounds(center, size);
+        public override Bounds bounds => go != null ? WorldBox(center, size) : new Bounds(center, size);
     }
     public class SphereCollider : Collider
     {

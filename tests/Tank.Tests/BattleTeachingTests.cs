@@ -100,8 +100,9 @@ public class BattleTeachingTests : IDisposable
             // Holding the stick forward drives the tank over both walk targets; the next lesson's tip opens.
             player.Do("swipe " + Hub + "TankMoveController/Collider 0 100 6");
             player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = Newbie_TipsWindow13")));
-            File.WriteAllLines("/tmp/j74b-screen.txt", player.Screen());
-            File.WriteAllText("/tmp/j74b-datapath.txt", player.DataPath);
+            // The attack-distance lesson: its tip's Next asks to drive up to the robot, which is out of view.
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = Newbie_ProgressBar3")));
 
             player.Click(Hub + "BtnGoBack");
             Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
