@@ -4,7 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>No physics simulation: ray casts never hit, overlap queries are empty.</summary>
+    /// <summary>
+    /// No physics simulation. RaycastAll and OverlapSphere test the enabled colliders of active scene objects by
+    /// their bounds (boxes); the other casts never hit.
+    /// </summary>
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
@@ -18,8 +21,32 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
         public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => false;
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => new RaycastHit[0];
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers) => new RaycastHit[0];
+        public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => RaycastAll(ray.origin, ray.direction, distance, layerMask);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero) return hits.ToArray();
+            foreach (var c in sceneColliders(layermask))
+            {
+                // Slab test of the ray against the collider's bounds.
+                Bounds b = c.bounds;
+                float near = 0f, far = distance;
+                bool missed = false;
+                for (int axis = 0; axis < 3 && !missed; axis++)
+                {
+                    float o = origin[axis], d = dir[axis], min = b.min[axis], max = b.max[axis];
+                    if (Mathf.Abs(d) < 1e-6f) { missed = o < min || o > max; continue; }
+                    float t1 = (min - o) / d, t2 = (max - o) / d;
+                    if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                    near = Mathf.Max(near, t1);
+                    far = Mathf.Min(far, t2);
+                    missed = near > far;
+                }
+                if (!missed) hits.Add(new RaycastHit { collider = c, distance = near, point = origin + dir * near, normal = -dir });
+            }
+            return hits.ToArray();
+        }
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => false;
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
@@ -30,7 +57,58 @@ namespace UnityEngine
         public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => false;
         public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
         public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers) => new RaycastHit[0];
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) => new Collider[0];
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        {
+            var found = new List<Collider>();
+            foreach (var c in sceneColliders(layerMask))
+            {
+                if ((c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
+            }
+            return found.ToArray();
+        }
+
+        static HashSet<(Collider trigger, Collider other)> touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// After each fixed step: a trigger collider whose bounds come to meet another collider's gets
+        /// OnTriggerEnter(other) and the other OnTriggerEnter(trigger); OnTriggerExit both ways when they part.
+        /// </summary>
+        internal static void RunTriggers()
+        {
+            var colliders = new List<Collider>(sceneColliders(AllLayers));
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var trigger in colliders)
+            {
+                if (!trigger.isTrigger) continue;
+                foreach (var other in colliders)
+                {
+                    if (other.isTrigger || other.gameObject == trigger.gameObject) continue;
+                    if (trigger.bounds.Intersects(other.bounds)) now.Add((trigger, other));
+                }
+            }
+            foreach (var pair in now)
+            {
+                if (touching.Contains(pair)) continue;
+                pair.Item1.gameObject.SendMessage("OnTriggerEnter", pair.Item2, SendMessageOptions.DontRequireReceiver);
+                if (pair.Item2) pair.Item2.gameObject.SendMessage("OnTriggerEnter", pair.Item1, SendMessageOptions.DontRequireReceiver);
+            }
+            foreach (var pair in touching)
+            {
+                if (now.Contains(pair) || !pair.trigger || !pair.other) continue;
+                pair.trigger.gameObject.SendMessage("OnTriggerExit", pair.other, SendMessageOptions.DontRequireReceiver);
+                pair.other.gameObject.SendMessage("OnTriggerExit", pair.trigger, SendMessageOptions.DontRequireReceiver);
+            }
+            touching = now;
+        }
+
+        static IEnumerable<Collider> sceneColliders(int layerMask)
+        {
+            foreach (var g in Runtime.LiveObjects())
+            {
+                if (!g.activeInHierarchy || (layerMask & (1 << g.layer)) == 0) continue;
+                foreach (var c in g.GetComponents<Collider>()) if (c.enabled) yield return c;
+            }
+        }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) => false;
         public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layermask = DefaultRaycastLayers) => false;
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
@@ -129,7 +207,19 @@ namespace UnityEngine
         public PhysicMaterial material { get; set; }
         public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody => go != null ? go.GetComponentInParent<Rigidbody>() : null;
-        public virtual Bounds bounds => go != null ? new Bounds(transform.position, transform.lossyScale) : new Bounds();
+        public virtual Bounds bounds => go != null ? WorldBox(Vector3.zero, Vector3.one) : new Bounds();
+
+        /// <summary>The world bounds of a local box (center, size) turned, scaled and moved with the object.</summary>
+        protected Bounds WorldBox(Vector3 center, Vector3 size)
+        {
+            var box = new Bounds(transform.TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+            {
+                var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                box.Encapsulate(transform.TransformPoint(center + Vector3.Scale(corner, size)));
+            }
+            return box;
+        }
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default; return false; }
     }
@@ -137,7 +227,7 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds => go != null ? new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)) : new Bounds(center, size);
+        public override Bounds bounds => go != null ? WorldBox(center, size) : new Bounds(center, size);
     }
     public class SphereCollider : Collider
     {
