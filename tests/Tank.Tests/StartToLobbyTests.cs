@@ -140,7 +140,9 @@ public class StartToLobbyTests : GameServerTestBase
     {
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
         {
-            player.Type(NameInput, string.Empty, 60);
+            // The server's random name has come; the player empties the input.
+            player.WaitFor(screen => screen.Any(l => l.StartsWith("input  ") && l.Contains(NameInput + " = ") && !l.EndsWith(" = ")), 60);
+            player.Type(NameInput, string.Empty);
             player.Click("RegisterWindow/Window/BtnCreate");
             player.Do("wait 1");
             Assert.Contains(player.Screen(), l => l.Contains(NameInput + " = "));
@@ -149,7 +151,9 @@ public class StartToLobbyTests : GameServerTestBase
                 Assert.DoesNotContain(_serverLog, l => l.StartsWith("recv " + FID.CsModifyPlayerName + " "));
             }
 
-            nameRole(player, "坦克王");
+            player.Type(NameInput, "坦克王");
+            player.Click("RegisterWindow/Window/BtnCreate");
+            player.Click("AwardsWindow/BtnOK");
             Assert.Equal("坦克王", player.WaitForLabel(TopBar + "PlayerInfo/LabelPlayerName"));
         }
         Assert.Equal("坦克王", onlyAccount().Name);
