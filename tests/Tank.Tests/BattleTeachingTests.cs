@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameServerStandIn;
 using Xunit;
@@ -9,26 +8,13 @@ using Xunit;
 /// Job 74 from the start: the offline teaching battle offered to a new role after naming, or
 /// replayed from the settings, driven through stubs/Player with the server stand-in in-process.
 /// </summary>
-public class BattleTeachingTests : IDisposable
+public class BattleTeachingTests : GameServerTestBase
 {
     private const string Offer = "TipsWindow/Window/TransTipsWindow/";
     private const string Hub = "UIGameBattleHub(Clone)/";
     private const string Guide = Hub + "NewbieGuideBattle/";
     private const string Dialog = "YesNoWindowController(Clone)/";
     private const string LobbyTankName = "StartMenu/LeftMenu/TankName/LabelTankName";
-
-    private readonly GameServer _server = new GameServer();
-
-    public BattleTeachingTests()
-    {
-        _server.Log = message => { };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
 
     /// <summary>A new role names itself with the offered name and takes the welcome award; the teaching offer opens.</summary>
     private PlayerSession newRoleAtTheOffer()
@@ -40,35 +26,24 @@ public class BattleTeachingTests : IDisposable
         return player;
     }
 
-    /// <summary>A role with every guide done (as PlayerInfoTests' makeRole), booted to the lobby.</summary>
+    /// <summary>
+    /// A veteran role (the base's makeRole) booted to the lobby, but with the guide status of the
+    /// team guide and only trigger 130 passed, as this test has always set it.
+    /// </summary>
     private PlayerSession veteranInLobby()
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dataPath);
-        string deviceID = Guid.NewGuid().ToString("N");
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = "老车长";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "老车长");
         account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
+        account.GuideTriggers.Clear();
         account.GuideTriggers.Add(130);
-        PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
-        player.WaitForLabel(LobbyTankName, 90);
-        return player;
+        return bootToLobby(dataPath);
     }
 
-    private static bool shows(List<string> screen, string pathEnd)
+    /// <summary>True when any line of the screen (any kind of element) has the text.</summary>
+    private static bool onScreen(List<string> screen, string text)
     {
-        return screen.Any(l => l.Contains(pathEnd));
+        return screen.Any(l => l.Contains(text));
     }
 
     [Fact]
@@ -81,7 +56,7 @@ public class BattleTeachingTests : IDisposable
             Assert.Equal("猎豹", player.WaitForLabel(Hub + "OwnBloodBar/LabelTankName"));
             Assert.Equal("新手教学", player.WaitForLabel(Hub + "BattleStatsUI/Guide/LblModelTitle"));
             // Opening the first step passes the teaching guide on the server.
-            Assert.Equal(40, _server.Accounts.Single().GuideCompleteStatus);
+            Assert.Equal(40, onlyAccount().GuideCompleteStatus);
 
             player.Click(Guide + "GuideTips/Mask");
             Assert.Equal("屏幕中央的准心是炮塔瞄准的位置", player.WaitForLabel(Guide + "TipsWindow/Window/LabelDes"));
@@ -108,7 +83,7 @@ public class BattleTeachingTests : IDisposable
             Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
             player.Click(Dialog + "BtnYes");
             Assert.Equal("猎豹", player.WaitForLabel(LobbyTankName, 60));
-            Assert.False(shows(player.Screen(), Hub));
+            Assert.False(onScreen(player.Screen(), Hub));
         }
     }
 
@@ -118,10 +93,10 @@ public class BattleTeachingTests : IDisposable
         using (PlayerSession player = newRoleAtTheOffer())
         {
             player.Click(Offer + "Btn/BtnGoto/Image Button");
-            player.WaitFor(s => !shows(s, Offer + "LabelDes = 欢迎来到坦克训练营"));
+            player.WaitFor(s => !onScreen(s, Offer + "LabelDes = 欢迎来到坦克训练营"));
             player.Do("wait 3");
-            Assert.False(shows(player.Screen(), Hub));
-            Assert.Equal(40, _server.Accounts.Single().GuideCompleteStatus);
+            Assert.False(onScreen(player.Screen(), Hub));
+            Assert.Equal(40, onlyAccount().GuideCompleteStatus);
         }
 
         using (PlayerSession player = veteranInLobby())
@@ -134,8 +109,8 @@ public class BattleTeachingTests : IDisposable
             player.Click(Dialog + "BtnNo");
             player.Do("wait 1");
             List<string> screen = player.Screen();
-            Assert.True(shows(screen, Hub + "OwnBloodBar/LabelPlayerName"));
-            Assert.False(shows(screen, Dialog));
+            Assert.True(onScreen(screen, Hub + "OwnBloodBar/LabelPlayerName"));
+            Assert.False(onScreen(screen, Dialog));
 
             player.Click(Hub + "BtnGoBack");
             player.Click(Dialog + "BtnYes");

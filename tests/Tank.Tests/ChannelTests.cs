@@ -12,7 +12,7 @@ using Xunit;
 /// reaches the channel's pay call, which the SDK stand-in answers unpaid; driven through stubs/Player
 /// against the server stand-in on free loopback ports.
 /// </summary>
-public class ChannelTests : IDisposable
+public class ChannelTests : GameServerTestBase
 {
     private const string TopBar = "MainMenu/leftTolls/";
     private const string Shop = "Camera/ShopWindow/Window/";
@@ -21,70 +21,17 @@ public class ChannelTests : IDisposable
     private const string Dialogs = "GameBaseManager/GlobalUIWindow/Camera/AnchorCenter/Panel/WindowController/";
     private const string YingYongBaoLogin = "UIRootLobbyLoading/Camera/Anchor/Panel/YingYongbaoLogin/";
 
-    private readonly GameServer _server = new GameServer();
-    private readonly List<string> _serverLog = new List<string>();
-
-    public ChannelTests()
-    {
-        _server.Log = message =>
-        {
-            lock (_serverLog)
-            {
-                _serverLog.Add(message);
-            }
-        };
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
     /// <summary>
-    /// The channel SDK's test account as a role made on the server, as role creation makes it,
-    /// with the newbie guide done, so the game boots straight to a lobby that takes taps.
+    /// The channel SDK's test account as a veteran role (the base's makeRole), but with the guide
+    /// status of the team guide and only trigger 130 passed, as this test has always set it.
     /// </summary>
     private Account makeRole(string dataPath)
     {
-        Directory.CreateDirectory(dataPath);
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), Guid.NewGuid().ToString("N"));
-        GameData data = new GameData(_server.BaseData);
-        Account account = _server.GetOrCreateAccount(ChannelSdk.TestAccount);
-        account.HasRole = true;
-        account.Name = "甲车长";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
+        Account account = makeRole(dataPath, "甲车长", openID: ChannelSdk.TestAccount);
         account.GuideCompleteStatus = (int)GuideStatus.Guide_Team;
+        account.GuideTriggers.Clear();
         account.GuideTriggers.Add(130);
         return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    /// <summary>A copy of the game's Resources whose GameConfig names the channel.</summary>
-    private static string resourcesOfChannel(string channel)
-    {
-        string resources = Path.Combine(Path.GetTempPath(), "tank-res-" + Guid.NewGuid().ToString("N"));
-        string source = Path.Combine(AppContext.BaseDirectory, "Resources");
-        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-        {
-            string target = Path.Combine(resources, Path.GetRelativePath(source, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(file, target);
-        }
-        string config = Path.Combine(resources, "Config", "GameConfig.txt");
-        File.WriteAllText(config, File.ReadAllText(config).Replace("Channel=None", "Channel=" + channel));
-        return resources;
     }
 
     /// <summary>What the game logged (stubs/Player's --log file of the session).</summary>

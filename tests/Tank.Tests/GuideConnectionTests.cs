@@ -12,7 +12,7 @@ using Xunit;
 /// messages) and GM commands typed in the chat; the server stand-in in-process on free loopback
 /// ports, the game through stubs/Player.
 /// </summary>
-public class GuideConnectionTests : IDisposable
+public class GuideConnectionTests : GameServerTestBase
 {
     private const string Tip = "TipsWindow/Window/TransTipsWindow/LabelDes";
     private const string TipSkip = "TransTipsWindow/Btn/BtnGoto/Image Button";
@@ -22,58 +22,6 @@ public class GuideConnectionTests : IDisposable
     private const string DialogOK = "OKWindowController(Clone)/BtnOK";
     private const string Coins = "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue";
     private const string TankName = "StartMenu/LeftMenu/TankName/LabelTankName";
-
-    private GameServer _server = new GameServer();
-
-    public GuideConnectionTests()
-    {
-        _server.Start(0, 0);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-    }
-
-    /// <summary>
-    /// A role past the newbie guides on a new data folder's device (GuideCompleteStatus and the
-    /// trigger indices of a finished guide).
-    /// </summary>
-    private Account veteran(GameServer server, string dataPath, string deviceID)
-    {
-        Directory.CreateDirectory(dataPath);
-        File.WriteAllText(Path.Combine(dataPath, "device-id.txt"), deviceID);
-        GameData data = new GameData(server.BaseData);
-        Account account = server.GetOrCreateAccount(deviceID);
-        account.HasRole = true;
-        account.Name = "老兵";
-        account.IsNamed = true;
-        account.Level = LoginMessages.NewRoleLevel;
-        account.Coin = LoginMessages.NewRoleCoin;
-        account.Diamond = LoginMessages.NewRoleDiamond;
-        account.VipTemplateID = data.VipTemplateByScore(0).id;
-        account.Oil = data.MaxOil(account);
-        PlayerDataMessages.GiveTank(account, data, data.ParamInt("new_tank_id"));
-        account.CurrentTankID = data.ParamInt("new_tank_id");
-        account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
-        account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
-        return account;
-    }
-
-    private static string newDataPath()
-    {
-        return Path.Combine(Path.GetTempPath(), "tank-test-" + Guid.NewGuid().ToString("N"));
-    }
-
-    private static bool shows(List<string> screen, string pathEnd, string text)
-    {
-        return screen.Any(l => l.StartsWith("label  ") && l.EndsWith(pathEnd + " = " + text));
-    }
-
-    private static void waitForText(PlayerSession player, string pathEnd, string text, double seconds = 30)
-    {
-        player.WaitFor(screen => shows(screen, pathEnd, text), seconds);
-    }
 
     /// <summary>Goes to another lobby window and back, so the start menu is navigated to again.</summary>
     private static void reopenStartMenu(PlayerSession player)
@@ -147,15 +95,13 @@ public class GuideConnectionTests : IDisposable
     [Fact]
     public void GuideStepsAreStoredOnlyForwardAndTheNamingAwardIsGivenOnce()
     {
-        Account account = veteran(_server, newDataPath(), "guide-rules");
+        Account account = veteran("老兵", "guide-rules");
         account.GuideCompleteStatus = 0;
         account.GuideTriggers.Clear();
         int coins = account.Coin;
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, account);
 
             // The naming step awards once; a step back is not stored.
             RequestReader answer = guideNumber(stream, 1, (int)GuideStatus.Guide_EnterNickName);
@@ -227,8 +173,7 @@ public class GuideConnectionTests : IDisposable
             // goes on from the step the server holds.
             _server = new GameServer();
             _server.Start(port, httpPort);
-            Account account = veteran(_server, dataPath, deviceID);
-            account.Name = "重连车长";
+            Account account = veteran("重连车长", deviceID);
             account.GuideCompleteStatus = (int)GuideStatus.Guide_EnterNickName;
             account.GuideTriggers.Clear();
             player.Click(DialogOK);
@@ -242,12 +187,10 @@ public class GuideConnectionTests : IDisposable
     [Fact]
     public void HeartbeatsAreEchoedWithTheServerTime()
     {
-        Account account = veteran(_server, newDataPath(), "heart-rules");
+        Account account = veteran("老兵", "heart-rules");
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, account);
             long before = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             send(stream, FID.CsHeart, w => w.Write((byte)7));
             RequestReader heart = reply(stream, FID.ScHeart);
@@ -261,7 +204,7 @@ public class GuideConnectionTests : IDisposable
     public void Job76_AGmCommandTypedInTheChatIsDoneByTheServer()
     {
         string dataPath = newDataPath();
-        Account account = veteran(_server, dataPath, Guid.NewGuid().ToString("N"));
+        Account account = makeRole(dataPath, "老兵");
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
             player.WaitForLabel(TankName, 90);
@@ -280,13 +223,11 @@ public class GuideConnectionTests : IDisposable
     [Fact]
     public void GmCommandsTheAccountCannotMakeAreRefused()
     {
-        Account account = veteran(_server, newDataPath(), "gm-rules");
+        Account account = veteran("老兵", "gm-rules");
         account.Oil = 10;
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
-            NetworkStream stream = client.GetStream();
-            send(stream, FID.CsLogin, w => { w.Write(1); w.Write(account.OpenID); });
-            reply(stream, FID.ScLogin);
+            NetworkStream stream = login(client, account);
 
             // No amount; more oil taken than held; a diamond grant and the guide skipped.
             send(stream, FID.CsAddDiamond, w => { });
@@ -308,29 +249,5 @@ public class GuideConnectionTests : IDisposable
     {
         send(stream, FID.CsNewbieGuideNumber, w => { w.Write(guideIndex); w.Write(status); });
         return reply(stream, FID.ScNewbieGuideNumber);
-    }
-
-    private static void send(NetworkStream stream, ushort requestID, Action<NetMessageWriter> write)
-    {
-        NetMessageWriter writer = new NetMessageWriter();
-        write(writer);
-        byte[] frame = Frames.Build(requestID, writer.ToArray());
-        stream.Write(frame, 0, frame.Length);
-    }
-
-    /// <summary>The body of the next reply with that id (pushes before it are skipped), after its UserID.</summary>
-    private static RequestReader reply(NetworkStream stream, ushort replyID)
-    {
-        stream.ReadTimeout = 10000;
-        ushort messageID;
-        byte[] body;
-        do
-        {
-            Assert.True(Frames.Read(stream, out messageID, out body), "no reply " + replyID);
-        }
-        while (messageID != replyID);
-        RequestReader reader = new RequestReader(body);
-        reader.ReadLong();
-        return reader;
     }
 }
