@@ -1,25 +1,9 @@
-using UnityEngine;
-
 /// <summary>
-/// Reply to GetNoticeContent: the notice text in the asked language.
+/// Reply to GetNoticeContent: the notice text in the asked language, in the layout of the game
+/// notice push (ScSendNotice), handed to the notice window.
 /// </summary>
-public class ScNoticeContent : NetMessageCommand
+public class ScNoticeContent : ScSendNotice
 {
-    public GameNoticeModel Notice;
-
-    /// <summary>
-    /// Version id (int), show flag, language (byte, the SystemLanguage value), content.
-    /// </summary>
-    public override void ReadData()
-    {
-        base.ReadData();
-        Notice = new GameNoticeModel();
-        Notice.VersionID = ReadInt();
-        Notice.IsShowNoice = ReadBool();
-        Notice.NoticeLanguage = (SystemLanguage)ReadByte();
-        Notice.NoticeContent = ReadString();
-    }
-
     public override bool Execut()
     {
         GameSystem.Instance.UserSettingManager.GameNoticeInfo.OnReceiveShowNoticeContent(Notice);

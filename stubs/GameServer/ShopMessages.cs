@@ -96,10 +96,7 @@ namespace GameServerStandIn
                 extras.Add(request.ReadString());
             }
             Account account = session.Account;
-            GameData data = new GameData(session.Server.BaseData);
-            t_shop_templete goods = data.Base.t_shop_templete_List.FirstOrDefault(p => p.id == shopID);
-            int result = goods == null || goods.goods_state != GoodsOnSale ? ErrorGoodsNotOnSale
-                : goods.goods_price != price ? ErrorWrongPrice : Done;
+            int result = billResult(session.Server, shopID, price);
             ReplyWriter reply = session.Reply().WriteInt(result);
             if (result == Done)
             {
@@ -147,10 +144,7 @@ namespace GameServerStandIn
             int shopID = request.ReadInt();
             int price = request.ReadInt();
             Account account = session.Account;
-            GameData data = new GameData(session.Server.BaseData);
-            t_shop_templete goods = data.Base.t_shop_templete_List.FirstOrDefault(p => p.id == shopID);
-            int result = goods == null || goods.goods_state != GoodsOnSale ? ErrorGoodsNotOnSale
-                : goods.goods_price != price ? ErrorWrongPrice : Done;
+            int result = billResult(session.Server, shopID, price);
             ReplyWriter reply = session.Reply().WriteInt(result);
             if (result == Done)
             {
@@ -160,6 +154,14 @@ namespace GameServerStandIn
                 reply.WriteLong(billID).WriteInt(shopID);
             }
             session.Send(FID.ScCreateBill, reply);
+        }
+
+        /// <summary>Done for goods on sale at that price; else why no bill is made.</summary>
+        private static int billResult(GameServer server, int shopID, int price)
+        {
+            t_shop_templete goods = server.BaseData.t_shop_templete_List.FirstOrDefault(p => p.id == shopID);
+            return goods == null || goods.goods_state != GoodsOnSale ? ErrorGoodsNotOnSale
+                : goods.goods_price != price ? ErrorWrongPrice : Done;
         }
 
         /// <summary>
