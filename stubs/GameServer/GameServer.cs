@@ -57,6 +57,7 @@ namespace GameServerStandIn
             RankNoticeMessages.Register(_messages);
             ModeMessages.Register(_messages);
             RoomMessages.Register(_messages);
+            BattleMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 

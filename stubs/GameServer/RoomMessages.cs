@@ -700,6 +700,9 @@ namespace GameServerStandIn
             }
             t_map_templete map = data.Base.t_map_templete_List.FirstOrDefault(m => m.battle_mode == (int)party.Mode) ?? data.Base.t_map_templete_List.First();
             server.Log("battle " + battleID + " on map " + map.id + ": " + players.Count + " players, " + robots.Count + " robots");
+            List<Fighter> fighters = players.Select(p => new Fighter { Uid = p.Key.Uid, Account = p.Key, Name = p.Key.Name, Level = p.Key.Level, TankID = tankOf(server, p.Key), Team = p.Value }).ToList();
+            fighters.AddRange(robots.Select(r => new Fighter { Uid = r.UserID, Name = "机器人" + (r.UserID % 1000), Level = r.Level, TankID = r.Tank.id, Team = r.Team }));
+            Battle battle = BattleMessages.StartBattle(server, (int)battleID, map, party.Mode, party.PlayMode, party.Difficulty, fighters);
             foreach (ClientSession player in sessionsOf(server, players.Select(p => p.Key)))
             {
                 ReplyWriter reply = player.Reply()
@@ -720,8 +723,8 @@ namespace GameServerStandIn
                         .WriteByte(matched.Value)
                         .WriteInt(partLevels(data, account, tank.id))
                         .WriteByte(0)
-                        .WriteString(string.Empty)
-                        .WriteByte(0);
+                        .WriteString(string.Empty);
+                    BattleMessages.WriteSkills(reply, battle.Find(account.Uid));
                     List<OwnedTech> techs = account.Techs.Where(t => t.EquipState == 1).ToList();
                     reply.WriteByte((byte)techs.Count);
                     techs.ForEach(t => reply.WriteInt(t.TechID));
@@ -736,9 +739,9 @@ namespace GameServerStandIn
                         .WriteByte(robot.Team)
                         .WriteInt(0)
                         .WriteByte(0)
-                        .WriteString(string.Empty)
-                        .WriteByte(0)
-                        .WriteByte(0);
+                        .WriteString(string.Empty);
+                    BattleMessages.WriteSkills(reply, battle.Find(robot.UserID));
+                    reply.WriteByte(0);
                 }
                 reply.WriteByte(0);
                 try

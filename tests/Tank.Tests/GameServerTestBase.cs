@@ -181,6 +181,31 @@ public abstract class GameServerTestBase : IDisposable
         return bootToLobby(dataPath);
     }
 
+    /// <summary>
+    /// A veteran role for a new device at level 5 with its tank and the wins that open the match
+    /// modes, so its lobby's quick start may take it into a battle.
+    /// </summary>
+    protected Account makeFighter(string dataPath, string name, int tankID = 201)
+    {
+        Account account = makeRole(dataPath, name, tankID);
+        account.Level = 5;
+        account.Record.Wins = new GameData(_server.BaseData).ParamInt("battle_protect_times");
+        return account;
+    }
+
+    /// <summary>The players tap quick start together and wait until each one's tank is in the battle the server made.</summary>
+    protected static void quickStartToBattle(params PlayerSession[] players)
+    {
+        foreach (PlayerSession player in players)
+        {
+            player.Click("MatchMenu/BtnQuickStart");
+        }
+        foreach (PlayerSession player in players)
+        {
+            player.WaitForLabel("UIGameBattleHub(Clone)/OwnBloodBar/LabelPlayerName", 90);
+        }
+    }
+
     protected static PlayerSession waitForLobby(PlayerSession player)
     {
         player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName", 90);
