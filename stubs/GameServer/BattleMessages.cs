@@ -34,6 +34,10 @@ namespace GameServerStandIn
         /// <summary>The tank's battle skills and the uses left of each.</summary>
         public Dictionary<int, int> SkillUses = new Dictionary<int, int>();
 
+        /// <summary>The tanks this one destroyed, and the times it was destroyed.</summary>
+        public int Kills;
+        public int Deaths;
+
         public bool IsRobot
         {
             get { return Account == null; }
