@@ -86,6 +86,9 @@ namespace GameServerStandIn
 
         /// <summary>How long a battle lasts.</summary>
         public double BattleSeconds = 300;
+
+        /// <summary>How far apart (in z) the two sides start; 0: the map's height less 40.</summary>
+        public float SideGap;
     }
 
     public static class BattleMessages
@@ -123,7 +126,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Makes the battle of a match: its fighters at their sides' starting places (side 1 along
-        /// the map's north edge, side 2 along its south edge, facing each other), full HP from
+        /// the map's north edge, side 2 SideGap south of it, facing each other), full HP from
         /// their tanks, robots joined at once.
         /// </summary>
         public static Battle StartBattle(GameServer server, int battleID, t_map_templete map, MatchMode mode, PlayModeType playMode, PVEDifficultyLevel difficulty, List<Fighter> fighters)
@@ -141,7 +144,8 @@ namespace GameServerStandIn
             foreach (IGrouping<byte, Fighter> side in fighters.GroupBy(f => f.Team))
             {
                 int place = 0;
-                float z = map.top_left_posy - (side.Key == 1 ? 20 : map.map_height - 20);
+                float gap = BattlesOf(server).SideGap > 0 ? BattlesOf(server).SideGap : map.map_height - 40;
+                float z = map.top_left_posy - 20 - (side.Key == 1 ? 0 : gap);
                 float facing = side.Key == 1 ? -1000 : 1000;
                 foreach (Fighter fighter in side)
                 {
