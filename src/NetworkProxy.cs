@@ -650,15 +650,15 @@ public class NetworkProxy
     }
 
     /// <summary>
-    /// Body: prop template id, int count, then the target user ids.
+    /// Body: prop template id, int count, then the target user ids (none for a null list).
     /// </summary>
     public void UseDaoJv(int propID, List<long> userIDList)
     {
         send(FID.CsUseDaoJv, w =>
         {
             w.Write(propID);
-            w.Write(userIDList.Count);
-            for (int i = 0; i < userIDList.Count; i++)
+            w.Write(userIDList == null ? 0 : userIDList.Count);
+            for (int i = 0; userIDList != null && i < userIDList.Count; i++)
             {
                 w.Write(userIDList[i]);
             }

@@ -38,6 +38,9 @@ namespace GameServerStandIn
         public int Kills;
         public int Deaths;
 
+        /// <summary>The props used, cooldowns, buffs and N2O boosts of the fighter (BattleItemMessages).</summary>
+        public FighterItems Items = new FighterItems();
+
         public bool IsRobot
         {
             get { return Account == null; }
@@ -57,6 +60,9 @@ namespace GameServerStandIn
         public List<Fighter> Fighters = new List<Fighter>();
         public bool IsAllJoined;
         public bool IsEnded;
+
+        /// <summary>The drops of the battle (BattleItemMessages).</summary>
+        public BattleItems Items = new BattleItems();
 
         public Fighter Find(long uid)
         {
@@ -299,6 +305,7 @@ namespace GameServerStandIn
             {
                 session.Server.Log("battle " + battle.ID + ": all players joined");
                 SendToAll(session.Server, battle, FID.ScAllPlayerJoinBattleComplate, r => { });
+                BattleItemMessages.StartDrops(session.Server, battle);
             }
         }
 

@@ -207,7 +207,7 @@ namespace GameServerStandIn
                 return;
             }
             left -= count;
-            setOwned(account, propID, left);
+            SetOwned(account, propID, left);
             account.Coin += item.sell_coin * count;
             session.Send(FID.ScDaoJvSaleInfo, session.Reply().WriteInt(1).WriteInt(propID).WriteInt(left));
             PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin);
@@ -237,7 +237,7 @@ namespace GameServerStandIn
                 return;
             }
             left--;
-            setOwned(account, propID, left);
+            SetOwned(account, propID, left);
             List<PlayerAttributeType> changed = Rewards.Give(account, data, (int)AwardType.Property + "," + item.property_type + "," + item.property_value);
             session.Send(FID.ScDaoJvChange, session.Reply().WriteInt(1).WriteInt(1).WriteInt(propID).WriteInt(left));
             session.Send(FID.ScOpenProp, session.Reply()
@@ -269,7 +269,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>Sets the count of a prop; a prop used up is dropped and leaves its slot.</summary>
-        private static void setOwned(Account account, int propID, int count)
+        public static void SetOwned(Account account, int propID, int count)
         {
             if (count > 0)
             {
