@@ -76,6 +76,9 @@ namespace GameServerStandIn
                 }
             }
         }
+
+        /// <summary>The timer that checks the battle's end (BattleEndMessages).</summary>
+        public System.Threading.Timer EndTimer;
     }
 
     /// <summary>The battles of one server.</summary>
@@ -173,6 +176,7 @@ namespace GameServerStandIn
             {
                 list.Battles[battle.ID] = battle;
             }
+            BattleEndMessages.WatchEnd(server, battle);
             return battle;
         }
 

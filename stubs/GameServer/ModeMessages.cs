@@ -308,7 +308,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>Takes each level's level_up_req_exp off the experience while it reaches it.</summary>
-        private static void levelUp(Account account, GameData data)
+        internal static void levelUp(Account account, GameData data)
         {
             t_level_templete level = data.Base.t_level_templete_List.FirstOrDefault(l => l.level == account.Level);
             while (level != null && level.level_up_req_exp > 0 && account.Exp >= level.level_up_req_exp
