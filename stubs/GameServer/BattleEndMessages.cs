@@ -113,17 +113,24 @@ namespace GameServerStandIn
                 {
                     continue;
                 }
-                session.Send(FID.ScApplyExitGame, session.Reply().WriteLong(fighter.Uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleFinishedQuit));
                 ReplyWriter endRank = session.Reply().WriteInt(1).WriteByte((byte)battle.Mode);
                 if (battle.Mode != MatchMode.HunZhanMatch && battle.Mode != MatchMode.VirtualNewMatch)
                 {
                     endRank.WriteByte(winningTeam);
                 }
                 writeRank(endRank, rank);
-                session.Send(FID.ScBattleEndRank, endRank);
-                session.Send(battle.Mode == MatchMode.TianTiMatch ? FID.ScTiantiBattleAwards : FID.ScBattleAwards, awards);
-                PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin, PlayerAttributeType.Exp, PlayerAttributeType.Level);
-                session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(fighter.Account.Record.Wins));
+                try
+                {
+                    session.Send(FID.ScApplyExitGame, session.Reply().WriteLong(fighter.Uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleFinishedQuit));
+                    session.Send(FID.ScBattleEndRank, endRank);
+                    session.Send(battle.Mode == MatchMode.TianTiMatch ? FID.ScTiantiBattleAwards : FID.ScBattleAwards, awards);
+                    PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin, PlayerAttributeType.Exp, PlayerAttributeType.Level);
+                    session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(fighter.Account.Record.Wins));
+                }
+                catch (Exception ex)
+                {
+                    server.Log("battle end not sent to " + fighter.Uid + ": " + ex.Message);
+                }
             }
         }
 
@@ -142,7 +149,7 @@ namespace GameServerStandIn
         private static void giveAwards(GameData data, Battle battle, List<Fighter> rank, Fighter fighter, BattleAwardsResultType result, bool isMvp, ReplyWriter reply)
         {
             Account account = fighter.Account;
-            int[] normal = pair(data.ParamString("battle_award_" + (int)battle.Mode).Split('|')[(int)result == 1 ? 0 : (int)result == 2 ? 1 : 2]);
+            int[] normal = pair(data.ParamString("battle_award_" + (int)battle.Mode).Split('|')[(int)result - 1]);
             int[] perKill = pair(data.ParamString("battle_kill_award"));
             int[] mvp = isMvp ? pair(data.ParamString("battle_mvp_award")) : new int[2];
             t_vip_templete vip = data.VipTemplate(account.VipTemplateID);

@@ -168,6 +168,100 @@ public class BattleEndTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// The exit, rank and return requests rest on the player's battle: the rank of a battle it is
+    /// not in and a return while it fights are refused; leaving tells every player of the battle
+    /// and takes the tank out, so a second exit is refused; the last player leaving ends the
+    /// battle without awards.
+    /// </summary>
+    [Fact]
+    public void RequestsOutsideThePlayersBattleAreRefusedAndTheLastLeaverEndsItWithoutAwards()
+    {
+        Account own = veteran("甲");
+        Account other = veteran("乙");
+        using (TcpClient ownClient = new TcpClient("127.0.0.1", _server.Port))
+        using (TcpClient otherClient = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(ownClient, own);
+            NetworkStream otherStream = login(otherClient, other);
+            Fighter robot = new Fighter { Uid = 900000001, Name = "机器人1", Level = 5, TankID = 101, Team = 2 };
+            Battle battle = startBattle(MatchMode.ZaoYuMatch, fighter(own, 1, 0), fighter(other, 2, 0), robot);
+
+            send(stream, FID.CsGetBattleRank, w => w.Write(battle.ID + 1));
+            Assert.Equal(0, reply(stream, FID.ScGetBattleRank).ReadInt());
+            send(stream, FID.CsGetBattleRank, w => w.Write(battle.ID));
+            RequestReader rank = reply(stream, FID.ScGetBattleRank);
+            Assert.Equal(new[] { 1, (int)MatchMode.ZaoYuMatch, 3 }, new[] { rank.ReadInt(), rank.ReadByte(), rank.ReadInt() });
+            send(stream, FID.CsGotoLobbyTeamComplate, w => w.Write(-1));
+            Assert.Equal(0, reply(stream, FID.ScGotoLobbyTeamComplate).ReadInt());
+
+            send(stream, FID.CsApplyExitGame, w => { });
+            foreach (NetworkStream player in new[] { stream, otherStream })
+            {
+                RequestReader exit = reply(player, FID.ScApplyExitGame);
+                Assert.Equal(own.Uid, exit.ReadLong());
+                Assert.Equal((byte)ScApplyExitGame.GameExitMode.BattleForceQuit, exit.ReadByte());
+            }
+            Assert.Null(battle.Find(own.Uid));
+            send(stream, FID.CsApplyExitGame, w => { });
+            send(stream, FID.CsGetBattleRank, w => w.Write(battle.ID));
+            Assert.Equal(0, reply(stream, FID.ScGetBattleRank).ReadInt());
+            lock (_serverLog)
+            {
+                Assert.Contains("exit of " + own.Uid + " refused: in no battle", _serverLog);
+            }
+            send(stream, FID.CsGotoLobbyTeamComplate, w => w.Write(7));
+            Assert.Equal(0, reply(stream, FID.ScGotoLobbyTeamComplate).ReadInt());
+            send(stream, FID.CsGotoLobbyTeamComplate, w => w.Write(-1));
+            Assert.Equal(1, reply(stream, FID.ScGotoLobbyTeamComplate).ReadInt());
+
+            send(otherStream, FID.CsApplyExitGame, w => { });
+            Assert.Equal(other.Uid, reply(otherStream, FID.ScApplyExitGame).ReadLong());
+            Assert.True(battle.IsEnded);
+            Assert.Equal(0, own.Record.Battles + other.Record.Battles);
+            Assert.Equal(20000, own.Coin);
+        }
+    }
+
+    /// <summary>
+    /// A ladder battle's end gives exploit, not exp or coin: the winner gains the
+    /// ladder_battle_exploit win's and may start its promotion, the loser loses the loss's but
+    /// not below none; both count the battle in the ladder record and the whole record.
+    /// </summary>
+    [Fact]
+    public void ALadderBattleEndsWithExploitInsteadOfCoin()
+    {
+        Account winner = veteran("胜者");
+        Account loser = veteran("败者");
+        using (TcpClient winnerClient = new TcpClient("127.0.0.1", _server.Port))
+        using (TcpClient loserClient = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream winnerStream = login(winnerClient, winner);
+            NetworkStream loserStream = login(loserClient, loser);
+            Battle battle = startBattle(MatchMode.TianTiMatch, fighter(winner, 1, 0), fighter(loser, 2, 0));
+            BattleEndMessages.EndBattle(_server, battle, 1);
+
+            RequestReader endRank = reply(winnerStream, FID.ScBattleEndRank);
+            Assert.Equal(new[] { 1, (int)MatchMode.TianTiMatch, 1 }, new[] { endRank.ReadInt(), endRank.ReadByte(), endRank.ReadByte() });
+            Assert.Equal(new[] { (int)BattleAwardsResultType.Victory, (int)PromotionMode.CanActive, 1, 20, 20 }, ladderAwardsOf(reply(winnerStream, FID.ScTiantiBattleAwards)));
+            Assert.Equal(new[] { (int)BattleAwardsResultType.Failure, (int)PromotionMode.UnActive, 1, 0, 0 }, ladderAwardsOf(reply(loserStream, FID.ScTiantiBattleAwards)));
+            Assert.Equal(20, winner.LadderJunGong);
+            Assert.Equal(new[] { 1, 1, 0, 0, 0 }, record(winner.LadderRecord));
+            Assert.Equal(new[] { 1, 0, 0, 0, 0 }, record(loser.Record));
+            Assert.Equal(20000, winner.Coin);
+        }
+    }
+
+    /// <summary>A ScTiantiBattleAwards of a player without a promotion under way: result, promotion, rank, exploit, change.</summary>
+    private static int[] ladderAwardsOf(RequestReader awards)
+    {
+        Assert.Equal(1, awards.ReadInt());
+        Assert.Equal((byte)MatchMode.TianTiMatch, awards.ReadByte());
+        int result = awards.ReadByte();
+        Assert.False(awards.ReadBool());
+        return new[] { result, awards.ReadByte(), awards.ReadInt(), awards.ReadInt(), awards.ReadInt() };
+    }
+
     private Battle startBattle(MatchMode mode, params Fighter[] fighters)
     {
         t_map_templete map = _server.BaseData.t_map_templete_List.First();
