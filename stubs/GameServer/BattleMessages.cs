@@ -82,6 +82,9 @@ namespace GameServerStandIn
                 }
             }
         }
+
+        /// <summary>The timer that checks the battle's end (BattleEndMessages).</summary>
+        public System.Threading.Timer EndTimer;
     }
 
     /// <summary>The battles of one server.</summary>
@@ -179,6 +182,7 @@ namespace GameServerStandIn
             {
                 list.Battles[battle.ID] = battle;
             }
+            BattleEndMessages.WatchEnd(server, battle);
             return battle;
         }
 
@@ -273,7 +277,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// CompleteLoadBattle: the player joins; it gets every tank joined (ScUserJoinBattle), the
-        /// others get its tank, and once every player is in all get ScAllPlayerJoinBattleComplate.
+        /// others joined get its tank (those still loading get it when they join), and once every player is in all get ScAllPlayerJoinBattleComplate.
         /// </summary>
         private static void enterMap(ClientSession session, RequestReader request)
         {
@@ -297,7 +301,7 @@ namespace GameServerStandIn
                 battle.IsAllJoined |= isAllJoined;
             }
             SendJoin(session, battle, joined);
-            foreach (ClientSession other in SessionsOf(session.Server, battle, session.UserID))
+            foreach (ClientSession other in SessionsOf(session.Server, battle, session.UserID).Where(o => battle.Find(o.UserID).IsJoined))
             {
                 SendJoin(other, battle, new[] { own });
             }

@@ -59,6 +59,7 @@ namespace GameServerStandIn
             RoomMessages.Register(_messages);
             BattleMessages.Register(_messages);
             BattleItemMessages.Register(_messages);
+            BattleEndMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 
