@@ -146,6 +146,9 @@ public class GuardGloryController : LobbyMenuBase
     /// </summary>
     private void onBtnCreateTeam()
     {
+        GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamPlayerModeType = PlayModeType.PVEPlayMode;
+        GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamMatchMode = MatchMode.GuardGlory;
+        GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.InitTeamBaseController();
         WaitLoadingTask.BeginLoading(true);
         GameSystem.Instance.NetworkProxy.CreateRoom(MatchMode.GuardGlory, PlayModeType.PVEPlayMode, PVEDifficultyLevel.Simple);
     }

@@ -299,6 +299,7 @@ namespace GameServerStandIn
             {
                 session.Server.Log("battle " + battle.ID + ": all players joined");
                 SendToAll(session.Server, battle, FID.ScAllPlayerJoinBattleComplate, r => { });
+                BattleRobotMessages.Begin(session.Server, battle);
             }
         }
 
