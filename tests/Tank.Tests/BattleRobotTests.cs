@@ -53,9 +53,18 @@ public class BattleRobotTests : GameServerTestBase
             try
             {
                 player.Click("TeamMatch2/Window/CurUser/BtnReady");
-                for (int i = 2; i < 14; i++)
+                player.WaitFor(sc => sc.Count(l => l.Contains("LabelPlayerName = 怪物")) == 3, 60);
+                Battle battle = BattleMessages.BattleOf(_server, _server.Accounts.Single().Uid);
+                Account own = _server.Accounts.Single();
+                foreach (long uid in BattleRobotMessages.RobotsOf(battle).Monsters.Keys.ToList())
                 {
-                    player.Do("wait 2");
+                    BattleRobotMessages.KillMonster(_server, battle, own.Uid, uid);
+                    player.Do("wait 0.3");
+                    File.WriteAllLines("/tmp/b71/k" + uid % 100 + ".txt", player.Screen());
+                }
+                for (int i = 2; i < 8; i++)
+                {
+                    player.Do("wait 1");
                     File.WriteAllLines("/tmp/b71/g" + i + ".txt", player.Screen());
                 }
             }
