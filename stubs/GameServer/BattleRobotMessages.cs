@@ -226,23 +226,20 @@ namespace GameServerStandIn
                         .WriteByte(1)
                         .WriteFloat(goalX).WriteFloat(goalZ));
                 }
-                if (drive(battle, robot, order, robot.MoveSpeed * seconds))
+                if (!drive(battle, robot, order, robot.MoveSpeed * seconds))
                 {
-                    robot.TurretX = target.PosX;
-                    robot.TurretZ = target.PosZ;
-                    stop(server, battle, robot, order);
+                    return;
                 }
-                return;
+            }
+            lock (battle.Lock)
+            {
+                robot.TurretX = target.PosX;
+                robot.TurretZ = target.PosZ;
             }
             stop(server, battle, robot, order);
             if (order.AimUid == 0)
             {
                 order.AimUid = target.Uid;
-                lock (battle.Lock)
-                {
-                    robot.TurretX = target.PosX;
-                    robot.TurretZ = target.PosZ;
-                }
                 BattleMessages.SendToAll(server, battle, FID.ScRobotFollowAimTarget, r => r.WriteLong(robot.Uid).WriteLong(target.Uid));
             }
         }
@@ -253,21 +250,19 @@ namespace GameServerStandIn
             lock (battle.Lock)
             {
                 float left = distance(robot.PosX, robot.PosZ, order.GoalX, order.GoalZ);
-                if (left > 0)
+                if (left == 0)
                 {
-                    robot.BottomX = robot.PosX + (order.GoalX - robot.PosX) * 1000 / left;
-                    robot.BottomZ = robot.PosZ + (order.GoalZ - robot.PosZ) * 1000 / left;
-                }
-                if (left <= step)
-                {
-                    robot.PosX = order.GoalX;
-                    robot.PosZ = order.GoalZ;
                     return true;
                 }
-                robot.PosX += (order.GoalX - robot.PosX) * step / left;
-                robot.PosZ += (order.GoalZ - robot.PosZ) * step / left;
+                float dirX = (order.GoalX - robot.PosX) / left;
+                float dirZ = (order.GoalZ - robot.PosZ) / left;
+                bool isThere = left <= step;
+                robot.PosX = isThere ? order.GoalX : robot.PosX + dirX * step;
+                robot.PosZ = isThere ? order.GoalZ : robot.PosZ + dirZ * step;
+                robot.BottomX = robot.PosX + dirX * 1000;
+                robot.BottomZ = robot.PosZ + dirZ * 1000;
                 robot.ActionMode = (byte)TankActionMode.Mode1_Forward;
-                return false;
+                return isThere;
             }
         }
 
