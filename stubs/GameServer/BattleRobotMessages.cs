@@ -1,7 +1,7 @@
-// The server's robots in a battle and the Guard Glory waves. Once every player has joined, a small
-// robot brain runs on a timer: each living robot drives toward the nearest living enemy
-// (ScRobotMove, its place kept on its Fighter), stops inside its attack distance (ScRobotStopMove
-// with its exact pose) and aims at that enemy (ScRobotFollowAimTarget) until the enemy dies or
+// The server's robots in a battle and the Guard Glory waves. Once every player has joined (and the
+// opening's StartSeconds passed), a small robot brain runs on a timer: each living robot drives
+// toward the nearest living enemy (ScRobotMove, its place kept on its Fighter), stops inside its
+// attack distance (ScRobotStopMove with its exact pose) and aims at that enemy (ScRobotFollowAimTarget) until the enemy dies or
 // leaves its range (ScRobotStopFollowAimTarget); with the debug switch on (CsSetShowRobotPosEnable)
 // the players get the robots' server places (ScShowRobotPos). A Guard Glory battle gets its
 // defense base (ScInsertAIPlayer of a DefenseBase, then ScUserJoinBattle), the wave times
@@ -23,6 +23,9 @@ namespace GameServerStandIn
     {
         /// <summary>How often the robots think and move.</summary>
         public double TickSeconds = 0.5;
+
+        /// <summary>How long after the battle's start (the players' opening) the robots first move.</summary>
+        public double StartSeconds = 3;
 
         /// <summary>A robot's new goal further than this from the one it drives to is sent as a new path.</summary>
         public float ReplanDistance = 8;
@@ -96,7 +99,7 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Every player has joined: a Guard Glory battle gets its base and wave times, and the
-        /// robot brain starts.
+        /// robot brain starts (first after StartSeconds, then every TickSeconds).
         /// </summary>
         public static void Begin(GameServer server, Battle battle)
         {
@@ -107,7 +110,7 @@ namespace GameServerStandIn
                 beginGuardGlory(server, battle, robots);
             }
             TimeSpan tick = TimeSpan.FromSeconds(SettingsOf(server).TickSeconds);
-            robots.Timer = new Timer(state => think(server, battle), null, tick, tick);
+            robots.Timer = new Timer(state => think(server, battle), null, TimeSpan.FromSeconds(SettingsOf(server).StartSeconds), tick);
         }
 
         /// <summary>

@@ -133,6 +133,7 @@ public class BattleRobotTests : GameServerTestBase
     public void Job71_ARobotDrivesIntoRangeStopsAimsAndFollows()
     {
         BattleRobotMessages.SettingsOf(_server).TickSeconds = 0.1;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 0;
         Account account = veteran("甲车长");
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
         {
@@ -197,6 +198,7 @@ public class BattleRobotTests : GameServerTestBase
     public void Job72_WavesByDifficultyKillsOfMonstersOnlyAndTheBaseLost()
     {
         BattleRobotMessages.SettingsOf(_server).TickSeconds = 0.1;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 0;
         BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 1, 3 };
         Account account = veteran("甲车长");
         int coin = account.Coin;
