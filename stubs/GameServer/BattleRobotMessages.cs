@@ -443,12 +443,12 @@ namespace GameServerStandIn
                         IsJoined = true,
                     };
                     monsters.Add(monster);
-                    robots.Monsters[monster.Uid] = wave;
                     place++;
                 }
                 lock (battle.Lock)
                 {
                     battle.Fighters.AddRange(monsters);
+                    monsters.ForEach(m => robots.Monsters[m.Uid] = wave);
                 }
                 insertAndJoin(server, battle, monsters, PlayerType.Monster);
                 server.Log("battle " + battle.ID + ": wave " + wave + " of " + monsters.Count + " monsters");
@@ -489,9 +489,10 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A Guard Glory monster killed (the hits' kill calls it): it counts for its killer, whose
-        /// account gets MonsterCoin times the monster's wave (ScUpdateAttribute), and every player
-        /// gets ScBattleKillMonsterRank with that award. False when it is no monster of the battle.
+        /// A Guard Glory monster killed (the hits' kill calls it; the fighters' kill and death
+        /// counts are the kill's): it counts for its killer's monster kills, whose account gets
+        /// MonsterCoin times the monster's wave (ScUpdateAttribute), and every player gets
+        /// ScBattleKillMonsterRank with that award. False when it is no monster of the battle.
         /// </summary>
         public static bool KillMonster(GameServer server, Battle battle, long killerUid, long deadUid)
         {
@@ -499,19 +500,17 @@ namespace GameServerStandIn
             Fighter dead = battle.Find(deadUid);
             Fighter killer = battle.Find(killerUid);
             int wave;
-            if (dead == null || killer == null || !robots.Monsters.TryGetValue(deadUid, out wave))
-            {
-                return false;
-            }
-            int coin = MonsterCoin * wave;
             lock (battle.Lock)
             {
+                if (dead == null || killer == null || !robots.Monsters.TryGetValue(deadUid, out wave))
+                {
+                    return false;
+                }
                 dead.HP = 0;
-                dead.Deaths++;
-                killer.Kills++;
                 robots.MonsterKills[killerUid] = (robots.MonsterKills.TryGetValue(killerUid, out int kills) ? kills : 0) + 1;
-                robots.KillCoins[killerUid] = (robots.KillCoins.TryGetValue(killerUid, out int coins) ? coins : 0) + coin;
+                robots.KillCoins[killerUid] = (robots.KillCoins.TryGetValue(killerUid, out int coins) ? coins : 0) + MonsterCoin * wave;
             }
+            int coin = MonsterCoin * wave;
             if (killer.Account != null)
             {
                 killer.Account.Coin += coin;
