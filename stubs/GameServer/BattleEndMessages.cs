@@ -33,11 +33,12 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Ends the battle when its EndTime is past, or when a side of an encounter battle (ZaoYu)
-        /// has destroyed the killcount parameter's tanks; the side with more kills wins.
+        /// has destroyed the killcount parameter's tanks; the side with more kills wins. A Guard
+        /// Glory battle ends by its waves (BattleRobotMessages).
         /// </summary>
         private static void checkEnd(GameServer server, Battle battle)
         {
-            if (battle.IsEnded)
+            if (battle.IsEnded || battle.Mode == MatchMode.GuardGlory)
             {
                 battle.EndTimer.Dispose();
                 return;

@@ -310,6 +310,7 @@ namespace GameServerStandIn
                 session.Server.Log("battle " + battle.ID + ": all players joined");
                 SendToAll(session.Server, battle, FID.ScAllPlayerJoinBattleComplate, r => { });
                 BattleItemMessages.StartDrops(session.Server, battle);
+                BattleRobotMessages.Begin(session.Server, battle);
             }
         }
 

@@ -60,6 +60,7 @@ namespace GameServerStandIn
             BattleMessages.Register(_messages);
             BattleItemMessages.Register(_messages);
             BattleEndMessages.Register(_messages);
+            BattleRobotMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 
