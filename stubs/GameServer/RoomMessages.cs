@@ -743,7 +743,7 @@ namespace GameServerStandIn
                     BattleMessages.WriteSkills(reply, battle.Find(robot.UserID));
                     reply.WriteByte(0);
                 }
-                reply.WriteByte(0);
+                BattleSceneMessages.WriteSceneItems(reply, server, battle);
                 try
                 {
                     player.Send(FID.ScTeamMatchComplete, reply);
