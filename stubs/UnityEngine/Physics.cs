@@ -71,7 +71,8 @@ namespace UnityEngine
 
         /// <summary>
         /// After each fixed step: a trigger collider whose bounds come to meet another collider's gets
-        /// OnTriggerEnter(other) and the other OnTriggerEnter(trigger); OnTriggerExit both ways when they part.
+        /// OnTriggerEnter(other) and the other OnTriggerEnter(trigger); OnTriggerStay both ways each step after
+        /// while they still meet; OnTriggerExit both ways when they part.
         /// </summary>
         internal static void RunTriggers()
         {
@@ -91,6 +92,12 @@ namespace UnityEngine
                 if (touching.Contains(pair)) continue;
                 pair.Item1.gameObject.SendMessage("OnTriggerEnter", pair.Item2, SendMessageOptions.DontRequireReceiver);
                 if (pair.Item2) pair.Item2.gameObject.SendMessage("OnTriggerEnter", pair.Item1, SendMessageOptions.DontRequireReceiver);
+            }
+            foreach (var pair in now)
+            {
+                if (!touching.Contains(pair) || !pair.Item1 || !pair.Item2) continue;
+                pair.Item1.gameObject.SendMessage("OnTriggerStay", pair.Item2, SendMessageOptions.DontRequireReceiver);
+                pair.Item2.gameObject.SendMessage("OnTriggerStay", pair.Item1, SendMessageOptions.DontRequireReceiver);
             }
             foreach (var pair in touching)
             {
