@@ -1,70 +1,156 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using GameServerStandIn;
+using Net.Model;
 using Xunit;
 
+/// <summary>
+/// Jobs 65 and 67 from the start: the battle's destructible scene items (a shell breaks an oil drum
+/// whose blast hurts the tanks near it) and capturing the flag of a GetFlag battle, driven through
+/// stubs/Player against the server stand-in on free loopback ports.
+/// </summary>
 public class BattleSceneTests : GameServerTestBase
 {
     private const string Hub = "UIGameBattleHub(Clone)/";
+    private const string ZhanQi = Hub + "BattleStatsUI/ZhanQi/";
+    private const string MovePad = Hub + "TankMoveController/Collider";
 
+    /// <summary>
+    /// Job 65: the quick-start battle on 沙漠要塞 stands the map's items; the player's shell breaks
+    /// the oil drum before its tank, and the drum's blast takes HP from its tank by the distance.
+    /// </summary>
     [Fact]
-    public void Explore2()
+    public void Job65_AShellBreaksTheOilDrumWhoseBlastHurtsTheTankNearIt()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 1;
-        string ownPath = newDataPath();
-        makeFighter(ownPath, "甲车长", 201);
-        using (PlayerSession player = bootToLobby(ownPath))
+        string dataPath = newDataPath();
+        Account own = makeFighter(dataPath, "甲车长", 201);
+        using (PlayerSession player = bootToLobby(dataPath))
         {
-            File.WriteAllText("/tmp/b65/log.txt", Path.Combine(Path.GetTempPath(), Path.GetFileName(player.DataPath) + ".log"));
-            player.Click("MatchMenu/BtnSelectMode");
-            player.Click(modeCard(player, "夺旗战") + "/BtnEnter");
-            player.Click("TeamMatch2/Window/CurUser/BtnReady");
-            player.WaitForLabel("UIGameBattleHub(Clone)/OwnBloodBar/LabelPlayerName", 90);
-            player.Do("wait 2");
-            File.WriteAllLines("/tmp/b65/screen1.txt", player.Screen());
-            string cmds = File.Exists("/tmp/b65/cmds2.txt") ? File.ReadAllText("/tmp/b65/cmds2.txt") : "";
-            List<string> output = new List<string>();
-            foreach (string c in cmds.Split('\n', StringSplitOptions.RemoveEmptyEntries))
-            {
-                output.Add("> " + c);
-                output.AddRange(player.Do(c));
-                Fighter f = BattleMessages.BattleOf(_server, onlyAccount().Uid).Find(onlyAccount().Uid);
-                output.Add("POS " + f.PosX + "," + f.PosZ);
-            }
-            File.WriteAllLines("/tmp/b65/out.txt", output);
-            lock (_serverLog)
-            {
-                File.WriteAllLines("/tmp/b65/server.txt", _serverLog);
-            }
+            quickStartToBattle(player);
+            Battle battle = BattleMessages.BattleOf(_server, own.Uid);
+            Assert.Equal(new[] { 6511, 6512, 6513, 6514 }, BattleSceneMessages.SceneOf(battle).Items);
+
+            player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack 0 0");
+            string hp = player.WaitFor(s => !shows(s, Hub + "OwnBloodBar/LabelExpValue", "1800 / 1800")).First(l => l.Contains(Hub + "OwnBloodBar/LabelExpValue = "));
+            Assert.EndsWith("OwnBloodBar/LabelExpValue = " + battle.Find(own.Uid).HP + " / 1800", hp);
+            Assert.InRange(battle.Find(own.Uid).HP, 1200, 1799);
+            Assert.Equal(new[] { 6512, 6513, 6514 }, BattleSceneMessages.SceneOf(battle).Items);
         }
     }
 
+    /// <summary>
+    /// Job 65's rules on the server: only a standing item breaks (a second hit and an item of another
+    /// map are refused); only the player whose shell broke an exploding item reports its blast, once;
+    /// the blast hurts less the farther a tank is, none past the item's radius, and destroys a tank
+    /// whose HP it takes (ScUserDeath); a breaking (not exploding) item has no blast.
+    /// </summary>
     [Fact]
-    public void Explore()
+    public void OnlyStandingItemsBreakAndOnlyTheirBreakerReportsTheBlast()
+    {
+        Account shooter = veteran("甲车长");
+        Account other = veteran("乙车长");
+        t_map_templete map = _server.BaseData.t_map_templete_List.First(m => m.id == 1);
+        List<Fighter> fighters = new List<Fighter>
+        {
+            new Fighter { Uid = shooter.Uid, Account = shooter, TankID = 201, Team = 1 },
+            new Fighter { Uid = other.Uid, Account = other, TankID = 101, Team = 2 },
+            new Fighter { Uid = 900000100, TankID = 101, Team = 2 },
+        };
+        Battle battle = BattleMessages.StartBattle(_server, 77, map, MatchMode.ZaoYuMatch, PlayModeType.PVPPlayMode, (PVEDifficultyLevel)0, fighters);
+        BattleSceneMessages.SceneOf(battle).Items.AddRange(BattleSceneMessages.MapItems(_server, 1));
+        battle.Find(900000100).HP = 100;
+        using (TcpClient shooterClient = new TcpClient("127.0.0.1", _server.Port))
+        using (TcpClient otherClient = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream shooterStream = login(shooterClient, shooter);
+            NetworkStream otherStream = login(otherClient, other);
+
+            send(shooterStream, FID.CsHitItem, w => { w.Write("shot1"); w.Write(6511); });
+            RequestReader hit = reply(otherStream, FID.ScHitItem);
+            Assert.Equal(6511, hit.ReadInt());
+            Assert.Equal(shooter.Uid, hit.ReadLong());
+            RequestReader left = reply(otherStream, FID.ScGetBattleSceneItems);
+            Assert.Equal(new[] { 6512, 6513, 6514 }, ints(left, left.ReadByte()));
+
+            send(otherStream, FID.CsHitItem, w => { w.Write("shot2"); w.Write(6511); });
+            send(otherStream, FID.CsHitItem, w => { w.Write("shot3"); w.Write(6521); });
+            send(otherStream, FID.CsItemExplode, w => { w.Write(6511); w.Write(1); w.Write(shooter.Uid); w.Write(1); w.Write(0f); });
+            send(shooterStream, FID.CsItemExplode, w =>
+            {
+                w.Write(6511);
+                w.Write(4);
+                w.Write(shooter.Uid); w.Write(1); w.Write(5f);
+                w.Write(other.Uid); w.Write(1); w.Write(15f);
+                w.Write(900000100L); w.Write(1); w.Write(2f);
+                w.Write(other.Uid); w.Write(1); w.Write(25f);
+            });
+            RequestReader hurt = reply(otherStream, FID.ScUserHit);
+            Assert.Equal(shooter.Uid, hurt.ReadLong());
+            Assert.Equal(3, hurt.ReadInt());
+            Assert.Equal(new long[] { shooter.Uid, 1800 - 450, 450 }, new long[] { hurt.ReadLong(), hurt.ReadInt(), hurt.ReadInt() });
+            hurt.ReadByte();
+            Assert.Equal(new long[] { other.Uid, 1200 - 150, 150 }, new long[] { hurt.ReadLong(), hurt.ReadInt(), hurt.ReadInt() });
+            hurt.ReadByte();
+            Assert.Equal(new long[] { 900000100, 0, 100 }, new long[] { hurt.ReadLong(), hurt.ReadInt(), hurt.ReadInt() });
+            RequestReader death = reply(otherStream, FID.ScUserDeath);
+            Assert.Equal(new[] { shooter.Uid, 900000100L }, new[] { death.ReadLong(), death.ReadLong() });
+
+            send(shooterStream, FID.CsHitItem, w => { w.Write("shot4"); w.Write(6512); });
+            reply(shooterStream, FID.ScGetBattleSceneItems);
+            send(shooterStream, FID.CsItemExplode, w => { w.Write(6512); w.Write(1); w.Write(other.Uid); w.Write(1); w.Write(0f); });
+            send(shooterStream, FID.CsItemExplode, w => { w.Write(6511); w.Write(1); w.Write(other.Uid); w.Write(1); w.Write(0f); });
+            send(shooterStream, FID.CsHitItem, w => { w.Write("shot5"); w.Write(6513); });
+            reply(shooterStream, FID.ScGetBattleSceneItems);
+        }
+        Assert.Equal(1050, battle.Find(other.Uid).HP);
+        Assert.Equal(new[] { 6514 }, BattleSceneMessages.SceneOf(battle).Items);
+        lock (_serverLog)
+        {
+            Assert.Contains("hit of item 6511 refused: not standing in battle 77", _serverLog);
+            Assert.Contains("hit of item 6521 refused: not standing in battle 77", _serverLog);
+            Assert.Equal(1, _serverLog.Count(l => l == "blast of item 6511 refused: not set off by " + other.Uid));
+            Assert.Equal(1, _serverLog.Count(l => l == "blast of item 6511 refused: not set off by " + shooter.Uid));
+            Assert.Contains("blast of item 6512 refused: not set off by " + shooter.Uid, _serverLog);
+        }
+    }
+
+    /// <summary>
+    /// Job 67: a 夺旗战 room's leader starts matching and fights on 雪原; driving into the flag's
+    /// radius makes the server start the side's occupation, whose progress the screen shows rising;
+    /// driving out pauses it, the server keeping the progress held.
+    /// </summary>
+    [Fact]
+    public void Job67_DrivingIntoTheFlagAreaOccupiesItAndLeavingPausesTheProgress()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 1;
-        string ownPath = newDataPath();
-        makeFighter(ownPath, "甲车长", 201);
-        using (PlayerSession player = bootToLobby(ownPath))
+        string dataPath = newDataPath();
+        Account own = makeFighter(dataPath, "甲车长", 201);
+        using (PlayerSession player = bootToLobby(dataPath))
         {
-            File.WriteAllText("/tmp/b65/log.txt", Path.Combine(Path.GetTempPath(), Path.GetFileName(player.DataPath) + ".log"));
-            quickStartToBattle(player);
+            player.Click("MatchMenu/BtnSelectMode");
+            player.Click(modeCard(player, "夺旗战") + "/BtnEnter");
+            player.Click("TeamMatch2/Window/CurUser/BtnReady");
+            Assert.Equal("夺旗战", player.WaitForLabel(ZhanQi + "LblModelTitle", 90));
+            Assert.True(shows(player.Screen(), ZhanQi + "Green/Progress/value", "0%"));
+            Battle battle = BattleMessages.BattleOf(_server, own.Uid);
+            Assert.Equal(2, battle.MapID);
+
+            player.Do("swipe " + MovePad + " 0 100 7");
+            waitForText(player, ZhanQi + "GreenCenter/Progress/value", null);
             player.Do("wait 2");
-            File.WriteAllLines("/tmp/b65/screen1.txt", player.Screen());
-            string cmds = File.Exists("/tmp/b65/cmds.txt") ? File.ReadAllText("/tmp/b65/cmds.txt") : "";
-            List<string> output = new List<string>();
-            foreach (string c in cmds.Split('\n', StringSplitOptions.RemoveEmptyEntries))
-            {
-                output.Add("> " + c);
-                output.AddRange(player.Do(c));
-            }
-            File.WriteAllLines("/tmp/b65/out.txt", output);
-            lock (_serverLog)
-            {
-                File.WriteAllLines("/tmp/b65/server.txt", _serverLog);
-            }
+            Assert.Matches("^我方占领:[1-9][0-9]?%$", player.WaitForLabel(ZhanQi + "GreenCenter/Progress/value"));
+            Assert.True(shows(player.Screen(), ZhanQi + "Red/Progress/value", "0%"));
+            Assert.Equal(OccupyState.BeginOccupy, BattleSceneMessages.SceneOf(battle).Sides[0].State);
+
+            player.Do("swipe " + MovePad + " 0 -100 7");
+            player.WaitFor(s => !shows(s, ZhanQi + "GreenCenter/Progress/value"));
+            FlagSide side = BattleSceneMessages.SceneOf(battle).Sides[0];
+            Assert.Equal(OccupyState.PauseOccupy, side.State);
+            Assert.InRange(side.Progress, 3000, 29999);
+            int shown = int.Parse(player.WaitForLabel(ZhanQi + "Green/Progress/value").TrimEnd('%'));
+            Assert.InRange(shown, side.Progress * 100 / 30000 - 2, side.Progress * 100 / 30000 + 1);
         }
     }
 }
