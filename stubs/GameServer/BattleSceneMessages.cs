@@ -77,14 +77,18 @@ namespace GameServerStandIn
             return items;
         }
 
-        /// <summary>The battle stands its map's items; ScTeamMatchComplete lists them last (a count, then the ids).</summary>
+        /// <summary>
+        /// The battle's items, as ScTeamMatchComplete lists them last (a count, then the ids); asked
+        /// first, the battle stands its map's items.
+        /// </summary>
         public static void WriteSceneItems(ReplyWriter reply, GameServer server, Battle battle)
         {
-            BattleScene scene = SceneOf(battle);
+            BattleScene scene;
             lock (battle.Lock)
             {
-                if (scene.Items.Count == 0)
+                if (!_scenes.TryGetValue(battle, out scene))
                 {
+                    scene = SceneOf(battle);
                     scene.Items.AddRange(MapItems(server, battle.MapID));
                 }
                 reply.WriteByte((byte)scene.Items.Count);
