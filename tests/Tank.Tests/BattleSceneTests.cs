@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
@@ -152,5 +153,80 @@ public class BattleSceneTests : GameServerTestBase
             int shown = int.Parse(player.WaitForLabel(ZhanQi + "Green/Progress/value").TrimEnd('%'));
             Assert.InRange(shown, side.Progress * 100 / 30000 - 2, side.Progress * 100 / 30000 + 1);
         }
+    }
+
+    /// <summary>
+    /// Job 67's rules on the server: a side alone in the area holds it, its success time when its
+    /// progress would reach battle_flag_win; an enemy coming in pauses it (progress kept by the
+    /// server's clock); the side left alone holds it, and one reaching battle_flag_win has occupied
+    /// it. Outside a GetFlag battle the state is not kept.
+    /// </summary>
+    [Fact]
+    public void ASideAloneGainsProgressByTheClockAndAnEnemyPausesIt()
+    {
+        DateTime now = new DateTime(2026, 1, 5, 12, 0, 0);
+        _server.Clock = () => now;
+        Account first = veteran("甲车长");
+        Account second = veteran("乙车长");
+        t_map_templete map = _server.BaseData.t_map_templete_List.First(m => m.id == 2);
+        Battle battle = BattleMessages.StartBattle(_server, 78, map, MatchMode.GetFlagMatch, PlayModeType.PVPPlayMode, (PVEDifficultyLevel)0, new List<Fighter>
+        {
+            new Fighter { Uid = first.Uid, Account = first, TankID = 201, Team = 1 },
+            new Fighter { Uid = second.Uid, Account = second, TankID = 101, Team = 2 },
+        });
+        using (TcpClient firstClient = new TcpClient("127.0.0.1", _server.Port))
+        using (TcpClient secondClient = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream firstStream = login(firstClient, first);
+            NetworkStream secondStream = login(secondClient, second);
+
+            send(firstStream, FID.CsOccupyStateChanged, w => w.Write(true));
+            Assert.Equal(new[] { "1 BeginOccupy 0 30000", "2 None 0 0" }, occupation(firstStream, secondStream, now));
+            now = now.AddSeconds(10);
+            send(secondStream, FID.CsOccupyStateChanged, w => w.Write(true));
+            Assert.Equal(new[] { "1 PauseOccupy 10000 0", "2 None 0 0" }, occupation(firstStream, secondStream, now));
+            now = now.AddSeconds(5);
+            send(firstStream, FID.CsOccupyStateChanged, w => w.Write(false));
+            Assert.Equal(new[] { "1 PauseOccupy 10000 0", "2 BeginOccupy 0 30000" }, occupation(firstStream, secondStream, now));
+            now = now.AddSeconds(30);
+            send(secondStream, FID.CsOccupyStateChanged, w => w.Write(true));
+            Assert.Equal(new[] { "1 PauseOccupy 10000 0", "2 OccupySuccess 30000 0" }, occupation(firstStream, secondStream, now));
+        }
+
+        Account third = veteran("丙车长");
+        Battle zaoYu = BattleMessages.StartBattle(_server, 79, map, MatchMode.ZaoYuMatch, PlayModeType.PVPPlayMode, (PVEDifficultyLevel)0, new List<Fighter>
+        {
+            new Fighter { Uid = third.Uid, Account = third, TankID = 201, Team = 1 },
+        });
+        BattleSceneMessages.SceneOf(zaoYu).Items.AddRange(BattleSceneMessages.MapItems(_server, 2));
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(client, third);
+            send(stream, FID.CsOccupyStateChanged, w => w.Write(true));
+            send(stream, FID.CsHitItem, w => { w.Write("shot"); w.Write(6521); });
+            reply(stream, FID.ScHitItem);
+        }
+        Assert.Empty(BattleSceneMessages.SceneOf(zaoYu).InFlagArea);
+    }
+
+    /// <summary>The ScOccupyStateChanged both players get, its sides as "team state progress ms-to-success".</summary>
+    private static string[] occupation(NetworkStream firstStream, NetworkStream secondStream, DateTime now)
+    {
+        string[] sides = occupation(reply(firstStream, FID.ScOccupyStateChanged), now);
+        Assert.Equal(sides, occupation(reply(secondStream, FID.ScOccupyStateChanged), now));
+        return sides;
+    }
+
+    private static string[] occupation(RequestReader reader, DateTime now)
+    {
+        string[] sides = new string[2];
+        for (int i = 0; i < 2; i++)
+        {
+            byte team = reader.ReadByte();
+            OccupyState state = (OccupyState)reader.ReadByte();
+            long successIn = reader.ReadLong() - new DateTimeOffset(now).ToUnixTimeMilliseconds();
+            sides[i] = team + " " + state + " " + reader.ReadInt() + " " + successIn;
+        }
+        return sides;
     }
 }
