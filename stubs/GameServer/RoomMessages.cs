@@ -636,7 +636,7 @@ namespace GameServerStandIn
         /// Makes the battle of a party still matching: it and the other parties waiting for the same
         /// mode, on two sides of RoomSize for PvP (one side for PvE), the places left filled with
         /// robots (monster players with the server's tanks); every player gets ScTeamMatchComplete
-        /// with the map of the mode, the battle id and the players.
+        /// with the map of the mode, the battle id, the players and the map's scene items.
         /// </summary>
         private static void completeMatch(GameServer server, MatchParty party)
         {
