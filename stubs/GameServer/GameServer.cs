@@ -61,6 +61,7 @@ namespace GameServerStandIn
             BattleItemMessages.Register(_messages);
             BattleEndMessages.Register(_messages);
             BattleRobotMessages.Register(_messages);
+            BattleSceneMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 

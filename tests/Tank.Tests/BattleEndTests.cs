@@ -217,7 +217,7 @@ public class BattleEndTests : GameServerTestBase
 
             send(otherStream, FID.CsApplyExitGame, w => { });
             Assert.Equal(other.Uid, reply(otherStream, FID.ScApplyExitGame).ReadLong());
-            Assert.True(battle.IsEnded);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => battle.IsEnded, 5000));
             Assert.Equal(0, own.Record.Battles + other.Record.Battles);
             Assert.Equal(20000, own.Coin);
         }
