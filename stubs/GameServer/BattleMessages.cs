@@ -42,6 +42,13 @@ namespace GameServerStandIn
         {
             get { return Account == null; }
         }
+
+        /// <summary>Uses bought in battle per skill, the shots fired (shot id: skill), damage done and taken, skill buys.</summary>
+        public Dictionary<int, int> PaidSkillUses = new Dictionary<int, int>();
+        public Dictionary<string, int> Shots = new Dictionary<string, int>();
+        public int HurtDone;
+        public int HurtTaken;
+        public int SkillBuys;
     }
 
     /// <summary>A battle: its map, mode, end time and tanks.</summary>

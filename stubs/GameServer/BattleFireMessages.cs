@@ -1,0 +1,350 @@
+// Fire and hits in a battle: a shot (CsUserFire) relayed to every player as ScUserFire with the
+// shooter's uses left of the skill; the hits its bullets report (CsUserHit) worked out from the
+// shooter's tank and skill and the target's armour and sent to all as ScUserHit; a tank brought
+// to 0 HP dies (ScUserDeath, ScUserKill, ScKillCount, and the dead player's record window); skill
+// uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead player revived for
+// diamonds (ScUserJoinBattle of its tank again) or, when its countdown runs out, out of the
+// battle (ScApplyExitGame).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Net.Model;
+
+namespace GameServerStandIn
+{
+    public static class BattleFireMessages
+    {
+        /// <summary>ScKillCount's and ScUserKill's success code.</summary>
+        private const int Success = 1;
+
+        /// <summary>ScUserHit's hurt type of a plain hit (BloodMessage: 1 plain, 2 critical, 3 healing).</summary>
+        private const byte PlainHurt = 1;
+
+        public static void Register(MessageTable table)
+        {
+            table.Add(FID.CsUserFire, fire);
+            table.Add(FID.CsUserHit, hit);
+            table.Add(FID.CsBuyBattleSkillCount, buySkillCount);
+            table.Add(FID.CsRequestRelive, requestRelive);
+        }
+
+        /// <summary>
+        /// Body: fire position, target position (3 floats each), byte barrel, int skill, string
+        /// shot id, long shooter, byte missile count and the missiles (byte aimed, then a long user
+        /// or 3 floats, 4 bytes). A live tank fires one of its skills: its common attack any time,
+        /// another skill while it has free or bought uses left (one is spent, free ones first).
+        /// Every player gets ScUserFire with the same fields and the uses left; refused shots are
+        /// only logged.
+        /// </summary>
+        private static void fire(ClientSession session, RequestReader request)
+        {
+            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
+            if (battle == null)
+            {
+                return;
+            }
+            float[] places = new float[6];
+            for (int i = 0; i < places.Length; i++)
+            {
+                places[i] = request.ReadFloat();
+            }
+            byte barrel = request.ReadByte();
+            int skillID = request.ReadInt();
+            string shotID = request.ReadString();
+            request.ReadLong();
+            byte missileCount = request.ReadByte();
+            List<byte[]> missiles = new List<byte[]>();
+            for (int i = 0; i < missileCount; i++)
+            {
+                bool isAimed = request.ReadByte() == 1;
+                ReplyWriter missile = new ReplyWriter(0).WriteByte((byte)(isAimed ? 1 : 0));
+                if (isAimed)
+                {
+                    missile.WriteLong(request.ReadLong());
+                }
+                else
+                {
+                    missile.WriteFloat(request.ReadFloat()).WriteFloat(request.ReadFloat()).WriteFloat(request.ReadFloat());
+                }
+                missile.WriteByte(request.ReadByte()).WriteByte(request.ReadByte()).WriteByte(request.ReadByte()).WriteByte(request.ReadByte());
+                missiles.Add(missile.ToArray().Skip(8).ToArray());
+            }
+            Fighter fighter = battle.Find(session.UserID);
+            GameData data = new GameData(session.Server.BaseData);
+            bool isCommon = data.Tank(fighter.TankID).tank_common_skill == skillID;
+            int freeUses;
+            int paidUses;
+            lock (battle.Lock)
+            {
+                if (fighter.HP <= 0 || !fighter.SkillUses.ContainsKey(skillID))
+                {
+                    session.Server.Log("fire of " + session.UserID + " refused: " + (fighter.HP <= 0 ? "dead" : "no skill " + skillID));
+                    return;
+                }
+                int paid;
+                fighter.PaidSkillUses.TryGetValue(skillID, out paid);
+                if (!isCommon && fighter.SkillUses[skillID] <= 0 && paid <= 0)
+                {
+                    session.Server.Log("fire of " + session.UserID + " refused: no uses left of skill " + skillID);
+                    return;
+                }
+                if (!isCommon && fighter.SkillUses[skillID] > 0)
+                {
+                    fighter.SkillUses[skillID]--;
+                }
+                else if (!isCommon)
+                {
+                    fighter.PaidSkillUses[skillID] = paid - 1;
+                }
+                fighter.Shots[shotID] = skillID;
+                freeUses = fighter.SkillUses[skillID];
+                fighter.PaidSkillUses.TryGetValue(skillID, out paidUses);
+            }
+            BattleMessages.SendToAll(session.Server, battle, FID.ScUserFire, r =>
+            {
+                foreach (float place in places)
+                {
+                    r.WriteFloat(place);
+                }
+                r.WriteByte(barrel).WriteInt(skillID).WriteString(shotID).WriteLong(fighter.Uid).WriteByte((byte)missiles.Count);
+                foreach (byte[] missile in missiles)
+                {
+                    foreach (byte b in missile)
+                    {
+                        r.WriteByte(b);
+                    }
+                }
+                r.WriteInt(freeUses).WriteInt(paidUses);
+            });
+        }
+
+        /// <summary>
+        /// Body: string shot id, int bullet index, explosion position (3 floats), long shooter, int
+        /// count and per target: long user, int part hit (AttackPartMode), float distance. Each
+        /// live enemy of the shooter hit by one of its shots loses the skill's damage plus the
+        /// shooter's tank attack, less the target's armour (all of it on the front, half on the
+        /// side, none on the back), at least 1. Every player gets ScUserHit with the HPs left; a
+        /// target brought to 0 dies (Kill).
+        /// </summary>
+        private static void hit(ClientSession session, RequestReader request)
+        {
+            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
+            if (battle == null)
+            {
+                return;
+            }
+            string shotID = request.ReadString();
+            request.ReadInt();
+            request.ReadFloat();
+            request.ReadFloat();
+            request.ReadFloat();
+            request.ReadLong();
+            int count = request.ReadInt();
+            Fighter shooter = battle.Find(session.UserID);
+            GameData data = new GameData(session.Server.BaseData);
+            int skillID;
+            if (!shooter.Shots.TryGetValue(shotID, out skillID))
+            {
+                session.Server.Log("hit of " + session.UserID + " refused: no shot " + shotID);
+                return;
+            }
+            t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID);
+            int attack = data.Tank(shooter.TankID).p_attack;
+            List<Fighter> hitFighters = new List<Fighter>();
+            List<int> hurts = new List<int>();
+            for (int i = 0; i < count; i++)
+            {
+                long targetID = request.ReadLong();
+                AttackPartMode part = (AttackPartMode)request.ReadInt();
+                request.ReadFloat();
+                Fighter target = battle.Find(targetID);
+                if (target == null || target.Team == shooter.Team || hitFighters.Contains(target))
+                {
+                    continue;
+                }
+                int armor = data.Tank(target.TankID).p_armor;
+                int hurt = Math.Max(1, skill.skill_damage + attack - (part == AttackPartMode.Back ? 0 : part == AttackPartMode.Side ? armor / 2 : armor));
+                lock (battle.Lock)
+                {
+                    if (target.HP <= 0)
+                    {
+                        continue;
+                    }
+                    hurt = Math.Min(hurt, target.HP);
+                    target.HP -= hurt;
+                    target.HurtTaken += hurt;
+                    shooter.HurtDone += hurt;
+                }
+                hitFighters.Add(target);
+                hurts.Add(hurt);
+            }
+            if (hitFighters.Count == 0)
+            {
+                return;
+            }
+            session.Server.Log("battle " + battle.ID + ": " + shooter.Uid + " hit " + string.Join(", ", hitFighters.Select((f, i) => f.Uid + " -" + hurts[i] + " (" + f.HP + " left)")));
+            BattleMessages.SendToAll(session.Server, battle, FID.ScUserHit, r =>
+            {
+                r.WriteLong(shooter.Uid).WriteInt(hitFighters.Count);
+                for (int i = 0; i < hitFighters.Count; i++)
+                {
+                    r.WriteLong(hitFighters[i].Uid).WriteInt(hitFighters[i].HP).WriteInt(hurts[i]).WriteByte(PlainHurt);
+                }
+            });
+            foreach (Fighter target in hitFighters.Where(f => f.HP <= 0))
+            {
+                Kill(session.Server, battle, shooter, target);
+            }
+        }
+
+        /// <summary>
+        /// A tank destroyed by another: its death and the killer's kill are counted, every player
+        /// gets ScUserDeath, ScUserKill and the sides' kills (ScKillCount), and the dead player (not
+        /// a robot) gets its record window (ScDeathShowRecordWindow) to revive or leave from.
+        /// </summary>
+        public static void Kill(GameServer server, Battle battle, Fighter killer, Fighter dead)
+        {
+            int[] sideKills;
+            lock (battle.Lock)
+            {
+                dead.HP = 0;
+                dead.Deaths++;
+                killer.Kills++;
+                sideKills = new[] { 1, 2 }.Select(team => battle.Fighters.Where(f => f.Team == team).Sum(f => f.Kills)).ToArray();
+            }
+            server.Log("battle " + battle.ID + ": " + killer.Uid + " killed " + dead.Uid + ", kills " + sideKills[0] + ":" + sideKills[1]);
+            BattleMessages.SendToAll(server, battle, FID.ScUserDeath, r => r.WriteLong(killer.Uid).WriteLong(dead.Uid));
+            BattleMessages.SendToAll(server, battle, FID.ScUserKill, r => r.WriteInt(Success).WriteLong(killer.Uid).WriteLong(dead.Uid).WriteInt(0));
+            BattleMessages.SendToAll(server, battle, FID.ScKillCount, r => r.WriteInt(Success).WriteByte(1).WriteInt(sideKills[0]).WriteByte(2).WriteInt(sideKills[1]));
+            ClientSession deadSession = dead.IsRobot ? null : server.OnlineSessions.FirstOrDefault(s => s.Account == dead.Account);
+            if (deadSession != null)
+            {
+                ReplyWriter reply = deadSession.Reply().WriteInt(Success).WriteByte((byte)battle.Mode);
+                WriteRecord(reply, battle);
+                deadSession.Send(FID.ScDeathShowRecordWindow, reply);
+            }
+        }
+
+        /// <summary>The battle's record as the record windows list it: a count, then each tank by kills.</summary>
+        public static void WriteRecord(ReplyWriter reply, Battle battle)
+        {
+            List<Fighter> fighters;
+            lock (battle.Lock)
+            {
+                fighters = battle.Fighters.OrderByDescending(f => f.Kills).ThenBy(f => f.Deaths).ToList();
+            }
+            reply.WriteInt(fighters.Count);
+            foreach (Fighter fighter in fighters)
+            {
+                reply.WriteLong(fighter.Uid).WriteInt(fighter.Level).WriteByte(fighter.Team).WriteString(fighter.Name).WriteInt(fighter.TankID)
+                    .WriteInt(fighter.HurtDone).WriteInt(fighter.Kills).WriteInt(fighter.Deaths).WriteInt(fighter.HurtTaken)
+                    .WriteByte(0).WriteString(string.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Body: int skill. A tank buys uses of one of its skills (not the common attack) in
+        /// battle: the bug_skill_bag_num parameter's uses for the diamonds skill_battle_price asks
+        /// for its buy count (its n-th buy in this battle; past the list, the lowest price, as the
+        /// buy window shows). Answered with ScBuyBattleSkillCountComplate (skill, uses bought, the
+        /// count of the next buy) and the diamonds (ScUpdateAttribute); refused (too few diamonds,
+        /// no such skill) only logged.
+        /// </summary>
+        private static void buySkillCount(ClientSession session, RequestReader request)
+        {
+            int skillID = request.ReadInt();
+            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
+            if (battle == null)
+            {
+                return;
+            }
+            Fighter fighter = battle.Find(session.UserID);
+            GameData data = new GameData(session.Server.BaseData);
+            t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.FirstOrDefault(s => s.id == skillID);
+            if (skill == null || !fighter.SkillUses.ContainsKey(skillID) || data.Tank(fighter.TankID).tank_common_skill == skillID)
+            {
+                session.Server.Log("skill buy of " + session.UserID + " refused: no skill " + skillID);
+                return;
+            }
+            int buyCount = fighter.SkillBuys + 1;
+            int price = skillPrice(skill, buyCount);
+            int uses = data.ParamInt("bug_skill_bag_num");
+            Account account = session.Account;
+            if (account.Diamond < price)
+            {
+                session.Server.Log("skill buy of " + session.UserID + " refused: " + account.Diamond + " diamonds, price " + price);
+                return;
+            }
+            account.Diamond -= price;
+            lock (battle.Lock)
+            {
+                fighter.SkillBuys = buyCount;
+                int paid;
+                fighter.PaidSkillUses.TryGetValue(skillID, out paid);
+                fighter.PaidSkillUses[skillID] = paid + uses;
+            }
+            session.Server.Log("battle " + battle.ID + ": " + session.UserID + " bought " + uses + " uses of skill " + skillID + " for " + price + " diamonds");
+            PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
+            session.Send(FID.ScBuyBattleSkillCount, session.Reply().WriteInt(skillID).WriteByte((byte)uses).WriteInt(buyCount + 1));
+        }
+
+        /// <summary>The price of a skill's n-th buy: its skill_battle_price entry, past the list the lowest.</summary>
+        private static int skillPrice(t_tank_skill_templete skill, int buyCount)
+        {
+            List<int[]> prices = skill.skill_battle_price.Split('|').Select(p => p.Split(',').Select(int.Parse).ToArray()).ToList();
+            int[] price = prices.FirstOrDefault(p => p[0] == buyCount);
+            return price != null ? price[1] : prices.Min(p => p[1]);
+        }
+
+        /// <summary>
+        /// Body: bool immediately. A dead player revives at once for the alive_diamond
+        /// parameter's diamonds (ScUpdateAttribute, then every player gets ScUserJoinBattle of its
+        /// tank again, at full HP where it fell); when its countdown ran out (false) it leaves the
+        /// battle: every player gets ScApplyExitGame (forced quit) and its tank is taken out.
+        /// Refused (alive, too few diamonds) only logged.
+        /// </summary>
+        private static void requestRelive(ClientSession session, RequestReader request)
+        {
+            bool isImmediately = request.ReadBool();
+            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
+            if (battle == null)
+            {
+                return;
+            }
+            Fighter fighter = battle.Find(session.UserID);
+            if (fighter.HP > 0)
+            {
+                session.Server.Log("relive of " + session.UserID + " refused: alive");
+                return;
+            }
+            if (!isImmediately)
+            {
+                session.Server.Log("battle " + battle.ID + ": " + session.UserID + " left after its death");
+                BattleMessages.SendToAll(session.Server, battle, FID.ScApplyExitGame, r => r.WriteLong(fighter.Uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleForceQuit));
+                lock (battle.Lock)
+                {
+                    battle.Fighters.Remove(fighter);
+                }
+                return;
+            }
+            int price = new GameData(session.Server.BaseData).ParamInt("alive_diamond");
+            Account account = session.Account;
+            if (account.Diamond < price)
+            {
+                session.Server.Log("relive of " + session.UserID + " refused: " + account.Diamond + " diamonds, price " + price);
+                return;
+            }
+            account.Diamond -= price;
+            lock (battle.Lock)
+            {
+                fighter.HP = fighter.MaxHP;
+            }
+            session.Server.Log("battle " + battle.ID + ": " + session.UserID + " revived for " + price + " diamonds");
+            PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
+            foreach (ClientSession player in BattleMessages.SessionsOf(session.Server, battle))
+            {
+                BattleMessages.SendJoin(player, battle, new[] { fighter });
+            }
+        }
+    }
+}
