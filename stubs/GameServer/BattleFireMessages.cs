@@ -2,9 +2,8 @@
 // shooter's uses left of the skill; the hits its bullets report (CsUserHit) worked out from the
 // shooter's tank and skill and the target's armour and sent to all as ScUserHit; a tank brought
 // to 0 HP dies (ScUserDeath, ScUserKill, ScKillCount, and the dead player's record window); skill
-// uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead player revived for
-// diamonds (ScUserJoinBattle of its tank again) or, when its countdown runs out, out of the
-// battle (ScApplyExitGame).
+// uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead player revived at
+// once for diamonds or for free when its countdown runs out (ScUserJoinBattle of its tank again).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -298,10 +297,11 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Body: bool immediately. A dead player revives at once for the alive_diamond
-        /// parameter's diamonds (ScUpdateAttribute, then every player gets ScUserJoinBattle of its
-        /// tank again, at full HP where it fell); when its countdown ran out (false) it leaves the
-        /// battle: every player gets ScApplyExitGame (forced quit) and its tank is taken out.
-        /// Refused (alive, too few diamonds) only logged.
+        /// parameter's diamonds (ScUpdateAttribute), or for free when its death screen's
+        /// countdown ran out (false; in the ladder only while it has died fewer times than the
+        /// ladder_life_times lives, after which it may only watch); every player then gets
+        /// ScUserJoinBattle of its tank again, at full HP where it fell. Refused (alive, too few
+        /// diamonds, no lives left) only logged.
         /// </summary>
         private static void requestRelive(ClientSession session, RequestReader request)
         {
@@ -312,22 +312,18 @@ namespace GameServerStandIn
                 return;
             }
             Fighter fighter = battle.Find(session.UserID);
+            GameData data = new GameData(session.Server.BaseData);
             if (fighter.HP > 0)
             {
                 session.Server.Log("relive of " + session.UserID + " refused: alive");
                 return;
             }
-            if (!isImmediately)
+            if (!isImmediately && battle.Mode == MatchMode.TianTiMatch && fighter.Deaths >= data.ParamInt("ladder_life_times"))
             {
-                session.Server.Log("battle " + battle.ID + ": " + session.UserID + " left after its death");
-                BattleMessages.SendToAll(session.Server, battle, FID.ScApplyExitGame, r => r.WriteLong(fighter.Uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleForceQuit));
-                lock (battle.Lock)
-                {
-                    battle.Fighters.Remove(fighter);
-                }
+                session.Server.Log("relive of " + session.UserID + " refused: no lives left");
                 return;
             }
-            int price = new GameData(session.Server.BaseData).ParamInt("alive_diamond");
+            int price = isImmediately ? data.ParamInt("alive_diamond") : 0;
             Account account = session.Account;
             if (account.Diamond < price)
             {
@@ -339,8 +335,11 @@ namespace GameServerStandIn
             {
                 fighter.HP = fighter.MaxHP;
             }
-            session.Server.Log("battle " + battle.ID + ": " + session.UserID + " revived for " + price + " diamonds");
-            PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
+            session.Server.Log("battle " + battle.ID + ": " + session.UserID + " revived" + (isImmediately ? " for " + price + " diamonds" : " after its countdown"));
+            if (isImmediately)
+            {
+                PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Diamond);
+            }
             foreach (ClientSession player in BattleMessages.SessionsOf(session.Server, battle))
             {
                 BattleMessages.SendJoin(player, battle, new[] { fighter });

@@ -117,12 +117,12 @@ public class BattleFireTests : GameServerTestBase
 
     /// <summary>
     /// Job 66: 乙, destroyed, revives on its death screen for alive_diamond (10) diamonds and is
-    /// back at full HP, in 甲's sights again; destroyed again with the 5 diamonds left, its revive
-    /// is disabled with the not-enough label, and when the countdown runs out it leaves the
-    /// battle for the lobby.
+    /// back at full HP, in 甲's sights again; destroyed again with the 5 diamonds left, its
+    /// diamond revive is disabled with the not-enough label, and when the countdown runs out it
+    /// revives for free, still in the battle.
     /// </summary>
     [Fact]
-    public void Job66_DeathScreenRevivesForDiamondsOrLeaves()
+    public void Job66_DeathScreenRevivesForDiamondsOrAfterItsCountdown()
     {
         startServer(dataCopy("alive_time\t10000", "alive_time\t4000"));
         Account own;
@@ -146,9 +146,11 @@ public class BattleFireTests : GameServerTestBase
             Assert.DoesNotContain(screen, l => l == "button " + DeathWindow + "BtnRevive");
             Assert.False(shows(screen, DeathWindow + "BtnRevive/LabelDiamond"));
             waitForText(player, Hub + "BattleStatsUI/ShaLu/LblOurKill/LblKillCount", "2");
-            waitForLobby(otherPlayer);
+            otherPlayer.WaitFor(s => !s.Any(l => l.Contains(DeathWindow)), 15);
+            waitForText(otherPlayer, Hub + "OwnBloodBar/LabelExpValue", "1200 / 1200");
             Assert.Equal(5, other.Diamond);
-            Assert.Null(BattleMessages.BattleOf(_server, other.Uid));
+            Assert.Equal(2, fighterOf(other).Deaths);
+            Assert.NotNull(BattleMessages.BattleOf(_server, other.Uid));
         }
     }
 
