@@ -145,7 +145,7 @@ namespace GameServerStandIn
         /// Body: the item, a count, then per tank its id, the part nearest and its distance. The blast
         /// of an item the player's shell broke hurts each tank of the battle within the item's radius,
         /// less the farther it is (scene_item_explode_hurt at the centre); every player gets
-        /// ScUserHit, and ScUserDeath for a tank it destroys.
+        /// ScUserHit, and the kill (BattleFireMessages.Kill) of a tank it destroys.
         /// </summary>
         private static void itemExplode(ClientSession session, RequestReader request)
         {
@@ -191,7 +191,6 @@ namespace GameServerStandIn
                     hurts.Add(points);
                     if (fighter.HP == 0)
                     {
-                        fighter.Deaths++;
                         destroyed.Add(fighter);
                     }
                 }
@@ -207,7 +206,7 @@ namespace GameServerStandIn
             });
             foreach (Fighter fighter in destroyed)
             {
-                BattleMessages.SendToAll(session.Server, battle, FID.ScUserDeath, r => r.WriteLong(shooter).WriteLong(fighter.Uid));
+                BattleFireMessages.Kill(session.Server, battle, battle.Find(shooter), fighter);
             }
         }
 

@@ -62,6 +62,7 @@ namespace GameServerStandIn
             BattleEndMessages.Register(_messages);
             BattleRobotMessages.Register(_messages);
             BattleSceneMessages.Register(_messages);
+            BattleFireMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 
