@@ -58,6 +58,7 @@ namespace GameServerStandIn
             ModeMessages.Register(_messages);
             RoomMessages.Register(_messages);
             BattleMessages.Register(_messages);
+            BattleMoveMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 

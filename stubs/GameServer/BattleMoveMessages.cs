@@ -1,0 +1,46 @@
+// Battle moves and orders: the team commands a player gives (SendPartnerCommandMsg, relayed to its
+// side as ScPartnerCommand) and the tank control mode it drove with (SendTankControlMode, kept).
+using System;
+using System.Linq;
+
+namespace GameServerStandIn
+{
+    public static class BattleMoveMessages
+    {
+        public static void Register(MessageTable table)
+        {
+            table.Add(FID.CsPartnerCommand, partnerCommand);
+            table.Add(FID.CsSendTankControlMode, tankControlMode);
+        }
+
+        /// <summary>
+        /// SendPartnerCommandMsg: a team command (eMessageType 1-4), relayed as ScPartnerCommand to
+        /// the sender's teammates in the battle (the sender shows its own marker).
+        /// </summary>
+        private static void partnerCommand(ClientSession session, RequestReader request)
+        {
+            int command = request.ReadInt();
+            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
+            if (battle == null || !Enum.IsDefined(typeof(eMessageType), command))
+            {
+                return;
+            }
+            byte team = battle.Find(session.UserID).Team;
+            foreach (ClientSession mate in BattleMessages.SessionsOf(session.Server, battle, session.UserID).Where(s => battle.Find(s.UserID).Team == team))
+            {
+                mate.Send(FID.ScPartnerCommand, mate.Reply().WriteLong(session.UserID).WriteInt(command));
+            }
+        }
+
+        /// <summary>SendTankControlMode: the control mode (1 driving, 2 aiming) the player fought with, kept on its tank (no reply).</summary>
+        private static void tankControlMode(ClientSession session, RequestReader request)
+        {
+            byte mode = request.ReadByte();
+            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
+            if (battle != null)
+            {
+                battle.Find(session.UserID).ControlMode = mode;
+            }
+        }
+    }
+}
