@@ -30,8 +30,9 @@ public class BattleDriveTests : GameServerTestBase
     }
 
     /// <summary>
-    /// The leader makes a ZaoYu room, invites the player listed first among the recommended ones,
-    /// who accepts and gets ready; the leader starts, and both wait for their tanks in the battle.
+    /// The leader (甲车长) makes a ZaoYu room, invites the player listed first among the recommended
+    /// ones (乙车长), who accepts and is ready; the leader starts, and both wait for their tanks
+    /// in the battle.
     /// </summary>
     private static void teamToBattle(PlayerSession leader, PlayerSession member)
     {
@@ -44,7 +45,13 @@ public class BattleDriveTests : GameServerTestBase
         leader.Click("InviteFriendWindow/Window/btnInviteOk");
         member.Click("YesNoWindowController(Clone)/BtnYes");
         member.WaitForLabel(Room + "ModelInfo/LblModeTitle");
-        member.Click(Room + "CurUser/BtnReady");
+        waitForText(leader, Room + "TeamUserList/TeamUser1/TankInfo/UserName", "乙车长");
+        waitForText(member, Room + "TeamUserList/TeamUser1/TankInfo/UserName", "甲车长");
+        // The member readies by tapping, unless the room's auto-ready countdown did it first.
+        if (shows(member.Screen(), Room + "CurUser/BtnReady/Label", "准备"))
+        {
+            member.Click(Room + "CurUser/BtnReady");
+        }
         waitForText(member, Room + "CurUser/BtnReady/Label", "取消准备");
         leader.Do("wait 1");
         leader.Click(Room + "CurUser/BtnReady");
