@@ -42,9 +42,6 @@ namespace GameServerStandIn
         {
             get { return Account == null; }
         }
-
-        /// <summary>The control mode the player sent at the battle's end (SendTankControlMode: 1 driving, 2 aiming).</summary>
-        public byte ControlMode;
     }
 
     /// <summary>A battle: its map, mode, end time and tanks.</summary>

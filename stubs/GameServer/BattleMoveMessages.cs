@@ -1,6 +1,5 @@
 // Battle moves and orders: the team commands a player gives (SendPartnerCommandMsg, relayed to its
-// side as ScPartnerCommand) and the tank control mode it drove with (SendTankControlMode, kept).
-using System;
+// side as ScPartnerCommand) and the tank control mode it drove with (SendTankControlMode, logged).
 using System.Linq;
 
 namespace GameServerStandIn
@@ -21,7 +20,7 @@ namespace GameServerStandIn
         {
             int command = request.ReadInt();
             Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
-            if (battle == null || !Enum.IsDefined(typeof(eMessageType), command))
+            if (battle == null)
             {
                 return;
             }
@@ -32,15 +31,15 @@ namespace GameServerStandIn
             }
         }
 
-        /// <summary>SendTankControlMode: the control mode (1 driving, 2 aiming) the player fought with, kept on its tank (no reply).</summary>
+        /// <summary>
+        /// SendTankControlMode: the control mode (1 driving, 2 aiming) the player fought with, sent
+        /// at a battle's end; the client keeps it in its own settings, the server only logs it (no reply).
+        /// </summary>
         private static void tankControlMode(ClientSession session, RequestReader request)
         {
             byte mode = request.ReadByte();
-            Battle battle = BattleMessages.BattleOf(session.Server, session.UserID);
-            if (battle != null)
-            {
-                battle.Find(session.UserID).ControlMode = mode;
-            }
+            string nickname = request.ReadString();
+            session.Server.Log("control mode " + mode + " of " + nickname + " (" + session.UserID + ")");
         }
     }
 }
