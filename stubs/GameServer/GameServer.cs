@@ -63,6 +63,7 @@ namespace GameServerStandIn
             BattleRobotMessages.Register(_messages);
             BattleSceneMessages.Register(_messages);
             BattleFireMessages.Register(_messages);
+            BattleMoveMessages.Register(_messages);
             GmMessages.Register(_messages);
         }
 

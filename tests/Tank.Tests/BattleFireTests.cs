@@ -20,10 +20,6 @@ public class BattleFireTests : GameServerTestBase
     private const string ArmorPiercing = "2101\t穿甲弹\t21\t1\t1\t1\t5\t1\t100\t8000\t1\t1\t0\t0\t";
     private const string ArmorPiercingOnce = "2101\t穿甲弹\t21\t1\t1\t1\t5\t1\t100\t1000\t1\t1\t0\t1\t";
 
-    /// <summary>The map's oil drum between the two sides' first tanks, and the same moved aside.</summary>
-    private const string OilDrum = "6511\t6501\t0\t0\t73";
-    private const string OilDrumAside = "6511\t6501\t60\t0\t73";
-
     public BattleFireTests()
         : base(false)
     {
@@ -38,7 +34,7 @@ public class BattleFireTests : GameServerTestBase
     [Fact]
     public void Job60_MainGunHitsAndKillsOnBothSides()
     {
-        startServer(dataCopy(OilDrum, OilDrumAside));
+        startServer(dataWithDrumsAside());
         Account own;
         Account other;
         using (PlayerSession player = startFighter(out own, "甲车长", 201))
@@ -73,7 +69,7 @@ public class BattleFireTests : GameServerTestBase
     [Fact]
     public void Job61_BuyExtraSkillUsesInBattle()
     {
-        startServer(dataCopy(ArmorPiercing, ArmorPiercingOnce, OilDrum, OilDrumAside));
+        startServer(dataWithDrumsAside(ArmorPiercing, ArmorPiercingOnce));
         Account own;
         using (PlayerSession player = startFighter(out own, "甲车长", 201))
         {
@@ -101,7 +97,7 @@ public class BattleFireTests : GameServerTestBase
     [Fact]
     public void Job61_TooFewDiamondsDisableTheBuy()
     {
-        startServer(dataCopy(ArmorPiercing, ArmorPiercingOnce, OilDrum, OilDrumAside));
+        startServer(dataWithDrumsAside(ArmorPiercing, ArmorPiercingOnce));
         Account own;
         using (PlayerSession player = startFighter(out own, "甲车长", 201, 5))
         {
@@ -128,7 +124,7 @@ public class BattleFireTests : GameServerTestBase
     [Fact]
     public void Job66_DeathScreenRevivesForDiamondsOrAfterItsCountdown()
     {
-        startServer(dataCopy("alive_time\t10000", "alive_time\t4000", OilDrum, OilDrumAside));
+        startServer(dataWithDrumsAside("alive_time\t10000", "alive_time\t4000"));
         Account own;
         Account other;
         using (PlayerSession player = startFighter(out own, "甲车长", 201))

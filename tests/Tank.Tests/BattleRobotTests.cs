@@ -40,9 +40,8 @@ public class BattleRobotTests : GameServerTestBase
     [Fact]
     public void Job71_TheServersRobotsDriveIntoViewAndAim()
     {
-        // The map's oil drums stand on side 1's first place's line: moved aside, the aim sees the robots.
         _server.Stop();
-        startServer(dataCopy("6511\t6501\t0\t0\t73", "6511\t6501\t60\t0\t73", "6514\t6504\t0\t0\t-73", "6514\t6504\t60\t0\t-73"));
+        startServer(dataWithDrumsAside());
         RoomMessages.RoomsOf(_server).MatchSeconds = 2;
         BattleMessages.BattlesOf(_server).SideGap = 300;
         string dataPath = newDataPath();

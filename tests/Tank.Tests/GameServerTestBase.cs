@@ -83,6 +83,16 @@ public abstract class GameServerTestBase : IDisposable
         return _dataCopy;
     }
 
+    /// <summary>
+    /// A data copy (see dataCopy) whose desert map's two oil drums, standing on the line between
+    /// the two sides' first places, are moved aside, so that the aim and the shots meet the tanks.
+    /// </summary>
+    protected string dataWithDrumsAside(params string[] oldAndNewTexts)
+    {
+        string[] drums = { "6511\t6501\t0\t0\t73", "6511\t6501\t60\t0\t73", "6514\t6504\t0\t0\t-73", "6514\t6504\t60\t0\t-73" };
+        return dataCopy(drums.Concat(oldAndNewTexts).ToArray());
+    }
+
     /// <summary>A copy of the game's Resources whose GameConfig names the channel (of a channel SDK).</summary>
     protected static string resourcesOfChannel(string channel)
     {
