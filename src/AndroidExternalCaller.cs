@@ -138,6 +138,19 @@ public class AndroidExternalCaller : ExternalCaller
     }
 
     /// <summary>
+    /// The lobby entered (UILobbyController.OnGameLobbyLoadFinished) is told to the channel's SDK,
+    /// which no channel caller does of its own; the build with no channel has no SDK to tell.
+    /// </summary>
+    public override void OnEnterLobby()
+    {
+        if (CurrentOPPlatformType != OPPlatformType.None)
+        {
+            Try(() => ActivityObject.Call("OnEnterLobby"));
+        }
+        base.OnEnterLobby();
+    }
+
+    /// <summary>
     /// A channel whose caller has no bill request of its own asks the server for a plain bill
     /// (ScCreateBill, a long bill id); the build with no channel has no SDK to pay with.
     /// </summary>

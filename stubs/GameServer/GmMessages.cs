@@ -23,7 +23,9 @@ namespace GameServerStandIn
         /// <summary>
         /// Body: int amount (may be below zero, to take away). Refused (ScGMSetResult false) without
         /// an amount, without a role, or when the attribute would go below zero; otherwise the
-        /// attribute changes, ScUpdateAttribute carries it and ScGMSetResult(true, alert) follows.
+        /// attribute changes (experience levels the role up as each level's level_up_req_exp is
+        /// reached), ScUpdateAttribute carries it (and the level, when it rose) and
+        /// ScGMSetResult(true, alert) follows.
         /// </summary>
         private static void addAttribute(ClientSession session, RequestReader request, PlayerAttributeType attribute)
         {
@@ -33,8 +35,20 @@ namespace GameServerStandIn
             session.Server.Log("gm add " + attribute + " " + amount + " of " + session.UserID + (success ? string.Empty : " refused"));
             if (success)
             {
+                int level = account.Level;
                 Rewards.AddAttribute(account, attribute, amount);
-                PlayerDataMessages.SendAttributeUpdate(session, attribute);
+                if (attribute == PlayerAttributeType.Exp)
+                {
+                    ModeMessages.LevelUp(account, new GameData(session.Server.BaseData));
+                }
+                if (account.Level > level)
+                {
+                    PlayerDataMessages.SendAttributeUpdate(session, attribute, PlayerAttributeType.Level);
+                }
+                else
+                {
+                    PlayerDataMessages.SendAttributeUpdate(session, attribute);
+                }
             }
             session.Send(FID.ScGMSetResult, session.Reply().WriteBool(success).WriteBool(true));
         }

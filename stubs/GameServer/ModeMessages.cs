@@ -242,7 +242,7 @@ namespace GameServerStandIn
             {
                 int level = account.Level;
                 Rewards.Give(account, data, mode.reward_type);
-                levelUp(account, data);
+                LevelUp(account, data);
                 reply.WriteInt(i).WriteBool(account.Level > level).WriteInt(rewards.Length);
                 foreach (string reward in rewards)
                 {
@@ -308,7 +308,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>Takes each level's level_up_req_exp off the experience while it reaches it.</summary>
-        private static void levelUp(Account account, GameData data)
+        public static void LevelUp(Account account, GameData data)
         {
             t_level_templete level = data.Base.t_level_templete_List.FirstOrDefault(l => l.level == account.Level);
             while (level != null && level.level_up_req_exp > 0 && account.Exp >= level.level_up_req_exp

@@ -290,6 +290,10 @@ public static class Player
                 _out.WriteLine("button " + path);
             }
         }
+        foreach (string text in PlayerHost.DrawGUI())
+        {
+            _out.WriteLine("gui    " + text.Replace("\n", "\\n"));
+        }
     }
 
     static GameObject find(string path)

@@ -16,7 +16,9 @@ namespace UnityEngine
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static string tooltip { get; set; } = "";
-        public static void Label(Rect position, string text) { }
+        /// <summary>The texts of the labels drawn while PlayerHost.DrawGUI runs the OnGUI calls (null otherwise).</summary>
+        internal static System.Collections.Generic.List<string> drawnLabels;
+        public static void Label(Rect position, string text) { drawnLabels?.Add(text); }
         public static void Label(Rect position, Texture image) { }
         public static void Label(Rect position, GUIContent content) { }
         public static void Label(Rect position, string text, GUIStyle style) { }

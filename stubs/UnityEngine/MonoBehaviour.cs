@@ -59,7 +59,7 @@ namespace UnityEngine
     internal sealed class ScriptInfo
     {
         public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy,
-                          OnApplicationQuit, OnApplicationPause, OnApplicationFocus, OnLevelWasLoaded;
+                          OnApplicationQuit, OnApplicationPause, OnApplicationFocus, OnLevelWasLoaded, OnGUI;
         static readonly Dictionary<Type, ScriptInfo> cache = new Dictionary<Type, ScriptInfo>();
         static readonly Dictionary<(Type, string), MethodInfo[]> byName = new Dictionary<(Type, string), MethodInfo[]>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -76,6 +76,7 @@ namespace UnityEngine
                     OnDestroy = Find(t, "OnDestroy"), OnApplicationQuit = Find(t, "OnApplicationQuit"),
                     OnApplicationPause = Find(t, "OnApplicationPause", typeof(bool)), OnApplicationFocus = Find(t, "OnApplicationFocus", typeof(bool)),
                     OnLevelWasLoaded = Find(t, "OnLevelWasLoaded", typeof(int)),
+                    OnGUI = Find(t, "OnGUI"),
                 };
                 cache[t] = info;
                 return info;

@@ -101,6 +101,14 @@ namespace UnityEngine
             Input.keyDown = KeyCode.None;
         }
 
+        /// <summary>Runs the OnGUI calls of the live scripts, as a drawn frame does, and returns the texts of the labels they drew (GUI.Label).</summary>
+        public static List<string> DrawGUI()
+        {
+            GUI.drawnLabels = new List<string>();
+            try { Runtime.RunUpdates(s => s.OnGUI); return GUI.drawnLabels; }
+            finally { GUI.drawnLabels = null; }
+        }
+
         /// <summary>Presses a key (e.g. Escape, Android's back key): Input.GetKeyDown sees it during the next frame.</summary>
         public static void PressKey(KeyCode key)
         {

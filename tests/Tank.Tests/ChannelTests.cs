@@ -178,6 +178,31 @@ public class ChannelTests : GameServerTestBase
         Assert.Equal("新车长", _server.GetOrCreateAccount(ChannelSdk.TestAccount).Name);
     }
 
+    /// <summary>
+    /// The lobby entered reaches the channel's SDK (OnEnterLobby), and a level up (experience
+    /// added by the GM command typed in the chat) is reported by MuZhiWan's OnRoleLevelUP.
+    /// </summary>
+    [Fact]
+    public void Job4_TheLobbyEnteredAndALevelUpReachTheChannelSdk()
+    {
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath);
+
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath, resourcesPath: resourcesOfChannel("TankMuZhiWan")))
+        {
+            player.WaitForLabel(TopBar + "PlayerInfo/LabelPlayerName", 90);
+            player.WaitFor(screen => gameLog(player).Contains("channel SDK TankMuZhiWan: OnEnterLobby("));
+            player.Click("StartMenu/bottemCenterBar/Chat");
+            string input = player.PathOf(player.WaitFor(screen => screen.Any(l => l.Contains("Camera/ChatWindow/InputContainer/Input = "))), "input", "Camera/ChatWindow/InputContainer/Input");
+            player.Do("type " + input + " gm.AddExp 150");
+            player.Click("Camera/ChatWindow/InputContainer/BtnSend");
+            player.WaitFor(screen => gameLog(player).Contains("channel SDK TankMuZhiWan: OnRoleLevelUP("));
+            Assert.Matches("OnRoleLevelUP\\(" + account.Uid + ", 甲车长, [0-9]+, 2\\)", gameLog(player));
+        }
+        Assert.Equal(2, account.Level);
+        Assert.Equal(50, account.Exp);
+    }
+
     /// <summary>A rename is reported to the SDK by the callers that forward it (MuZhiWan's OnRoleChangeName).</summary>
     [Fact]
     public void Job4_ARenameIsReportedToTheChannelSdk()

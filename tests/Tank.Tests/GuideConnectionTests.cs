@@ -184,6 +184,28 @@ public class GuideConnectionTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// The debug (tester) build draws the ping of its heartbeats, answered by the server, with the
+    /// frame rate at the top left of the lobby.
+    /// </summary>
+    [Fact]
+    public void Job75_TheDebugBuildShowsThePingOfItsHeartbeats()
+    {
+        veteran("老兵", "tester02");
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, isTesterBuild: true))
+        {
+            player.Type("InputResourceServer", "http://127.0.0.1:" + _server.HttpPort + "/res/");
+            player.Type("InputGameServer", "127.0.0.1");
+            player.Type("InputGameServerPort", _server.Port.ToString());
+            player.Click("WindowDebugMode/BtnOK");
+            player.Type("LoginWindow/InputAccount", "tester02", 60);
+            player.Click("LoginWindow/BtnLogin");
+            player.WaitForLabel(TankName, 90);
+            List<string> screen = player.WaitFor(s => s.Any(l => l.StartsWith("gui    ping:")), 15);
+            Assert.Matches("^gui    ping:[0-9]+ms fps:[0-9]+$", screen.First(l => l.StartsWith("gui    ping:")));
+        }
+    }
+
     [Fact]
     public void HeartbeatsAreEchoedWithTheServerTime()
     {
