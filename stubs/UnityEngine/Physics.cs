@@ -29,8 +29,10 @@ namespace UnityEngine
             if (dir == Vector3.zero) return hits.ToArray();
             foreach (var c in sceneColliders(layermask))
             {
-                // Slab test of the ray against the collider's bounds.
+                // Slab test of the ray against the collider's bounds; as in Unity, a collider the ray
+                // starts inside is not hit.
                 Bounds b = c.bounds;
+                if (b.Contains(origin)) continue;
                 float near = 0f, far = distance;
                 bool missed = false;
                 for (int axis = 0; axis < 3 && !missed; axis++)

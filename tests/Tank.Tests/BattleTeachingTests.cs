@@ -14,6 +14,7 @@ public class BattleTeachingTests : GameServerTestBase
     private const string Hub = "UIGameBattleHub(Clone)/";
     private const string Guide = Hub + "NewbieGuideBattle/";
     private const string Dialog = "YesNoWindowController(Clone)/";
+    private const string Move = Hub + "TankMoveController/Collider";
     private const string LobbyTankName = "StartMenu/LeftMenu/TankName/LabelTankName";
 
     /// <summary>A new role names itself with the offered name and takes the welcome award; the teaching offer opens.</summary>
@@ -67,17 +68,32 @@ public class BattleTeachingTests : GameServerTestBase
 
             // Holding the stick to the right turns the tank (the stick only turns it here) until the aim
             // sweeps over the right marker.
-            player.Do("swipe " + Hub + "TankMoveController/Collider 100 0 1");
+            player.Do("swipe " + Move + " 100 0 1");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 向上旋转炮塔，用准心瞄准目标点")));
             // Back to the left over the up marker: the turning lesson ends and walking begins.
-            player.Do("swipe " + Hub + "TankMoveController/Collider -100 0 1");
-            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = Newbie_ProgressBar2")));
-            // Holding the stick forward drives the tank over both walk targets; the next lesson's tip opens.
-            player.Do("swipe " + Hub + "TankMoveController/Collider 0 100 6");
-            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = Newbie_TipsWindow13")));
-            // The attack-distance lesson: its tip's Next asks to drive up to the robot, which is out of view.
+            player.Do("swipe " + Move + " -100 0 1");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 按住摇杆向前，驾驶坦克到达标记点")));
+            // Holding the stick forward drives the tank (at its tank's speed, 9 a second) over both
+            // walk targets, until the robot of the next lesson comes into view.
+            player.Do("swipe " + Move + " 0 100 9");
+            List<string> screen = player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 前方出现了敌方坦克，先用准心瞄准它")));
+            Assert.Contains(screen, l => l.EndsWith("OtherBloodBar/BloodBar_-223/BloodInfo/LabelPlayerName = 敌方坦克"));
+
+            // The attack-distance lesson: turning the turret left sweeps the aim over the robot, which
+            // is out of range; driving up to the marked point brings it into range, and aiming at it
+            // again (turning right over it) ends the lesson; the attack lesson's tip opens.
             player.Click(Guide + "TipsWindow/Window/BtnNext");
-            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = Newbie_ProgressBar3")));
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 旋转炮塔，用准心瞄准敌方坦克")));
+            player.Do("swipe " + Move + " -30 0 0.6");
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 敌方坦克在射程之外，炮弹打不到它")));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 射程不足，驾驶坦克靠近到标记点")));
+            player.Do("swipe " + Move + " 0 100 14");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 到达射程，用准心瞄准敌方坦克")));
+            player.Do("swipe " + Move + " 30 0 1");
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 进入射程后，点击开火按钮攻击敌方坦克")));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 点击开火按钮，攻击敌方坦克")));
 
             player.Click(Hub + "BtnGoBack");
             Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
