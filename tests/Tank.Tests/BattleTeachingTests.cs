@@ -15,6 +15,8 @@ public class BattleTeachingTests : GameServerTestBase
     private const string Guide = Hub + "NewbieGuideBattle/";
     private const string Dialog = "YesNoWindowController(Clone)/";
     private const string Move = Hub + "TankMoveController/Collider";
+    private const string Turret = Hub + "TankMoveController/TurretRotateCollider";
+    private const string Fire = Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack";
     private const string LobbyTankName = "StartMenu/LeftMenu/TankName/LabelTankName";
 
     /// <summary>A new role names itself with the offered name and takes the welcome award; the teaching offer opens.</summary>
@@ -41,6 +43,28 @@ public class BattleTeachingTests : GameServerTestBase
         return bootToLobby(dataPath);
     }
 
+    /// <summary>
+    /// In aiming mode, drags the turret by the pixels given (a screen's width turns it 180 degrees)
+    /// and fires, then, as a player corrects the aim, by steps of about 7 degrees to either side
+    /// until the shot hits (the screen shows it).
+    /// </summary>
+    private static void aimAndFire(PlayerSession player, int pixels, Func<List<string>, bool> isHit)
+    {
+        int at = 0;
+        foreach (int offset in new[] { 0, 50, -50, 100, -100, 150, -150 })
+        {
+            player.Do("swipe " + Turret + " " + (pixels + offset - at) + " 0 0.3");
+            at = pixels + offset;
+            player.Do("swipe " + Fire + " 0 0");
+            player.Do("wait 2");
+            if (isHit(player.Screen()))
+            {
+                return;
+            }
+        }
+        throw new InvalidOperationException("no shot hit");
+    }
+
     /// <summary>True when any line of the screen (any kind of element) has the text.</summary>
     private static bool onScreen(List<string> screen, string text)
     {
@@ -48,7 +72,7 @@ public class BattleTeachingTests : GameServerTestBase
     }
 
     [Fact]
-    public void Job74_ANewRoleTakesTheTeachingBattleItsFirstStepsAndReturnsToTheLobby()
+    public void Job74_ANewRoleTakesTheTeachingBattleThroughItsLessonsBackToTheLobby()
     {
         using (PlayerSession player = newRoleAtTheOffer())
         {
@@ -95,11 +119,47 @@ public class BattleTeachingTests : GameServerTestBase
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 点击开火按钮，攻击敌方坦克")));
 
-            player.Click(Hub + "BtnGoBack");
-            Assert.Equal("[33CCFF]现在退出将结束新手教学，确定退出吗？[-]", player.WaitForLabel(Dialog + "LblContent"));
-            player.Click(Dialog + "BtnYes");
+            // The attack lesson: the aim turned back onto the robot, a shot from the front takes 100;
+            // then the drive to its side, where the aim meets it again and a shot takes 300.
+            player.Do("swipe " + Move + " -30 0 0.5");
+            player.Do("swipe " + Fire + " 0 0");
+            screen = player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 攻击坦克的侧面，伤害更高")));
+            Assert.Contains(screen, l => l.EndsWith("BloodBar_-223/BloodInfo/SpriteBlood/LabelBloodValue = 900/1000"));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 驾驶坦克到达敌方坦克侧面的标记点")));
+            player.Do("swipe " + Move + " 0 100 6");
+            player.Do("swipe " + Move + " -30 0 0.4");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 瞄准敌方坦克的侧面，点击开火按钮")));
+            player.Do("swipe " + Fire + " 0 0");
+            screen = player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 你受到了攻击，血量很低，使用道具恢复血量")));
+            Assert.Contains(screen, l => l.EndsWith("BloodBar_-223/BloodInfo/SpriteBlood/LabelBloodValue = 600/1000"));
+
+            // The item lesson: the robot's shot leaves 100 of 500, the repair item gives 300 back; the
+            // skill lesson: the skill destroys the robot.
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 点击道具按钮，使用修理道具")));
+            player.Do("swipe " + Hub + "AttackControlsUI/Bg/DaojvContainer/BtnDaoJv3 0 0");
+            screen = player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 技能的威力更大，用技能消灭敌方坦克")));
+            Assert.True(shows(screen, Hub + "OwnBloodBar/LabelExpValue", "400 / 500"));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 点击技能按钮，释放技能")));
+            player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnSkill 0 0");
+
+            // The control-mode lesson: switched to aiming mode, the turret dragged (180 degrees a
+            // screen's width) from the robot's spot onto the tank on the left, then back to the one
+            // on the right, which stands where the robot stood; the battle ends and the lobby's
+            // guide goes on.
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 切换到炮姿模式，炮塔可以独立旋转，依次攻击不同方向的目标")));
+            player.Click(Guide + "TipsWindow/Window/BtnNext");
+            player.Click(Hub + "BtnControlMode");
+            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 拖动右侧区域转动炮塔，攻击左边的敌方坦克"))
+                && s.Any(l => l.EndsWith("BloodBar_-225/BloodInfo/SpriteBlood/LabelBloodValue = 100/1000")));
+            aimAndFire(player, -1006, s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 拖动右侧区域转动炮塔，攻击右边的敌方坦克")));
+            aimAndFire(player, 1006, s => !s.Any(l => l.Contains("BloodBar_-226/")));
+
             Assert.Equal("猎豹", player.WaitForLabel(LobbyTankName, 60));
             Assert.False(onScreen(player.Screen(), Hub));
+            waitForText(player, "TipsWindow/Window/TransTipsWindow/LabelDes", "坦克可以升级部件，提升战斗力，去看看吧");
         }
     }
 
