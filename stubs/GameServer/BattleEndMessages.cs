@@ -160,7 +160,7 @@ namespace GameServerStandIn
             int killCoin = fighter.Kills * perKill[1];
             account.Exp += normal[0] + mvp[0] + vipExp + killExp;
             account.Coin += normal[1] + mvp[1] + vipCoin + killCoin;
-            ModeMessages.levelUp(account, data);
+            ModeMessages.LevelUp(account, data);
             countRecord(account.Record, fighter, result, isMvp);
             reply.WriteInt(1).WriteByte((byte)battle.Mode);
             if (battle.Mode == MatchMode.ZaoYuMatch || battle.Mode == MatchMode.GetFlagMatch)

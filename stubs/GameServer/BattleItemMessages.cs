@@ -438,7 +438,7 @@ namespace GameServerStandIn
                         break;
                     case BuffType.YiSu:
                         type = FighterPropsType.MoveSpeed;
-                        value = (int)(tank.p_movement / 10f);
+                        value = tank.p_movement;
                         break;
                     case BuffType.GongJiLi:
                         type = FighterPropsType.Attack;

@@ -24,6 +24,7 @@ namespace GameServerStandIn
         public bool IsLoaded;
         public bool IsJoined;
         public byte ActionMode = (byte)TankActionMode.Mode1_Stop;
+        /// <summary>The tank's top speed, in units a second.</summary>
         public float MoveSpeed;
         public float PosX, PosZ, BottomX, BottomZ, TurretX, TurretZ;
         public float BottomRotateSpeed, TurretRotateSpeed;
@@ -169,7 +170,7 @@ namespace GameServerStandIn
                     fighter.ResID = tank.res_id;
                     fighter.MaxHP = tank.p_hp;
                     fighter.HP = tank.p_hp;
-                    fighter.MoveSpeed = tank.p_movement / 10f;
+                    fighter.MoveSpeed = tank.p_movement / 100f;
                     fighter.AttackDistance = tank.p_distance3;
                     fighter.PosX = map.top_left_posx + map.map_width / 2f + (place % 2 == 0 ? 1 : -1) * ((place + 1) / 2) * 12;
                     fighter.PosZ = z;
@@ -241,14 +242,18 @@ namespace GameServerStandIn
             }
         }
 
-        /// <summary>A fighter as ScUserJoinBattle lists it (the same fields as ScSyncTankAction's after the mode).</summary>
+        /// <summary>
+        /// A fighter as ScUserJoinBattle lists it (the same fields as ScSyncTankAction's after the
+        /// mode; the speed is the tank's top speed in hundredths of a unit a second, as the
+        /// client's MovementSpeedMax and the tank's p_movement hold it).
+        /// </summary>
         public static void WriteFighter(ReplyWriter reply, Fighter fighter)
         {
             reply.WriteLong(fighter.Uid)
                 .WriteByte(fighter.ActionMode)
                 .WriteInt(fighter.TankID)
                 .WriteInt(fighter.ResID)
-                .WriteFloat(fighter.MoveSpeed)
+                .WriteFloat(fighter.MoveSpeed * 100)
                 .WriteFloat(fighter.PosX).WriteFloat(fighter.PosZ)
                 .WriteFloat(fighter.BottomX).WriteFloat(fighter.BottomZ)
                 .WriteFloat(fighter.TurretX).WriteFloat(fighter.TurretZ)
@@ -330,10 +335,11 @@ namespace GameServerStandIn
                 return;
             }
             Fighter fighter = battle.Find(session.UserID);
+            float speed;
             lock (battle.Lock)
             {
                 fighter.ActionMode = request.ReadByte();
-                fighter.MoveSpeed = request.ReadFloat();
+                speed = request.ReadFloat();
                 fighter.BottomRotateSpeed = request.ReadFloat();
                 readPlace(request, fighter);
                 fighter.TurretRotateSpeed = request.ReadFloat();
@@ -343,7 +349,7 @@ namespace GameServerStandIn
             }
             SendToAll(session.Server, battle, FID.ScSyncTankAction, r => r.WriteLong(fighter.Uid)
                 .WriteByte(fighter.ActionMode)
-                .WriteFloat(fighter.MoveSpeed)
+                .WriteFloat(speed)
                 .WriteFloat(fighter.PosX).WriteFloat(fighter.PosZ)
                 .WriteFloat(fighter.BottomX).WriteFloat(fighter.BottomZ)
                 .WriteFloat(fighter.TurretX).WriteFloat(fighter.TurretZ)

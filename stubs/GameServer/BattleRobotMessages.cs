@@ -431,7 +431,7 @@ namespace GameServerStandIn
                         Team = 2,
                         HP = planned.Tank.p_hp,
                         MaxHP = planned.Tank.p_hp,
-                        MoveSpeed = planned.Tank.p_movement / 10f,
+                        MoveSpeed = planned.Tank.p_movement / 100f,
                         AttackDistance = planned.Tank.p_distance3,
                         PosX = x,
                         PosZ = z,

@@ -126,6 +126,7 @@ public class BattleSceneTests : GameServerTestBase
     public void Job67_DrivingIntoTheFlagAreaOccupiesItAndLeavingPausesTheProgress()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 1;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
         string dataPath = newDataPath();
         Account own = makeFighter(dataPath, "甲车长", 201);
         using (PlayerSession player = bootToLobby(dataPath))
@@ -138,14 +139,14 @@ public class BattleSceneTests : GameServerTestBase
             Battle battle = BattleMessages.BattleOf(_server, own.Uid);
             Assert.Equal(2, battle.MapID);
 
-            player.Do("swipe " + MovePad + " 0 100 7");
+            player.Do("swipe " + MovePad + " 0 100 2");
             waitForText(player, ZhanQi + "GreenCenter/Progress/value", null);
             player.Do("wait 2");
             Assert.Matches("^我方占领:[1-9][0-9]?%$", player.WaitForLabel(ZhanQi + "GreenCenter/Progress/value"));
             Assert.True(shows(player.Screen(), ZhanQi + "Red/Progress/value", "0%"));
             Assert.Equal(OccupyState.BeginOccupy, BattleSceneMessages.SceneOf(battle).Sides[0].State);
 
-            player.Do("swipe " + MovePad + " 0 -100 7");
+            player.Do("swipe " + MovePad + " 0 -100 4");
             player.WaitFor(s => !shows(s, ZhanQi + "GreenCenter/Progress/value"));
             FlagSide side = BattleSceneMessages.SceneOf(battle).Sides[0];
             Assert.Equal(OccupyState.PauseOccupy, side.State);
