@@ -119,11 +119,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Body: string shot id, int bullet index, explosion position (3 floats), long shooter, int
-        /// count and per target: long user, int part hit (AttackPartMode), float distance. Each
-        /// live enemy of the shooter hit by one of its shots loses the skill's damage plus the
-        /// shooter's tank attack, less the target's armour (all of it on the front, half on the
-        /// side, none on the back), at least 1. Every player gets ScUserHit with the HPs left; a
-        /// target brought to 0 dies (Kill).
+        /// count and per target: long user, int part hit (AttackPartMode), float distance. The
+        /// targets hit by one of the shooter's shots are worked out by Hit.
         /// </summary>
         private static void hit(ClientSession session, RequestReader request)
         {
@@ -140,24 +137,45 @@ namespace GameServerStandIn
             request.ReadLong();
             int count = request.ReadInt();
             Fighter shooter = battle.Find(session.UserID);
-            GameData data = new GameData(session.Server.BaseData);
             int skillID;
             if (!shooter.Shots.TryGetValue(shotID, out skillID))
             {
                 session.Server.Log("hit of " + session.UserID + " refused: no shot " + shotID);
                 return;
             }
-            t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID);
-            int attack = data.Tank(shooter.TankID).p_attack;
-            List<Fighter> hitFighters = new List<Fighter>();
-            List<int> hurts = new List<int>();
+            List<KeyValuePair<Fighter, AttackPartMode>> targets = new List<KeyValuePair<Fighter, AttackPartMode>>();
             for (int i = 0; i < count; i++)
             {
                 long targetID = request.ReadLong();
                 AttackPartMode part = (AttackPartMode)request.ReadInt();
                 request.ReadFloat();
                 Fighter target = battle.Find(targetID);
-                if (target == null || target.Team == shooter.Team || hitFighters.Contains(target))
+                if (target != null)
+                {
+                    targets.Add(new KeyValuePair<Fighter, AttackPartMode>(target, part));
+                }
+            }
+            Hit(session.Server, battle, shooter, skillID, targets);
+        }
+
+        /// <summary>
+        /// A shooter's skill hits these targets (each with the part hit): each live enemy of the
+        /// shooter loses the skill's damage plus the shooter's tank attack, less the target's
+        /// armour (all of it on the front, half on the side, none on the back), at least 1. Every
+        /// player gets ScUserHit with the HPs left; a target brought to 0 dies (Kill).
+        /// </summary>
+        public static void Hit(GameServer server, Battle battle, Fighter shooter, int skillID, List<KeyValuePair<Fighter, AttackPartMode>> targets)
+        {
+            GameData data = new GameData(server.BaseData);
+            t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID);
+            int attack = data.Tank(shooter.TankID).p_attack;
+            List<Fighter> hitFighters = new List<Fighter>();
+            List<int> hurts = new List<int>();
+            foreach (KeyValuePair<Fighter, AttackPartMode> targetPart in targets)
+            {
+                Fighter target = targetPart.Key;
+                AttackPartMode part = targetPart.Value;
+                if (target.Team == shooter.Team || hitFighters.Contains(target))
                 {
                     continue;
                 }
@@ -181,8 +199,8 @@ namespace GameServerStandIn
             {
                 return;
             }
-            session.Server.Log("battle " + battle.ID + ": " + shooter.Uid + " hit " + string.Join(", ", hitFighters.Select((f, i) => f.Uid + " -" + hurts[i] + " (" + f.HP + " left)")));
-            BattleMessages.SendToAll(session.Server, battle, FID.ScUserHit, r =>
+            server.Log("battle " + battle.ID + ": " + shooter.Uid + " hit " + string.Join(", ", hitFighters.Select((f, i) => f.Uid + " -" + hurts[i] + " (" + f.HP + " left)")));
+            BattleMessages.SendToAll(server, battle, FID.ScUserHit, r =>
             {
                 r.WriteLong(shooter.Uid).WriteInt(hitFighters.Count);
                 for (int i = 0; i < hitFighters.Count; i++)
@@ -192,7 +210,7 @@ namespace GameServerStandIn
             });
             foreach (Fighter target in hitFighters.Where(f => f.HP <= 0))
             {
-                Kill(session.Server, battle, shooter, target);
+                Kill(server, battle, shooter, target);
             }
         }
 

@@ -2,7 +2,9 @@
 // opening's StartSeconds passed), a small robot brain runs on a timer: each living robot drives
 // toward the nearest living enemy (ScRobotMove, its place kept on its Fighter), stops inside its
 // attack distance (ScRobotStopMove with its exact pose) and aims at that enemy (ScRobotFollowAimTarget) until the enemy dies or
-// leaves its range (ScRobotStopFollowAimTarget); with the debug switch on (CsSetShowRobotPosEnable)
+// leaves its range (ScRobotStopFollowAimTarget); once aimed it fires its common attack at the
+// enemy at the skill's cooldown (ScUserFire, the hit worked out as a player's, ScUserHit, the
+// kill), so monsters wear down the defense base; with the debug switch on (CsSetShowRobotPosEnable)
 // the players get the robots' server places (ScShowRobotPos). A Guard Glory battle gets its
 // defense base (ScInsertAIPlayer of a DefenseBase, then ScUserJoinBattle), the wave times
 // (ScDefenseWaveTimeInfo) and each wave's monsters ahead of it (ScDefenseWaveWillComming); at each
@@ -40,6 +42,8 @@ namespace GameServerStandIn
         public bool IsMoving;
         public float GoalX, GoalZ;
         public long AimUid;
+        public DateTime LastFireTime;
+        public int Shots;
     }
 
     /// <summary>A Guard Glory monster planned for a wave.</summary>
@@ -245,6 +249,65 @@ namespace GameServerStandIn
                 order.AimUid = target.Uid;
                 BattleMessages.SendToAll(server, battle, FID.ScRobotFollowAimTarget, r => r.WriteLong(robot.Uid).WriteLong(target.Uid));
             }
+            else
+            {
+                fire(server, battle, robot, target, order);
+            }
+        }
+
+        /// <summary>
+        /// An aimed robot fires its tank's common attack at its target once the skill's cooldown
+        /// (skill_CD, in milliseconds) has passed since its last shot: every player gets
+        /// ScUserFire as for a player's shot, and the shell hits the target on the part facing the
+        /// robot (BattleFireMessages.Hit). The client ends the robot's aim on its shot, so the
+        /// aim (ScRobotFollowAimTarget) is sent again.
+        /// </summary>
+        private static void fire(GameServer server, Battle battle, Fighter robot, Fighter target, RobotOrder order)
+        {
+            GameData data = new GameData(server.BaseData);
+            int skillID = data.Tank(robot.TankID).tank_common_skill;
+            int cd = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD;
+            DateTime now = server.Clock();
+            if ((now - order.LastFireTime).TotalMilliseconds < cd)
+            {
+                return;
+            }
+            order.LastFireTime = now;
+            order.Shots++;
+            string shotID = robot.Uid + "_" + order.Shots;
+            int freeUses;
+            AttackPartMode part;
+            lock (battle.Lock)
+            {
+                robot.SkillUses.TryGetValue(skillID, out freeUses);
+                part = partFacing(target, robot.PosX, robot.PosZ);
+            }
+            BattleMessages.SendToAll(server, battle, FID.ScUserFire, r => r
+                .WriteFloat(robot.PosX).WriteFloat(1).WriteFloat(robot.PosZ)
+                .WriteFloat(target.PosX).WriteFloat(1).WriteFloat(target.PosZ)
+                .WriteByte(0).WriteInt(skillID).WriteString(shotID).WriteLong(robot.Uid).WriteByte(0)
+                .WriteInt(freeUses).WriteInt(0));
+            BattleFireMessages.Hit(server, battle, robot, skillID, new List<KeyValuePair<Fighter, AttackPartMode>>
+            {
+                new KeyValuePair<Fighter, AttackPartMode>(target, part),
+            });
+            if (target.HP > 0)
+            {
+                BattleMessages.SendToAll(server, battle, FID.ScRobotFollowAimTarget, r => r.WriteLong(robot.Uid).WriteLong(target.Uid));
+            }
+        }
+
+        /// <summary>The part of the tank a shot from (x, z) hits: the front within 45 degrees of its hull's facing, the back within 45 of behind, else the side.</summary>
+        private static AttackPartMode partFacing(Fighter tank, float x, float z)
+        {
+            float away = distance(tank.PosX, tank.PosZ, x, z);
+            float ahead = distance(tank.PosX, tank.PosZ, tank.BottomX, tank.BottomZ);
+            if (away == 0 || ahead == 0)
+            {
+                return AttackPartMode.Front;
+            }
+            float cos = ((x - tank.PosX) * (tank.BottomX - tank.PosX) + (z - tank.PosZ) * (tank.BottomZ - tank.PosZ)) / (away * ahead);
+            return cos >= 0.7071f ? AttackPartMode.Front : cos <= -0.7071f ? AttackPartMode.Back : AttackPartMode.Side;
         }
 
         /// <summary>Moves the robot's kept place by the step toward its goal, facing it; true once there.</summary>

@@ -81,15 +81,7 @@ public class BattleRobotTests : GameServerTestBase
         int coin = account.Coin;
         using (PlayerSession player = bootToLobby(dataPath))
         {
-            player.Click("MatchMenu/BtnSelectMode");
-            player.Click(modeCard(player, "守卫荣耀") + "/BottomBar/NoDownLoadTips/BtnDownLoad");
-            player.Click("YesNoWindowController(Clone)/BtnNo");
-            player.WaitFor(s => !s.Any(l => l.Contains("NoDownLoadTips/BtnDownLoad")));
-            player.Do("key Escape");
-            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
-            player.Click("Camera/GuardGloryTeamWindow/BtnCreateRoom");
-            player.Click("TeamMatch2/Window/CurUser/BtnReady");
-
+            guardGloryBattle(player);
             waitForText(player, DefendGlory + "BaseHealthBar/Progress/LblCurHealth", "5000", 60);
             Assert.True(shows(player.Screen(), DefendGlory + "BaseHealthBar/LblBaseName", "基地"));
             waitForText(player, DefendGlory + "LblLevelProgress", "第1/2波");
@@ -110,6 +102,90 @@ public class BattleRobotTests : GameServerTestBase
         }
     }
 
+    /// <summary>From the lobby into a Guard Glory battle: the mode's maps downloaded from its card, a room made from the Guard Glory window and readied.</summary>
+    private static void guardGloryBattle(PlayerSession player)
+    {
+        player.Click("MatchMenu/BtnSelectMode");
+        player.Click(modeCard(player, "守卫荣耀") + "/BottomBar/NoDownLoadTips/BtnDownLoad");
+        player.Click("YesNoWindowController(Clone)/BtnNo");
+        player.WaitFor(s => !s.Any(l => l.Contains("NoDownLoadTips/BtnDownLoad")));
+        player.Do("key Escape");
+        player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+        player.Click("Camera/GuardGloryTeamWindow/BtnCreateRoom");
+        player.Click("TeamMatch2/Window/CurUser/BtnReady");
+    }
+
+    /// <summary>The number before the slash of a label's "N / M" or "N/M" text on screen (-1 when off screen).</summary>
+    private static int shownValue(List<string> screen, string pathEnd)
+    {
+        string line = screen.FirstOrDefault(l => l.StartsWith("label  ") && l.Contains(pathEnd + " = "));
+        return line == null ? -1 : int.Parse(line.Substring(line.IndexOf(pathEnd + " = ") + pathEnd.Length + 3).Split('/')[0].Trim());
+    }
+
+    /// <summary>
+    /// Job 71: the robots of a quick-start battle whose sides start 60 apart drive into range and,
+    /// once aimed, fire their main guns: a robot's shot takes the HP the server worked out (its
+    /// hit logged with the HP left) off the player's own blood bar.
+    /// </summary>
+    [Fact]
+    public void Job71_AnAimedRobotFiresAndHurtsThePlayer()
+    {
+        _server.Stop();
+        startServer(dataWithDrumsAside());
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        BattleMessages.BattlesOf(_server).SideGap = 60;
+        string dataPath = newDataPath();
+        Account account = makeFighter(dataPath, "甲车长", 201);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            quickStartToBattle(player);
+            string ownHP = Hub + "OwnBloodBar/LabelExpValue";
+            waitForText(player, ownHP, "1800 / 1800");
+            List<string> screen = player.WaitFor(s => shownValue(s, ownHP) >= 0 && shownValue(s, ownHP) < 1800, 40);
+            int hp = shownValue(screen, ownHP);
+            Battle battle = BattleMessages.BattleOf(_server, account.Uid);
+            List<long> enemies = battle.Fighters.Where(f => f.Team == 2).Select(f => f.Uid).ToList();
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => enemies.Any(e => l.Contains(": " + e + " hit ")) && l.Contains(" " + account.Uid + " -") && l.Contains("(" + hp + " left)"));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Job 72: the first wave's monsters of a Guard Glory battle drive to the defense base, the
+    /// nearest of their enemies (the own side's robots kept out of the fight, dead on the server),
+    /// and fire at it: the base's health bar falls from 5000 to the HP the server left it.
+    /// </summary>
+    [Fact]
+    public void Job72_MonstersFireAtTheBaseAndItsHealthFalls()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 8 };
+        string dataPath = newDataPath();
+        Account account = makeFighter(dataPath, "甲车长", 201);
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            guardGloryBattle(player);
+            string baseHP = DefendGlory + "BaseHealthBar/Progress/LblCurHealth";
+            waitForText(player, baseHP, "5000", 60);
+            Battle battle = BattleMessages.BattleOf(_server, account.Uid);
+            lock (battle.Lock)
+            {
+                battle.Fighters.Where(f => f.IsRobot && f.Team == 1 && f.Uid != BattleRobotMessages.RobotsOf(battle).DefenseBaseUid).ToList().ForEach(f => f.HP = 0);
+            }
+            List<string> screen = player.WaitFor(s => shownValue(s, baseHP) >= 0 && shownValue(s, baseHP) < 5000, 40);
+            int hp = shownValue(screen, baseHP);
+            BattleRobots robots = BattleRobotMessages.RobotsOf(battle);
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => robots.Monsters.Keys.Any(m => l.Contains(": " + m + " hit ")) && l.Contains(" " + robots.DefenseBaseUid + " -") && l.Contains("(" + hp + " left)"));
+            }
+            Assert.True(shows(screen, DefendGlory + "BaseHealthBar/Progress/LblTotalHealth", "/5000"));
+        }
+    }
+
     /// <summary>A battle of the account (side 1, online on a raw connection) and a robot of tank 101 (side 2) 60 to its south.</summary>
     private Battle rawBattle(Account account, MatchMode mode, int mapID, PVEDifficultyLevel difficulty, bool isWithRobot)
     {
@@ -127,7 +203,9 @@ public class BattleRobotTests : GameServerTestBase
 
     /// <summary>
     /// Job 71's rules: a robot drives to a point inside its attack distance of the nearest enemy
-    /// (speed in hundredths), stops there in the pose the server kept, and aims at it; an enemy
+    /// (speed in hundredths), stops there in the pose the server kept, and aims at it; aimed, it
+    /// fires its common attack (100 damage plus its tank's 120 attack, less the 100 front armour
+    /// of the tank facing it) and aims again after the shot; an enemy
     /// that moves out of range ends the aim and gets a new path; with the debug switch on the
     /// robots' server places come; a dead enemy leaves the robot standing.
     /// </summary>
@@ -159,6 +237,23 @@ public class BattleRobotTests : GameServerTestBase
             RequestReader aim = reply(stream, FID.ScRobotFollowAimTarget);
             Assert.Equal(new[] { robot.Uid, account.Uid }, new[] { aim.ReadLong(), aim.ReadLong() });
             Assert.Equal(pose[1], robot.PosZ);
+
+            RequestReader shot = reply(stream, FID.ScUserFire);
+            Assert.Equal(new[] { 0f, 1, pose[1], 0f, 1, 80f }, Enumerable.Range(0, 6).Select(i => shot.ReadFloat()).ToArray());
+            Assert.Equal(0, shot.ReadByte());
+            Assert.Equal(150, shot.ReadInt());
+            shot.ReadString();
+            Assert.Equal(robot.Uid, shot.ReadLong());
+            RequestReader hit = reply(stream, FID.ScUserHit);
+            Assert.Equal(robot.Uid, hit.ReadLong());
+            Assert.Equal(1, hit.ReadInt());
+            Assert.Equal(account.Uid, hit.ReadLong());
+            Assert.Equal(new[] { 1800 - 120, 120 }, ints(hit, 2));
+            Assert.Equal(robot.Uid, reply(stream, FID.ScRobotFollowAimTarget).ReadLong());
+            lock (battle.Lock)
+            {
+                own.HP = 100000;
+            }
 
             send(stream, FID.CsSetShowRobotPosEnable, w => w.Write((byte)1));
             RequestReader places = reply(stream, FID.ScShowRobotPos);
