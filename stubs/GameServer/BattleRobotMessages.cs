@@ -257,7 +257,8 @@ namespace GameServerStandIn
 
         /// <summary>
         /// An aimed robot fires its tank's common attack at its target once the skill's cooldown
-        /// (skill_CD, in milliseconds) has passed since its last shot: every player gets
+        /// (10000 / the tank's p_rpm times skill_CD milliseconds, as the client's common attack
+        /// counts it) has passed since its last shot: every player gets
         /// ScUserFire as for a player's shot, and the shell hits the target on the part facing the
         /// robot (BattleFireMessages.Hit). The client ends the robot's aim on its shot, so the
         /// aim (ScRobotFollowAimTarget) is sent again.
@@ -266,7 +267,7 @@ namespace GameServerStandIn
         {
             GameData data = new GameData(server.BaseData);
             int skillID = data.Tank(robot.TankID).tank_common_skill;
-            int cd = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD;
+            int cd = (int)(10000f / data.Tank(robot.TankID).p_rpm * data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD);
             DateTime now = server.Clock();
             if ((now - order.LastFireTime).TotalMilliseconds < cd)
             {
