@@ -287,9 +287,10 @@ namespace UnityEngine
                 ((System.Collections.IList)(field != null ? field.GetValue(component) : property.GetValue(component))).Add(item);
                 return;
             }
-            // An asset member (e.g. Animation.clip) gets a blank asset of that name.
+            // An asset member (e.g. Animation.clip) gets a blank asset of that name; "." is the object itself.
             // A Vector3 member (Transform.localPosition, BoxCollider.size) is written x,y,z.
             object value = valueType == typeof(Vector3) ? parseVector3(text)
+                : text == "." && valueType.IsInstanceOfType(go) ? go
                 : typeof(Object).IsAssignableFrom(valueType) ? Resources.MakeBlank(valueType, text)
                 : valueType.IsEnum ? Enum.Parse(valueType, text) : Convert.ChangeType(text, valueType, System.Globalization.CultureInfo.InvariantCulture);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);

@@ -138,6 +138,7 @@ public class BattleFireTests : GameServerTestBase
             waitForText(otherPlayer, Hub + "OwnBloodBar/LabelExpValue", "1200 / 1200");
             Assert.Equal(5, other.Diamond);
             otherPlayer.WaitFor(s => !s.Any(l => l.Contains(DeathWindow)));
+            waitForText(player, "BloodBar_" + other.Uid + "/BloodInfo/SpriteBlood/LabelBloodValue", "1200/1200");
 
             fighterOf(other).HP = 1;
             player.Do("wait 2.5");
