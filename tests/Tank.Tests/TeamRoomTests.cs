@@ -56,7 +56,8 @@ public class TeamRoomTests : GameServerTestBase
 
     /// <summary>
     /// Job 51: mode selection lists the play modes; a mode's card creates a room of it, which the
-    /// server holds with the player as its leader and the client opens as that mode's team room.
+    /// server holds with the player as its leader and the client opens as that mode's team room,
+    /// whose small chat opens the team chat and shows the message sent there.
     /// </summary>
     [Fact]
     public void Job51_ChooseAModeAndCreateARoom()
@@ -81,6 +82,12 @@ public class TeamRoomTests : GameServerTestBase
             Assert.Equal(MatchMode.ZaoYuMatch, held.Mode);
             Assert.Equal(PlayModeType.PVPPlayMode, held.PlayMode);
             Assert.Same(own, held.Leader);
+
+            player.Click(Room + "ChatWindow/ChatIcon");
+            player.Do("type " + player.PathOf(player.Screen(), "input", "ChatWindow/InputContainer/Input") + " 队友们好");
+            player.Click("ChatWindow/InputContainer/BtnSend");
+            player.Do("key Escape");
+            waitForText(player, Room + "ChatWindow/Content/Table/0/LableContent", "队友们好");
         }
     }
 
