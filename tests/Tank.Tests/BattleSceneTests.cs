@@ -74,6 +74,7 @@ public class BattleSceneTests : GameServerTestBase
             Assert.Equal(shooter.Uid, hit.ReadLong());
             RequestReader left = reply(otherStream, FID.ScGetBattleSceneItems);
             Assert.Equal(new[] { 6512, 6513, 6514 }, ints(left, left.ReadByte()));
+            reply(shooterStream, FID.ScGetBattleSceneItems);
 
             send(otherStream, FID.CsHitItem, w => { w.Write("shot2"); w.Write(6511); });
             send(otherStream, FID.CsHitItem, w => { w.Write("shot3"); w.Write(6521); });
