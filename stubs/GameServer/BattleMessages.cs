@@ -242,6 +242,17 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>Sends a message to the battle's players already in it (not loading), but the one left out.</summary>
+        public static void SendToJoined(GameServer server, Battle battle, ushort messageID, Action<ReplyWriter> write, long leftOut)
+        {
+            foreach (ClientSession session in SessionsOf(server, battle, leftOut).Where(s => battle.Find(s.UserID).IsJoined))
+            {
+                ReplyWriter reply = session.Reply();
+                write(reply);
+                session.Send(messageID, reply);
+            }
+        }
+
         /// <summary>
         /// A fighter as ScUserJoinBattle lists it (the same fields as ScSyncTankAction's after the
         /// mode; the speed is the tank's top speed in hundredths of a unit a second, as the
@@ -264,14 +275,18 @@ namespace GameServerStandIn
         /// <summary>ScUserJoinBattle of the fighters given, to one session.</summary>
         public static void SendJoin(ClientSession session, Battle battle, IList<Fighter> fighters)
         {
-            ReplyWriter reply = session.Reply()
-                .WriteLong(new DateTimeOffset(battle.EndTime).ToUnixTimeMilliseconds())
-                .WriteByte((byte)fighters.Count);
+            ReplyWriter reply = session.Reply();
+            writeJoin(reply, battle, fighters);
+            session.Send(FID.ScUserJoinBattle, reply);
+        }
+
+        private static void writeJoin(ReplyWriter reply, Battle battle, IList<Fighter> fighters)
+        {
+            reply.WriteLong(new DateTimeOffset(battle.EndTime).ToUnixTimeMilliseconds()).WriteByte((byte)fighters.Count);
             foreach (Fighter fighter in fighters)
             {
                 WriteFighter(reply, fighter);
             }
-            session.Send(FID.ScUserJoinBattle, reply);
         }
 
         /// <summary>CsLodingSpeed: the player's loading progress, relayed to every player of the battle.</summary>
@@ -313,10 +328,7 @@ namespace GameServerStandIn
                 battle.IsAllJoined |= isAllJoined;
             }
             SendJoin(session, battle, joined);
-            foreach (ClientSession other in SessionsOf(session.Server, battle, session.UserID).Where(o => battle.Find(o.UserID).IsJoined))
-            {
-                SendJoin(other, battle, new[] { own });
-            }
+            SendToJoined(session.Server, battle, FID.ScUserJoinBattle, r => writeJoin(r, battle, new[] { own }), session.UserID);
             if (isAllJoined)
             {
                 session.Server.Log("battle " + battle.ID + ": all players joined");
@@ -326,7 +338,7 @@ namespace GameServerStandIn
             }
         }
 
-        /// <summary>SyncTankAction: the tank's move kept and relayed to the other players.</summary>
+        /// <summary>SyncTankAction: the tank's move kept and relayed to the other players in the battle (not loading).</summary>
         private static void syncTankAction(ClientSession session, RequestReader request)
         {
             Battle battle = BattleOf(session.Server, session.UserID);
@@ -347,7 +359,7 @@ namespace GameServerStandIn
                 request.ReadFloat();
                 fighter.TurretZ = request.ReadFloat();
             }
-            SendToAll(session.Server, battle, FID.ScSyncTankAction, r => r.WriteLong(fighter.Uid)
+            SendToJoined(session.Server, battle, FID.ScSyncTankAction, r => r.WriteLong(fighter.Uid)
                 .WriteByte(fighter.ActionMode)
                 .WriteFloat(speed)
                 .WriteFloat(fighter.PosX).WriteFloat(fighter.PosZ)
