@@ -21,6 +21,7 @@ public class BattleTests : GameServerTestBase
     public void Job58_TwoPlayersLoadAndJoinOneBattleWithRobots()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 4;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
         string ownPath = newDataPath();
         string otherPath = newDataPath();
         makeFighter(ownPath, "甲车长", 201);
