@@ -81,7 +81,7 @@ public class SettingsAccountTests : GameServerTestBase
             player.Do("click " + list + "[2]");
             player.Click(Settings + "LanguageWindow/BtnOK");
             player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
-            Assert.Equal(10, account.LanguageID);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => account.LanguageID == 10, 5000));
 
             player.Click(Settings + "Btn/BtnAbout");
             waitForText(player, FeedbackGrid + "TitleItem/InputArea/LabelDes", "Required");
