@@ -6,6 +6,10 @@ using System.Net.Sockets;
 using GameServerStandIn;
 using Xunit;
 
+// Each job test runs the game in one or two processes of its own; two test classes at a time
+// keep them from crowding the machine's cores, where their waits would time out.
+[assembly: CollectionBehavior(MaxParallelThreads = 2)]
+
 /// <summary>
 /// The base of the test classes that drive the game (stubs/Player) against the server stand-in.
 /// Each test gets its own GameServer on free loopback ports, started by the constructor (or by
