@@ -258,6 +258,8 @@ public class ChipTests : GameServerTestBase
             player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnBuy");
             player.WaitFor(s => onlyAccount().Chips.Count == 2);
             waitForAward(player, onlyAccount().Chips.Skip(1));
+            // Closing the result stops the top bar's count of the diamonds: a person looks at it first.
+            player.Do("wait 2");
             player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnOk");
             Assert.Equal("100", player.WaitForLabel("ChipBUyOnce/DiamondBG/Label"));
 
@@ -266,6 +268,7 @@ public class ChipTests : GameServerTestBase
             List<string> names = waitForAward(player, onlyAccount().Chips.Skip(2));
             Assert.Contains(names, n => n == "强攻芯片" || n == "远射芯片");
             Assert.Equal("再买十个", player.WaitForLabel("ChipBuyResultWindow/Mask/BtnBuy/Label"));
+            player.Do("wait 2");
             player.Click(BuyWindow + "ChipBuyResultWindow/Mask/BtnOk");
             player.Click(BuyWindow + "Window/BtnClose");
             player.WaitFor(s => s.Any(l => l.EndsWith("TopRightBar/LblPackageNum = 12/20")));

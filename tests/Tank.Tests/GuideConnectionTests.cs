@@ -49,6 +49,8 @@ public class GuideConnectionTests : GameServerTestBase
             waitForText(player, Tip, "欢迎来到坦克训练营");
             player.Click(TipSkip);
             player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            // The game takes the server's answer a frame later; reopened before, it offers the teaching again.
+            player.Do("wait 1");
 
             // Tank part: the tip leads to the part window and its upgrade button, one step after another.
             reopenStartMenu(player);
@@ -181,6 +183,8 @@ public class GuideConnectionTests : GameServerTestBase
             waitForText(player, Tip, "欢迎来到坦克训练营");
             player.Click(TipSkip);
             player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            // The game takes the server's answer a frame later; reopened before, it offers the teaching again.
+            player.Do("wait 1");
         }
     }
 
