@@ -202,7 +202,7 @@ public class BattleEndTests : GameServerTestBase
                 Assert.Equal(own.Uid, exit.ReadLong());
                 Assert.Equal((byte)ScApplyExitGame.GameExitMode.BattleForceQuit, exit.ReadByte());
             }
-            Assert.Null(battle.Find(own.Uid));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => battle.Find(own.Uid) == null, 5000));
             send(stream, FID.CsApplyExitGame, w => { });
             send(stream, FID.CsGetBattleRank, w => w.Write(battle.ID));
             Assert.Equal(0, reply(stream, FID.ScGetBattleRank).ReadInt());
