@@ -34,18 +34,6 @@ public class BattleLadderTests : GameServerTestBase
         startServer(dataWithDrumsAside("ladder_life_times\t3", "ladder_life_times\t2", "alive_time_ladder\t10000", "alive_time_ladder\t3000"));
         RoomMessages.RoomsOf(_server).MatchSeconds = 1;
         BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
-        // The room's reply comes a moment later, as over a network: stubs/Player taps before a
-        // frame's fixed step, so a reply at once could be handled before the end of the tap's
-        // frame destroys the team window's old TeamBase, which would then get the room.
-        System.Action<string> log = _server.Log;
-        _server.Log = message =>
-        {
-            log(message);
-            if (message.StartsWith("recv " + FID.CsCreateRoom + " "))
-            {
-                System.Threading.Thread.Sleep(200);
-            }
-        };
         string dataPath = newDataPath();
         Account own = makeFighter(dataPath, "甲车长", 201);
         using (PlayerSession player = bootToLobby(dataPath))

@@ -113,9 +113,14 @@ public class BattleTeachingTests : GameServerTestBase
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 射程不足，驾驶坦克靠近到标记点")));
             player.Do("swipe " + Move + " 0 100 14");
-            player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 到达射程，用准心瞄准敌方坦克")));
-            player.Do("swipe " + Move + " 30 0 1");
-            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 进入射程后，点击开火按钮攻击敌方坦克")));
+            // The drive may end with the robot under the aim already, which ends the lesson at once.
+            string attackTip = "TipsWindow/Window/LabelDes = 进入射程后，点击开火按钮攻击敌方坦克";
+            List<string> arrived = player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 到达射程，用准心瞄准敌方坦克") || l.EndsWith(attackTip)));
+            if (!arrived.Any(l => l.EndsWith(attackTip)))
+            {
+                player.Do("swipe " + Move + " 30 0 1");
+            }
+            player.WaitFor(s => s.Any(l => l.EndsWith(attackTip)));
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 点击开火按钮，攻击敌方坦克")));
 

@@ -65,6 +65,13 @@ public abstract class GameServerTestBase : IDisposable
             {
                 _serverLog.Add(message);
             }
+            // The room's reply comes a moment later, as over a network: stubs/Player taps before a
+            // frame's fixed step, so a reply at once could be handled before the end of the tap's
+            // frame destroys the team window's old TeamBase, which would then get the room.
+            if (message.StartsWith("recv " + FID.CsCreateRoom + " "))
+            {
+                System.Threading.Thread.Sleep(200);
+            }
         };
         _server.Start(0, 0);
     }
