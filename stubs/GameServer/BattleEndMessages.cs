@@ -44,7 +44,7 @@ namespace GameServerStandIn
                 return;
             }
             int target = battle.Mode == MatchMode.ZaoYuMatch ? new GameData(server.BaseData).ParamInt("killcount") : 0;
-            Dictionary<byte, int> kills = sideKills(battle);
+            Dictionary<byte, int> kills = SideKills(battle);
             if (server.Clock() >= battle.EndTime || (target > 0 && kills.Values.Any(k => k >= target)))
             {
                 EndBattle(server, battle, winnerByKills(kills));
@@ -52,7 +52,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>The kills of each side of the battle.</summary>
-        private static Dictionary<byte, int> sideKills(Battle battle)
+        public static Dictionary<byte, int> SideKills(Battle battle)
         {
             lock (battle.Lock)
             {
@@ -87,7 +87,7 @@ namespace GameServerStandIn
                     return;
                 }
                 battle.IsEnded = true;
-                rank = rankOf(battle);
+                rank = RankOf(battle);
             }
             if (battle.EndTimer != null)
             {
@@ -136,7 +136,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>The battle's fighters by rank: the most kills first, then the fewest deaths.</summary>
-        private static List<Fighter> rankOf(Battle battle)
+        public static List<Fighter> RankOf(Battle battle)
         {
             return battle.Fighters.OrderByDescending(f => f.Kills).ThenBy(f => f.Deaths).ToList();
         }
@@ -299,7 +299,7 @@ namespace GameServerStandIn
             ReplyWriter reply = session.Reply().WriteInt(1).WriteByte((byte)battle.Mode);
             lock (battle.Lock)
             {
-                writeRank(reply, rankOf(battle));
+                writeRank(reply, RankOf(battle));
             }
             session.Send(FID.ScGetBattleRank, reply);
         }

@@ -228,7 +228,8 @@ namespace GameServerStandIn
                 dead.HP = 0;
                 dead.Deaths++;
                 killer.Kills++;
-                sideKills = new[] { 1, 2 }.Select(team => battle.Fighters.Where(f => f.Team == team).Sum(f => f.Kills)).ToArray();
+                Dictionary<byte, int> kills = BattleEndMessages.SideKills(battle);
+                sideKills = new[] { kills.GetValueOrDefault((byte)1), kills.GetValueOrDefault((byte)2) };
             }
             server.Log("battle " + battle.ID + ": " + killer.Uid + " killed " + dead.Uid + ", kills " + sideKills[0] + ":" + sideKills[1]);
             BattleMessages.SendToAll(server, battle, FID.ScUserDeath, r => r.WriteLong(killer.Uid).WriteLong(dead.Uid));
@@ -250,7 +251,7 @@ namespace GameServerStandIn
             List<Fighter> fighters;
             lock (battle.Lock)
             {
-                fighters = battle.Fighters.OrderByDescending(f => f.Kills).ThenBy(f => f.Deaths).ToList();
+                fighters = BattleEndMessages.RankOf(battle);
             }
             reply.WriteInt(fighters.Count);
             foreach (Fighter fighter in fighters)

@@ -234,18 +234,18 @@ namespace GameServerStandIn
         /// <summary>Sends a message, written for each session, to the battle's players (but the one left out).</summary>
         public static void SendToAll(GameServer server, Battle battle, ushort messageID, Action<ReplyWriter> write, long leftOut = 0)
         {
-            foreach (ClientSession session in SessionsOf(server, battle, leftOut))
-            {
-                ReplyWriter reply = session.Reply();
-                write(reply);
-                session.Send(messageID, reply);
-            }
+            sendTo(SessionsOf(server, battle, leftOut), messageID, write);
         }
 
         /// <summary>Sends a message to the battle's players already in it (not loading), but the one left out.</summary>
         public static void SendToJoined(GameServer server, Battle battle, ushort messageID, Action<ReplyWriter> write, long leftOut)
         {
-            foreach (ClientSession session in SessionsOf(server, battle, leftOut).Where(s => battle.Find(s.UserID).IsJoined))
+            sendTo(SessionsOf(server, battle, leftOut).Where(s => battle.Find(s.UserID).IsJoined), messageID, write);
+        }
+
+        private static void sendTo(IEnumerable<ClientSession> sessions, ushort messageID, Action<ReplyWriter> write)
+        {
+            foreach (ClientSession session in sessions)
             {
                 ReplyWriter reply = session.Reply();
                 write(reply);

@@ -731,7 +731,7 @@ namespace GameServerStandIn
                 }
                 foreach (Robot robot in robots)
                 {
-                    reply.WriteLong(robot.UserID).WriteInt(robot.Tank.id).WriteInt(robot.Tank.res_id).WriteString("机器人" + (robot.UserID % 1000)).WriteInt(robot.Level);
+                    reply.WriteLong(robot.UserID).WriteInt(robot.Tank.id).WriteInt(robot.Tank.res_id).WriteString(battle.Find(robot.UserID).Name).WriteInt(robot.Level);
                     writeRank(reply, data, party.Mode, 0);
                     reply.WriteString(string.Empty)
                         .WriteByte((byte)PlayerLoadingState.LoadComplate)
