@@ -24,7 +24,7 @@ public class BattleTeachingTests : GameServerTestBase
     {
         PlayerSession player = new PlayerSession(_server.HttpPort);
         player.Click("RegisterWindow/Window/BtnCreate", 90);
-        player.Click("AwardsWindow/BtnOK");
+        closeWelcomeAward(player);
         Assert.Equal("欢迎来到坦克训练营", player.WaitForLabel(Offer + "LabelDes"));
         return player;
     }

@@ -368,7 +368,7 @@ public class ChipTests : GameServerTestBase
         player.WaitFor(s => s.Any(l => l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
         player.Type("RegisterWindow/Window/Input", "芯片兵" + _server.Accounts.Count);
         player.Click("RegisterWindow/Window/BtnCreate");
-        player.Click("AwardsWindow/BtnOK");
+        closeWelcomeAward(player);
         player.Click("TransTipsWindow/Btn/BtnGoto/Image Button");
         if (afterRole != null)
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Threading;
 using GameServerStandIn;
 using Xunit;
 
@@ -237,11 +238,24 @@ public abstract class GameServerTestBase : IDisposable
     /// A new player names the role in the guide's window and takes the welcome award; the name is
     /// typed once the server's random name has filled the input, so it does not overwrite it.
     /// </summary>
-    protected static void nameRole(PlayerSession player, string name)
+    protected void nameRole(PlayerSession player, string name)
     {
         player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
         player.Type("RegisterWindow/Window/Input", name);
         player.Click("RegisterWindow/Window/BtnCreate");
+        closeWelcomeAward(player);
+    }
+
+    /// <summary>
+    /// Closes the naming step's award window once the step's answer is in (the account's coins after
+    /// the award are shown), as a person would: closed before it, the guide of the name would start again.
+    /// </summary>
+    protected void closeWelcomeAward(PlayerSession player)
+    {
+        string deviceID = File.ReadAllText(Path.Combine(player.DataPath, "device-id.txt"));
+        Account account = _server.Accounts.Single(a => a.OpenID == deviceID);
+        Assert.True(SpinWait.SpinUntil(() => account.GuideCompleteStatus >= (int)GuideStatus.Guide_EnterNickName, 60000));
+        waitForText(player, "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue", account.Coin.ToString(), 60);
         player.Click("AwardsWindow/BtnOK");
     }
 

@@ -36,12 +36,9 @@ public class GuideConnectionTests : GameServerTestBase
         string dataPath = newDataPath();
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            // Create role and name: the naming step gives the userguide_reward coins. (The award
-            // window is closed once the step's answer is in, as a person would: closed before it,
-            // the guide of the name would start again.)
+            // Create role and name: the naming step gives the userguide_reward coins.
             player.Click("RegisterWindow/Window/BtnCreate", 90);
-            waitForText(player, Coins, "25000");
-            player.Click("AwardsWindow/BtnOK");
+            closeWelcomeAward(player);
             Account account = _server.OnlineSessions.Single().Account;
             Assert.Equal((int)GuideStatus.Guide_EnterNickName, account.GuideCompleteStatus);
 
@@ -153,8 +150,7 @@ public class GuideConnectionTests : GameServerTestBase
         {
             // A new role, at the battle teaching's prompt (its guide locks the lobby's input).
             player.Click("RegisterWindow/Window/BtnCreate", 90);
-            waitForText(player, Coins, "25000");
-            player.Click("AwardsWindow/BtnOK");
+            closeWelcomeAward(player);
             waitForText(player, Tip, "欢迎来到坦克训练营");
 
             // The server's system message, shown as its error-code words; its dialog can be closed.

@@ -153,7 +153,7 @@ public class StartToLobbyTests : GameServerTestBase
 
             player.Type(NameInput, "坦克王");
             player.Click("RegisterWindow/Window/BtnCreate");
-            player.Click("AwardsWindow/BtnOK");
+            closeWelcomeAward(player);
             Assert.Equal("坦克王", player.WaitForLabel(TopBar + "PlayerInfo/LabelPlayerName"));
         }
         Assert.Equal("坦克王", onlyAccount().Name);

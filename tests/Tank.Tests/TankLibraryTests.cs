@@ -38,7 +38,7 @@ public class TankLibraryTests : GameServerTestBase
             beforeNaming(onlyAccount());
         }
         player.Click("RegisterWindow/Window/BtnCreate");
-        player.Click("AwardsWindow/BtnOK");
+        closeWelcomeAward(player);
         player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button");
         player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
         player.WaitForLabel("TankLibraryWindow/TankName/LabelName");

@@ -20,7 +20,7 @@ public class TankPartTests : GameServerTestBase
     private const string Dialog = "OKWindowController(Clone)/";
 
     /// <summary>A new player names the role, takes the welcome award and skips the teaching battle.</summary>
-    private static void newRole(PlayerSession player, string name)
+    private void newRole(PlayerSession player, string name)
     {
         // The name is typed once the server's random name has filled the input.
         player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
