@@ -408,6 +408,10 @@ public class TankMoveController : MonoBehaviour
                 GameSystem.Instance.CurGameLevelInfo.BattleController.CurrentPlayerBattleController.PlayerContainer.position, 
                 GameSystem.Instance.CurGameLevelInfo.BattleController.CurrentPlayerBattleController.PlayerContainer.TransformPoint(0, 0, 1000), 
                 GameSystem.Instance.CurGameLevelInfo.CurrentPlayerStatus.CurrentTankStatusInfo.TurretYRotateSpeedTo, GameSystem.Instance.CurGameLevelInfo.BattleController.CurrentPlayerBattleController.TankTurretContainer.TransformPoint(0, 0, 1000));
+            // The place and facing go out on their own, at most every 2 s and at least every 5 s.
+            GameSystem.Instance.CurGameLevelInfo.TankSyncProxy.UpdateTankPosRotInfo(GameSystem.Instance.CurGameLevelInfo.BattleController.CurrentPlayerBattleController.PlayerContainer.position,
+                GameSystem.Instance.CurGameLevelInfo.BattleController.CurrentPlayerBattleController.PlayerContainer,
+                GameSystem.Instance.CurGameLevelInfo.BattleController.CurrentPlayerBattleController.TankTurretContainer.TransformPoint(0, 0, 1000), Time.time, false);
         }
     }
 

@@ -95,6 +95,11 @@ public class BattleDriveTests : GameServerTestBase
             Assert.True(showsBloodBar(player, enemy.Uid, "乙车长"));
             Assert.True(showsBloodBar(otherPlayer, own.Uid, "甲车长"));
             Assert.InRange(aimDistance(otherPlayer), 0, otherStartDistance - 4);
+            lock (_serverLog)
+            {
+                // SyncTankPosEuler, sent on its own while driving.
+                Assert.Contains(_serverLog, l => l.StartsWith("recv 611 ") && l.EndsWith(" from " + own.Uid));
+            }
             Fighter tank = BattleMessages.BattleOf(_server, own.Uid).Find(own.Uid);
             Assert.InRange(tank.PosX, tank.TurretX - 1, tank.TurretX + 1);
 
