@@ -1,9 +1,10 @@
 // Fire and hits in a battle: a shot (CsUserFire) relayed to every player as ScUserFire with the
 // shooter's uses left of the skill; the hits its bullets report (CsUserHit) worked out from the
 // shooter's tank and skill and the target's armour and sent to all as ScUserHit; a tank brought
-// to 0 HP dies (ScUserDeath, ScUserKill, ScKillCount, and the dead player's record window); skill
-// uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead player revived at
-// once for diamonds or for free when its countdown runs out (ScUserJoinBattle of its tank again).
+// to 0 HP dies (ScUserDeath, ScUserKill, ScKillCount, the ladder's lives, and the dead player's
+// record window); skill uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead
+// player revived at once for diamonds or for free when its countdown runs out (ScUserJoinBattle of
+// its tank again).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -235,6 +236,7 @@ namespace GameServerStandIn
             BattleMessages.SendToAll(server, battle, FID.ScUserDeath, r => r.WriteLong(killer.Uid).WriteLong(dead.Uid));
             BattleMessages.SendToAll(server, battle, FID.ScUserKill, r => r.WriteInt(Success).WriteLong(killer.Uid).WriteLong(dead.Uid).WriteInt(0));
             BattleMessages.SendToAll(server, battle, FID.ScKillCount, r => r.WriteInt(Success).WriteByte(1).WriteInt(sideKills[0]).WriteByte(2).WriteInt(sideKills[1]));
+            SendLadderLives(server, battle);
             BattleRobotMessages.KillMonster(server, battle, killer.Uid, dead.Uid);
             ClientSession deadSession = dead.IsRobot ? null : server.OnlineSessions.FirstOrDefault(s => s.Account == dead.Account);
             if (deadSession != null)
@@ -243,6 +245,32 @@ namespace GameServerStandIn
                 WriteRecord(reply, battle);
                 deadSession.Send(FID.ScDeathShowRecordWindow, reply);
             }
+        }
+
+        /// <summary>
+        /// In a ladder battle, every player gets each tank's deaths (ScOnTiantiUserLifeChange, read
+        /// by the ladder's panel as: the tank's index in the battle, its team, its deaths), from
+        /// which the panel counts each side's lives left.
+        /// </summary>
+        public static void SendLadderLives(GameServer server, Battle battle)
+        {
+            if (battle.Mode != MatchMode.TianTiMatch)
+            {
+                return;
+            }
+            List<Fighter> fighters;
+            lock (battle.Lock)
+            {
+                fighters = battle.Fighters.ToList();
+            }
+            BattleMessages.SendToAll(server, battle, FID.ScOnTiantiUserLifeChange, r =>
+            {
+                r.WriteByte((byte)fighters.Count);
+                for (int i = 0; i < fighters.Count; i++)
+                {
+                    r.WriteByte((byte)i).WriteByte(fighters[i].Team).WriteInt(fighters[i].Deaths);
+                }
+            });
         }
 
         /// <summary>The battle's record as the record windows list it: a count, then each tank by kills.</summary>

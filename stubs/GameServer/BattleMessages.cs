@@ -333,6 +333,7 @@ namespace GameServerStandIn
             {
                 session.Server.Log("battle " + battle.ID + ": all players joined");
                 SendToAll(session.Server, battle, FID.ScAllPlayerJoinBattleComplate, r => { });
+                BattleFireMessages.SendLadderLives(session.Server, battle);
                 BattleItemMessages.StartDrops(session.Server, battle);
                 BattleRobotMessages.Begin(session.Server, battle);
             }

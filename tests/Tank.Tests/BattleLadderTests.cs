@@ -14,6 +14,7 @@ public class BattleLadderTests : GameServerTestBase
     private const string Hub = "UIGameBattleHub(Clone)/";
     private const string Room = "TeamMatch2/Window/";
     private const string DeathWindow = Hub + "BattleRankWindow/WindowLadder/";
+    private const string Lives = Hub + "BattleStatsUI/TianTi/LadderStateUI/";
 
     public BattleLadderTests()
         : base(false)
@@ -23,7 +24,8 @@ public class BattleLadderTests : GameServerTestBase
     /// <summary>
     /// Job 66 in the ladder: the mode selection's ladder card (天梯赛) makes a ladder room, whose
     /// matching makes a ladder battle of 甲 and robots. With two lives (ladder_life_times), 甲's
-    /// first death opens the ladder's death screen with one revive left and its countdown, after
+    /// first death takes one of its side's lives on the ladder's panel and opens the ladder's death
+    /// screen with one revive left and its countdown, after
     /// which 甲 is back at full HP; at the second death the server refuses the free revive the
     /// hidden countdown still asks for, and only watching is left: the watch button shows a
     /// teammate's name and HP in the own bar, and the switch button the next teammate's.
@@ -50,9 +52,13 @@ public class BattleLadderTests : GameServerTestBase
             Fighter enemy = battle.Fighters.First(f => f.Team != fighter.Team);
             List<string> mates = battle.Fighters.Where(f => f.Team == fighter.Team && f != fighter).OrderByDescending(f => f.Uid).Select(f => f.Name).ToList();
             player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 机器人")) >= 4);
+            int sideLives = 2 * (mates.Count + 1);
+            waitForText(player, Lives + "OurState/LblNumber", sideLives.ToString());
 
             BattleFireMessages.Kill(_server, battle, enemy, fighter);
             List<string> screen = player.WaitFor(s => shows(s, DeathWindow + "BtnFuHuo/Label", "剩余复活1次"));
+            Assert.True(shows(screen, Lives + "OurState/LblNumber", (sideLives - 1).ToString()));
+            Assert.True(shows(screen, Lives + "EnemyState/LblNumber", (2 * battle.Fighters.Count(f => f.Team == enemy.Team)).ToString()));
             Assert.True(shows(screen, DeathWindow + "LabelCountDown"));
             Assert.DoesNotContain(screen, l => l.EndsWith(DeathWindow + "BtnWatch"));
             player.WaitFor(s => !s.Any(l => l.Contains(DeathWindow)), 15);
