@@ -313,11 +313,6 @@ public class ChipTests : GameServerTestBase
         Assert.Empty(requests(FID.CsGetAwardResultOnBuyChipCore));
     }
 
-    private Account onlyAccountOf(string deviceID)
-    {
-        return _server.Accounts.Single(a => a.OpenID == deviceID);
-    }
-
     private OwnedChip chip(int chipID)
     {
         return onlyAccount().Chips.Single(c => c.ChipID == chipID);

@@ -252,8 +252,7 @@ public abstract class GameServerTestBase : IDisposable
     /// </summary>
     protected void closeWelcomeAward(PlayerSession player)
     {
-        string deviceID = File.ReadAllText(Path.Combine(player.DataPath, "device-id.txt"));
-        Account account = _server.Accounts.Single(a => a.OpenID == deviceID);
+        Account account = onlyAccountOf(File.ReadAllText(Path.Combine(player.DataPath, "device-id.txt")));
         Assert.True(SpinWait.SpinUntil(() => account.GuideCompleteStatus >= (int)GuideStatus.Guide_EnterNickName, 60000));
         waitForText(player, "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue", account.Coin.ToString(), 60);
         player.Click("AwardsWindow/BtnOK");
@@ -270,6 +269,11 @@ public abstract class GameServerTestBase : IDisposable
     protected Account onlyAccount()
     {
         return _server.Accounts.Single();
+    }
+
+    protected Account onlyAccountOf(string deviceID)
+    {
+        return _server.Accounts.Single(a => a.OpenID == deviceID);
     }
 
     protected ClientSession sessionOf(Account account)
