@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GameServerStandIn;
 using Xunit;
@@ -44,17 +45,19 @@ public class BattleTeachingTests : GameServerTestBase
     }
 
     /// <summary>
-    /// In aiming mode, drags the turret by the pixels given (a screen's width turns it 180 degrees)
-    /// and fires, then, as a player corrects the aim, by steps of about 7 degrees to either side
-    /// until the shot hits (the screen shows it).
+    /// Turns the aim by the first amount given and fires, then, as a player corrects the aim, by one,
+    /// two and three steps to either side of it until the shot hits (the screen shows it).
     /// </summary>
-    private static void aimAndFire(PlayerSession player, int pixels, Func<List<string>, bool> isHit)
+    private static void aimAndFire(PlayerSession player, Func<double, string> turnBy, double first, double step, Func<List<string>, bool> isHit)
     {
-        int at = 0;
-        foreach (int offset in new[] { 0, 50, -50, 100, -100, 150, -150 })
+        double at = 0;
+        foreach (int steps in new[] { 0, 1, -1, 2, -2, 3, -3 })
         {
-            player.Do("swipe " + Turret + " " + (pixels + offset - at) + " 0 0.3");
-            at = pixels + offset;
+            if (first + steps * step != at)
+            {
+                player.Do(turnBy(first + steps * step - at));
+                at = first + steps * step;
+            }
             player.Do("swipe " + Fire + " 0 0");
             player.Do("wait 2");
             if (isHit(player.Screen()))
@@ -63,6 +66,18 @@ public class BattleTeachingTests : GameServerTestBase
             }
         }
         throw new InvalidOperationException("no shot hit");
+    }
+
+    /// <summary>In aiming mode, a drag of the turret by the pixels given (a screen's width turns it 180 degrees).</summary>
+    private static string dragTurret(double pixels)
+    {
+        return "swipe " + Turret + " " + pixels.ToString(CultureInfo.InvariantCulture) + " 0 0.3";
+    }
+
+    /// <summary>In driving mode, the stick held to the right (or, for negative seconds, to the left), which turns the tank.</summary>
+    private static string holdStickSideways(double seconds)
+    {
+        return "swipe " + Move + " " + (seconds < 0 ? "-30" : "30") + " 0 " + Math.Abs(seconds).ToString("0.##", CultureInfo.InvariantCulture);
     }
 
     /// <summary>True when any line of the screen (any kind of element) has the text.</summary>
@@ -113,31 +128,31 @@ public class BattleTeachingTests : GameServerTestBase
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 射程不足，驾驶坦克靠近到标记点")));
             player.Do("swipe " + Move + " 0 100 14");
-            // The drive may end with the robot under the aim already, which ends the lesson at once.
+            // The drive may end with the robot under the aim already, which ends the lesson at once;
+            // else the turn to the right passes over it, and the attack lesson turns back.
+            double turnBack = 0;
             string attackTip = "TipsWindow/Window/LabelDes = 进入射程后，点击开火按钮攻击敌方坦克";
             List<string> arrived = player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 到达射程，用准心瞄准敌方坦克") || l.EndsWith(attackTip)));
             if (!arrived.Any(l => l.EndsWith(attackTip)))
             {
                 player.Do("swipe " + Move + " 30 0 1");
+                turnBack = -0.5;
             }
             player.WaitFor(s => s.Any(l => l.EndsWith(attackTip)));
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 点击开火按钮，攻击敌方坦克")));
 
-            // The attack lesson: the aim turned back onto the robot, a shot from the front takes 100;
+            // The attack lesson: the aim (turned back) on the robot, a shot from the front takes 100;
             // then the drive to its side, where the aim meets it again and a shot takes 300.
-            player.Do("swipe " + Move + " -30 0 0.5");
-            player.Do("swipe " + Fire + " 0 0");
-            screen = player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 攻击坦克的侧面，伤害更高")));
-            Assert.Contains(screen, l => l.EndsWith("BloodBar_-223/BloodInfo/SpriteBlood/LabelBloodValue = 900/1000"));
+            aimAndFire(player, holdStickSideways, turnBack, 0.15, s => shows(s, Hub + "OtherBloodBar/BloodBar_-223/BloodInfo/SpriteBlood/LabelBloodValue", "900/1000"));
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 攻击坦克的侧面，伤害更高")));
             player.Click(Guide + "TipsWindow/Window/BtnNext");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 驾驶坦克到达敌方坦克侧面的标记点")));
             player.Do("swipe " + Move + " 0 100 6");
             player.Do("swipe " + Move + " -30 0 0.4");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 瞄准敌方坦克的侧面，点击开火按钮")));
-            player.Do("swipe " + Fire + " 0 0");
-            screen = player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 你受到了攻击，血量很低，使用道具恢复血量")));
-            Assert.Contains(screen, l => l.EndsWith("BloodBar_-223/BloodInfo/SpriteBlood/LabelBloodValue = 600/1000"));
+            aimAndFire(player, holdStickSideways, 0, 0.15, s => shows(s, Hub + "OtherBloodBar/BloodBar_-223/BloodInfo/SpriteBlood/LabelBloodValue", "600/1000"));
+            player.WaitFor(s => s.Any(l => l.EndsWith("TipsWindow/Window/LabelDes = 你受到了攻击，血量很低，使用道具恢复血量")));
 
             // The item lesson: the robot's shot leaves 100 of 500, the repair item gives 300 back; the
             // skill lesson: the skill destroys the robot.
@@ -159,8 +174,8 @@ public class BattleTeachingTests : GameServerTestBase
             player.Click(Hub + "BtnControlMode");
             player.WaitFor(s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 拖动右侧区域转动炮塔，攻击左边的敌方坦克"))
                 && s.Any(l => l.EndsWith("BloodBar_-225/BloodInfo/SpriteBlood/LabelBloodValue = 100/1000")));
-            aimAndFire(player, -1006, s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 拖动右侧区域转动炮塔，攻击右边的敌方坦克")));
-            aimAndFire(player, 1006, s => !s.Any(l => l.Contains("BloodBar_-226/")));
+            aimAndFire(player, dragTurret, -1006, 50, s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 拖动右侧区域转动炮塔，攻击右边的敌方坦克")));
+            aimAndFire(player, dragTurret, 1006, 50, s => !s.Any(l => l.Contains("BloodBar_-226/")));
 
             Assert.Equal("猎豹", player.WaitForLabel(LobbyTankName, 60));
             Assert.False(onScreen(player.Screen(), Hub));
