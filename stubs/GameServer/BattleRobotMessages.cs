@@ -266,8 +266,9 @@ namespace GameServerStandIn
         private static void fire(GameServer server, Battle battle, Fighter robot, Fighter target, RobotOrder order)
         {
             GameData data = new GameData(server.BaseData);
-            int skillID = data.Tank(robot.TankID).tank_common_skill;
-            int cd = (int)(10000f / data.Tank(robot.TankID).p_rpm * data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD);
+            t_player_tank_templete tank = data.Tank(robot.TankID);
+            int skillID = tank.tank_common_skill;
+            int cd = (int)(10000f / tank.p_rpm * data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD);
             DateTime now = server.Clock();
             if ((now - order.LastFireTime).TotalMilliseconds < cd)
             {

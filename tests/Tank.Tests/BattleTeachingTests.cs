@@ -53,10 +53,11 @@ public class BattleTeachingTests : GameServerTestBase
         double at = 0;
         foreach (int steps in new[] { 0, 1, -1, 2, -2, 3, -3 })
         {
-            if (first + steps * step != at)
+            double to = first + steps * step;
+            if (to != at)
             {
-                player.Do(turnBy(first + steps * step - at));
-                at = first + steps * step;
+                player.Do(turnBy(to - at));
+                at = to;
             }
             player.Do("swipe " + Fire + " 0 0");
             player.Do("wait 2");

@@ -71,7 +71,7 @@ public abstract class GameServerTestBase : IDisposable
             // frame destroys the team window's old TeamBase, which would then get the room.
             if (message.StartsWith("recv " + FID.CsCreateRoom + " "))
             {
-                System.Threading.Thread.Sleep(200);
+                Thread.Sleep(200);
             }
         };
         _server.Start(0, 0);
