@@ -24,7 +24,8 @@ public class BattleTeachingTests : GameServerTestBase
     private PlayerSession newRoleAtTheOffer()
     {
         PlayerSession player = new PlayerSession(_server.HttpPort);
-        player.Click("RegisterWindow/Window/BtnCreate", 90);
+        waitForRandomName(player);
+        player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);
         Assert.Equal("欢迎来到坦克训练营", player.WaitForLabel(Offer + "LabelDes"));
         return player;

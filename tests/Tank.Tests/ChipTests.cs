@@ -360,7 +360,7 @@ public class ChipTests : GameServerTestBase
         seed(_server.GetOrCreateAccount(deviceID));
         PlayerSession player = new PlayerSession(_server.HttpPort, dataPath);
         // The name is typed once the random name the window asks for is in.
-        player.WaitFor(s => s.Any(l => l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
+        waitForRandomName(player);
         player.Type("RegisterWindow/Window/Input", "芯片兵" + _server.Accounts.Count);
         player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);

@@ -240,10 +240,19 @@ public abstract class GameServerTestBase : IDisposable
     /// </summary>
     protected void nameRole(PlayerSession player, string name)
     {
-        player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
+        waitForRandomName(player);
         player.Type("RegisterWindow/Window/Input", name);
         player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);
+    }
+
+    /// <summary>
+    /// Waits until the naming window's input holds the server's random name: a tap on create before
+    /// it comes would send nothing, as the input is still empty.
+    /// </summary>
+    protected static void waitForRandomName(PlayerSession player)
+    {
+        player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 90);
     }
 
     /// <summary>

@@ -37,7 +37,8 @@ public class GuideConnectionTests : GameServerTestBase
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
             // Create role and name: the naming step gives the userguide_reward coins.
-            player.Click("RegisterWindow/Window/BtnCreate", 90);
+            waitForRandomName(player);
+            player.Click("RegisterWindow/Window/BtnCreate");
             closeWelcomeAward(player);
             Account account = _server.OnlineSessions.Single().Account;
             Assert.Equal((int)GuideStatus.Guide_EnterNickName, account.GuideCompleteStatus);
@@ -149,7 +150,8 @@ public class GuideConnectionTests : GameServerTestBase
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
             // A new role, at the battle teaching's prompt (its guide locks the lobby's input).
-            player.Click("RegisterWindow/Window/BtnCreate", 90);
+            waitForRandomName(player);
+            player.Click("RegisterWindow/Window/BtnCreate");
             closeWelcomeAward(player);
             waitForText(player, Tip, "欢迎来到坦克训练营");
 

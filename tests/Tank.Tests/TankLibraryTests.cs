@@ -32,7 +32,7 @@ public class TankLibraryTests : GameServerTestBase
     {
         PlayerSession player = new PlayerSession(_server.HttpPort);
         // The window is ready once the server's random name is in the input.
-        player.WaitFor(screen => screen.Any(l => l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
+        waitForRandomName(player);
         if (beforeNaming != null)
         {
             beforeNaming(onlyAccount());
