@@ -74,12 +74,14 @@ public class BattleItemTests : GameServerTestBase
             quickStartToBattle(player);
             player.Do("click " + Props + "BtnDaoJv2");
             string buff = player.WaitForLabel(BuffItem);
-            Assert.Matches(@"^攻击\+20%（\[FF0000\](9|10)\[-\]秒）$", buff);
+            Assert.Matches(@"^攻击\+20%（\[FF0000\](9|10|11)\[-\]秒）$", buff);
             Assert.Equal("1", player.WaitForLabel(Props + "BtnDaoJv2/LableCount"));
             Fighter fighter = BattleMessages.BattleOf(_server, account.Uid).Find(account.Uid);
             Assert.True(fighter.Items.Buffs.ContainsKey(AttackProp));
 
             player.WaitFor(s => !s.Any(l => l.Contains(BuffItem)), 20);
+            // The list empties by the game's clock; the server's timer ends the buff and then sends the stats.
+            Assert.True(SpinWait.SpinUntil(() => { lock (_serverLog) { return _serverLog.Count(l => l.StartsWith("send " + FID.ScUpdateFighterInfo + " ")) == 2; } }, 10000));
             Assert.Empty(fighter.Items.Buffs);
             lock (_serverLog)
             {

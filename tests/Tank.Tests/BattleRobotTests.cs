@@ -44,15 +44,18 @@ public class BattleRobotTests : GameServerTestBase
         startServer(dataWithDrumsAside());
         RoomMessages.RoomsOf(_server).MatchSeconds = 2;
         BattleMessages.BattlesOf(_server).SideGap = 300;
+        // The robots set off a few seconds after the join, once the far aim has been read.
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 8;
         string dataPath = newDataPath();
         Account account = makeFighter(dataPath, "甲车长", 201);
         using (PlayerSession player = bootToLobby(dataPath))
         {
             quickStartToBattle(player);
-            List<string> screen = player.WaitFor(s => aimDistance(s) > 0);
+            // The aim reads beyond the 150 a tank sees once the tank stands at its place (its first
+            // frames may aim from elsewhere).
+            List<string> screen = player.WaitFor(s => aimDistance(s) > 150);
             Assert.Equal(0, enemyBars(screen));
             int farDistance = aimDistance(screen);
-            Assert.True(farDistance > 150, "aimed at " + farDistance);
 
             screen = player.WaitFor(s => enemyBars(s) > 0, 40);
             Battle battle = BattleMessages.BattleOf(_server, account.Uid);

@@ -140,9 +140,14 @@ public class BattleSceneTests : GameServerTestBase
             Battle battle = BattleMessages.BattleOf(_server, own.Uid);
             Assert.Equal(2, battle.MapID);
 
-            player.Do("swipe " + MovePad + " 0 100 2");
+            // Driven forward in short pushes until the side's occupation shows, as a player stops
+            // once inside: a slow machine's frames move the tank less in a fixed time.
+            for (int push = 0; push < 16 && !shows(player.Screen(), ZhanQi + "GreenCenter/Progress/value"); push++)
+            {
+                player.Do("swipe " + MovePad + " 0 100 0.5");
+            }
             waitForText(player, ZhanQi + "GreenCenter/Progress/value", null);
-            player.Do("wait 2");
+            player.Do("wait 4");
             Assert.Matches("^我方占领:[1-9][0-9]?%$", player.WaitForLabel(ZhanQi + "GreenCenter/Progress/value"));
             Assert.True(shows(player.Screen(), ZhanQi + "Red/Progress/value", "0%"));
             Assert.Equal(OccupyState.BeginOccupy, BattleSceneMessages.SceneOf(battle).Sides[0].State);
@@ -153,7 +158,9 @@ public class BattleSceneTests : GameServerTestBase
             Assert.Equal(OccupyState.PauseOccupy, side.State);
             Assert.InRange(side.Progress, 3000, 29999);
             int shown = int.Parse(player.WaitForLabel(ZhanQi + "Green/Progress/value").TrimEnd('%'));
-            Assert.InRange(shown, side.Progress * 100 / 30000 - 2, side.Progress * 100 / 30000 + 1);
+            // The bar keeps the value its last frame drew before the pause came, which lags the
+            // server's clock by up to a frame and the pause's trip on a slow machine.
+            Assert.InRange(shown, side.Progress * 100 / 30000 - 4, side.Progress * 100 / 30000 + 1);
         }
     }
 

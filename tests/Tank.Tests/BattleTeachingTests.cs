@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using GameServerStandIn;
 using Xunit;
 
@@ -98,7 +99,7 @@ public class BattleTeachingTests : GameServerTestBase
             Assert.Equal("猎豹", player.WaitForLabel(Hub + "OwnBloodBar/LabelTankName"));
             Assert.Equal("新手教学", player.WaitForLabel(Hub + "BattleStatsUI/Guide/LblModelTitle"));
             // Opening the first step passes the teaching guide on the server.
-            Assert.Equal(40, onlyAccount().GuideCompleteStatus);
+            Assert.True(SpinWait.SpinUntil(() => onlyAccount().GuideCompleteStatus == 40, 10000));
 
             player.Click(Guide + "GuideTips/Mask");
             Assert.Equal("屏幕中央的准心是炮塔瞄准的位置", player.WaitForLabel(Guide + "TipsWindow/Window/LabelDes"));
@@ -194,7 +195,7 @@ public class BattleTeachingTests : GameServerTestBase
             player.WaitFor(s => !onScreen(s, Offer + "LabelDes = 欢迎来到坦克训练营"));
             player.Do("wait 3");
             Assert.False(onScreen(player.Screen(), Hub));
-            Assert.Equal(40, onlyAccount().GuideCompleteStatus);
+            Assert.True(SpinWait.SpinUntil(() => onlyAccount().GuideCompleteStatus == 40, 10000));
         }
 
         using (PlayerSession player = veteranInLobby())
