@@ -16,8 +16,13 @@ public class NetMessageController : MonoBehaviour
         if (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
         {
             // Peek before running and Dequeue after, so a message that throws or returns false is
-            // still removed and cannot block the queue.
-            var command = GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Peek();
+            // still removed and cannot block the queue. The socket thread queues messages
+            // meanwhile, so each change of the queue takes its lock.
+            NetMessageCommand command;
+            lock (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue)
+            {
+                command = GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Peek();
+            }
 
             try
             {
@@ -31,7 +36,10 @@ public class NetMessageController : MonoBehaviour
                 Logger.LogError("command execut Exception:" + ex.Message + " :" + command.ToString() + "\n" + StackTraceUtility.ExtractStringFromException(ex));
             }
 
-            GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Dequeue();
+            lock (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue)
+            {
+                GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Dequeue();
+            }
             if (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
             {
                 // Recurses once per queued message, so a long backlog deepens the call stack

@@ -324,7 +324,11 @@ public class NetMessagePool
     {
         netMessageCommand.ReadBaseData(_reader);
         netMessageCommand.ReadData();
-        S2CMessageQueue.Enqueue(netMessageCommand);
+        // Queued from the socket thread while the main thread takes messages off (NetMessageController).
+        lock (S2CMessageQueue)
+        {
+            S2CMessageQueue.Enqueue(netMessageCommand);
+        }
     }
 
     /// <summary>
