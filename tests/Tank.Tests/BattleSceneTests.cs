@@ -158,9 +158,10 @@ public class BattleSceneTests : GameServerTestBase
             Assert.Equal(OccupyState.PauseOccupy, side.State);
             Assert.InRange(side.Progress, 3000, 29999);
             int shown = int.Parse(player.WaitForLabel(ZhanQi + "Green/Progress/value").TrimEnd('%'));
-            // The bar keeps the value its last frame drew before the pause came, which lags the
-            // server's clock by up to a frame and the pause's trip on a slow machine.
-            Assert.InRange(shown, side.Progress * 100 / 30000 - 4, side.Progress * 100 / 30000 + 1);
+            // The bar keeps the value its last frame drew before the pause came, by the game's
+            // estimate of the server's clock: a slow machine's frames and trips put it a little
+            // either side of the server's.
+            Assert.InRange(shown, side.Progress * 100 / 30000 - 4, side.Progress * 100 / 30000 + 4);
         }
     }
 
