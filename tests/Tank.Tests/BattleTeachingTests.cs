@@ -25,9 +25,7 @@ public class BattleTeachingTests : GameServerTestBase
     private PlayerSession newRoleAtTheOffer()
     {
         PlayerSession player = new PlayerSession(_server.HttpPort);
-        waitForRandomName(player);
-        player.Click("RegisterWindow/Window/BtnCreate");
-        closeWelcomeAward(player);
+        nameRole(player, null);
         Assert.Equal("欢迎来到坦克训练营", player.WaitForLabel(Offer + "LabelDes"));
         return player;
     }

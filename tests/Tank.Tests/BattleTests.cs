@@ -24,15 +24,7 @@ public class BattleTests : GameServerTestBase
         BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
         // The join is answered a few seconds late, as over a slow network: the loading screen stays
         // until the own tank has joined, so it is still there when the test looks.
-        System.Action<string> log = _server.Log;
-        _server.Log = message =>
-        {
-            log(message);
-            if (message.StartsWith("recv " + FID.CsEnterMap + " "))
-            {
-                System.Threading.Thread.Sleep(4000);
-            }
-        };
+        _answerDelays[FID.CsEnterMap] = 4000;
         string ownPath = newDataPath();
         string otherPath = newDataPath();
         makeFighter(ownPath, "甲车长", 201);

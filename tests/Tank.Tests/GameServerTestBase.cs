@@ -27,6 +27,13 @@ public abstract class GameServerTestBase : IDisposable
     protected GameServer _server;
     /// <summary>What the server logged: requests received, HTTP gets, ...</summary>
     protected readonly List<string> _serverLog = new List<string>();
+    /// <summary>
+    /// Requests whose answer the server gives late, as over a network, in milliseconds. The room's
+    /// reply: stubs/Player taps before a frame's fixed step, so a reply at once could be handled
+    /// before the end of the tap's frame destroys the team window's old TeamBase, which would then
+    /// get the room.
+    /// </summary>
+    protected readonly Dictionary<ushort, int> _answerDelays = new Dictionary<ushort, int> { { FID.CsCreateRoom, 200 } };
     private string _dataCopy;
 
     /// <summary>Starts the server on the game's data.</summary>
@@ -66,12 +73,12 @@ public abstract class GameServerTestBase : IDisposable
             {
                 _serverLog.Add(message);
             }
-            // The room's reply comes a moment later, as over a network: stubs/Player taps before a
-            // frame's fixed step, so a reply at once could be handled before the end of the tap's
-            // frame destroys the team window's old TeamBase, which would then get the room.
-            if (message.StartsWith("recv " + FID.CsCreateRoom + " "))
+            foreach (KeyValuePair<ushort, int> delay in _answerDelays)
             {
-                Thread.Sleep(200);
+                if (message.StartsWith("recv " + delay.Key + " "))
+                {
+                    Thread.Sleep(delay.Value);
+                }
             }
         };
         _server.Start(0, 0);
@@ -236,12 +243,16 @@ public abstract class GameServerTestBase : IDisposable
 
     /// <summary>
     /// A new player names the role in the guide's window and takes the welcome award; the name is
-    /// typed once the server's random name has filled the input, so it does not overwrite it.
+    /// typed once the server's random name has filled the input, so it does not overwrite it (a null
+    /// name keeps the server's).
     /// </summary>
     protected void nameRole(PlayerSession player, string name)
     {
         waitForRandomName(player);
-        player.Type("RegisterWindow/Window/Input", name);
+        if (name != null)
+        {
+            player.Type("RegisterWindow/Window/Input", name);
+        }
         player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);
     }

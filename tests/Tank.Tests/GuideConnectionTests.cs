@@ -37,9 +37,7 @@ public class GuideConnectionTests : GameServerTestBase
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
             // Create role and name: the naming step gives the userguide_reward coins.
-            waitForRandomName(player);
-            player.Click("RegisterWindow/Window/BtnCreate");
-            closeWelcomeAward(player);
+            nameRole(player, null);
             Account account = _server.OnlineSessions.Single().Account;
             Assert.Equal((int)GuideStatus.Guide_EnterNickName, account.GuideCompleteStatus);
 
@@ -150,9 +148,7 @@ public class GuideConnectionTests : GameServerTestBase
         using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
             // A new role, at the battle teaching's prompt (its guide locks the lobby's input).
-            waitForRandomName(player);
-            player.Click("RegisterWindow/Window/BtnCreate");
-            closeWelcomeAward(player);
+            nameRole(player, null);
             waitForText(player, Tip, "欢迎来到坦克训练营");
 
             // The server's system message, shown as its error-code words; its dialog can be closed.

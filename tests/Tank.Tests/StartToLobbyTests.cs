@@ -141,7 +141,7 @@ public class StartToLobbyTests : GameServerTestBase
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
         {
             // The server's random name has come; the player empties the input.
-            player.WaitFor(screen => screen.Any(l => l.StartsWith("input  ") && l.Contains(NameInput + " = ") && !l.EndsWith(" = ")), 60);
+            waitForRandomName(player);
             player.Type(NameInput, string.Empty);
             player.Click("RegisterWindow/Window/BtnCreate");
             player.Do("wait 1");

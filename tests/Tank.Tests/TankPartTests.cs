@@ -22,8 +22,6 @@ public class TankPartTests : GameServerTestBase
     /// <summary>A new player names the role, takes the welcome award and skips the teaching battle.</summary>
     private void newRole(PlayerSession player, string name)
     {
-        // The name is typed once the server's random name has filled the input.
-        player.WaitFor(s => s.Any(l => l.StartsWith("input  ") && l.Contains("RegisterWindow/Window/Input = ") && !l.EndsWith(" = ")), 60);
         nameRole(player, name);
         player.Click(GuideSkip);
     }
