@@ -260,4 +260,31 @@ public class ModeTests : GameServerTestBase
             Assert.Equal(2, account.Level);
         }
     }
+
+    /// <summary>
+    /// Job 56 (issue 22, item 4): with no sweep ticket the lightning window offers a pack of them,
+    /// and its buy button buys it for the diamonds it shows.
+    /// </summary>
+    [Fact]
+    public void Job56_TheLightningWindowSellsAPackOfSweepTicketsForThePriceItShows()
+    {
+        startServerWithModesOpen();
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        string window = "LightningBattleWindow/";
+
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("bottemRightBar/MatchMenu/BtnSelectMode");
+            player.Click(modeCard(player, "人机遭遇") + "/BtnEnter");
+            player.Click("TeamMatch2/Window/CurUser/BtnChangeTank");
+            waitForText(player, window + "BattleBeginWindow/TimeJumpProp/PropCounts", "0");
+            player.Click(window + "BattleBeginWindow/BtnBattleOnce/Fg");
+            waitForText(player, window + "BuyPropWindow/TimeJumpProp/NumPerBag", "10");
+            waitForText(player, window + "BuyPropWindow/BtnBuy/Label", "20");
+            player.Click(window + "BuyPropWindow/BtnBuy");
+            waitForText(player, window + "BattleBeginWindow/TimeJumpProp/PropCounts", "10");
+            Assert.Equal(180, account.Diamond);
+        }
+    }
 }
