@@ -112,11 +112,26 @@ namespace GameServerStandIn
                     return;
                 }
                 sendLegion(session, legion);
-                LegionMember member = legion.Members.First(m => m.Uid == session.Account.Uid);
-                foreach (ClientSession other in memberSessions(session.Server, legion, session.Account.Uid))
+                SendStateToMembers(session.Server, session.Account);
+            }
+        }
+
+        /// <summary>The account's online state (ScLegionUserItemInfoChange), to the other members of its legion online.</summary>
+        public static void SendStateToMembers(GameServer server, Account account)
+        {
+            LegionList list = listOf(server);
+            lock (list)
+            {
+                Legion legion = legionOf(list, account);
+                if (legion == null)
                 {
-                    other.Send(FID.ScLegionUserItemInfoChange, writeMember(other.Reply().WriteByte((byte)LegionMemberAttributeChangeType.Status), session.Server, member)
-                        .WriteLong(totalHonor(session.Server, legion)));
+                    return;
+                }
+                LegionMember member = legion.Members.First(m => m.Uid == account.Uid);
+                foreach (ClientSession other in memberSessions(server, legion, account.Uid))
+                {
+                    other.Send(FID.ScLegionUserItemInfoChange, writeMember(other.Reply().WriteByte((byte)LegionMemberAttributeChangeType.Status), server, member)
+                        .WriteLong(totalHonor(server, legion)));
                 }
             }
         }

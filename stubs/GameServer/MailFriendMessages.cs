@@ -96,7 +96,7 @@ namespace GameServerStandIn
             SendStateToFriends(session.Server, account, OnlineState.OnLine);
         }
 
-        /// <summary>At a client's disconnect: the offline state to the friends, once no client of the account is left.</summary>
+        /// <summary>At a client's disconnect: the offline state to the friends and legion members, once no client of the account is left.</summary>
         public static void SendLogoutPushes(ClientSession session)
         {
             if (session.Account == null || session.Server.IsOnline(session.Account))
@@ -106,6 +106,7 @@ namespace GameServerStandIn
             try
             {
                 SendStateToFriends(session.Server, session.Account, OnlineState.Offline);
+                LegionMessages.SendStateToMembers(session.Server, session.Account);
             }
             catch (Exception ex) when (ex is System.IO.IOException || ex is ObjectDisposedException)
             {

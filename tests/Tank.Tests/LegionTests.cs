@@ -257,6 +257,31 @@ public class LegionTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Job 35 (issue 22, item 5): a member coming online and going offline again is shown so in the
+    /// leader's member list.
+    /// </summary>
+    [Fact]
+    public void Job35_AMemberGoingOfflineIsShownOfflineToTheOthers()
+    {
+        string leaderPath = newDataPath();
+        string memberPath = newDataPath();
+        Account leader = makeRoleAtLevel(leaderPath, "甲团长", 10);
+        LegionMessages.MakeLegion(_server, leader, "钢铁军团", "legion_icon_1", LegionJoinMode.All, makeRoleAtLevel(memberPath, "乙兵", 10));
+
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            chief.Click(LegionButton);
+            chief.Click(Detail + "Tab/BtnMember");
+            waitForText(chief, Members + "LegionUser_2/Table/LabelOnline", "离线");
+            using (PlayerSession member = bootToLobby(memberPath))
+            {
+                waitForText(chief, Members + "LegionUser_2/Table/LabelOnline", "在线");
+            }
+            waitForText(chief, Members + "LegionUser_2/Table/LabelOnline", "离线");
+        }
+    }
+
     [Fact]
     public void Job36_TheLeaderChangesIconJoinModeAndNameAndTheMemberSeesThem()
     {
