@@ -136,7 +136,6 @@ namespace GameServerStandIn
                 .WriteInt(account.CurrentTankID)
                 .WriteInt(account.ServerArea)
                 .WriteInt(account.CountryID));
-            MailFriendMessages.SendWelcomeMails(session.Server, account);
         }
 
         /// <summary>A few names made of the name parts that no role has yet.</summary>
@@ -164,8 +163,9 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Body: the new name. The first naming (the newbie guide's) is free; a later rename costs
-        /// the change_name_diamond game parameter. Empty, unchanged and taken names are refused.
+        /// Body: the new name. The first naming (the newbie guide's) is free and brings the welcome
+        /// mails; a later rename costs the change_name_diamond game parameter. Empty, unchanged and
+        /// taken names are refused.
         /// </summary>
         private static void modifyPlayerName(ClientSession session, RequestReader request)
         {
@@ -196,6 +196,10 @@ namespace GameServerStandIn
             }
             if (result == RenameSucceeded)
             {
+                if (!account.IsNamed)
+                {
+                    MailFriendMessages.SendWelcomeMails(session.Server, account);
+                }
                 account.IsNamed = true;
                 account.Diamond -= price;
             }

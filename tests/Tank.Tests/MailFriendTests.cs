@@ -92,6 +92,23 @@ public class MailFriendTests : GameServerTestBase
         Assert.Equal(new Dictionary<int, int> { { 1004, 10 }, { 1001, 2 } }, account.Props);
     }
 
+    /// <summary>Job 31 (issue 22, item 6): a new role's welcome mail greets the name chosen in the guide.</summary>
+    [Fact]
+    public void Job31_TheWelcomeMailGreetsTheNameChosen()
+    {
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            nameRole(player, "钢铁车长");
+            Account account = _server.OnlineSessions.Single().Account;
+            player.Click("TransTipsWindow/Btn/BtnGoto/Image Button");
+            player.WaitFor(s => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            player.Click(BtnMail);
+            List<string> screen = player.WaitFor(s => rowOf(s, MailRows, "LabelMailTitle", "欢迎入伍") != null);
+            player.Do("click " + rowOf(screen, MailRows, "LabelMailTitle", "欢迎入伍"));
+            Assert.Equal("钢铁车长，欢迎来到坦克世界！附件是给新兵的见面礼。", player.WaitForLabel(OpenedMail + "ScrollView/Table/LabelContent"));
+        }
+    }
+
     [Fact]
     public void Job32_TwoPlayersFindEachOtherAndBecomeFriends()
     {
