@@ -91,6 +91,39 @@ public class SettingsAccountTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Job 45 (issue 22, item 7): every Chinese word has its English one; the honor season bar shows
+    /// its health and attack words in Chinese, and in English once the language is switched.
+    /// </summary>
+    [Fact]
+    public void Job45_EveryWordHasItsEnglishOneAsTheHonorBarShows()
+    {
+        Func<string, IEnumerable<string>> keys = file => File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "data", "Language", file)).Select(l => l.Split(" = ")[0]);
+        Assert.Empty(keys("Lan_Chinese.txt").Except(keys("Lan_English.txt")));
+        string buff = Lobby + "RankListWindow/Window/OtherRank/SeasonBar/Level/LabelBuffDes";
+        using (PlayerSession player = bootToLobby(deviceOf(veteran("老兵"))))
+        {
+            // The honor tab, after the tab row's double-tap guard (0.5 s) has passed.
+            player.Click(Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Top");
+            player.Do("wait 0.6");
+            player.Click(Lobby + "RankListWindow/Window/Menu/Tab/Person");
+            waitForText(player, buff, "生命+0% 攻击+0%");
+            player.Click(Lobby + "RankListWindow/BtnClose");
+
+            player.Click(BtnSetting);
+            player.Click(Settings + "Btn/BtnLanguage");
+            waitForText(player, Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]/LblLanguage", "English");
+            player.Do("click " + Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]");
+            player.Click(Settings + "LanguageWindow/BtnOK");
+            player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
+            player.Do("key Escape");
+            player.Click(Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Top");
+            player.Do("wait 0.6");
+            player.Click(Lobby + "RankListWindow/Window/Menu/Tab/Person");
+            waitForText(player, buff, "Health+0% Attack+0%");
+        }
+    }
+
     [Fact]
     public void Job46_ThePlayerIsRenamedForDiamonds()
     {
