@@ -138,7 +138,7 @@ namespace GameServerStandIn
         /// and owns, at most propUpper_BaseLimit plus its VIP's item_use_times a battle, not
         /// within its skill's skill_CD: one is taken from the account, ScUseDaoJv answers with the
         /// uses left, the others get ScPlayUseEffect, and the prop's skill heals (medical props:
-        /// skill_damage, to the user and its targets) and gives its buffs.
+        /// skill_damage, to the user and its targets) and gives its buffs (a jammer's to its targets only).
         /// </summary>
         private static void useProp(ClientSession session, RequestReader request)
         {
@@ -200,8 +200,8 @@ namespace GameServerStandIn
             server.Log("prop " + propID + " used by " + session.UserID + ", " + left + " left");
             session.Send(FID.ScUseDaoJv, session.Reply().WriteBool(true).WriteInt(0).WriteInt(propID).WriteInt(left));
             BattleMessages.SendToAll(server, battle, FID.ScPlayUseEffect, r => r.WriteLong(fighter.Uid).WriteInt(skill.id), fighter.Uid);
-            List<Fighter> targets = new[] { fighter }.Concat(targetIDs.Select(battle.Find).Where(f => f != null && f != fighter && f.HP > 0)).ToList();
             SkillType type = (SkillType)skill.skill_expression_type;
+            List<Fighter> targets = new[] { fighter }.Where(f => type != SkillType.Daojv_DianCiGanRaoQi).Concat(targetIDs.Select(battle.Find).Where(f => f != null && f != fighter && f.HP > 0)).ToList();
             if (type == SkillType.Daojv_YiLiaoXiang || type == SkillType.Daojv_YiLiaoGuangZhen)
             {
                 heal(server, battle, fighter, targets, skill.skill_damage);

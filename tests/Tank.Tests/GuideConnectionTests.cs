@@ -30,6 +30,52 @@ public class GuideConnectionTests : GameServerTestBase
         player.Do("key Escape");
     }
 
+    /// <summary>
+    /// A named role's lobby guide followed: the battle teaching skipped, a tank part upgraded, and
+    /// the naming award's prop (1004) dragged onto the first prop slot; the prop window closed.
+    /// </summary>
+    private static void followGuideToProps(PlayerSession player, Account account)
+    {
+        // The battle teaching is offered; skipped, its status is stored.
+        waitForText(player, Tip, "欢迎来到坦克训练营");
+        player.Click(TipSkip);
+        player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+        // The game takes the server's answer a frame later; reopened before, it offers the teaching again.
+        player.Do("wait 1");
+
+        // Tank part: the tip leads to the part window and its upgrade button, one step after another.
+        reopenStartMenu(player);
+        waitForText(player, Tip, "坦克可以升级部件，提升战斗力，去看看吧");
+        player.Click(TipContinue);
+        player.Do("wait 2");
+        player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade");
+        waitForText(player, Tip, "点击“升级”，提升这个部件");
+        player.Click("ZujianWindow/TankZhuangbei/BTNZhuangbeiBuy");
+        waitForText(player, Tip, "部件升级成功，坦克更强了");
+        Assert.Contains(player.Screen(), l => l.EndsWith("grid/Param(Clone)/LabelZuJianLevel = LV2"));
+        Assert.Contains((int)GuideStatus.Guide_TankPart, account.GuideTriggers);
+        player.Click(TipContinueOnly);
+        waitForText(player, Tip, "部件升级完成，点击返回");
+        player.Do("wait 2");
+        player.Click("MainMenu/TopBar/BtnBack");
+
+        // Props: the window, then the prop of the naming award dragged onto the first slot.
+        waitForText(player, Tip, "战斗中可以使用道具，去装备道具吧");
+        player.Click(TipContinue);
+        player.Do("wait 2");
+        player.Click("StartMenu/PropContainerBTN");
+        waitForText(player, Tip, "把道具拖到道具栏，装备道具");
+        player.Click(TipContinueOnly);
+        player.Do("drag " + player.PathOf(player.Screen(), "button", "CangKuGrid/Param(Clone)/SpritePropIcon")
+            + " UILobby(Clone)/Camera/PropWindows/PropContainer/EquipmentGrid/GridPropContainer0");
+        waitForText(player, Tip, "道具已装备，点击返回");
+        Assert.Contains((int)GuideStatus.Guide_Prop, account.GuideTriggers);
+        Assert.Equal(new Dictionary<byte, int> { { 0, 1004 } }, account.EquippedProps);
+        player.Do("wait 1");
+        player.Click("PropWindows/Window/Close");
+        player.WaitFor(screen => !screen.Any(l => l.Contains(Tip)));
+    }
+
     [Fact]
     public void Job73_ANewRoleIsLedStepByStepAndAFinishedGuideIsNotShownAgain()
     {
@@ -41,44 +87,7 @@ public class GuideConnectionTests : GameServerTestBase
             Account account = _server.OnlineSessions.Single().Account;
             Assert.Equal((int)GuideStatus.Guide_EnterNickName, account.GuideCompleteStatus);
 
-            // The battle teaching is offered; skipped, its status is stored.
-            waitForText(player, Tip, "欢迎来到坦克训练营");
-            player.Click(TipSkip);
-            player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
-            // The game takes the server's answer a frame later; reopened before, it offers the teaching again.
-            player.Do("wait 1");
-
-            // Tank part: the tip leads to the part window and its upgrade button, one step after another.
-            reopenStartMenu(player);
-            waitForText(player, Tip, "坦克可以升级部件，提升战斗力，去看看吧");
-            player.Click(TipContinue);
-            player.Do("wait 2");
-            player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade");
-            waitForText(player, Tip, "点击“升级”，提升这个部件");
-            player.Click("ZujianWindow/TankZhuangbei/BTNZhuangbeiBuy");
-            waitForText(player, Tip, "部件升级成功，坦克更强了");
-            Assert.Contains(player.Screen(), l => l.EndsWith("grid/Param(Clone)/LabelZuJianLevel = LV2"));
-            Assert.Contains((int)GuideStatus.Guide_TankPart, account.GuideTriggers);
-            player.Click(TipContinueOnly);
-            waitForText(player, Tip, "部件升级完成，点击返回");
-            player.Do("wait 2");
-            player.Click("MainMenu/TopBar/BtnBack");
-
-            // Props: the window, then the prop of the naming award dragged onto the first slot.
-            waitForText(player, Tip, "战斗中可以使用道具，去装备道具吧");
-            player.Click(TipContinue);
-            player.Do("wait 2");
-            player.Click("StartMenu/PropContainerBTN");
-            waitForText(player, Tip, "把道具拖到道具栏，装备道具");
-            player.Click(TipContinueOnly);
-            player.Do("drag " + player.PathOf(player.Screen(), "button", "CangKuGrid/Param(Clone)/SpritePropIcon")
-                + " UILobby(Clone)/Camera/PropWindows/PropContainer/EquipmentGrid/GridPropContainer0");
-            waitForText(player, Tip, "道具已装备，点击返回");
-            Assert.Contains((int)GuideStatus.Guide_Prop, account.GuideTriggers);
-            Assert.Equal(new Dictionary<byte, int> { { 0, 1004 } }, account.EquippedProps);
-            player.Do("wait 1");
-            player.Click("PropWindows/Window/Close");
-            player.WaitFor(screen => !screen.Any(l => l.Contains(Tip)));
+            followGuideToProps(player, account);
         }
 
         // Next login: the finished guides are not shown again.
@@ -87,6 +96,40 @@ public class GuideConnectionTests : GameServerTestBase
             player.WaitForLabel(TankName, 90);
             player.Do("wait 3");
             Assert.DoesNotContain(player.Screen(), l => l.Contains(Tip));
+        }
+    }
+
+    /// <summary>
+    /// Jobs 58 and 62 for a new role: named and led by the guide to drag its naming award's prop
+    /// (弹药补给) onto the first slot, it joins a quick start's battle and the hub is whole: the
+    /// loading screen gone, its side's robots' bars, the prop and skill buttons and the battle's
+    /// clock; the prop, used, gives its reload buff. The level the quick start asks is given on the server after the guide (the quick
+    /// start of a new role is issue 21's).
+    /// </summary>
+    [Fact]
+    public void Job58_ANewRoleWithTheGuidesPropJoinsABattleWithTheHubWhole()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 1;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, newDataPath()))
+        {
+            nameRole(player, null);
+            Account account = _server.OnlineSessions.Single().Account;
+            followGuideToProps(player, account);
+            account.Level = 5;
+            PlayerDataMessages.SendAttributeUpdate(sessionOf(account), PlayerAttributeType.Level);
+            player.Do("wait 1");
+
+            quickStartToBattle(player);
+            string hub = "UIGameBattleHub(Clone)/";
+            List<string> screen = player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 机器人")) == 4, 20);
+            Assert.DoesNotContain(screen, l => l.Contains("UIBattleLoading(Clone)"));
+            Assert.True(shows(screen, hub + "AttackControlsUI/Bg/DaojvContainer/BtnDaoJv1/LableCount", "3"));
+            Assert.True(shows(screen, hub + "AttackControlsUI/Bg/SkillContainer/BtnSkill/LableUpCount"));
+            Assert.Matches("0[34]:[0-5][0-9]$", player.WaitForLabel(hub + "BattleStatsUI/ShaLu/LblCountdown"));
+
+            // 弹药补给 used: a reload buff of its skill.
+            player.Do("click " + hub + "AttackControlsUI/Bg/DaojvContainer/BtnDaoJv1");
+            Assert.StartsWith("射速+30%", player.WaitForLabel(hub + "WindowMessage/BuffList/Grid/BattleBuffListItem(Clone)"));
         }
     }
 
