@@ -259,7 +259,8 @@ namespace GameServerStandIn
         /// An aimed robot fires its tank's common attack at its target once the skill's cooldown
         /// (10000 / the tank's p_rpm times skill_CD milliseconds, as the client's common attack
         /// counts it) has passed since its last shot: every player gets
-        /// ScUserFire as for a player's shot, and the shell hits the target on the part facing the
+        /// ScUserFire as for a player's shot (the skill's skill_attack_num missiles, each tracking
+        /// the target, from the last barrel), and the shell hits the target on the part facing the
         /// robot (BattleFireMessages.Hit). The client ends the robot's aim on its shot, so the
         /// aim (ScRobotFollowAimTarget) is sent again.
         /// </summary>
@@ -268,7 +269,8 @@ namespace GameServerStandIn
             GameData data = new GameData(server.BaseData);
             t_player_tank_templete tank = data.Tank(robot.TankID);
             int skillID = tank.tank_common_skill;
-            int cd = (int)(10000f / tank.p_rpm * data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD);
+            t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID);
+            int cd = (int)(10000f / tank.p_rpm * skill.skill_CD);
             DateTime now = server.Clock();
             if ((now - order.LastFireTime).TotalMilliseconds < cd)
             {
@@ -284,11 +286,17 @@ namespace GameServerStandIn
                 robot.SkillUses.TryGetValue(skillID, out freeUses);
                 part = partFacing(target, robot.PosX, robot.PosZ);
             }
-            BattleMessages.SendToAll(server, battle, FID.ScUserFire, r => r
-                .WriteFloat(robot.PosX).WriteFloat(1).WriteFloat(robot.PosZ)
-                .WriteFloat(target.PosX).WriteFloat(1).WriteFloat(target.PosZ)
-                .WriteByte(0).WriteInt(skillID).WriteString(shotID).WriteLong(robot.Uid).WriteByte(0)
-                .WriteInt(freeUses).WriteInt(0));
+            BattleMessages.SendToAll(server, battle, FID.ScUserFire, r =>
+            {
+                r.WriteFloat(robot.PosX).WriteFloat(1).WriteFloat(robot.PosZ)
+                    .WriteFloat(target.PosX).WriteFloat(1).WriteFloat(target.PosZ)
+                    .WriteByte(0).WriteInt(skillID).WriteString(shotID).WriteLong(robot.Uid).WriteByte((byte)skill.skill_attack_num);
+                for (int i = 0; i < skill.skill_attack_num; i++)
+                {
+                    r.WriteByte(1).WriteLong(target.Uid).WriteByte(0).WriteByte(0).WriteByte(100).WriteByte(0);
+                }
+                r.WriteInt(freeUses).WriteInt(0);
+            });
             BattleFireMessages.Hit(server, battle, robot, skillID, new List<KeyValuePair<Fighter, AttackPartMode>>
             {
                 new KeyValuePair<Fighter, AttackPartMode>(target, part),

@@ -128,7 +128,8 @@ public class BattleRobotTests : GameServerTestBase
     /// <summary>
     /// Job 71: the robots of a quick-start battle whose sides start 60 apart drive into range and,
     /// once aimed, fire their main guns: a robot's shot takes the HP the server worked out (its
-    /// hit logged with the HP left) off the player's own blood bar.
+    /// hit logged with the HP left) off the player's own blood bar, and its shell is drawn (the
+    /// game logs no error on it).
     /// </summary>
     [Fact]
     public void Job71_AnAimedRobotFiresAndHurtsThePlayer()
@@ -152,6 +153,7 @@ public class BattleRobotTests : GameServerTestBase
             {
                 Assert.Contains(_serverLog, l => enemies.Any(e => l.Contains(": " + e + " hit ")) && l.Contains(" " + account.Uid + " -") && l.Contains("(" + hp + " left)"));
             }
+            Assert.DoesNotContain("[Exception]", gameLog(player));
         }
     }
 

@@ -34,17 +34,6 @@ public class ChannelTests : GameServerTestBase
         return account;
     }
 
-    /// <summary>What the game logged (stubs/Player's --log file of the session).</summary>
-    private static string gameLog(PlayerSession player)
-    {
-        string path = Path.Combine(Path.GetTempPath(), Path.GetFileName(player.DataPath) + ".log");
-        using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-        using (StreamReader reader = new StreamReader(stream))
-        {
-            return reader.ReadToEnd();
-        }
-    }
-
     private bool serverLogged(string text)
     {
         lock (_serverLog)

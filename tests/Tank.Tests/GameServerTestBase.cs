@@ -312,6 +312,17 @@ public abstract class GameServerTestBase : IDisposable
         player.WaitFor(screen => shows(screen, pathEnd, text), seconds);
     }
 
+    /// <summary>What the game logged (stubs/Player's --log file of the session).</summary>
+    protected static string gameLog(PlayerSession player)
+    {
+        string path = Path.Combine(Path.GetTempPath(), Path.GetFileName(player.DataPath) + ".log");
+        using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+        using (StreamReader reader = new StreamReader(stream))
+        {
+            return reader.ReadToEnd();
+        }
+    }
+
     /// <summary>The server's log lines of the requests with that id received.</summary>
     protected List<string> requests(ushort requestID)
     {

@@ -50,17 +50,6 @@ public class ShopTests : GameServerTestBase
         player.Do("click " + price.Substring(0, price.Length - "/RMB/LabelMoney".Length));
     }
 
-    /// <summary>What the game logged (stubs/Player's --log file of the session).</summary>
-    private static string gameLog(PlayerSession player)
-    {
-        string path = Path.Combine(Path.GetTempPath(), Path.GetFileName(player.DataPath) + ".log");
-        using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-        using (StreamReader reader = new StreamReader(stream))
-        {
-            return reader.ReadToEnd();
-        }
-    }
-
     [Fact]
     public void Job24_TheShopListsTheDiamondGoodsAndAPurchaseEndsUnpaidAtTheChannelSdk()
     {
