@@ -1,6 +1,7 @@
 // The end of a battle: a player leaving early (ApplyExitBattle answered with ScApplyExitGame
 // BattleForceQuit to every player of the battle), the end the server decides (at the battle's
-// EndTime, or when a side of an encounter battle reaches the killcount parameter) with the
+// EndTime, when a side of an encounter battle reaches the killcount parameter, or when a side
+// occupies the flag) with the
 // awards (ScApplyExitGame BattleFinishedQuit, ScBattleEndRank, ScBattleAwards or the ladder's
 // ScTiantiBattleAwards) given to the accounts, the battle's rank (GetBattleRank), the control mode
 // reported at the end and the return to the lobby (GotoLobbyTeamComplate).
@@ -32,9 +33,10 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Ends the battle when its EndTime is past, or when a side of an encounter battle (ZaoYu)
-        /// has destroyed the killcount parameter's tanks; the side with more kills wins. A Guard
-        /// Glory battle ends by its waves (BattleRobotMessages).
+        /// Ends the battle when a side has occupied the flag (a GetFlag battle: that side wins), when
+        /// its EndTime is past, or when a side of an encounter battle (ZaoYu) has destroyed the
+        /// killcount parameter's tanks; the side with more kills wins. A Guard Glory battle ends by
+        /// its waves (BattleRobotMessages).
         /// </summary>
         private static void checkEnd(GameServer server, Battle battle)
         {
@@ -45,7 +47,12 @@ namespace GameServerStandIn
             }
             int target = battle.Mode == MatchMode.ZaoYuMatch ? new GameData(server.BaseData).ParamInt("killcount") : 0;
             Dictionary<byte, int> kills = SideKills(battle);
-            if (server.Clock() >= battle.EndTime || (target > 0 && kills.Values.Any(k => k >= target)))
+            FlagSide flag = BattleSceneMessages.SceneOf(battle).Sides.FirstOrDefault(s => s.State == OccupyState.OccupySuccess);
+            if (flag != null)
+            {
+                EndBattle(server, battle, flag.Team);
+            }
+            else if (server.Clock() >= battle.EndTime || (target > 0 && kills.Values.Any(k => k >= target)))
             {
                 EndBattle(server, battle, winnerByKills(kills));
             }

@@ -126,27 +126,10 @@ public class BattleSceneTests : GameServerTestBase
     [Fact]
     public void Job67_DrivingIntoTheFlagAreaOccupiesItAndLeavingPausesTheProgress()
     {
-        RoomMessages.RoomsOf(_server).MatchSeconds = 1;
-        BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
-        string dataPath = newDataPath();
-        Account own = makeFighter(dataPath, "甲车长", 201);
-        using (PlayerSession player = bootToLobby(dataPath))
+        Account own;
+        using (PlayerSession player = intoTheFlagArea(out own))
         {
-            player.Click("MatchMenu/BtnSelectMode");
-            player.Click(modeCard(player, "夺旗战") + "/BtnEnter");
-            player.Click("TeamMatch2/Window/CurUser/BtnReady");
-            Assert.Equal("夺旗战", player.WaitForLabel(ZhanQi + "LblModelTitle", 90));
-            Assert.True(shows(player.Screen(), ZhanQi + "Green/Progress/value", "0%"));
             Battle battle = BattleMessages.BattleOf(_server, own.Uid);
-            Assert.Equal(2, battle.MapID);
-
-            // Driven forward in short pushes until the side's occupation shows, as a player stops
-            // once inside: a slow machine's frames move the tank less in a fixed time.
-            for (int push = 0; push < 16 && !shows(player.Screen(), ZhanQi + "GreenCenter/Progress/value"); push++)
-            {
-                player.Do("swipe " + MovePad + " 0 100 0.5");
-            }
-            waitForText(player, ZhanQi + "GreenCenter/Progress/value", null);
             player.Do("wait 4");
             Assert.Matches("^我方占领:[1-9][0-9]?%$", player.WaitForLabel(ZhanQi + "GreenCenter/Progress/value"));
             Assert.True(shows(player.Screen(), ZhanQi + "Red/Progress/value", "0%"));
@@ -163,6 +146,55 @@ public class BattleSceneTests : GameServerTestBase
             // either side of the server's.
             Assert.InRange(shown, side.Progress * 100 / 30000 - 4, side.Progress * 100 / 30000 + 4);
         }
+    }
+
+    /// <summary>
+    /// Job 67: with the side that completes the flag's occupation (battle_flag_win, here 5 s) the
+    /// battle ends: the player alone in the flag area sees its side's occupation and then its
+    /// victory, and the server ends the battle with its side's win.
+    /// </summary>
+    [Fact]
+    public void Job67_TheSideThatTakesTheFlagWins()
+    {
+        _server.Stop();
+        startServer(dataCopy("battle_flag_win\t30000", "battle_flag_win\t5000"));
+        Account own;
+        using (PlayerSession player = intoTheFlagArea(out own))
+        {
+            Battle battle = BattleMessages.BattleOf(_server, own.Uid);
+            waitForText(player, Hub + "AwardsWindow/EndPanel/LabelTitle", "胜利", 30);
+            Assert.Equal(OccupyState.OccupySuccess, BattleSceneMessages.SceneOf(battle).Sides[0].State);
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => l == "battle " + battle.ID + " ended: side " + battle.Find(own.Uid).Team + " won");
+            }
+        }
+    }
+
+    /// <summary>
+    /// A 夺旗战 room's leader (甲, the robots kept still) starts matching and fights on 雪原, its
+    /// side's bar at 0%; driven forward in short pushes until the side's occupation shows, as a
+    /// player stops once inside (a slow machine's frames move the tank less in a fixed time).
+    /// </summary>
+    private PlayerSession intoTheFlagArea(out Account own)
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 1;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
+        string dataPath = newDataPath();
+        own = makeFighter(dataPath, "甲车长", 201);
+        PlayerSession player = bootToLobby(dataPath);
+        player.Click("MatchMenu/BtnSelectMode");
+        player.Click(modeCard(player, "夺旗战") + "/BtnEnter");
+        player.Click("TeamMatch2/Window/CurUser/BtnReady");
+        Assert.Equal("夺旗战", player.WaitForLabel(ZhanQi + "LblModelTitle", 90));
+        Assert.True(shows(player.Screen(), ZhanQi + "Green/Progress/value", "0%"));
+        Assert.Equal(2, BattleMessages.BattleOf(_server, own.Uid).MapID);
+        for (int push = 0; push < 16 && !shows(player.Screen(), ZhanQi + "GreenCenter/Progress/value"); push++)
+        {
+            player.Do("swipe " + MovePad + " 0 100 0.5");
+        }
+        waitForText(player, ZhanQi + "GreenCenter/Progress/value", null);
+        return player;
     }
 
     /// <summary>
