@@ -1,7 +1,7 @@
 // The end of a battle: a player leaving early (ApplyExitBattle answered with ScApplyExitGame
 // BattleForceQuit to every player of the battle), the end the server decides (at the battle's
-// EndTime, when a side of an encounter battle reaches the killcount parameter, or when a side
-// occupies the flag) with the
+// EndTime, when a side of an encounter or ladder battle reaches the killcount parameter, or
+// when a side occupies the flag) with the
 // awards (ScApplyExitGame BattleFinishedQuit, ScBattleEndRank, ScBattleAwards or the ladder's
 // ScTiantiBattleAwards) given to the accounts, the battle's rank (GetBattleRank), the control mode
 // reported at the end and the return to the lobby (GotoLobbyTeamComplate).
@@ -34,9 +34,9 @@ namespace GameServerStandIn
 
         /// <summary>
         /// Ends the battle when a side has occupied the flag (a GetFlag battle: that side wins), when
-        /// its EndTime is past, or when a side of an encounter battle (ZaoYu) has destroyed the
-        /// killcount parameter's tanks; the side with more kills wins. A Guard Glory battle ends by
-        /// its waves (BattleRobotMessages).
+        /// its EndTime is past, or when a side of an encounter or ladder battle (ZaoYu, TianTi) has
+        /// destroyed the killcount parameter's tanks; the side with more kills wins. A Guard Glory
+        /// battle ends by its waves (BattleRobotMessages).
         /// </summary>
         private static void checkEnd(GameServer server, Battle battle)
         {
@@ -45,7 +45,7 @@ namespace GameServerStandIn
                 battle.EndTimer.Dispose();
                 return;
             }
-            int target = battle.Mode == MatchMode.ZaoYuMatch ? new GameData(server.BaseData).ParamInt("killcount") : 0;
+            int target = battle.Mode == MatchMode.ZaoYuMatch || battle.Mode == MatchMode.TianTiMatch ? new GameData(server.BaseData).ParamInt("killcount") : 0;
             Dictionary<byte, int> kills = SideKills(battle);
             FlagSide flag = BattleSceneMessages.SceneOf(battle).Sides.FirstOrDefault(s => s.State == OccupyState.OccupySuccess);
             if (flag != null)

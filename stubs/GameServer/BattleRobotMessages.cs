@@ -36,10 +36,11 @@ namespace GameServerStandIn
         public int[] WaveSeconds = { 15, 45, 75 };
     }
 
-    /// <summary>What a robot was last told: its goal while it drives, the tank it aims at.</summary>
+    /// <summary>What a robot was last told: its goal while it drives, the tank it aims at; since when it lies dead.</summary>
     public class RobotOrder
     {
         public bool IsMoving;
+        public DateTime DeathTime;
         public float GoalX, GoalZ;
         public long AimUid;
         public DateTime LastFireTime;
@@ -185,7 +186,8 @@ namespace GameServerStandIn
         /// <summary>
         /// A robot's step: toward the nearest living enemy until it is inside the attack distance
         /// (a path to the point some way inside it, resent when the enemy moved off), then a stop
-        /// in its place and an aim at the enemy; a dead robot or one without enemies stops.
+        /// in its place and an aim at the enemy; a dead robot (in the ladder, one not revived) or
+        /// one without enemies stops.
         /// </summary>
         private static void thinkOf(GameServer server, Battle battle, BattleRobots robots, Fighter robot, float seconds)
         {
@@ -194,6 +196,10 @@ namespace GameServerStandIn
             {
                 order = new RobotOrder();
                 robots.Orders[robot.Uid] = order;
+            }
+            if (robot.HP <= 0 && battle.Mode == MatchMode.TianTiMatch)
+            {
+                reviveInLadder(server, battle, robot, order);
             }
             Fighter target = null;
             lock (battle.Lock)
@@ -252,6 +258,36 @@ namespace GameServerStandIn
             else
             {
                 fire(server, battle, robot, target, order);
+            }
+        }
+
+        /// <summary>
+        /// A robot dead in a ladder battle uses its lives as a player does: once the
+        /// alive_time_ladder countdown has run since its death, while it has died fewer times than
+        /// the ladder_life_times lives, every player gets ScUserJoinBattle of its tank again, at
+        /// full HP where it fell.
+        /// </summary>
+        private static void reviveInLadder(GameServer server, Battle battle, Fighter robot, RobotOrder order)
+        {
+            GameData data = new GameData(server.BaseData);
+            DateTime now = server.Clock();
+            if (order.DeathTime == DateTime.MinValue)
+            {
+                order.DeathTime = now;
+            }
+            if ((now - order.DeathTime).TotalMilliseconds < data.ParamInt("alive_time_ladder") || robot.Deaths >= data.ParamInt("ladder_life_times"))
+            {
+                return;
+            }
+            order.DeathTime = DateTime.MinValue;
+            lock (battle.Lock)
+            {
+                robot.HP = robot.MaxHP;
+            }
+            server.Log("battle " + battle.ID + ": " + robot.Uid + " revived after its countdown");
+            foreach (ClientSession player in BattleMessages.SessionsOf(server, battle))
+            {
+                BattleMessages.SendJoin(player, battle, new[] { robot });
             }
         }
 

@@ -40,14 +40,7 @@ public class BattleLadderTests : GameServerTestBase
         Account own = makeFighter(dataPath, "甲车长", 201);
         using (PlayerSession player = bootToLobby(dataPath))
         {
-            player.Click("MatchMenu/BtnSelectMode");
-            player.Click(modeCard(player, "天梯赛") + "/BtnEnter");
-            waitForText(player, Room + "ModelInfo/LblModeTitle", "天梯赛");
-            Assert.Equal(MatchMode.TianTiMatch, RoomMessages.RoomOf(_server, own).Mode);
-            player.Click(Room + "CurUser/BtnReady");
-            waitForText(player, Hub + "BattleStatsUI/TianTi/LblModelTitle", "天梯赛", 90);
-            Battle battle = BattleMessages.BattleOf(_server, own.Uid);
-            Assert.Equal(MatchMode.TianTiMatch, battle.Mode);
+            Battle battle = ladderBattle(player, own);
             Fighter fighter = battle.Find(own.Uid);
             Fighter enemy = battle.Fighters.First(f => f.Team != fighter.Team);
             List<string> mates = battle.Fighters.Where(f => f.Team == fighter.Team && f != fighter).OrderByDescending(f => f.Uid).Select(f => f.Name).ToList();
@@ -84,5 +77,64 @@ public class BattleLadderTests : GameServerTestBase
             Assert.Equal(0, fighter.HP);
             Assert.Equal(2, fighter.Deaths);
         }
+    }
+
+    /// <summary>
+    /// Job 66 in the ladder: its robots use their lives as players do, and it ends as its card says
+    /// (先击毁#killcount#辆坦克, here 3). A robot of 甲's side destroyed takes one of the side's
+    /// lives and comes back at full HP after the ladder's countdown; once 甲's side has destroyed 3
+    /// tanks the server ends the battle with its win, and 甲 sees its victory.
+    /// </summary>
+    [Fact]
+    public void Job66_LadderRobotsReviveWhileLivesLastAndTheKillTargetEndsTheLadder()
+    {
+        startServer(dataWithDrumsAside("ladder_life_times\t3", "ladder_life_times\t2", "alive_time_ladder\t10000", "alive_time_ladder\t3000", "killcount\t20", "killcount\t3"));
+        RoomMessages.RoomsOf(_server).MatchSeconds = 1;
+        BattleMessages.BattlesOf(_server).SideGap = 300;
+        string dataPath = newDataPath();
+        Account own = makeFighter(dataPath, "甲车长", 201);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            Battle battle = ladderBattle(player, own);
+            // The robots (their sides 300 apart) stay in their places: no kill of theirs counts.
+            battle.Fighters.Where(f => f.IsRobot).ToList().ForEach(f => f.MoveSpeed = 0);
+            Fighter fighter = battle.Find(own.Uid);
+            Fighter mate = battle.Fighters.First(f => f.Team == fighter.Team && f.IsRobot);
+            List<Fighter> enemies = battle.Fighters.Where(f => f.Team != fighter.Team).ToList();
+            string mateHP = "BloodBar_" + mate.Uid + "/BloodInfo/SpriteBlood/LabelBloodValue";
+            int sideLives = 2 * battle.Fighters.Count(f => f.Team == fighter.Team);
+            waitForText(player, mateHP, mate.MaxHP + "/" + mate.MaxHP);
+            waitForText(player, Lives + "OurState/LblNumber", sideLives.ToString());
+
+            BattleFireMessages.Kill(_server, battle, enemies[0], mate);
+            List<string> screen = player.WaitFor(s => shows(s, Lives + "OurState/LblNumber", (sideLives - 1).ToString()));
+            Assert.False(shows(screen, mateHP, mate.MaxHP + "/" + mate.MaxHP));
+            waitForText(player, mateHP, mate.MaxHP + "/" + mate.MaxHP, 15);
+
+            for (int i = 0; i < 3; i++)
+            {
+                BattleFireMessages.Kill(_server, battle, fighter, enemies[i]);
+            }
+            waitForText(player, Hub + "AwardsWindow/EndPanel/LabelTitle", "胜利");
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => l == "battle " + battle.ID + ": " + mate.Uid + " revived after its countdown");
+                Assert.Contains(_serverLog, l => l == "battle " + battle.ID + " ended: side " + fighter.Team + " won");
+            }
+        }
+    }
+
+    /// <summary>From the lobby into a ladder battle: a ladder room made from the mode selection's ladder card, readied.</summary>
+    private Battle ladderBattle(PlayerSession player, Account own)
+    {
+        player.Click("MatchMenu/BtnSelectMode");
+        player.Click(modeCard(player, "天梯赛") + "/BtnEnter");
+        waitForText(player, Room + "ModelInfo/LblModeTitle", "天梯赛");
+        Assert.Equal(MatchMode.TianTiMatch, RoomMessages.RoomOf(_server, own).Mode);
+        player.Click(Room + "CurUser/BtnReady");
+        waitForText(player, Hub + "BattleStatsUI/TianTi/LblModelTitle", "天梯赛", 90);
+        Battle battle = BattleMessages.BattleOf(_server, own.Uid);
+        Assert.Equal(MatchMode.TianTiMatch, battle.Mode);
+        return battle;
     }
 }
