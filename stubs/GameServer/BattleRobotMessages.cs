@@ -36,10 +36,11 @@ namespace GameServerStandIn
         public int[] WaveSeconds = { 15, 45, 75 };
     }
 
-    /// <summary>What a robot was last told: its goal while it drives, the tank it aims at.</summary>
+    /// <summary>What a robot was last told: its goal while it drives, the tank it aims at; since when it lies dead.</summary>
     public class RobotOrder
     {
         public bool IsMoving;
+        public DateTime DeathTime;
         public float GoalX, GoalZ;
         public long AimUid;
         public DateTime LastFireTime;
@@ -185,7 +186,8 @@ namespace GameServerStandIn
         /// <summary>
         /// A robot's step: toward the nearest living enemy until it is inside the attack distance
         /// (a path to the point some way inside it, resent when the enemy moved off), then a stop
-        /// in its place and an aim at the enemy; a dead robot or one without enemies stops.
+        /// in its place and an aim at the enemy; a dead robot (in the ladder, one not revived) or
+        /// one without enemies stops.
         /// </summary>
         private static void thinkOf(GameServer server, Battle battle, BattleRobots robots, Fighter robot, float seconds)
         {
@@ -194,6 +196,10 @@ namespace GameServerStandIn
             {
                 order = new RobotOrder();
                 robots.Orders[robot.Uid] = order;
+            }
+            if (robot.HP <= 0 && battle.Mode == MatchMode.TianTiMatch)
+            {
+                reviveInLadder(server, battle, robot, order);
             }
             Fighter target = null;
             lock (battle.Lock)
@@ -256,10 +262,41 @@ namespace GameServerStandIn
         }
 
         /// <summary>
+        /// A robot dead in a ladder battle uses its lives as a player does: once the
+        /// alive_time_ladder countdown has run since its death, while it has died fewer times than
+        /// the ladder_life_times lives, every player gets ScUserJoinBattle of its tank again, at
+        /// full HP where it fell.
+        /// </summary>
+        private static void reviveInLadder(GameServer server, Battle battle, Fighter robot, RobotOrder order)
+        {
+            GameData data = new GameData(server.BaseData);
+            DateTime now = server.Clock();
+            if (order.DeathTime == DateTime.MinValue)
+            {
+                order.DeathTime = now;
+            }
+            if ((now - order.DeathTime).TotalMilliseconds < data.ParamInt("alive_time_ladder") || robot.Deaths >= data.ParamInt("ladder_life_times"))
+            {
+                return;
+            }
+            order.DeathTime = DateTime.MinValue;
+            lock (battle.Lock)
+            {
+                robot.HP = robot.MaxHP;
+            }
+            server.Log("battle " + battle.ID + ": " + robot.Uid + " revived after its countdown");
+            foreach (ClientSession player in BattleMessages.SessionsOf(server, battle))
+            {
+                BattleMessages.SendJoin(player, battle, new[] { robot });
+            }
+        }
+
+        /// <summary>
         /// An aimed robot fires its tank's common attack at its target once the skill's cooldown
         /// (10000 / the tank's p_rpm times skill_CD milliseconds, as the client's common attack
         /// counts it) has passed since its last shot: every player gets
-        /// ScUserFire as for a player's shot, and the shell hits the target on the part facing the
+        /// ScUserFire as for a player's shot (the skill's skill_attack_num missiles, each tracking
+        /// the target, from the last barrel), and the shell hits the target on the part facing the
         /// robot (BattleFireMessages.Hit). The client ends the robot's aim on its shot, so the
         /// aim (ScRobotFollowAimTarget) is sent again.
         /// </summary>
@@ -268,7 +305,8 @@ namespace GameServerStandIn
             GameData data = new GameData(server.BaseData);
             t_player_tank_templete tank = data.Tank(robot.TankID);
             int skillID = tank.tank_common_skill;
-            int cd = (int)(10000f / tank.p_rpm * data.Base.t_tank_skill_templete_List.First(s => s.id == skillID).skill_CD);
+            t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID);
+            int cd = (int)(10000f / tank.p_rpm * skill.skill_CD);
             DateTime now = server.Clock();
             if ((now - order.LastFireTime).TotalMilliseconds < cd)
             {
@@ -284,11 +322,17 @@ namespace GameServerStandIn
                 robot.SkillUses.TryGetValue(skillID, out freeUses);
                 part = partFacing(target, robot.PosX, robot.PosZ);
             }
-            BattleMessages.SendToAll(server, battle, FID.ScUserFire, r => r
-                .WriteFloat(robot.PosX).WriteFloat(1).WriteFloat(robot.PosZ)
-                .WriteFloat(target.PosX).WriteFloat(1).WriteFloat(target.PosZ)
-                .WriteByte(0).WriteInt(skillID).WriteString(shotID).WriteLong(robot.Uid).WriteByte(0)
-                .WriteInt(freeUses).WriteInt(0));
+            BattleMessages.SendToAll(server, battle, FID.ScUserFire, r =>
+            {
+                r.WriteFloat(robot.PosX).WriteFloat(1).WriteFloat(robot.PosZ)
+                    .WriteFloat(target.PosX).WriteFloat(1).WriteFloat(target.PosZ)
+                    .WriteByte(0).WriteInt(skillID).WriteString(shotID).WriteLong(robot.Uid).WriteByte((byte)skill.skill_attack_num);
+                for (int i = 0; i < skill.skill_attack_num; i++)
+                {
+                    r.WriteByte(1).WriteLong(target.Uid).WriteByte(0).WriteByte(0).WriteByte(100).WriteByte(0);
+                }
+                r.WriteInt(freeUses).WriteInt(0);
+            });
             BattleFireMessages.Hit(server, battle, robot, skillID, new List<KeyValuePair<Fighter, AttackPartMode>>
             {
                 new KeyValuePair<Fighter, AttackPartMode>(target, part),
