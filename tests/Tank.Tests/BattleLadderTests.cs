@@ -33,7 +33,7 @@ public class BattleLadderTests : GameServerTestBase
     [Fact]
     public void Job66_LadderDeathScreenRevivesWhileLivesLastThenWatchesTeammates()
     {
-        startServer(dataWithDrumsAside("ladder_life_times\t3", "ladder_life_times\t2", "alive_time_ladder\t10000", "alive_time_ladder\t3000"));
+        startServer(dataWithDrumsAside("ladder_life_times\t4", "ladder_life_times\t2", "alive_time_ladder\t10000", "alive_time_ladder\t3000"));
         RoomMessages.RoomsOf(_server).MatchSeconds = 1;
         BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
         string dataPath = newDataPath();
@@ -88,7 +88,7 @@ public class BattleLadderTests : GameServerTestBase
     [Fact]
     public void Job66_LadderRobotsReviveWhileLivesLastAndTheKillTargetEndsTheLadder()
     {
-        startServer(dataWithDrumsAside("ladder_life_times\t3", "ladder_life_times\t2", "alive_time_ladder\t10000", "alive_time_ladder\t3000", "killcount\t20", "killcount\t3"));
+        startServer(dataWithDrumsAside("ladder_life_times\t4", "ladder_life_times\t2", "alive_time_ladder\t10000", "alive_time_ladder\t3000", "killcount\t20", "killcount\t3"));
         RoomMessages.RoomsOf(_server).MatchSeconds = 1;
         BattleMessages.BattlesOf(_server).SideGap = 300;
         string dataPath = newDataPath();
