@@ -115,6 +115,7 @@ namespace GameServerStandIn
             sendVip(session);
             SendMonthCard(session);
             RewardMessages.SendSevenLogin(session, data);
+            RewardMessages.SendDailyAwardsNew(session);
             sendChips(session);
             RewardMessages.SendDailyTasks(session, data);
             RewardMessages.SendAchievements(session, data);

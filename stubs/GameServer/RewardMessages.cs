@@ -191,6 +191,12 @@ namespace GameServerStandIn
             session.Send(FID.ScOnRecevieAchievementReward, reply);
         }
 
+        /// <summary>ScDailyAwardsNewMessage: 1 while today's daily login award is to take (a login push too).</summary>
+        public static void SendDailyAwardsNew(ClientSession session)
+        {
+            session.Send(FID.ScDailyAwardsNewMessage, session.Reply().WriteByte(session.Account.DailyAwardTakenToday ? (byte)0 : (byte)1));
+        }
+
         /// <summary>
         /// No body. First ScDailyAwardsNewMessage (1 while today's award is to take), then
         /// ScDailyAwardsList: the round of days of the daily_login_award parameter that holds the
@@ -202,7 +208,7 @@ namespace GameServerStandIn
             Account account = session.Account;
             GameData data = new GameData(session.Server.BaseData);
             List<int[]> awards = dailyLoginAwards(data);
-            session.Send(FID.ScDailyAwardsNewMessage, session.Reply().WriteByte(account.DailyAwardTakenToday ? (byte)0 : (byte)1));
+            SendDailyAwardsNew(session);
             int roundStart = (account.DailyAwardTakenToday ? account.DailyAwardsTaken - 1 : account.DailyAwardsTaken) / awards.Count * awards.Count;
             ReplyWriter reply = session.Reply().WriteByte((byte)awards.Count);
             for (int i = 0; i < awards.Count; i++)

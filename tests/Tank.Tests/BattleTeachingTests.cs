@@ -178,6 +178,8 @@ public class BattleTeachingTests : GameServerTestBase
             aimAndFire(player, dragTurret, -1006, 50, s => s.Any(l => l.EndsWith("ProgressBar/LabelDes = 拖动右侧区域转动炮塔，攻击右边的敌方坦克")));
             aimAndFire(player, dragTurret, 1006, 50, s => !s.Any(l => l.Contains("BloodBar_-226/")));
 
+            // Back in the lobby the day's login award opens first.
+            takeDailyAward(player);
             Assert.Equal("猎豹", player.WaitForLabel(LobbyTankName, 60));
             Assert.False(onScreen(player.Screen(), Hub));
             waitForText(player, "TipsWindow/Window/TransTipsWindow/LabelDes", "坦克可以升级部件，提升战斗力，去看看吧");

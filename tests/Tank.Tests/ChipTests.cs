@@ -348,8 +348,9 @@ public class ChipTests : GameServerTestBase
 
     /// <summary>
     /// A new player on a device whose account was given its chips first names the role, skips the
-    /// teaching battle and opens the chip system from the lobby. With a change after the role, the
-    /// game is started again so that it logs in to the changed account, whose lobby guides are done.
+    /// teaching battle, takes the day's login award, skips the lobby guides and opens the chip system
+    /// from the lobby. With a change after the role, the game is started again so that it logs in to
+    /// the changed account, whose lobby guides are done.
     /// </summary>
     private PlayerSession startInChipSystem(Action<Account> seed, Action<Account> afterRole = null)
     {
@@ -364,7 +365,9 @@ public class ChipTests : GameServerTestBase
         player.Type("RegisterWindow/Window/Input", "芯片兵" + _server.Accounts.Count);
         player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);
-        player.Click("TransTipsWindow/Btn/BtnGoto/Image Button");
+        player.Click(GuideSkip);
+        takeDailyAward(player);
+        skipGuideTips(player);
         if (afterRole != null)
         {
             player.WaitFor(s => s.Any(l => l.EndsWith("StartMenu/LeftMenu/Grid/BtnChipSystem")));

@@ -24,6 +24,9 @@ public abstract class GameServerTestBase : IDisposable
     /// <summary>Guides a player who has been through them all has passed (NewbieGuideManager indexes).</summary>
     protected static readonly int[] _passedGuides = { 60, 70, 80, 100, 110, 120, 130, 150 };
 
+    /// <summary>The skip of a newbie guide's tip (the teaching battle's offer, a lobby guide's).</summary>
+    protected const string GuideSkip = "TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button";
+
     protected GameServer _server;
     /// <summary>What the server logged: requests received, HTTP gets, ...</summary>
     protected readonly List<string> _serverLog = new List<string>();
@@ -136,8 +139,9 @@ public abstract class GameServerTestBase : IDisposable
     }
 
     /// <summary>
-    /// An account (on the login id given, or a new one) with a role as role creation makes it and
-    /// the newbie guides finished, so its game boots straight to a lobby that takes taps.
+    /// An account (on the login id given, or a new one) with a role as role creation makes it, the
+    /// newbie guides finished and today's daily login award taken, so its game boots straight to a
+    /// lobby that takes taps.
     /// </summary>
     protected Account veteran(string name, string openID = null)
     {
@@ -155,6 +159,8 @@ public abstract class GameServerTestBase : IDisposable
         account.CurrentTankID = data.ParamInt("new_tank_id");
         account.GuideCompleteStatus = FinishNewbieSection.BattleFinish;
         account.GuideTriggers.AddRange(new[] { (int)LobbyNewbieGuideIndex.EquipPropAReadyComplete, 130 });
+        account.CountLoginDay(DateTime.Today);
+        account.DailyAwardTakenToday = true;
         return account;
     }
 
@@ -276,6 +282,28 @@ public abstract class GameServerTestBase : IDisposable
         Assert.True(SpinWait.SpinUntil(() => account.GuideCompleteStatus >= (int)GuideStatus.Guide_EnterNickName, 60000));
         waitForText(player, "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue", account.Coin.ToString(), 60);
         player.Click("AwardsWindow/BtnOK");
+    }
+
+    /// <summary>
+    /// Takes the day's login award in its window, which opens by itself while the award is not taken
+    /// (a new role's once the teaching battle's offer is answered) and has no close button until
+    /// then, and closes the awards shown, back to the lobby.
+    /// </summary>
+    protected static void takeDailyAward(PlayerSession player)
+    {
+        player.Click("DailyAwards/Window/BtnReceive", 60);
+        player.Click("AwardsWindow/BtnOK");
+    }
+
+    /// <summary>Skips the lobby guides' tips that come up one after the other (the parts', the props').</summary>
+    protected static void skipGuideTips(PlayerSession player)
+    {
+        player.Do("wait 1");
+        while (player.Screen().Any(l => l.EndsWith(GuideSkip)))
+        {
+            player.Click(GuideSkip);
+            player.Do("wait 1");
+        }
     }
 
     /// <summary>The path of the mode selection's card whose title is the text, once it is on screen.</summary>

@@ -23,13 +23,6 @@ public class GuideConnectionTests : GameServerTestBase
     private const string Coins = "MainMenu/leftTolls/MoneyInfo/LabelMoneyValue";
     private const string TankName = "StartMenu/LeftMenu/TankName/LabelTankName";
 
-    /// <summary>Goes to another lobby window and back, so the start menu is navigated to again.</summary>
-    private static void reopenStartMenu(PlayerSession player)
-    {
-        player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/Setting");
-        player.Do("key Escape");
-    }
-
     [Fact]
     public void Job73_ANewRoleIsLedStepByStepAndAFinishedGuideIsNotShownAgain()
     {
@@ -45,11 +38,10 @@ public class GuideConnectionTests : GameServerTestBase
             waitForText(player, Tip, "欢迎来到坦克训练营");
             player.Click(TipSkip);
             player.WaitFor(screen => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
-            // The game takes the server's answer a frame later; reopened before, it offers the teaching again.
-            player.Do("wait 1");
+            // The day's login award opens then; back from it, the start menu goes on with the guides.
+            takeDailyAward(player);
 
             // Tank part: the tip leads to the part window and its upgrade button, one step after another.
-            reopenStartMenu(player);
             waitForText(player, Tip, "坦克可以升级部件，提升战斗力，去看看吧");
             player.Click(TipContinue);
             player.Do("wait 2");

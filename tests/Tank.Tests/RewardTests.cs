@@ -179,15 +179,21 @@ public class RewardTests : GameServerTestBase
         Assert.Equal(new[] { 1, 2 }, account.AchievementsReceived);
     }
 
+    /// <summary>
+    /// Job 40 (issue 22 item 2): the day's login award, not taken, opens by itself at login; it is
+    /// taken once.
+    /// </summary>
     [Fact]
-    public void Job40_TheDailyLoginAwardOfTheNextDayIsTakenOnce()
+    public void Job40_TheDailyLoginAwardOfTheNextDayOpensAtLoginAndIsTakenOnce()
     {
-        // Yesterday's award (day 1, 1000 coins) was taken: today is day 2 of the round, 2000 coins.
-        Account account;
-        using (PlayerSession player = bootToLobby(out account, a => a.DailyAwardsTaken = 1))
+        // Yesterday's login took the award of day 1 (1000 coins): today is day 2 of the round, 2000 coins.
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "奖励车长");
+        account.DailyAwardsTaken = 1;
+        account.LastLoginDate = DateTime.Today.AddDays(-1);
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, dataPath))
         {
-            player.Click(HuoDong + "BtnDailyAwards");
-            waitForText(player, DailyAwards + "Grid/Param(Clone)[2]/LabelDays", "第2天");
+            waitForText(player, DailyAwards + "Grid/Param(Clone)[2]/LabelDays", "第2天", 90);
             waitForText(player, DailyAwards + "Grid/Param(Clone)[2]/AwardsDes/LabelMoney", "2000");
             waitForText(player, DailyAwards + "Grid/Param(Clone)[3]/AwardsDes/LabelMoney", "10");
             waitForText(player, DailyAwards + "BtnReceive/Label", "领取");
@@ -243,6 +249,7 @@ public class RewardTests : GameServerTestBase
         Account account = veteran("奖励车长");
         account.LastLoginDate = DateTime.Today;
         account.LoginDays = 2;
+        account.DailyAwardTakenToday = false;
         account.DailyTaskProgress[ExchangeTask] = 1;
         account.AchievementProgress[3] = 1;
         using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))

@@ -30,13 +30,17 @@ public class SkillTechTests : GameServerTestBase
         startServer(isSkillOpen ? dataCopy("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n") : null);
     }
 
-    /// <summary>Makes the role on a first start and returns the device's data folder for the next start.</summary>
+    /// <summary>
+    /// Makes the role on a first start, skips the teaching battle and takes the day's login award,
+    /// and returns the device's data folder for the next start.
+    /// </summary>
     private string makeRoleOnNewDevice()
     {
         using (PlayerSession player = new PlayerSession(_server.HttpPort))
         {
             nameRole(player, "车长");
-            player.WaitForLabel("StartMenu/LeftMenu/TankName/LabelTankName");
+            player.Click(GuideSkip, 60);
+            takeDailyAward(player);
             return player.DataPath;
         }
     }
@@ -98,8 +102,11 @@ public class SkillTechTests : GameServerTestBase
         {
             device = player.DataPath;
             nameRole(player, "车长");
-            // The newbie guide's first offer (a teaching battle) is skipped.
-            player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button", 60);
+            // The newbie guide's first offer (a teaching battle) is skipped; the day's login award and
+            // the lobby guides come then.
+            player.Click(GuideSkip, 60);
+            takeDailyAward(player);
+            skipGuideTips(player);
             player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
             player.Click(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
             List<string> dialog = player.WaitFor(s => s.Any(l => l.Contains("OKWindowController(Clone)/LblContent")));
@@ -194,6 +201,8 @@ public class SkillTechTests : GameServerTestBase
 
         using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
         {
+            // The day's login award, not taken yet, opens at the start.
+            takeDailyAward(player);
             player.Click("StartMenu/kejiToolBar/kejiGrid/Param(Clone)/ToggleButton", 60);
             player.WaitForLabel(TechWindow + "TankInfo/LabelName");
             // The accelerator comes after the shield (order_num): it cannot be unlocked first.

@@ -25,8 +25,8 @@ public class TankLibraryTests : GameServerTestBase
     private const string Back = "MainMenu/TopBar/BtnBack";
 
     /// <summary>
-    /// Boots a new player, names the role, takes the welcome award, skips the teaching battle and
-    /// opens the tank library. beforeNaming runs on the server's account while the naming window is up.
+    /// Boots a new player, names the role, takes the welcome award, skips the teaching battle, takes
+    /// the day's login award, skips the lobby guides and opens the tank library. beforeNaming runs on the server's account while the naming window is up.
     /// </summary>
     private PlayerSession openLibrary(Action<Account> beforeNaming = null)
     {
@@ -39,7 +39,9 @@ public class TankLibraryTests : GameServerTestBase
         }
         player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);
-        player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button");
+        player.Click(GuideSkip);
+        takeDailyAward(player);
+        skipGuideTips(player);
         player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
         player.WaitForLabel("TankLibraryWindow/TankName/LabelName");
         return player;
@@ -91,7 +93,7 @@ public class TankLibraryTests : GameServerTestBase
             player.Click("OKCancelWindowController(Clone)/BtnOK");
             player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备")
                                      && shows(screen, "TankLibraryWindow/TankName/LabelName", "雷霆")
-                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "10000"));
+                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "11000"));
             Assert.Equal(201, onlyAccount().CurrentTankID);
 
             selectTank(player, 101, "猎豹");
@@ -147,7 +149,7 @@ public class TankLibraryTests : GameServerTestBase
             Assert.Contains("确定普通回收吗？获得15000金币", dialogText(player, "YesNoWindowController"));
             player.Click("YesNoWindowController(Clone)/BtnYes");
             player.WaitFor(screen => screen.Any(l => l.EndsWith("TankLibraryWindow/ButtomBar/BtnQuickBuyTank"))
-                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "25000"));
+                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "26000"));
         }
         Assert.Equal(new[] { 101 }, onlyAccount().Tanks.Keys);
     }
@@ -161,7 +163,7 @@ public class TankLibraryTests : GameServerTestBase
             account.Diamond = 0;
         }))
         {
-            // The welcome award gives 5000 coin and 50 diamond: too little for either tank.
+            // The welcome award gives 5000 coin and 50 diamond, the day's login award 1000 coin: too little for either tank.
             selectTank(player, 201, "雷霆");
             player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
             Assert.Contains("金币不足", dialogText(player, "OKCancelWindowController"));
@@ -178,7 +180,7 @@ public class TankLibraryTests : GameServerTestBase
             Assert.Contains("正在装备中的坦克无法被回收", dialogText(player, "OKWindowController"));
         }
         Assert.Equal(new[] { 101 }, onlyAccount().Tanks.Keys);
-        Assert.Equal(5000, onlyAccount().Coin);
+        Assert.Equal(6000, onlyAccount().Coin);
     }
 
     [Fact]

@@ -16,26 +16,21 @@ public class TankPartTests : GameServerTestBase
     private const string Buy = PartWindow + "TankZhuangbei/BTNZhuangbeiBuy";
     private const string QuickFinish = PartWindow + "TankZhuangbei/BtnUpgrading";
     private const string Collect = PartWindow + "TankZhuangbei/BTNZhuangbei/Fg";
-    private const string GuideSkip = "TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button";
     private const string Dialog = "OKWindowController(Clone)/";
 
-    /// <summary>A new player names the role, takes the welcome award and skips the teaching battle.</summary>
+    /// <summary>A new player names the role, takes the welcome award, skips the teaching battle and takes the day's login award.</summary>
     private void newRole(PlayerSession player, string name)
     {
         nameRole(player, name);
         player.Click(GuideSkip);
+        takeDailyAward(player);
     }
 
     /// <summary>Opens the part window from the lobby, first skipping the guides' tips that come up on the way (the parts', the props').</summary>
     private static void openParts(PlayerSession player)
     {
-        List<string> screen = player.WaitFor(s => s.Any(l => l.EndsWith("StartMenu/LeftMenu/Grid/BtnPartUpgrade")), 60);
-        player.Do("wait 1");
-        while ((screen = player.Screen()).Any(l => l.EndsWith(GuideSkip)))
-        {
-            player.Click(GuideSkip);
-            player.Do("wait 1");
-        }
+        player.WaitFor(s => s.Any(l => l.EndsWith("StartMenu/LeftMenu/Grid/BtnPartUpgrade")), 60);
+        skipGuideTips(player);
         player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade", 60);
         player.WaitFor(s => shows(s, PartWindow + "TankInfo/Level/ProgressBar/LabelLevel"));
     }
@@ -80,7 +75,7 @@ public class TankPartTests : GameServerTestBase
 
             // Level 1 takes 10 s: the countdown runs, then the part is collected at level 2.
             tap(player, Buy);
-            player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", "24000") && s.Any(l => l.EndsWith(QuickFinish)));
+            player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", "25000") && s.Any(l => l.EndsWith(QuickFinish)));
             tap(player, Collect);
             player.WaitFor(s => shows(s, PartWindow + "TankInfo/Level/ProgressBar/LabelLevel", "2/5"));
 
@@ -96,7 +91,7 @@ public class TankPartTests : GameServerTestBase
             Assert.Contains(screen, l => l.EndsWith("BTNUnlockTank/LabelLevel = 2级解锁"));
         }
         Account account = onlyAccount();
-        Assert.Equal(22000, account.Coin);
+        Assert.Equal(23000, account.Coin);
         Assert.Equal(246, account.Diamond);
         Assert.Equal(10113, account.Tanks[101][0].PartID);
     }
@@ -110,7 +105,7 @@ public class TankPartTests : GameServerTestBase
             openParts(player);
             Account account = onlyAccount();
 
-            // The screen still shows 25000 coins, the server holds less than the 1000 asked.
+            // The screen still shows 26000 coins, the server holds less than the 1000 asked.
             account.Coin = 500;
             tap(player, Buy);
             player.WaitFor(s => serverLogged("refused: error " + TankPartMessages.ErrorNotEnoughCoin));
@@ -161,7 +156,7 @@ public class TankPartTests : GameServerTestBase
             Assert.Contains(screen, l => l.EndsWith(zengFu + "Zengfu/Property/Title = 攻击"));
             Assert.Contains(screen, l => l.EndsWith(zengFu + "Zengfu/Property/Pre = 5%"));
             Assert.Contains(screen, l => l.EndsWith(zengFu + "Zengfu/Property/Next = 10%"));
-            player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", "20000"));
+            player.WaitFor(s => shows(s, TopBar + "MoneyInfo/LabelMoneyValue", "21000"));
 
             // Back in the part window the new star keeps the part levels.
             player.Click(Dialog + "BtnOK");
@@ -170,7 +165,7 @@ public class TankPartTests : GameServerTestBase
         }
         Assert.Equal(102, account.CurrentTankID);
         Assert.Equal(new[] { 102 }, account.Tanks.Keys.ToArray());
-        Assert.Equal(20000, account.Coin);
+        Assert.Equal(21000, account.Coin);
     }
 
     [Fact]
@@ -205,7 +200,7 @@ public class TankPartTests : GameServerTestBase
             // The parts guide was skipped on the last visit.
             openParts(player);
             player.Click(PartWindow + "BtnUpgrade");
-            // The screen shows 25000 coins; the server holds fewer than the 5000 asked.
+            // The screen shows 26000 coins; the server holds fewer than the 5000 asked.
             account.Coin = 100;
             player.Click(UpgradeWindow + "BtnUpgrade/Fg");
             player.WaitFor(s => serverLogged("star-up refused: error " + TankPartMessages.ErrorNotEnoughCoin));
