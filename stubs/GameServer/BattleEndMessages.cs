@@ -110,6 +110,7 @@ namespace GameServerStandIn
                 {
                     giveAwards(data, battle, rank, fighter, result, fighter == mvp, awards);
                 }
+                RewardMessages.CountBattleEnd(server, fighter.Account, result == BattleAwardsResultType.Victory);
                 if (session == null)
                 {
                     continue;

@@ -238,6 +238,7 @@ namespace GameServerStandIn
             BattleMessages.SendToAll(server, battle, FID.ScKillCount, r => r.WriteInt(Success).WriteByte(1).WriteInt(sideKills[0]).WriteByte(2).WriteInt(sideKills[1]));
             SendLadderLives(server, battle);
             BattleRobotMessages.KillMonster(server, battle, killer.Uid, dead.Uid);
+            RewardMessages.CountKill(server, killer.Account);
             ClientSession deadSession = dead.IsRobot ? null : server.OnlineSessions.FirstOrDefault(s => s.Account == dead.Account);
             if (deadSession != null)
             {

@@ -657,6 +657,7 @@ namespace GameServerStandIn
                     .WriteInt(0)
                     .WriteInt(kills).WriteInt(fighter.Deaths).WriteInt(0).WriteInt(0));
                 PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin);
+                RewardMessages.CountBattleEnd(server, session.Account, result == BattleAwardsResultType.Victory);
             }
         }
     }

@@ -249,6 +249,7 @@ namespace GameServerStandIn
             int win = new GameData(server.BaseData).ParamInt("battle_flag_win");
             DateTime now = server.Clock();
             bool isChanged = false;
+            FlagSide occupier = null;
             lock (battle.Lock)
             {
                 List<byte> inArea = battle.Fighters.Where(f => scene.InFlagArea.Contains(f.Uid) && f.HP > 0).Select(f => f.Team).Distinct().ToList();
@@ -266,6 +267,7 @@ namespace GameServerStandIn
                         : inArea.Count == 1 && inArea[0] == side.Team ? OccupyState.BeginOccupy
                         : side.State == OccupyState.None ? OccupyState.None : OccupyState.PauseOccupy;
                     isChanged |= state != side.State;
+                    occupier = state == OccupyState.OccupySuccess ? side : occupier;
                     side.State = state;
                     side.Since = now;
                 }
@@ -279,6 +281,10 @@ namespace GameServerStandIn
                 {
                     scene.FlagTimer = new Timer(state => updateFlag(server, battle), null, TimeSpan.FromMilliseconds(win - holder.Progress), Timeout.InfiniteTimeSpan);
                 }
+            }
+            if (occupier != null)
+            {
+                RewardMessages.CountFlagWin(server, battle, occupier.Team);
             }
             if (!isChanged || battle.IsEnded)
             {

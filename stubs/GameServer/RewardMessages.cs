@@ -1,7 +1,7 @@
 // Rewards of what the player does and of logging in: the daily tasks with their activeness
 // boxes, the achievements, the daily login awards and the seven-day login rewards, with the
-// login pushes of their state and the counting of the lobby actions that tasks and achievements
-// follow (a coin exchange).
+// login pushes of their state and the counting of the actions that tasks and achievements
+// follow (a coin exchange, a battle's end, a kill, a part upgrade, a flag win, a tank bought).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +20,19 @@ namespace GameServerStandIn
         /// <summary>The kind of daily task, and the operation of achievement, that counts coin exchanges.</summary>
         public const int TaskExchangeCoin = 1004;
         public const string OperationExchangeCoin = "exchange_coin";
+
+        /// <summary>The kinds of daily task that count battles ended, kills, part upgrades and flag wins.</summary>
+        public const int TaskBattle = 1001;
+        public const int TaskKill = 1002;
+        public const int TaskPartUpgrade = 1003;
+        public const int TaskFlagWin = 1005;
+
+        /// <summary>
+        /// The operations of achievement that count battles won, and that are the tanks owned (the
+        /// account's tanks at the time, not a count).
+        /// </summary>
+        public const string OperationWinBattle = "win_battle";
+        public const string OperationOwnTank = "own_tank";
 
         /// <summary>The daily login awards, "DailyAwardType,count|..." a day of their round.</summary>
         public const string DailyLoginAwardParam = "daily_login_award";
@@ -90,26 +103,63 @@ namespace GameServerStandIn
         /// <summary>Counts coin exchanges for the daily tasks and achievements that follow them.</summary>
         public static void CountCoinExchanges(ClientSession session, int count)
         {
-            countAction(session, TaskExchangeCoin, OperationExchangeCoin, count);
+            countAction(session.Server, session.Account, TaskExchangeCoin, OperationExchangeCoin, count);
+        }
+
+        /// <summary>Counts a player's battle that ended, and its win, for the tasks and achievements that follow them.</summary>
+        public static void CountBattleEnd(GameServer server, Account account, bool isWin)
+        {
+            countAction(server, account, TaskBattle, isWin ? OperationWinBattle : null, 1);
+        }
+
+        /// <summary>Counts a player's kill in battle (a robot's is not counted).</summary>
+        public static void CountKill(GameServer server, Account account)
+        {
+            if (account != null)
+            {
+                countAction(server, account, TaskKill, null, 1);
+            }
+        }
+
+        /// <summary>Counts a tank part's upgrade done (its next level reached).</summary>
+        public static void CountPartUpgrade(ClientSession session)
+        {
+            countAction(session.Server, session.Account, TaskPartUpgrade, null, 1);
+        }
+
+        /// <summary>Counts the flag won for each player of the side that occupied it.</summary>
+        public static void CountFlagWin(GameServer server, Battle battle, byte team)
+        {
+            foreach (Fighter fighter in battle.Players.Where(f => f.Team == team))
+            {
+                countAction(server, fighter.Account, TaskFlagWin, null, 1);
+            }
+        }
+
+        /// <summary>Pushes the tanks-owned achievements that a tank bought moved.</summary>
+        public static void CountTankBought(ClientSession session)
+        {
+            countAction(session.Server, session.Account, 0, OperationOwnTank, 1);
         }
 
         /// <summary>
         /// Adds the count to the day's progress of the tasks of the kind and to the achievement
-        /// chains of the operation, and pushes what moved: ScDailyTasksStateChange for each task
+        /// chains of the operation (a tanks-owned chain has moved with the account's tanks), and
+        /// pushes what moved to the account's player online: ScDailyTasksStateChange for each task
         /// whose progress changed (the activeness boxes with the finished tasks), ScAchievementState
         /// for each chain's current step that was not yet reached.
         /// </summary>
-        private static void countAction(ClientSession session, int taskKind, string operation, int count)
+        private static void countAction(GameServer server, Account account, int taskKind, string operation, int count)
         {
-            Account account = session.Account;
-            GameData data = new GameData(session.Server.BaseData);
+            ClientSession session = server.OnlineSessions.FirstOrDefault(s => s.Account == account);
+            GameData data = new GameData(server.BaseData);
             Dictionary<int, int> before = data.Base.t_daily_quest_templete_List.ToDictionary(p => p.id, p => taskProgress(account, data, p));
             foreach (t_daily_quest_templete task in data.Base.t_daily_quest_templete_List.Where(p => p.task_id == taskKind))
             {
                 account.DailyTaskProgress[task.id] = Math.Min(task.threshold, progress(account.DailyTaskProgress, task.id) + count);
             }
             int finished = finishedTasks(account, data);
-            foreach (t_daily_quest_templete task in data.Base.t_daily_quest_templete_List.Where(p => taskProgress(account, data, p) != before[p.id]))
+            foreach (t_daily_quest_templete task in data.Base.t_daily_quest_templete_List.Where(p => session != null && taskProgress(account, data, p) != before[p.id]))
             {
                 session.Send(FID.ScDailyTasksStateChange, session.Reply()
                     .WriteInt(1)
@@ -121,9 +171,11 @@ namespace GameServerStandIn
             foreach (int chain in data.Base.t_achievement_templete_List.Where(p => p.operation == operation).Select(p => p.achievement_id).Distinct())
             {
                 t_achievement_templete step = currentStep(account, data, chain);
-                bool wasReached = step == null || achievementState(account, step) == AchievementState.NoReceive;
-                account.AchievementProgress[chain] = progress(account.AchievementProgress, chain) + count;
-                if (!wasReached)
+                if (operation != OperationOwnTank)
+                {
+                    account.AchievementProgress[chain] = progress(account.AchievementProgress, chain) + count;
+                }
+                if (session != null && step != null && achievementProgress(account, step) - count < step.threshold)
                 {
                     session.Send(FID.ScAchievementState, writeAchievement(session.Reply().WriteInt(1), account, step));
                 }
@@ -340,14 +392,20 @@ namespace GameServerStandIn
 
         private static AchievementState achievementState(Account account, t_achievement_templete step)
         {
-            return progress(account.AchievementProgress, step.achievement_id) >= step.threshold ? AchievementState.NoReceive : AchievementState.Unfinished;
+            return achievementProgress(account, step) >= step.threshold ? AchievementState.NoReceive : AchievementState.Unfinished;
+        }
+
+        /// <summary>The count of the step's chain: the account's tanks for a tanks-owned chain, else what was counted.</summary>
+        private static int achievementProgress(Account account, t_achievement_templete step)
+        {
+            return step.operation == OperationOwnTank ? account.Tanks.Count : progress(account.AchievementProgress, step.achievement_id);
         }
 
         /// <summary>An achievement step: its id, the chain's count and the step's state.</summary>
         private static ReplyWriter writeAchievement(ReplyWriter reply, Account account, t_achievement_templete step)
         {
             return reply.WriteInt(step.id)
-                .WriteInt(progress(account.AchievementProgress, step.achievement_id))
+                .WriteInt(achievementProgress(account, step))
                 .WriteByte((byte)achievementState(account, step));
         }
 

@@ -107,6 +107,7 @@ namespace GameServerStandIn
             PlayerDataMessages.SendTankAttributes(session, data, tankID);
             PlayerDataMessages.SendAttributeUpdate(session, paid);
             session.Send(FID.ScBuyTank, session.Reply().WriteInt(Succeeded).WriteInt(tankID));
+            RewardMessages.CountTankBought(session);
         }
 
         /// <summary>Body: tank id. Equips an owned tank.</summary>

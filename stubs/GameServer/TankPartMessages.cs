@@ -104,6 +104,7 @@ namespace GameServerStandIn
                 else
                 {
                     finishUpgrade(part, next);
+                    RewardMessages.CountPartUpgrade(session);
                 }
             }
             else
@@ -164,6 +165,7 @@ namespace GameServerStandIn
             {
                 account.Diamond -= price;
                 finishUpgrade(part, next);
+                RewardMessages.CountPartUpgrade(session);
                 PlayerDataMessages.SendTankAttributes(session, data, tankID);
             }
             else

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
@@ -249,6 +250,64 @@ public class BattleEndTests : GameServerTestBase
             Assert.Equal(new[] { 1, 1, 0, 0, 0 }, record(winner.LadderRecord));
             Assert.Equal(new[] { 1, 0, 0, 0, 0 }, record(loser.Record));
             Assert.Equal(20000, winner.Coin);
+        }
+    }
+
+    /// <summary>
+    /// Jobs 38 and 39, issue 22 item 1: in a flag battle a kill and the flag occupied count for their
+    /// daily tasks, pushed to the player online, and the battle's end for the battles task and the
+    /// wins achievement, listed with the next player info (the tanks owned too); the loser, offline,
+    /// has its battle counted.
+    /// </summary>
+    [Fact]
+    public void AKillTheFlagAndTheEndCountForTheDailyTasksAndAchievements()
+    {
+        DateTime now = DateTime.Now;
+        _server.Clock = () => now;
+        Account winner = veteran("胜者");
+        Account loser = veteran("败者");
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(client, winner);
+            Battle battle = startBattle(MatchMode.GetFlagMatch, fighter(winner, 1, 0), fighter(loser, 2, 0));
+
+            // The daily tasks of the data: 1 battles, 2 kills, 5 flag wins.
+            BattleFireMessages.Kill(_server, battle, battle.Find(winner.Uid), battle.Find(loser.Uid));
+            Assert.Equal(new[] { 0, 1, (int)DailyTaskState.Unfinished }, taskChange(stream, 2));
+            send(stream, FID.CsOccupyStateChanged, w => w.Write(true));
+            reply(stream, FID.ScOccupyStateChanged);
+            now = now.AddMilliseconds(new GameData(_server.BaseData).ParamInt("battle_flag_win"));
+            send(stream, FID.CsOccupyStateChanged, w => w.Write(true));
+            Assert.Equal(new[] { 1, 1, (int)DailyTaskState.NoReceive }, taskChange(stream, 5));
+
+            // The tasks (id progress state) and achievement steps (id count state) the player info lists:
+            // the activeness boxes count the flag task; the win reaches the first step of the wins,
+            // the first tank is owned, no coin was exchanged.
+            BattleEndMessages.EndBattle(_server, battle, 1);
+            send(stream, FID.CsGetPlayerInfo, w => { });
+            RequestReader tasks = reply(stream, FID.ScDailyTasksInfo);
+            Assert.Equal(new[] { 1, 1 }, ints(tasks, 2));
+            Assert.Equal(new[] { "1 1 Unfinished", "2 1 Unfinished", "3 0 Unfinished", "4 0 Unfinished", "5 1 NoReceive", "11 1 NoReceive", "12 1 Unfinished" },
+                Enumerable.Range(0, tasks.ReadInt()).Select(i => tasks.ReadInt() + " " + tasks.ReadInt() + " " + (DailyTaskState)tasks.ReadByte()).ToArray());
+            RequestReader achievements = reply(stream, FID.ScAchievementInfo);
+            Assert.Equal(1, achievements.ReadInt());
+            Assert.Equal(new[] { "1 1 NoReceive", "3 1 Unfinished", "4 0 Unfinished" }, Enumerable.Range(0, achievements.ReadInt())
+                .Select(i => achievements.ReadInt() + " " + achievements.ReadInt() + " " + (AchievementState)achievements.ReadByte()).ToArray());
+        }
+        Assert.Equal(1, loser.DailyTaskProgress[1]);
+    }
+
+    /// <summary>The next ScDailyTasksStateChange of the task (others are skipped): the tasks finished, its progress and state.</summary>
+    private static int[] taskChange(NetworkStream stream, int task)
+    {
+        while (true)
+        {
+            RequestReader change = reply(stream, FID.ScDailyTasksStateChange);
+            int[] values = ints(change, 4);
+            if (values[2] == task)
+            {
+                return new[] { values[1], values[3], change.ReadByte() };
+            }
         }
     }
 

@@ -306,6 +306,15 @@ public abstract class GameServerTestBase : IDisposable
         }
     }
 
+    /// <summary>The list row (e.g. a task list's taskItemN/) whose label at the part has the text.</summary>
+    protected static string rowOf(PlayerSession player, string list, string part, string text)
+    {
+        string line = player.WaitFor(screen => screen.Any(l => l.Contains(list) && l.EndsWith(part + " = " + text)))
+            .First(l => l.Contains(list) && l.EndsWith(part + " = " + text));
+        string path = line.Substring(7, line.IndexOf(" = ") - 7);
+        return path.Substring(path.IndexOf(list), path.Length - path.IndexOf(list) - part.Length);
+    }
+
     /// <summary>The path of the mode selection's card whose title is the text, once it is on screen.</summary>
     protected static string modeCard(PlayerSession player, string title)
     {

@@ -37,15 +37,6 @@ public class RewardTests : GameServerTestBase
         return bootToLobby(out account, "奖励车长", setUp);
     }
 
-    /// <summary>The list row (taskItemN/) whose label at the part has the text.</summary>
-    private static string rowOf(PlayerSession player, string list, string part, string text)
-    {
-        string line = player.WaitFor(screen => screen.Any(l => l.Contains(list) && l.EndsWith(part + " = " + text)))
-            .First(l => l.Contains(list) && l.EndsWith(part + " = " + text));
-        string path = line.Substring(7, line.IndexOf(" = ") - 7);
-        return path.Substring(path.IndexOf(list), path.Length - path.IndexOf(list) - part.Length);
-    }
-
     [Fact]
     public void Job38_ATaskGoesToItsWindowAndItsRewardAndTheActivenessBoxAreTaken()
     {
@@ -153,7 +144,7 @@ public class RewardTests : GameServerTestBase
     [Fact]
     public void Job39_AnAchievementsStepsAreTakenOneAfterTheOther()
     {
-        // Ten battles won (battles are a later issue): both steps of the first chain are reached.
+        // Ten battles won: both steps of the first chain are reached.
         Account account;
         using (PlayerSession player = bootToLobby(out account, a => a.AchievementProgress[1] = 10))
         {

@@ -105,6 +105,53 @@ public class TankLibraryTests : GameServerTestBase
         Assert.Equal(new[] { 101, 201 }, onlyAccount().Tanks.Keys.OrderBy(id => id));
     }
 
+    /// <summary>
+    /// Jobs 38 and 39, issue 22 item 1: a new player upgrades the main gun as the lobby guide leads
+    /// and buys a tank; the task screen shows the part-upgrade task done, the achievements the tanks
+    /// owned (the first with the bought one).
+    /// </summary>
+    [Fact]
+    public void Job38_APartUpgradeAndATankBoughtCountOnTheTaskAndAchievementScreens()
+    {
+        const string tip = "TipsWindow/Window/TransTipsWindow/LabelDes";
+        const string tasks = "DailyTask/Window/";
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            nameRole(player, null);
+            player.Click(GuideSkip);
+            takeDailyAward(player);
+            // The part guide leads to the main gun's upgrade from level 1 to 2.
+            waitForText(player, tip, "坦克可以升级部件，提升战斗力，去看看吧");
+            player.Click("TransTipsWindow/Btn/BtnNext/Image Button");
+            player.Do("wait 2");
+            player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade");
+            waitForText(player, tip, "点击“升级”，提升这个部件");
+            player.Click("ZujianWindow/TankZhuangbei/BTNZhuangbeiBuy");
+            waitForText(player, tip, "部件升级成功，坦克更强了");
+            player.Click("TransTipsWindow/Btn/BtnContinue/Image Button");
+            waitForText(player, tip, "部件升级完成，点击返回");
+            player.Do("wait 2");
+            player.Click(Back);
+            skipGuideTips(player);
+
+            // The second tank, bought in the library.
+            player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
+            selectTank(player, 201, "雷霆");
+            player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+            player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备"));
+            player.Click(Back);
+
+            // The part-upgrade task is done; the tank collector counts both tanks.
+            player.Click("StartMenu/HuoDongMenu/GridUp/BtnDailyTask");
+            string upgrade = rowOf(player, tasks + "ScrollView/Table/", "Description/LabelTaskDes", "升级一次坦克组件");
+            waitForText(player, upgrade + "Progresss/ProgressBar/LabelCount", "1/1");
+            player.Click(tasks + "Tabs/BtnTab2");
+            string collector = rowOf(player, tasks + "ScrollViewChengju/Grid/", "LabelTaskName", "坦克收藏家");
+            waitForText(player, collector + "Progresss/ProgressBar/LabelCount", "2/3");
+        }
+    }
+
     [Fact]
     public void Job12_TheGrowthLineOpensAPreviewThatStepsThroughStars()
     {
