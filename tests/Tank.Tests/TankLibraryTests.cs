@@ -25,8 +25,8 @@ public class TankLibraryTests : GameServerTestBase
     private const string Back = "MainMenu/TopBar/BtnBack";
 
     /// <summary>
-    /// Boots a new player, names the role, takes the welcome award, skips the teaching battle and
-    /// opens the tank library. beforeNaming runs on the server's account while the naming window is up.
+    /// Boots a new player, names the role, takes the welcome award, skips the teaching battle, takes
+    /// the day's login award, skips the lobby guides and opens the tank library. beforeNaming runs on the server's account while the naming window is up.
     /// </summary>
     private PlayerSession openLibrary(Action<Account> beforeNaming = null)
     {
@@ -39,7 +39,9 @@ public class TankLibraryTests : GameServerTestBase
         }
         player.Click("RegisterWindow/Window/BtnCreate");
         closeWelcomeAward(player);
-        player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button");
+        player.Click(GuideSkip);
+        takeDailyAward(player);
+        skipGuideTips(player);
         player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
         player.WaitForLabel("TankLibraryWindow/TankName/LabelName");
         return player;
@@ -91,7 +93,7 @@ public class TankLibraryTests : GameServerTestBase
             player.Click("OKCancelWindowController(Clone)/BtnOK");
             player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备")
                                      && shows(screen, "TankLibraryWindow/TankName/LabelName", "雷霆")
-                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "10000"));
+                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "11000"));
             Assert.Equal(201, onlyAccount().CurrentTankID);
 
             selectTank(player, 101, "猎豹");
@@ -101,6 +103,53 @@ public class TankLibraryTests : GameServerTestBase
         }
         Assert.Equal(101, onlyAccount().CurrentTankID);
         Assert.Equal(new[] { 101, 201 }, onlyAccount().Tanks.Keys.OrderBy(id => id));
+    }
+
+    /// <summary>
+    /// Jobs 38 and 39, issue 22 item 1: a new player upgrades the main gun as the lobby guide leads
+    /// and buys a tank; the task screen shows the part-upgrade task done, the achievements the tanks
+    /// owned (the first with the bought one).
+    /// </summary>
+    [Fact]
+    public void Job38_APartUpgradeAndATankBoughtCountOnTheTaskAndAchievementScreens()
+    {
+        const string tip = "TipsWindow/Window/TransTipsWindow/LabelDes";
+        const string tasks = "DailyTask/Window/";
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            nameRole(player, null);
+            player.Click(GuideSkip);
+            takeDailyAward(player);
+            // The part guide leads to the main gun's upgrade from level 1 to 2.
+            waitForText(player, tip, "坦克可以升级部件，提升战斗力，去看看吧");
+            player.Click("TransTipsWindow/Btn/BtnNext/Image Button");
+            player.Do("wait 2");
+            player.Click("StartMenu/LeftMenu/Grid/BtnPartUpgrade");
+            waitForText(player, tip, "点击“升级”，提升这个部件");
+            player.Click("ZujianWindow/TankZhuangbei/BTNZhuangbeiBuy");
+            waitForText(player, tip, "部件升级成功，坦克更强了");
+            player.Click("TransTipsWindow/Btn/BtnContinue/Image Button");
+            waitForText(player, tip, "部件升级完成，点击返回");
+            player.Do("wait 2");
+            player.Click(Back);
+            skipGuideTips(player);
+
+            // The second tank, bought in the library.
+            player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
+            selectTank(player, 201, "雷霆");
+            player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
+            player.Click("OKCancelWindowController(Clone)/BtnOK");
+            player.WaitFor(screen => shows(screen, "TankZhuangbei/BTNZhuangbei/LabelZhuangbei", "已装备"));
+            player.Click(Back);
+
+            // The part-upgrade task is done; the tank collector counts both tanks.
+            player.Click("StartMenu/HuoDongMenu/GridUp/BtnDailyTask");
+            string upgrade = rowOf(player, tasks + "ScrollView/Table/", "Description/LabelTaskDes", "升级一次坦克组件");
+            waitForText(player, upgrade + "Progresss/ProgressBar/LabelCount", "1/1");
+            player.Click(tasks + "Tabs/BtnTab2");
+            string collector = rowOf(player, tasks + "ScrollViewChengju/Grid/", "LabelTaskName", "坦克收藏家");
+            waitForText(player, collector + "Progresss/ProgressBar/LabelCount", "2/3");
+        }
     }
 
     [Fact]
@@ -147,7 +196,7 @@ public class TankLibraryTests : GameServerTestBase
             Assert.Contains("确定普通回收吗？获得15000金币", dialogText(player, "YesNoWindowController"));
             player.Click("YesNoWindowController(Clone)/BtnYes");
             player.WaitFor(screen => screen.Any(l => l.EndsWith("TankLibraryWindow/ButtomBar/BtnQuickBuyTank"))
-                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "25000"));
+                                     && shows(screen, "MoneyInfo/LabelMoneyValue", "26000"));
         }
         Assert.Equal(new[] { 101 }, onlyAccount().Tanks.Keys);
     }
@@ -161,7 +210,7 @@ public class TankLibraryTests : GameServerTestBase
             account.Diamond = 0;
         }))
         {
-            // The welcome award gives 5000 coin and 50 diamond: too little for either tank.
+            // The welcome award gives 5000 coin and 50 diamond, the day's login award 1000 coin: too little for either tank.
             selectTank(player, 201, "雷霆");
             player.Click("TankLibraryWindow/ButtomBar/BtnQuickBuyTank");
             Assert.Contains("金币不足", dialogText(player, "OKCancelWindowController"));
@@ -178,7 +227,7 @@ public class TankLibraryTests : GameServerTestBase
             Assert.Contains("正在装备中的坦克无法被回收", dialogText(player, "OKWindowController"));
         }
         Assert.Equal(new[] { 101 }, onlyAccount().Tanks.Keys);
-        Assert.Equal(5000, onlyAccount().Coin);
+        Assert.Equal(6000, onlyAccount().Coin);
     }
 
     [Fact]
