@@ -102,6 +102,8 @@ public class MailFriendTests : GameServerTestBase
             Account account = _server.OnlineSessions.Single().Account;
             player.Click("TransTipsWindow/Btn/BtnGoto/Image Button");
             player.WaitFor(s => account.GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            takeDailyAward(player);
+            skipGuideTips(player);
             player.Click(BtnMail);
             List<string> screen = player.WaitFor(s => rowOf(s, MailRows, "LabelMailTitle", "欢迎入伍") != null);
             player.Do("click " + rowOf(screen, MailRows, "LabelMailTitle", "欢迎入伍"));
