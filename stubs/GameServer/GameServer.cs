@@ -25,9 +25,6 @@ namespace GameServerStandIn
         private Thread _acceptThread;
         private long _nextUid = 10001;
 
-        /// <summary>The Guard Glory teams open to join (ModeMessages).</summary>
-        public readonly List<GuardGloryTeam> GuardGloryTeams = new List<GuardGloryTeam>();
-
         /// <summary>A server reading its data from the data folder beside the program (src/data).</summary>
         public GameServer()
             : this(Path.Combine(AppContext.BaseDirectory, "data"))

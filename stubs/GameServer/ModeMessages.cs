@@ -8,15 +8,6 @@ using Net.Model;
 
 namespace GameServerStandIn
 {
-    /// <summary>A Guard Glory team open to join: its room, leader, difficulty and members.</summary>
-    public class GuardGloryTeam
-    {
-        public int RoomID;
-        public long LeaderUid;
-        public PVEDifficultyLevel Difficulty = PVEDifficultyLevel.Simple;
-        public List<long> Members = new List<long>();
-    }
-
     public static class ModeMessages
     {
         /// <summary>Answer code of a request done.</summary>
@@ -106,42 +97,42 @@ namespace GameServerStandIn
 
         /// <summary>
         /// No body. ScGetGuardGloryData (the joins left and resets used), then ScGetGuardGloryTeamInfo:
-        /// the teams not full, each with its room, leader's name, difficulty and number of players.
+        /// the open Guard Glory rooms (openGuardGloryRooms), each with its id, leader's name,
+        /// difficulty and number of players.
         /// </summary>
         private static void getGuardGloryTeam(ClientSession session, RequestReader request)
         {
             GameData data = new GameData(session.Server.BaseData);
             sendGuardGloryData(session, data);
-            List<GuardGloryTeam> teams;
-            lock (session.Server.GuardGloryTeams)
+            ReplyWriter reply = session.Reply().WriteInt(Done);
+            lock (RoomMessages.RoomsOf(session.Server).Lock)
             {
-                teams = session.Server.GuardGloryTeams.Where(t => t.Members.Count < GuardGloryTeamSize).ToList();
-            }
-            ReplyWriter reply = session.Reply().WriteInt(Done).WriteInt(teams.Count);
-            foreach (GuardGloryTeam team in teams)
-            {
-                Account leader = session.Server.Accounts.FirstOrDefault(a => a.Uid == team.LeaderUid);
-                reply.WriteInt(team.RoomID)
-                    .WriteString(leader == null ? string.Empty : leader.Name)
-                    .WriteByte((byte)team.Difficulty)
-                    .WriteByte((byte)team.Members.Count);
+                List<Room> rooms = openGuardGloryRooms(session.Server);
+                reply.WriteInt(rooms.Count);
+                foreach (Room room in rooms)
+                {
+                    reply.WriteInt(room.ID)
+                        .WriteString(room.Leader.Name)
+                        .WriteByte((byte)room.Difficulty)
+                        .WriteByte((byte)room.Members.Count);
+                }
             }
             session.Send(FID.ScGetGuardGloryTeamInfo, reply);
         }
 
         /// <summary>
-        /// No body. ScQuickJoinTeam: the room of the fullest team with a free place (the client then
-        /// joins it), or an error when no joins are left or no team has a place.
+        /// No body. ScQuickJoinTeam: the fullest open Guard Glory room the player is not in (the
+        /// client then joins it), or an error when no joins are left or no room has a place.
         /// </summary>
         private static void quickJoinTeam(ClientSession session, RequestReader request)
         {
             GameData data = new GameData(session.Server.BaseData);
-            GuardGloryTeam team;
-            lock (session.Server.GuardGloryTeams)
+            Room team;
+            lock (RoomMessages.RoomsOf(session.Server).Lock)
             {
-                team = session.Server.GuardGloryTeams
-                    .Where(t => t.Members.Count < GuardGloryTeamSize && !t.Members.Contains(session.Account.Uid))
-                    .OrderByDescending(t => t.Members.Count)
+                team = openGuardGloryRooms(session.Server)
+                    .Where(r => r.Find(session.Account.Uid) == null)
+                    .OrderByDescending(r => r.Members.Count)
                     .FirstOrDefault();
             }
             if (guardGloryJoinsLeft(data, session.Account) <= 0)
@@ -154,8 +145,20 @@ namespace GameServerStandIn
             }
             else
             {
-                session.Send(FID.ScQuickJoinTeam, session.Reply().WriteInt(Done).WriteInt(team.RoomID));
+                session.Send(FID.ScQuickJoinTeam, session.Reply().WriteInt(Done).WriteInt(team.ID));
             }
+        }
+
+        /// <summary>
+        /// The Guard Glory rooms players made that are open to join: not matching, with fewer than
+        /// GuardGloryTeamSize players, by room id. Called under the room list's lock.
+        /// </summary>
+        private static List<Room> openGuardGloryRooms(GameServer server)
+        {
+            return RoomMessages.RoomsOf(server).Rooms.Values
+                .Where(r => r.Mode == MatchMode.GuardGlory && !r.IsMatching && r.Members.Count < GuardGloryTeamSize)
+                .OrderBy(r => r.ID)
+                .ToList();
         }
 
         /// <summary>

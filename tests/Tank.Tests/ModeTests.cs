@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using GameServerStandIn;
 using Xunit;
 
@@ -83,19 +84,43 @@ public class ModeTests : GameServerTestBase
         Assert.Equal(0, requestsReceived(FID.CsActiveTiantiPromotion));
     }
 
+    /// <summary>A Guard Glory room made over the connection as the window's create button makes it; its id.</summary>
+    private static int createGuardGloryRoom(NetworkStream stream)
+    {
+        send(stream, FID.CsCreateRoom, w => { w.Write((int)MatchMode.GuardGlory); w.Write((byte)PlayModeType.PVEPlayMode); w.Write((byte)PVEDifficultyLevel.Simple); });
+        RequestReader room = reply(stream, FID.ScCreateRoom);
+        room.ReadInt();
+        return room.ReadInt();
+    }
+
+    /// <summary>
+    /// Job 55: the Guard Glory window lists the Guard Glory rooms other players made (乙 alone; 丙,
+    /// who set it to 中级, with 丁): a team's join button joins its room, and the quick join the
+    /// fullest room open.
+    /// </summary>
     [Fact]
     public void Job55_TheGuardGloryWindowListsTeamsAndJoinsOne()
     {
         string dataPath = newDataPath();
         Account account = makeRole(dataPath, "甲车长");
-        Account leader = makeRole(newDataPath(), "乙车长");
-        Account other = makeRole(newDataPath(), "丙车长");
-        _server.GuardGloryTeams.Add(new GuardGloryTeam { RoomID = 7, LeaderUid = leader.Uid, Members = { leader.Uid } });
-        _server.GuardGloryTeams.Add(new GuardGloryTeam { RoomID = 8, LeaderUid = other.Uid, Difficulty = PVEDifficultyLevel.Middle, Members = { other.Uid, leader.Uid } });
+        Account leader = veteran("乙车长");
+        Account other = veteran("丙车长");
         string team = GuardGlory + "TabWindow/ScrollView/Grid/Param(Clone)";
 
+        using (TcpClient leaderClient = new TcpClient("127.0.0.1", _server.Port))
+        using (TcpClient otherClient = new TcpClient("127.0.0.1", _server.Port))
+        using (TcpClient mateClient = new TcpClient("127.0.0.1", _server.Port))
         using (PlayerSession player = bootToLobby(dataPath))
         {
+            createGuardGloryRoom(login(leaderClient, leader));
+            NetworkStream otherStream = login(otherClient, other);
+            int roomID = createGuardGloryRoom(otherStream);
+            send(otherStream, FID.CsChangeMatchMode, w => { w.Write(roomID); w.Write((int)MatchMode.GuardGlory); w.Write((byte)PVEDifficultyLevel.Middle); });
+            reply(otherStream, FID.ScChangeMatchMode);
+            NetworkStream mateStream = login(mateClient, veteran("丁车长"));
+            send(mateStream, FID.CsJoinTeam, w => w.Write(roomID));
+            reply(mateStream, FID.ScJoinTeam);
+
             player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
             waitForText(player, team + "[2]/TeamName", "丙车长的队伍");
             List<string> screen = player.Screen();
@@ -105,16 +130,13 @@ public class ModeTests : GameServerTestBase
             Assert.Contains(screen, l => l.EndsWith(team + "[2]/FuBenDifficultyLevel = 普通"));
             Assert.Contains(screen, l => l.EndsWith(team + "[2]/UsersNum = 2/4"));
 
-            // A team's join button and the quick join (the server picks the fullest team) both ask
-            // to join a room; the create button asks for a Guard Glory room. Rooms are answered by
-            // the team-room messages.
+            // 乙's team joined from its row; back in the window, the quick join takes 丙's, the fuller.
             player.Click(team + "/BtnJoin");
-            waitForRequest(player, FID.CsJoinTeam, 1);
+            player.WaitFor(s => RoomMessages.RoomOf(_server, account)?.Leader == leader);
+            player.Click("TeamMatch2/Window/SpriteClose");
             player.Click(GuardGlory + "BtnQuickJoin");
-            waitForRequest(player, FID.CsJoinTeam, 2);
+            player.WaitFor(s => RoomMessages.RoomOf(_server, account)?.Leader == other);
             Assert.Equal(1, requestsReceived(FID.CsQuickJoinTeam));
-            player.Click(GuardGlory + "BtnCreateRoom");
-            waitForRequest(player, FID.CsCreateRoom, 1);
         }
     }
 
