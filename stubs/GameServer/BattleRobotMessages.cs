@@ -381,7 +381,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Guard Glory's start: the base (on the map's flag place, side 1) inserted and joined, the
+        /// Guard Glory's start: a join of the day counted for each player (Account.GuardGloryJoinsUsed),
+        /// the base (on the map's flag place, side 1) inserted and joined, the
         /// waves planned (wave N brings N monsters, plus one a difficulty above Simple, of the
         /// enabled tanks in turn), their times sent, and the first wave's monsters announced.
         /// </summary>
@@ -420,6 +421,7 @@ namespace GameServerStandIn
             robots.DefenseBaseUid = defenseBase.Uid;
             lock (battle.Lock)
             {
+                battle.Fighters.Where(f => f.Account != null).ToList().ForEach(f => f.Account.GuardGloryJoinsUsed++);
                 battle.Fighters.Add(defenseBase);
             }
             insertAndJoin(server, battle, new List<Fighter> { defenseBase }, PlayerType.DefenseBase);

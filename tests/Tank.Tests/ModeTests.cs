@@ -140,6 +140,28 @@ public class ModeTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Job 55: a Guard Glory battle started (its room matched and the player in) uses one of the
+    /// day's joins: the window's data then leaves 2 of 3.
+    /// </summary>
+    [Fact]
+    public void Job55_AGuardGloryBattleStartedUsesAJoin()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 0.1;
+        Account account = veteran("甲车长");
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            NetworkStream stream = login(client, account);
+            int roomID = createGuardGloryRoom(stream);
+            send(stream, FID.CsBeginMatch, w => { w.Write(roomID); w.Write((int)MatchMode.GuardGlory); w.Write((byte)PlayModeType.PVEPlayMode); w.Write((byte)PVEDifficultyLevel.Simple); });
+            int[] battle = ints(reply(stream, FID.ScTeamMatchComplete), 2);
+            send(stream, FID.CsEnterMap, w => { w.Write(battle[0]); w.Write(roomID); w.Write(battle[1]); w.Write((byte)1); });
+            reply(stream, FID.ScDefenseWaveTimeInfo);
+            send(stream, FID.CsGetGuardGloryTeamInfo, w => { });
+            Assert.Equal(new[] { 1, 2, 0 }, ints(reply(stream, FID.ScGetGuardGloryData), 3));
+        }
+    }
+
     [Fact]
     public void Job55_NoJoinsLeftLeadsToAResetThatCostsDiamondsWithinTheVipLimit()
     {
