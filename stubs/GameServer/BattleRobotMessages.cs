@@ -9,7 +9,7 @@
 // defense base (ScInsertAIPlayer of a DefenseBase, then ScUserJoinBattle), the wave times
 // (ScDefenseWaveTimeInfo) and each wave's monsters ahead of it (ScDefenseWaveWillComming); at each
 // wave's time its monsters are inserted and joined; a monster killed (KillMonster) pays its killer
-// (ScBattleKillMonsterRank), and the battle ends with ScBattleGuardEndRank: won when the last
+// (ScBattleKillMonsterRank), and the battle ends with ScBattleEndRank and ScBattleGuardEndRank: won when the last
 // wave is cleared or the time runs out with the base standing, lost when the base is destroyed.
 using System;
 using System.Collections.Generic;
@@ -633,7 +633,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// ScApplyExitGame BattleFinishedQuit and ScBattleGuardEndRank to each player: WaveCoin for each wave the base held (all waves
+        /// ScApplyExitGame BattleFinishedQuit, ScBattleEndRank (side 1 the winner on a win, else the
+        /// monsters' side 2; the record window's rows) and ScBattleGuardEndRank to each player: WaveCoin for each wave the base held (all waves
         /// come on a win, the waves before the last come on a loss) given as the normal coins, the
         /// coins of its monster kills as the battle's, its kills and deaths.
         /// </summary>
@@ -649,6 +650,9 @@ namespace GameServerStandIn
                 int killCoin = robots.KillCoins.TryGetValue(fighter.Uid, out int c) ? c : 0;
                 session.Account.Coin += waveCoin;
                 session.Send(FID.ScApplyExitGame, session.Reply().WriteLong(fighter.Uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleFinishedQuit));
+                ReplyWriter endRank = session.Reply().WriteInt(1).WriteByte((byte)MatchMode.GuardGlory).WriteByte((byte)(result == BattleAwardsResultType.Victory ? 1 : 2));
+                BattleFireMessages.WriteRecord(endRank, battle);
+                session.Send(FID.ScBattleEndRank, endRank);
                 session.Send(FID.ScBattleGuardEndRank, session.Reply()
                     .WriteInt(1)
                     .WriteByte((byte)MatchMode.GuardGlory)

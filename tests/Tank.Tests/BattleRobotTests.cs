@@ -67,14 +67,15 @@ public class BattleRobotTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 72: a Guard Glory room made from the Guard Glory window (its maps downloaded first from
+    /// Jobs 72 and 70: a Guard Glory room made from the Guard Glory window (its maps downloaded first from
     /// the mode's card) goes into battle on the Guard Glory map: the base's health bar, the wave
     /// counter and the monsters of each wave coming into the battle; each monster killed pays its
     /// killer (20 coins times its wave, on screen and in the account), and once the last wave is
-    /// killed the battle ends won.
+    /// killed the battle ends won: the record window lists the battle's tanks, then the awards
+    /// panel shows the waves' and the kills' coins, and its continue button leads back to the room.
     /// </summary>
     [Fact]
-    public void Job72_GuardGloryWavesComeAndTheirKillsPayUntilTheBattleIsWon()
+    public void Job72_GuardGloryWavesComeAndTheirKillsPayUntilTheBattleIsWonAndLeftFromItsAwards()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 2;
         BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6, 12 };
@@ -102,6 +103,10 @@ public class BattleRobotTests : GameServerTestBase
             waitForText(player, "WindowMessage/SceneAwards/Table/Param(Clone)/LabelCount", "100");
             waitForText(player, Hub + "AwardsWindow/EndPanel/LabelTitle", "胜利");
             Assert.Equal(coin + 100 + 2 * BattleRobotMessages.WaveCoin, account.Coin);
+            waitForText(player, Hub + "BattleRankWindow/WindowDefendGlory/GridTeam/Param(Clone)/Table/PlayerName/LabelName", "甲车长");
+            waitForText(player, Hub + "AwardsWindow/WindowDefendGlory/BattleResault/Grid/TotalEarning/LabelDiamond", (100 + 2 * BattleRobotMessages.WaveCoin).ToString(), 20);
+            player.Click(Hub + "AwardsWindow/WindowDefendGlory/BtnContinue");
+            waitForText(player, "TeamMatch2/Window/ModelInfo/LblModeTitle", "守卫荣耀", 60);
         }
     }
 
