@@ -502,7 +502,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Body: room (-1: quick start alone, out of any room), match mode (int), play mode, difficulty. A room's
+        /// Body: room (-1: quick start alone, out of any room), match mode (int), play mode, difficulty
+        /// (a room plays the difficulty its leader set, the room's, whatever the client last heard). A room's
         /// leader starts when every other member is ready; each player must meet the mode's level
         /// and oil. All of the party get ScBeginTeamMatch (false on a refusal, to the sender), then
         /// every player matching the mode gets the tanks waiting (ScUpdateUsersInfoOnMatching);
@@ -541,6 +542,7 @@ namespace GameServerStandIn
                 else
                 {
                     party.Room = room;
+                    party.Difficulty = room.Difficulty;
                     party.Players.AddRange(room.Members.Select(m => m.Account));
                 }
             }

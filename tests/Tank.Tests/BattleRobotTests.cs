@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using GameServerStandIn;
@@ -110,8 +111,11 @@ public class BattleRobotTests : GameServerTestBase
         }
     }
 
-    /// <summary>From the lobby into a Guard Glory battle: the mode's maps downloaded from its card, a room made from the Guard Glory window and readied.</summary>
-    private static void guardGloryBattle(PlayerSession player)
+    /// <summary>
+    /// From the lobby into a Guard Glory battle: the mode's maps downloaded from its card, a room
+    /// made from the Guard Glory window (its difficulty's button tapped, if one is given) and readied.
+    /// </summary>
+    private static void guardGloryBattle(PlayerSession player, string difficultyButton = null)
     {
         player.Click("MatchMenu/BtnSelectMode");
         player.Click(modeCard(player, "守卫荣耀") + "/BottomBar/NoDownLoadTips/BtnDownLoad");
@@ -120,7 +124,59 @@ public class BattleRobotTests : GameServerTestBase
         player.Do("key Escape");
         player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
         player.Click("Camera/GuardGloryTeamWindow/BtnCreateRoom");
+        if (difficultyButton != null)
+        {
+            player.Click("TeamMatch2/Window/DifficultyLevelWindow/DifficultyLevel/" + difficultyButton);
+        }
         player.Click("TeamMatch2/Window/CurUser/BtnReady");
+    }
+
+    /// <summary>
+    /// Job 72: the leader sets the room to 中级 and starts at once (the difficulty's answer comes
+    /// late, as over a network): the room's difficulty brings its waves (the one wave of 2
+    /// monsters, Simple's of 1). With the own side's robots out of the fight (dead on the server),
+    /// the player drives toward the monster ahead and fires: its shells' hits reach the server and
+    /// kill the monster (logged as the player's kill), which pays the player 20 coins, and the game
+    /// logs no error of a tank's frame on the way.
+    /// </summary>
+    [Fact]
+    public void Job72_TheRoomsDifficultyBringsItsWavesAndThePlayersShellsKillAMonster()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6 };
+        _answerDelays[FID.CsChangeMatchMode] = 500;
+        string dataPath = newDataPath();
+        Account account = makeFighter(dataPath, "甲车长", 201);
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            guardGloryBattle(player, "BtnMiddle");
+            waitForText(player, DefendGlory + "LblLevelProgress", "第1/1波", 60);
+            player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 怪物")) == 2, 20);
+            Battle battle = BattleMessages.BattleOf(_server, account.Uid);
+            BattleRobots robots = BattleRobotMessages.RobotsOf(battle);
+            Fighter ahead = battle.Find(robots.Monsters.Keys.Min());
+            lock (battle.Lock)
+            {
+                battle.Fighters.Where(f => f.IsRobot && f.Team == 1 && f.Uid != robots.DefenseBaseUid).ToList().ForEach(f => f.HP = 0);
+                ahead.HP = 200;
+            }
+
+            player.Do("swipe " + Hub + "TankMoveController/Collider 0 100 3");
+            string award = "WindowMessage/SceneAwards/Table/Param(Clone)/LabelCount";
+            for (int shot = 0; shot < 8 && !shows(player.Screen(), award, "20"); shot++)
+            {
+                player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack 0 0");
+                player.Do("wait 2.5");
+            }
+            waitForText(player, award, "20");
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => l.Contains(": " + account.Uid + " killed monster " + ahead.Uid + " "));
+            }
+        }
+        string log = File.ReadAllText(Path.Combine(Path.GetTempPath(), Path.GetFileName(dataPath) + ".log"));
+        Assert.DoesNotContain("at UserBattleBaseInfo.", log);
     }
 
     /// <summary>The number before the slash of a label's "N / M" or "N/M" text on screen (-1 when off screen).</summary>
