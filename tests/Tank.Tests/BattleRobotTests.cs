@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using GameServerStandIn;
@@ -67,14 +68,15 @@ public class BattleRobotTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 72: a Guard Glory room made from the Guard Glory window (its maps downloaded first from
+    /// Jobs 72 and 70: a Guard Glory room made from the Guard Glory window (its maps downloaded first from
     /// the mode's card) goes into battle on the Guard Glory map: the base's health bar, the wave
     /// counter and the monsters of each wave coming into the battle; each monster killed pays its
     /// killer (20 coins times its wave, on screen and in the account), and once the last wave is
-    /// killed the battle ends won.
+    /// killed the battle ends won: the record window lists the battle's tanks, then the awards
+    /// panel shows the waves' and the kills' coins, and its continue button leads back to the room.
     /// </summary>
     [Fact]
-    public void Job72_GuardGloryWavesComeAndTheirKillsPayUntilTheBattleIsWon()
+    public void Job72_GuardGloryWavesComeAndTheirKillsPayUntilTheBattleIsWonAndLeftFromItsAwards()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 2;
         BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6, 12 };
@@ -102,11 +104,18 @@ public class BattleRobotTests : GameServerTestBase
             waitForText(player, "WindowMessage/SceneAwards/Table/Param(Clone)/LabelCount", "100");
             waitForText(player, Hub + "AwardsWindow/EndPanel/LabelTitle", "胜利");
             Assert.Equal(coin + 100 + 2 * BattleRobotMessages.WaveCoin, account.Coin);
+            waitForText(player, Hub + "BattleRankWindow/WindowDefendGlory/GridTeam/Param(Clone)/Table/PlayerName/LabelName", "甲车长");
+            waitForText(player, Hub + "AwardsWindow/WindowDefendGlory/BattleResault/Grid/TotalEarning/LabelDiamond", (100 + 2 * BattleRobotMessages.WaveCoin).ToString(), 20);
+            player.Click(Hub + "AwardsWindow/WindowDefendGlory/BtnContinue");
+            waitForText(player, "TeamMatch2/Window/ModelInfo/LblModeTitle", "守卫荣耀", 60);
         }
     }
 
-    /// <summary>From the lobby into a Guard Glory battle: the mode's maps downloaded from its card, a room made from the Guard Glory window and readied.</summary>
-    private static void guardGloryBattle(PlayerSession player)
+    /// <summary>
+    /// From the lobby into a Guard Glory battle: the mode's maps downloaded from its card, a room
+    /// made from the Guard Glory window (its difficulty's button tapped, if one is given) and readied.
+    /// </summary>
+    private static void guardGloryBattle(PlayerSession player, string difficultyButton = null)
     {
         player.Click("MatchMenu/BtnSelectMode");
         player.Click(modeCard(player, "守卫荣耀") + "/BottomBar/NoDownLoadTips/BtnDownLoad");
@@ -115,7 +124,59 @@ public class BattleRobotTests : GameServerTestBase
         player.Do("key Escape");
         player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
         player.Click("Camera/GuardGloryTeamWindow/BtnCreateRoom");
+        if (difficultyButton != null)
+        {
+            player.Click("TeamMatch2/Window/DifficultyLevelWindow/DifficultyLevel/" + difficultyButton);
+        }
         player.Click("TeamMatch2/Window/CurUser/BtnReady");
+    }
+
+    /// <summary>
+    /// Job 72: the leader sets the room to 中级 and starts at once (the difficulty's answer comes
+    /// late, as over a network): the room's difficulty brings its waves (the one wave of 2
+    /// monsters, Simple's of 1). With the own side's robots out of the fight (dead on the server),
+    /// the player drives toward the monster ahead and fires: its shells' hits reach the server and
+    /// kill the monster (logged as the player's kill), which pays the player 20 coins, and the game
+    /// logs no error of a tank's frame on the way.
+    /// </summary>
+    [Fact]
+    public void Job72_TheRoomsDifficultyBringsItsWavesAndThePlayersShellsKillAMonster()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6 };
+        _answerDelays[FID.CsChangeMatchMode] = 500;
+        string dataPath = newDataPath();
+        Account account = makeFighter(dataPath, "甲车长", 201);
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            guardGloryBattle(player, "BtnMiddle");
+            waitForText(player, DefendGlory + "LblLevelProgress", "第1/1波", 60);
+            player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 怪物")) == 2, 20);
+            Battle battle = BattleMessages.BattleOf(_server, account.Uid);
+            BattleRobots robots = BattleRobotMessages.RobotsOf(battle);
+            Fighter ahead = battle.Find(robots.Monsters.Keys.Min());
+            lock (battle.Lock)
+            {
+                battle.Fighters.Where(f => f.IsRobot && f.Team == 1 && f.Uid != robots.DefenseBaseUid).ToList().ForEach(f => f.HP = 0);
+                ahead.HP = 200;
+            }
+
+            player.Do("swipe " + Hub + "TankMoveController/Collider 0 100 3");
+            string award = "WindowMessage/SceneAwards/Table/Param(Clone)/LabelCount";
+            for (int shot = 0; shot < 8 && !shows(player.Screen(), award, "20"); shot++)
+            {
+                player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack 0 0");
+                player.Do("wait 2.5");
+            }
+            waitForText(player, award, "20");
+            lock (_serverLog)
+            {
+                Assert.Contains(_serverLog, l => l.Contains(": " + account.Uid + " killed monster " + ahead.Uid + " "));
+            }
+        }
+        string log = File.ReadAllText(Path.Combine(Path.GetTempPath(), Path.GetFileName(dataPath) + ".log"));
+        Assert.DoesNotContain("at UserBattleBaseInfo.", log);
     }
 
     /// <summary>The number before the slash of a label's "N / M" or "N/M" text on screen (-1 when off screen).</summary>
