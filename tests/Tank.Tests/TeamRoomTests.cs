@@ -287,13 +287,32 @@ public class TeamRoomTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 53's checks: below quick start's mode level the client refuses with the level needed
-    /// and nothing matches; mode selection stays shut, showing the wins still needed, until the
-    /// server's win count (pushed at login) reaches battle_protect_times.
+    /// Job 53 for a new role: named on a new device and the teaching offer skipped, as far as the
+    /// lobby guide leads, quick start on the shipped data takes it into a battle.
+    /// </summary>
+    [Fact]
+    public void Job53_ANewRoleQuickStartsIntoABattle()
+    {
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            nameRole(player, null);
+            player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button");
+            player.WaitFor(screen => onlyAccount().GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            quickStartToBattle(player);
+        }
+    }
+
+    /// <summary>
+    /// Job 53's checks: below quick start's mode level (raised to 3 in a data copy: the shipped
+    /// one opens it at level 1) the client refuses with the level needed and nothing matches; mode
+    /// selection stays shut, showing the wins still needed, until the server's win count (pushed
+    /// at login) reaches battle_protect_times.
     /// </summary>
     [Fact]
     public void Job53_QuickStartLevelAndSelectModeWinGate()
     {
+        _server.Stop();
+        startServer(dataCopy("先击毁规定数量敌方坦克的队伍获胜\t4\t2\t1\t3\t1\t", "先击毁规定数量敌方坦克的队伍获胜\t4\t2\t1\t3\t3\t"));
         string dataPath = newDataPath();
         Account own = makeRoomRole(dataPath, "甲车长", 201);
         own.Level = 2;
