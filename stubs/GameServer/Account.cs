@@ -170,6 +170,9 @@ namespace GameServerStandIn
         public BattleRecord Record = new BattleRecord();
         public BattleRecord LadderRecord = new BattleRecord();
 
+        /// <summary>The battles the player's tank joined (left early too), which open lobby modules.</summary>
+        public int BattlesJoined;
+
         /// <summary>The legion the player is a member of (0: none).</summary>
         public long LegionID;
 

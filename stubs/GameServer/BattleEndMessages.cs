@@ -75,7 +75,7 @@ namespace GameServerStandIn
         /// kills, fewest deaths) and its VIP's rates, levels up, and counts the battle in its
         /// record (a ladder battle: the ladder record and exploit instead). Each player online gets
         /// ScApplyExitGame BattleFinishedQuit, ScBattleEndRank, its awards, ScUpdateAttribute and
-        /// ScBattleWinNum.
+        /// ScBattleWinNum (wins and battles joined).
         /// </summary>
         public static void EndBattle(GameServer server, Battle battle, byte winningTeam)
         {
@@ -126,7 +126,7 @@ namespace GameServerStandIn
                     session.Send(FID.ScBattleEndRank, endRank);
                     session.Send(battle.Mode == MatchMode.TianTiMatch ? FID.ScTiantiBattleAwards : FID.ScBattleAwards, awards);
                     PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin, PlayerAttributeType.Exp, PlayerAttributeType.Level);
-                    session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(fighter.Account.Record.Wins));
+                    session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(fighter.Account.Record.Wins).WriteInt(fighter.Account.BattlesJoined));
                 }
                 catch (Exception ex)
                 {

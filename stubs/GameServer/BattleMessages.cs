@@ -303,7 +303,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// CompleteLoadBattle: the player joins; it gets every tank joined (ScUserJoinBattle), the
+        /// CompleteLoadBattle: the player joins (counted in its battles joined); it gets every tank joined (ScUserJoinBattle), the
         /// others joined get its tank (those still loading get it when they join), and once every player is in all get ScAllPlayerJoinBattleComplate.
         /// </summary>
         private static void enterMap(ClientSession session, RequestReader request)
@@ -323,6 +323,7 @@ namespace GameServerStandIn
             lock (battle.Lock)
             {
                 own.IsLoaded = own.IsJoined = true;
+                session.Account.BattlesJoined++;
                 joined = battle.Fighters.Where(f => f.IsJoined).OrderBy(f => f.Uid != own.Uid).ToList();
                 isAllJoined = !battle.IsAllJoined && battle.Fighters.All(f => f.IsJoined);
                 battle.IsAllJoined |= isAllJoined;

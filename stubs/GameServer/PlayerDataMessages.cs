@@ -118,7 +118,7 @@ namespace GameServerStandIn
             sendChips(session);
             RewardMessages.SendDailyTasks(session, data);
             RewardMessages.SendAchievements(session, data);
-            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins));
+            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins).WriteInt(account.BattlesJoined));
             sendFriends(session);
             MailFriendMessages.SendLoginPushes(session);
             SendActivities(session, data);
@@ -130,7 +130,7 @@ namespace GameServerStandIn
             SendExchangeCoin(session, data);
             ChipMessages.SendChipCoreBuyInfo(session);
             session.Send(FID.ScBuyOilCount, session.Reply().WriteInt(account.OilBoughtToday));
-            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins));
+            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins).WriteInt(account.BattlesJoined));
             session.Send(FID.ScSettingInfo, session.Reply().WriteByte(account.AddFriendState).WriteByte(account.TeamInvitedState));
             session.Send(FID.ScLoginBanShuOrDuiWai, session.Reply().WriteBool(false));
             session.Send(FID.ScSendAttributeEnd, session.Reply());

@@ -130,7 +130,7 @@ public class RewardTests : GameServerTestBase
 
             // Three wins: the flag match wants level 3.
             account.Record.Wins = 3;
-            sessionOf(account).Send(FID.ScBattleWinNum, sessionOf(account).Reply().WriteInt(account.Record.Wins));
+            sessionOf(account).Send(FID.ScBattleWinNum, sessionOf(account).Reply().WriteInt(account.Record.Wins).WriteInt(account.BattlesJoined));
             player.Do("wait 1");
             player.Click(HuoDong + "BtnDailyTask");
             flag = rowOf(player, TaskRows, "Description/LabelTaskDes", "赢得1场夺旗战");

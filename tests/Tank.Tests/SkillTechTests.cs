@@ -21,9 +21,9 @@ public class SkillTechTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Starts the server. The skill button shows once the client has counted skill_open_battle_times
-    /// battles joined since it started (PlayerBattleDataInfo); no battle is played here, so the skill
-    /// tests serve a copy of the data that opens skills after 0 battles.
+    /// Starts the server. The skill button shows once the player has joined skill_open_battle_times
+    /// battles (PlayerBattleDataInfo, from the server's count); most tests here play no battle, so
+    /// the skill tests serve a copy of the data that opens skills after 0 battles.
     /// </summary>
     private void startServer(bool isSkillOpen)
     {
@@ -140,6 +140,36 @@ public class SkillTechTests : GameServerTestBase
         }
         Assert.Equal(1102, skill.SkillID);
         Assert.Equal((byte)SkillUpgradeState.Received, skill.State);
+    }
+
+    /// <summary>
+    /// Job 16's opening: after skill_open_battle_times quick-start battles joined (each left at once)
+    /// the lobby shows the skill upgrade, and the next start of the game still does (the server's
+    /// count of battles joined, pushed at login).
+    /// </summary>
+    [Fact]
+    public void Job16_TheSkillUpgradeOpenedByBattlesJoinedStaysOpenAfterARestart()
+    {
+        startServer(false);
+        string dataPath = newDataPath();
+        makeFighter(dataPath, "车长");
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            for (int i = 0; i < new GameData(_server.BaseData).ParamInt("skill_open_battle_times"); i++)
+            {
+                Assert.DoesNotContain(player.Screen(), l => l.EndsWith("LeftMenu/Grid/BtnSkillUpgrade"));
+                quickStartToBattle(player);
+                player.Click("UIGameBattleHub(Clone)/BtnGoBack");
+                player.Click("YesNoWindowController(Clone)/BtnYes");
+                waitForLobby(player);
+            }
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+        }
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+            player.WaitForLabel(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade/LabelMoney");
+        }
     }
 
     [Fact]
