@@ -125,6 +125,30 @@ public class TankLibraryTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Job 12's bonus and skills: the preview's bonus icon tells each star's bonus (its skill has
+    /// its icon row), and a tap on the preview's first skill tells its name.
+    /// </summary>
+    [Fact]
+    public void Job12_ThePreviewTellsEachStarsBonusAndItsSkills()
+    {
+        using (PlayerSession player = openLibrary())
+        {
+            openGrowthLine(player);
+            player.WaitForLabel(GrowthLine + "Tank101/TankName");
+            player.Do("click " + GrowthLine + "Tank101");
+            player.Click("TankPreviewWindow/Buff/SpBuff");
+            player.WaitFor(s => s.Any(l => l.Contains("Buff/Tips/LabelDescription = 猎豹增幅：攻击+5%")));
+            player.Click("TankSkillContainer/SkillGrid/0Param(Clone)");
+            waitForText(player, "TankSkillContainer/Tips/LabelTitle", "连射");
+
+            player.Click("TankPreviewWindow/BtnDown");
+            waitForText(player, "TankPreviewWindow/TankInfomation/LabelName", "猎豹II");
+            player.Click("TankPreviewWindow/Buff/SpBuff");
+            player.WaitFor(s => s.Any(l => l.Contains("Buff/Tips/LabelDescription = 猎豹II增幅：攻击+10%")));
+        }
+    }
+
     [Fact]
     public void Job15_ATankIsRecycledForTheCoinsTheServerOffers()
     {
