@@ -90,7 +90,9 @@ namespace GameServerStandIn
             }
             Rewards.AddAttribute(account, costType, -cost);
             skill.State = (byte)SkillUpgradeState.Waiting;
-            skill.ReceiveableTimeMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + upgrade.levelup_time * 1000L;
+            // In whole seconds, as the client's timers count (Extensions.GetTimestamp): with milliseconds
+            // the lobby's timer would run out a fraction of a second before the skill is receivable.
+            skill.ReceiveableTimeMs = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + upgrade.levelup_time) * 1000L;
             PlayerDataMessages.SendTankSkills(session, tankID);
             PlayerDataMessages.SendAttributeUpdate(session, costType);
             session.Send(FID.ScApplySkillUpgrade, session.Reply().WriteInt(1));

@@ -172,6 +172,46 @@ public class SkillTechTests : GameServerTestBase
         }
     }
 
+    /// <summary>Lets the game run until the clock is that many milliseconds into its next second.</summary>
+    private static void waitForMillisecond(PlayerSession player, int millisecond)
+    {
+        long end = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1) * 1000 + millisecond;
+        while (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() < end)
+        {
+            player.Do("wait 0.02");
+        }
+    }
+
+    /// <summary>
+    /// Job 16's timer in the lobby: an upgrade (of a few seconds, in the data copy) whose time runs
+    /// out while the player is back in the lobby is found receivable there, and the game goes on:
+    /// its skill window offers to collect it. The upgrade is asked for in the middle of a second and
+    /// the lobby entered early in one, so the lobby's timer, in whole seconds, runs out before a
+    /// time that kept the apply's milliseconds.
+    /// </summary>
+    [Fact]
+    public void Job16_AnUpgradeTimeRunningOutInTheLobbyIsFoundReceivable()
+    {
+        startServer(dataCopy("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n", "1101\t1:2\t2000\t20\t300", "1101\t1:2\t2000\t20\t6"));
+        string device = makeRoleOnNewDevice();
+        Account account = veteranAccount();
+        setPartLevel(account, 101, 1, 2);
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade", 60);
+            player.WaitForLabel(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade/LabelMoney");
+            waitForMillisecond(player, 500);
+            player.Do("click UILobby(Clone)/Camera/" + SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
+            player.WaitFor(s => s.Any(l => l.EndsWith(SkillWindow + "Condition/Upgrade/BtnSkillUpgradeing")));
+            waitForMillisecond(player, 100);
+            player.Do("click UILobby(Clone)/Camera/" + SkillWindow + "BtnClose");
+            OwnedSkill skill = account.Skills.Single(s => s.SkillID == 1101);
+            player.WaitFor(s => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() > skill.ReceiveableTimeMs + 1000);
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+            Assert.Equal("领取", player.WaitForLabel("Upgrade/BtnReceive/Label"));
+        }
+    }
+
     [Fact]
     public void Job17_ATechTypeIsUnlockedEquippedAndUpgraded()
     {
