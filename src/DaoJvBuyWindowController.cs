@@ -125,8 +125,8 @@ public class DaoJvBuyWindowController : MonoBehaviour
     /// </summary>
     private void onBtnBuyProp()
     {
-        // Only the diamond branch sends a purchase; when coin is greater than diamond or the two
-        // are equal, nothing is sent and the window just closes.
+        // The purchase is sent in the greater price's currency, as the window shows it; when the
+        // two are equal, nothing is sent and the window just closes.
         if (currPropTemplete.diamond > currPropTemplete.coin)
         {
             // Funds are checked against the total for propCount items, not per package.
@@ -139,6 +139,18 @@ public class DaoJvBuyWindowController : MonoBehaviour
             else
             {
                 GameSystem.Instance.UIController.LobbyController.MainMenuController.DialogBuy.ShowDialogToShop(CostType.Diamond, null);
+            }
+        }
+        else if (currPropTemplete.coin > currPropTemplete.diamond)
+        {
+            if (GameSystem.Instance.UIController.LobbyController.MainMenuController.DialogBuy.IsMoneyEnough(CostType.Coin, propCount * currPropTemplete.coin))
+            {
+                GameSystem.Instance.UIController.LobbyController.MainMenuController.DaoJvWindowController.WaitLoadingTask.BeginLoading(true);
+                GameSystem.Instance.NetworkProxy.SendDaoJvBuy(currPropTemplete.id, propCount);
+            }
+            else
+            {
+                GameSystem.Instance.UIController.LobbyController.MainMenuController.DialogBuy.ShowDialogToShop(CostType.Coin, null);
             }
         }
 

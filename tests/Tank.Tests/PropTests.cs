@@ -22,6 +22,7 @@ public class PropTests : GameServerTestBase
     private const string Dialog = "OKWindowController(Clone)/LblContent";
 
     /// <summary>Props of the data: buff props, skill props of the tanks 101 and 201, boxes.</summary>
+    private const int RepairTool = 1002;
     private const int Ammo = 1004;
     private const int Jammer = 1005;
     private const int LiebaSkillProp = 1015;
@@ -170,6 +171,25 @@ public class PropTests : GameServerTestBase
             player.WaitFor(s => s.Any(l => l.EndsWith("MoneyInfo/LabelMoneyValue = 23240")));
         }
         Assert.Equal(new Dictionary<int, int> { { SilverBox, 1 }, { Ammo, 7 } }, account.Props);
+    }
+
+    /// <summary>
+    /// Job 23's coin prices: a prop whose coin price is the greater one (a repair tool, 300 coins)
+    /// is bought for coins.
+    /// </summary>
+    [Fact]
+    public void Job23_APropOfACoinPriceIsBoughtForCoins()
+    {
+        Account account = veteranWith("prop-coin");
+        using (PlayerSession player = openPropWindow(account))
+        {
+            player.Do("click " + row(player.Screen(), Shop, propName(RepairTool), "BtnBuy"));
+            Assert.Equal("300", player.WaitForLabel(Window + "Buy/Window/Money/Coin/LabelNeedMoney"));
+            player.Click(Window + "Buy/Window/BtnOK");
+            player.WaitFor(s => warehouseCount(s, propName(RepairTool)) == "x1"
+                                && s.Any(l => l.EndsWith("MoneyInfo/LabelMoneyValue = 19700")));
+        }
+        Assert.Equal(1, account.Props[RepairTool]);
     }
 
     [Fact]
