@@ -95,8 +95,10 @@ public class TeamMatchingController : LobbyMenuBase
     public override void OnNavigatedTo(NavigationEventArgs navigateFromArgs)
     {
         base.OnNavigatedTo(navigateFromArgs);
-        // Clears tanks left from a previous match before the first server update comes in.
+        // Clears the tank rows and groups left from a previous match before the first server
+        // update comes in.
         _gridMatching.ClearChilddren();
+        MatchingUserList.Clear();
         GameSystem.Instance.UIController.LobbyController.MainMenuController.SetGoBackButtonVisualization(false);
         GameSystem.Instance.UIController.LobbyController.MainMenuController.gameObject.SetActive(false);
         if (IsTeamLeader)

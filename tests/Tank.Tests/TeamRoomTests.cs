@@ -287,6 +287,29 @@ public class TeamRoomTests : GameServerTestBase
     }
 
     /// <summary>
+    /// Job 53's matching again: after a quick start cancelled, the next quick start (the same tank)
+    /// shows its tank row in matching again.
+    /// </summary>
+    [Fact]
+    public void Job53_AQuickStartAfterACancelShowsItsTanks()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 60;
+        string dataPath = newDataPath();
+        makeRoomRole(dataPath, "甲车长", 201);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("MatchMenu/BtnQuickStart");
+            waitForText(player, Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)/LblTankName", "雷霆");
+            player.Click(Matching + "BtnCancelMatching");
+            waitForText(player, StartMenuTankName, "雷霆");
+
+            player.Click("MatchMenu/BtnQuickStart");
+            waitForText(player, Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)/LblTankName", "雷霆");
+            Assert.True(shows(player.Screen(), Matching + "MatchingUserInfo/ScrollView/Grid/Param(Clone)/LblTankNum", "1"));
+        }
+    }
+
+    /// <summary>
     /// Job 53 for a new role: named on a new device and the teaching offer skipped, as far as the
     /// lobby guide leads, quick start on the shipped data takes it into a battle.
     /// </summary>
