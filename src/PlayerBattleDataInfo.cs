@@ -1,6 +1,7 @@
 /// <summary>
 /// The player's battle counts, which unlock lobby modules and match modes: battles joined and
-/// battles won. The server's push (ScReciveBattleWinNum) sets both; the client counts on between pushes.
+/// battles won. The server's push (ScReciveBattleWinNum) sets both; the client counts on between
+/// pushes.
 /// </summary>
 public class PlayerBattleDataInfo
 {

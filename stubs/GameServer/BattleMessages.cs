@@ -303,8 +303,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// CompleteLoadBattle: the player joins (counted in its battles joined); it gets every tank joined (ScUserJoinBattle), the
-        /// others joined get its tank (those still loading get it when they join), and once every player is in all get ScAllPlayerJoinBattleComplate.
+        /// CompleteLoadBattle: the player joins (counted in its battles joined); it gets every tank
+        /// joined (ScUserJoinBattle), the others joined get its tank (those still loading get it when they join), and once every player is in all get ScAllPlayerJoinBattleComplate.
         /// </summary>
         private static void enterMap(ClientSession session, RequestReader request)
         {
