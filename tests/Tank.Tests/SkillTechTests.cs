@@ -21,9 +21,9 @@ public class SkillTechTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Starts the server. The skill button shows once the client has counted skill_open_battle_times
-    /// battles joined since it started (PlayerBattleDataInfo); no battle is played here, so the skill
-    /// tests serve a copy of the data that opens skills after 0 battles.
+    /// Starts the server. The skill button shows once the player has joined skill_open_battle_times
+    /// battles (PlayerBattleDataInfo, from the server's count); most tests here play no battle, so
+    /// the skill tests serve a copy of the data that opens skills after 0 battles.
     /// </summary>
     private void startServer(bool isSkillOpen)
     {
@@ -147,6 +147,76 @@ public class SkillTechTests : GameServerTestBase
         }
         Assert.Equal(1102, skill.SkillID);
         Assert.Equal((byte)SkillUpgradeState.Received, skill.State);
+    }
+
+    /// <summary>
+    /// Job 16's opening: after skill_open_battle_times quick-start battles joined (each left at once)
+    /// the lobby shows the skill upgrade, and the next start of the game still does (the server's
+    /// count of battles joined, pushed at login).
+    /// </summary>
+    [Fact]
+    public void Job16_TheSkillUpgradeOpenedByBattlesJoinedStaysOpenAfterARestart()
+    {
+        startServer(false);
+        string dataPath = newDataPath();
+        makeFighter(dataPath, "车长");
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            for (int i = 0; i < new GameData(_server.BaseData).ParamInt("skill_open_battle_times"); i++)
+            {
+                Assert.DoesNotContain(player.Screen(), l => l.EndsWith("LeftMenu/Grid/BtnSkillUpgrade"));
+                quickStartToBattle(player);
+                player.Click("UIGameBattleHub(Clone)/BtnGoBack");
+                player.Click("YesNoWindowController(Clone)/BtnYes");
+                waitForLobby(player);
+            }
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+        }
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+            player.WaitForLabel(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade/LabelMoney");
+        }
+    }
+
+    /// <summary>Lets the game run until the clock is that many milliseconds into its next second.</summary>
+    private static void waitForMillisecond(PlayerSession player, int millisecond)
+    {
+        long end = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1) * 1000 + millisecond;
+        while (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() < end)
+        {
+            player.Do("wait 0.02");
+        }
+    }
+
+    /// <summary>
+    /// Job 16's timer in the lobby: an upgrade (of a few seconds, in the data copy) whose time runs
+    /// out while the player is back in the lobby is found receivable there, and the game goes on:
+    /// its skill window offers to collect it. The upgrade is asked for in the middle of a second and
+    /// the lobby entered early in one, so the lobby's timer, in whole seconds, runs out before a
+    /// time that kept the apply's milliseconds.
+    /// </summary>
+    [Fact]
+    public void Job16_AnUpgradeTimeRunningOutInTheLobbyIsFoundReceivable()
+    {
+        startServer(dataCopy("\tskill_open_battle_times\t2\n", "\tskill_open_battle_times\t0\n", "1101\t1:2\t2000\t20\t300", "1101\t1:2\t2000\t20\t6"));
+        string device = makeRoleOnNewDevice();
+        Account account = veteranAccount();
+        setPartLevel(account, 101, 1, 2);
+        using (PlayerSession player = new PlayerSession(_server.HttpPort, device))
+        {
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade", 60);
+            player.WaitForLabel(SkillWindow + "Condition/Upgrade/BtnSkillUpgrade/LabelMoney");
+            waitForMillisecond(player, 500);
+            player.Do("click UILobby(Clone)/Camera/" + SkillWindow + "Condition/Upgrade/BtnSkillUpgrade");
+            player.WaitFor(s => s.Any(l => l.EndsWith(SkillWindow + "Condition/Upgrade/BtnSkillUpgradeing")));
+            waitForMillisecond(player, 100);
+            player.Do("click UILobby(Clone)/Camera/" + SkillWindow + "BtnClose");
+            OwnedSkill skill = account.Skills.Single(s => s.SkillID == 1101);
+            player.WaitFor(s => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() > skill.ReceiveableTimeMs + 1000);
+            player.Click("StartMenu/LeftMenu/Grid/BtnSkillUpgrade");
+            Assert.Equal("领取", player.WaitForLabel("Upgrade/BtnReceive/Label"));
+        }
     }
 
     [Fact]
