@@ -95,8 +95,7 @@ public class GuideConnectionTests : GameServerTestBase
     /// Jobs 58 and 62 for a new role: named and led by the guide to drag its naming award's prop
     /// (弹药补给) onto the first slot, it joins a quick start's battle and the hub is whole: the
     /// loading screen gone, its side's robots' bars, the prop and skill buttons and the battle's
-    /// clock; the prop, used, gives its reload buff. The level the quick start asks is given on the server after the guide (the quick
-    /// start of a new role is issue 21's).
+    /// clock; the prop, used, gives its reload buff.
     /// </summary>
     [Fact]
     public void Job58_ANewRoleWithTheGuidesPropJoinsABattleWithTheHubWhole()
@@ -107,9 +106,6 @@ public class GuideConnectionTests : GameServerTestBase
             nameRole(player, null);
             Account account = _server.OnlineSessions.Single().Account;
             followGuideToProps(player, account);
-            account.Level = 5;
-            PlayerDataMessages.SendAttributeUpdate(sessionOf(account), PlayerAttributeType.Level);
-            player.Do("wait 1");
 
             quickStartToBattle(player);
             string hub = "UIGameBattleHub(Clone)/";

@@ -321,6 +321,8 @@ public class TeamRoomTests : GameServerTestBase
             nameRole(player, null);
             player.Click("TipsWindow/Window/TransTipsWindow/Btn/BtnGoto/Image Button");
             player.WaitFor(screen => onlyAccount().GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            takeDailyAward(player);
+            skipGuideTips(player);
             quickStartToBattle(player);
         }
     }
