@@ -134,7 +134,7 @@ namespace GameServerStandIn
                     session.Send(FID.ScBattleEndRank, endRank);
                     session.Send(battle.Mode == MatchMode.TianTiMatch ? FID.ScTiantiBattleAwards : FID.ScBattleAwards, awards);
                     PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin, PlayerAttributeType.Exp, PlayerAttributeType.Level);
-                    session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(fighter.Account.Record.Wins).WriteInt(fighter.Account.BattlesJoined));
+                    PlayerDataMessages.SendBattleWinNum(session);
                 }
                 catch (Exception ex)
                 {

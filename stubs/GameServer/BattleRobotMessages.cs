@@ -465,7 +465,7 @@ namespace GameServerStandIn
             robots.DefenseBaseUid = defenseBase.Uid;
             lock (battle.Lock)
             {
-                battle.Fighters.Where(f => f.Account != null).ToList().ForEach(f => f.Account.GuardGloryJoinsUsed++);
+                battle.Players.ForEach(f => f.Account.GuardGloryJoinsUsed++);
                 battle.Fighters.Add(defenseBase);
             }
             insertAndJoin(server, battle, new List<Fighter> { defenseBase }, PlayerType.DefenseBase);

@@ -47,6 +47,12 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>ScBattleWinNum: the account's wins and battles joined.</summary>
+        public static void SendBattleWinNum(ClientSession session)
+        {
+            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(session.Account.Record.Wins).WriteInt(session.Account.BattlesJoined));
+        }
+
         /// <summary>Sends the changed player attributes (ScUpdateAttribute).</summary>
         public static void SendAttributeUpdate(ClientSession session, params PlayerAttributeType[] attributes)
         {
@@ -119,7 +125,7 @@ namespace GameServerStandIn
             sendChips(session);
             RewardMessages.SendDailyTasks(session, data);
             RewardMessages.SendAchievements(session, data);
-            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins).WriteInt(account.BattlesJoined));
+            SendBattleWinNum(session);
             sendFriends(session);
             MailFriendMessages.SendLoginPushes(session);
             SendActivities(session, data);
@@ -131,7 +137,7 @@ namespace GameServerStandIn
             SendExchangeCoin(session, data);
             ChipMessages.SendChipCoreBuyInfo(session);
             session.Send(FID.ScBuyOilCount, session.Reply().WriteInt(account.OilBoughtToday));
-            session.Send(FID.ScBattleWinNum, session.Reply().WriteInt(account.Record.Wins).WriteInt(account.BattlesJoined));
+            SendBattleWinNum(session);
             session.Send(FID.ScSettingInfo, session.Reply().WriteByte(account.AddFriendState).WriteByte(account.TeamInvitedState));
             session.Send(FID.ScLoginBanShuOrDuiWai, session.Reply().WriteBool(false));
             session.Send(FID.ScSendAttributeEnd, session.Reply());
