@@ -1,7 +1,7 @@
 // Fire and hits in a battle: a shot (CsUserFire) relayed to every player as ScUserFire with the
 // shooter's uses left of the skill; the hits its bullets report (CsUserHit) worked out from the
 // shooter's tank and skill and the target's armour and sent to all as ScUserHit; a tank brought
-// to 0 HP dies (ScUserDeath, ScUserKill, ScKillCount, the ladder's lives, and the dead player's
+// to 0 HP dies (ScUserKill, ScUserDeath, ScKillCount, the ladder's lives, and the dead player's
 // record window); skill uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead
 // player revived at once for diamonds or for free when its countdown runs out (ScUserJoinBattle of
 // its tank again).
@@ -217,9 +217,10 @@ namespace GameServerStandIn
 
         /// <summary>
         /// A tank destroyed by another: its death and the killer's kill are counted, every player
-        /// gets ScUserDeath, ScUserKill and the sides' kills (ScKillCount), a Guard Glory monster
-        /// pays its killer (BattleRobotMessages.KillMonster), and the dead player (not a robot)
-        /// gets its record window (ScDeathShowRecordWindow) to revive or leave from.
+        /// gets ScUserKill, then ScUserDeath (in Guard Glory the client drops a dead monster on its
+        /// death, and the kill looks the dead up) and the sides' kills (ScKillCount), a Guard Glory
+        /// monster pays its killer (BattleRobotMessages.KillMonster), and the dead player (not a
+        /// robot) gets its record window (ScDeathShowRecordWindow) to revive or leave from.
         /// </summary>
         public static void Kill(GameServer server, Battle battle, Fighter killer, Fighter dead)
         {
@@ -233,8 +234,8 @@ namespace GameServerStandIn
                 sideKills = new[] { kills.GetValueOrDefault((byte)1), kills.GetValueOrDefault((byte)2) };
             }
             server.Log("battle " + battle.ID + ": " + killer.Uid + " killed " + dead.Uid + ", kills " + sideKills[0] + ":" + sideKills[1]);
-            BattleMessages.SendToAll(server, battle, FID.ScUserDeath, r => r.WriteLong(killer.Uid).WriteLong(dead.Uid));
             BattleMessages.SendToAll(server, battle, FID.ScUserKill, r => r.WriteInt(Success).WriteLong(killer.Uid).WriteLong(dead.Uid).WriteInt(0));
+            BattleMessages.SendToAll(server, battle, FID.ScUserDeath, r => r.WriteLong(killer.Uid).WriteLong(dead.Uid));
             BattleMessages.SendToAll(server, battle, FID.ScKillCount, r => r.WriteInt(Success).WriteByte(1).WriteInt(sideKills[0]).WriteByte(2).WriteInt(sideKills[1]));
             SendLadderLives(server, battle);
             BattleRobotMessages.KillMonster(server, battle, killer.Uid, dead.Uid);
@@ -274,13 +275,17 @@ namespace GameServerStandIn
             });
         }
 
-        /// <summary>The battle's record as the record windows list it: a count, then each tank by kills.</summary>
+        /// <summary>
+        /// The battle's record as the record windows list it: a count, then each tank by kills; a
+        /// dead Guard Glory monster, gone from the client's battle, is not listed.
+        /// </summary>
         public static void WriteRecord(ReplyWriter reply, Battle battle)
         {
             List<Fighter> fighters;
             lock (battle.Lock)
             {
-                fighters = BattleEndMessages.RankOf(battle);
+                Dictionary<long, int> monsters = BattleRobotMessages.RobotsOf(battle).Monsters;
+                fighters = BattleEndMessages.RankOf(battle).Where(f => f.HP > 0 || !monsters.ContainsKey(f.Uid)).ToList();
             }
             reply.WriteInt(fighters.Count);
             foreach (Fighter fighter in fighters)

@@ -134,13 +134,10 @@ public class BattleRobotTests : GameServerTestBase
     /// <summary>
     /// Job 72: the leader sets the room to 中级 and starts at once (the difficulty's answer comes
     /// late, as over a network): the room's difficulty brings its waves (the one wave of 2
-    /// monsters, Simple's of 1). With the own side's robots out of the fight (dead on the server),
-    /// the player drives toward the monster ahead and fires: its shells' hits reach the server and
-    /// kill the monster (logged as the player's kill), which pays the player 20 coins, and the game
-    /// logs no error of a tank's frame on the way.
+    /// monsters, Simple's of 1).
     /// </summary>
     [Fact]
-    public void Job72_TheRoomsDifficultyBringsItsWavesAndThePlayersShellsKillAMonster()
+    public void Job72_TheRoomsDifficultyBringsItsWaves()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 2;
         BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6 };
@@ -153,30 +150,55 @@ public class BattleRobotTests : GameServerTestBase
             guardGloryBattle(player, "BtnMiddle");
             waitForText(player, DefendGlory + "LblLevelProgress", "第1/1波", 60);
             player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 怪物")) == 2, 20);
+        }
+    }
+
+    /// <summary>
+    /// Job 72 from the shots: with the own side's robots out of the fight (dead on the server), the
+    /// player drives toward the one monster of a Simple wave and fires: its shells' hits reach the
+    /// server, whose kill and death messages take the monster out of the battle (logged as the
+    /// player's kill, 20 coins), and the battle is won: the record lists the tanks left, the awards
+    /// come and lead back to the room, and the game logs no error on the way.
+    /// </summary>
+    [Fact]
+    public void Job72_TheMonstersShotDownWinTheBattleAndItsAwardsLeadBackToTheRoom()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6 };
+        string dataPath = newDataPath();
+        Account account = makeFighter(dataPath, "甲车长", 201);
+        account.DelayDownloadRewardsTaken.Add((int)MatchMode.GuardGlory);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            guardGloryBattle(player);
+            player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 怪物")) == 1, 60);
             Battle battle = BattleMessages.BattleOf(_server, account.Uid);
             BattleRobots robots = BattleRobotMessages.RobotsOf(battle);
-            Fighter ahead = battle.Find(robots.Monsters.Keys.Min());
+            Fighter monster = battle.Find(robots.Monsters.Keys.Single());
             lock (battle.Lock)
             {
                 battle.Fighters.Where(f => f.IsRobot && f.Team == 1 && f.Uid != robots.DefenseBaseUid).ToList().ForEach(f => f.HP = 0);
-                ahead.HP = 200;
+                monster.HP = 200;
             }
 
             player.Do("swipe " + Hub + "TankMoveController/Collider 0 100 3");
-            string award = "WindowMessage/SceneAwards/Table/Param(Clone)/LabelCount";
-            for (int shot = 0; shot < 8 && !shows(player.Screen(), award, "20"); shot++)
+            string title = Hub + "AwardsWindow/EndPanel/LabelTitle";
+            for (int shot = 0; shot < 8 && !shows(player.Screen(), title, "胜利"); shot++)
             {
                 player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack 0 0");
                 player.Do("wait 2.5");
             }
-            waitForText(player, award, "20");
+            waitForText(player, title, "胜利");
             lock (_serverLog)
             {
-                Assert.Contains(_serverLog, l => l.Contains(": " + account.Uid + " killed monster " + ahead.Uid + " "));
+                Assert.Contains(_serverLog, l => l.Contains(": " + account.Uid + " killed monster " + monster.Uid + " "));
             }
+            waitForText(player, Hub + "BattleRankWindow/WindowDefendGlory/GridTeam/Param(Clone)/Table/PlayerName/LabelName", "甲车长");
+            waitForText(player, Hub + "AwardsWindow/WindowDefendGlory/BattleResault/Grid/TotalEarning/LabelDiamond", (20 + BattleRobotMessages.WaveCoin).ToString(), 20);
+            player.Click(Hub + "AwardsWindow/WindowDefendGlory/BtnContinue");
+            waitForText(player, "TeamMatch2/Window/ModelInfo/LblModeTitle", "守卫荣耀", 60);
+            Assert.DoesNotContain("[Exception]", gameLog(player));
         }
-        string log = File.ReadAllText(Path.Combine(Path.GetTempPath(), Path.GetFileName(dataPath) + ".log"));
-        Assert.DoesNotContain("at UserBattleBaseInfo.", log);
     }
 
     /// <summary>The number before the slash of a label's "N / M" or "N/M" text on screen (-1 when off screen).</summary>
