@@ -137,8 +137,11 @@ public class GuardGloryController : LobbyMenuBase
     /// <param name="roomID"></param>
     private void onBtnJoinTeam(int roomID)
     {
-        WaitLoadingTask.BeginLoading(true);
-        GameSystem.Instance.NetworkProxy.JoinTeam(roomID);
+        checkDefenseResource(() =>
+        {
+            WaitLoadingTask.BeginLoading(true);
+            GameSystem.Instance.NetworkProxy.JoinTeam(roomID);
+        });
     }
 
     /// <summary>
@@ -146,11 +149,14 @@ public class GuardGloryController : LobbyMenuBase
     /// </summary>
     private void onBtnCreateTeam()
     {
-        GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamPlayerModeType = PlayModeType.PVEPlayMode;
-        GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamMatchMode = MatchMode.GuardGlory;
-        GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.InitTeamBaseController();
-        WaitLoadingTask.BeginLoading(true);
-        GameSystem.Instance.NetworkProxy.CreateRoom(MatchMode.GuardGlory, PlayModeType.PVEPlayMode, PVEDifficultyLevel.Simple);
+        checkDefenseResource(() =>
+        {
+            GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamPlayerModeType = PlayModeType.PVEPlayMode;
+            GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.CurTeamMatchMode = MatchMode.GuardGlory;
+            GameSystem.Instance.PlayerInfo.PlayerTeamBaseInfo.InitTeamBaseController();
+            WaitLoadingTask.BeginLoading(true);
+            GameSystem.Instance.NetworkProxy.CreateRoom(MatchMode.GuardGlory, PlayModeType.PVEPlayMode, PVEDifficultyLevel.Simple);
+        });
     }
 
     /// <summary>
@@ -162,14 +168,40 @@ public class GuardGloryController : LobbyMenuBase
         {
             if (isGetCondition)
             {
-                WaitLoadingTask.BeginLoading(true);
-                GameSystem.Instance.NetworkProxy.QuickJoinTeam();
+                checkDefenseResource(() =>
+                {
+                    WaitLoadingTask.BeginLoading(true);
+                    GameSystem.Instance.NetworkProxy.QuickJoinTeam();
+                });
             }
             else
             {
                 GameSystem.Instance.UIController.LobbyController.MainMenuController.GuardGloryResetController.NavigateTo();
             }
         });
+    }
+
+    /// <summary>
+    /// The defense map's pack is needed to play: as on an invite to a Guard Glory room, without the
+    /// whole pack the player is offered its download instead of making or joining a team.
+    /// </summary>
+    private void checkDefenseResource(Action onResourceFully)
+    {
+        if (GameSystem.Instance.ResourseManager.UpdateManager.DelayDownloadResourceManager.IsDefenseResourceFully())
+        {
+            onResourceFully();
+            return;
+        }
+        string tipMsg = string.Format("NeedDownloadOnInvite".Translate(), "Mode_GuardGlory".Translate());
+        GameSystem.Instance.UIController.GlobalUIWindowController.WindowController.ShowDialog(tipMsg, "TiShi".Translate(), DialogButtons.YesNo,
+            result =>
+            {
+                if (result == DialogResult.Yes)
+                {
+                    GameSystem.Instance.ResourseManager.UpdateManager.DelayDownloadResourceManager.SetDefenseResDownloadListener(null, null);
+                    GameSystem.Instance.ResourseManager.UpdateManager.DelayDownloadResourceManager.BeginDownloadDefenseRes();
+                }
+            }, true);
     }
 
     public void OnReceiveQuickJoinTeam(int isSucceed, int roomID)

@@ -261,29 +261,39 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// No body. The player leaves its battle before the end, without awards: every player of
-        /// the battle (the leaver too) gets ScApplyExitGame BattleForceQuit with the leaver's id,
-        /// and its tank is taken out; a battle left with no player ends. Refused (logged, no
-        /// answer) when the player is in no battle.
+        /// No body. The player leaves its battle before the end, without awards (LeaveBattle).
+        /// Refused (logged, no answer) when the player is in no battle.
         /// </summary>
         private static void applyExitGame(ClientSession session, RequestReader request)
         {
-            GameServer server = session.Server;
-            Battle battle = BattleMessages.BattleOf(server, session.UserID);
+            if (!LeaveBattle(session.Server, session.UserID))
+            {
+                session.Server.Log("exit of " + session.UserID + " refused: in no battle");
+            }
+        }
+
+        /// <summary>
+        /// The player leaves its battle (its exit, or its client gone): every player of the battle
+        /// (the leaver too) gets ScApplyExitGame BattleForceQuit with the leaver's id, and its tank
+        /// is taken out; a battle left with no player ends. False when it is in no battle.
+        /// </summary>
+        public static bool LeaveBattle(GameServer server, long uid)
+        {
+            Battle battle = BattleMessages.BattleOf(server, uid);
             if (battle == null)
             {
-                server.Log("exit of " + session.UserID + " refused: in no battle");
-                return;
+                return false;
             }
-            BattleMessages.SendToAll(server, battle, FID.ScApplyExitGame, r => r.WriteLong(session.UserID).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleForceQuit));
+            BattleMessages.SendToAll(server, battle, FID.ScApplyExitGame, r => r.WriteLong(uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleForceQuit));
             bool isEmpty;
             lock (battle.Lock)
             {
-                battle.Fighters.Remove(battle.Fighters.First(f => f.Uid == session.UserID));
+                battle.Fighters.Remove(battle.Fighters.First(f => f.Uid == uid));
                 isEmpty = battle.Fighters.All(f => f.IsRobot);
                 battle.IsEnded |= isEmpty;
             }
-            server.Log("battle " + battle.ID + ": " + session.UserID + " left" + (isEmpty ? ", no player is left" : string.Empty));
+            server.Log("battle " + battle.ID + ": " + uid + " left" + (isEmpty ? ", no player is left" : string.Empty));
+            return true;
         }
 
         /// <summary>

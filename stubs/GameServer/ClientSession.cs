@@ -109,6 +109,12 @@ namespace GameServerStandIn
                 _client.Close();
                 _server.RemoveSession(this);
                 MailFriendMessages.SendLogoutPushes(this);
+                if (Account != null && !_server.IsOnline(Account))
+                {
+                    // A player whose game is gone leaves its battle and room, so its next battles can start.
+                    BattleEndMessages.LeaveBattle(_server, UserID);
+                    RoomMessages.LeaveRoom(_server, Account);
+                }
                 _server.Log("client " + UserID + " disconnected");
             }
         }

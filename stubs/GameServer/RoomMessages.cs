@@ -154,7 +154,7 @@ namespace GameServerStandIn
                 session.Send(FID.ScCreateRoom, session.Reply().WriteInt(error));
                 return null;
             }
-            leaveRoom(session.Server, account);
+            LeaveRoom(session.Server, account);
             RoomList list = RoomsOf(session.Server);
             Room room = new Room { Mode = mode, PlayMode = playMode, Difficulty = difficulty };
             lock (list.Lock)
@@ -217,7 +217,7 @@ namespace GameServerStandIn
             }
             if (account.RoomID != roomID)
             {
-                leaveRoom(session.Server, account);
+                LeaveRoom(session.Server, account);
             }
             lock (list.Lock)
             {
@@ -397,7 +397,7 @@ namespace GameServerStandIn
             {
                 member.Send(FID.ScKickUser, member.Reply().WriteInt(1).WriteLong(kickedID));
             }
-            leaveRoom(session.Server, kicked.Account);
+            LeaveRoom(session.Server, kicked.Account);
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace GameServerStandIn
                 session.Send(FID.ScExitTeamLobby, session.Reply().WriteInt(ErrorRoomMatching));
                 return;
             }
-            leaveRoom(session.Server, session.Account);
+            LeaveRoom(session.Server, session.Account);
             session.Send(FID.ScExitTeamLobby, session.Reply().WriteInt(1));
         }
 
@@ -558,7 +558,7 @@ namespace GameServerStandIn
             }
             if (party.Room == null)
             {
-                leaveRoom(server, account);
+                LeaveRoom(server, account);
             }
             lock (list.Lock)
             {
@@ -824,7 +824,7 @@ namespace GameServerStandIn
         /// Takes the account out of its room: the next member leads a room its leader left, an
         /// empty room is gone, and those left get the members.
         /// </summary>
-        private static void leaveRoom(GameServer server, Account account)
+        public static void LeaveRoom(GameServer server, Account account)
         {
             RoomList list = RoomsOf(server);
             Room room;

@@ -162,6 +162,46 @@ public class ModeTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Job 55 for a new role: the Guard Glory window's create offers the defense pack's download
+    /// first (no room is made without it); once downloaded, the room made goes into the battle on
+    /// the defense map. The player leaves the game at the battle's loading screen: the server takes
+    /// it out of the battle and the room, so when it comes back its quick start plays a battle.
+    /// </summary>
+    [Fact]
+    public void Job55_ANewRolesGuardGloryRoomWaitsForTheDefensePackAndALeftBattleFreesTheNext()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        string dataPath;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            dataPath = player.DataPath;
+            nameRole(player, null);
+            player.Click(GuideSkip);
+            player.WaitFor(screen => onlyAccount().GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            takeDailyAward(player);
+            skipGuideTips(player);
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            player.Click(GuardGlory + "BtnCreateRoom");
+            waitForText(player, "YesNoWindowController(Clone)/LblContent", "[33CCFF]守卫荣耀需要先下载资源，是否现在下载？[-]");
+            Assert.False(received(FID.CsCreateRoom));
+            player.Click("YesNoWindowController(Clone)/BtnYes");
+            waitForText(player, "YesNoWindowController(Clone)/LblContent", "[33CCFF]守卫荣耀资源下载完成，领取奖励后进入？[-]");
+            player.Click("YesNoWindowController(Clone)/BtnNo");
+            player.Click(GuardGlory + "BtnCreateRoom");
+            skipGuideTips(player);
+            player.Click("TeamMatch2/Window/CurUser/BtnReady");
+            player.WaitFor(screen => BattleMessages.BattleOf(_server, onlyAccount().Uid) != null, 60);
+        }
+        long uid = onlyAccount().Uid;
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => BattleMessages.BattleOf(_server, uid) == null && RoomMessages.RoomsOf(_server).Rooms.Count == 0, 30000));
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            skipGuideTips(player);
+            quickStartToBattle(player);
+        }
+    }
+
     [Fact]
     public void Job55_NoJoinsLeftLeadsToAResetThatCostsDiamondsWithinTheVipLimit()
     {
