@@ -152,8 +152,9 @@ namespace GameServerStandIn
         /// <summary>
         /// Gives a player its awards and writes them as ScBattleAwards reads them: the result (an
         /// encounter or flag battle) or the place (a free battle), the MVP flag, the exp and coin
-        /// for the result, as the MVP and of the VIP, the kills' exp and coin as award items, the
-        /// fight's counts and no multipliers or boxes.
+        /// for the result, as the MVP and of the VIP, the kills' exp and coin as award items, its
+        /// side's flag progress (a flag battle; ms, as ScOccupyStateChanged), the fight's counts
+        /// (shots, hit rate, damage done) and no multipliers or boxes.
         /// </summary>
         private static void giveAwards(GameData data, Battle battle, List<Fighter> rank, Fighter fighter, BattleAwardsResultType result, bool isMvp, ReplyWriter reply)
         {
@@ -186,9 +187,9 @@ namespace GameServerStandIn
                 .WriteInt(2)
                 .WriteByte((byte)FighterPropsType.Experience).WriteInt(killExp)
                 .WriteByte((byte)FighterPropsType.Coin).WriteInt(killCoin)
-                .WriteInt(0)
+                .WriteInt(battle.Mode == MatchMode.GetFlagMatch ? BattleSceneMessages.SceneOf(battle).Sides.First(s => s.Team == fighter.Team).Progress : 0)
                 .WriteInt(fighter.Kills).WriteInt(fighter.Deaths)
-                .WriteInt(0).WriteInt(0).WriteInt(0)
+                .WriteInt(fighter.Shots.Count).WriteInt(hitRate(fighter)).WriteInt(fighter.HurtDone)
                 .WriteInt(0)
                 .WriteInt(0);
         }
@@ -221,7 +222,13 @@ namespace GameServerStandIn
             {
                 reply.WriteInt(account.LadderJunGong - before);
             }
-            reply.WriteInt(fighter.Kills).WriteInt(fighter.Deaths).WriteInt(0).WriteInt(0).WriteInt(0);
+            reply.WriteInt(fighter.Kills).WriteInt(fighter.Deaths).WriteInt(fighter.Shots.Count).WriteInt(hitRate(fighter)).WriteInt(fighter.HurtDone);
+        }
+
+        /// <summary>The share of the fighter's shots that hit, in hundredths of a percent (the awards show 4250 as 42.5%).</summary>
+        private static int hitRate(Fighter fighter)
+        {
+            return fighter.Shots.Count == 0 ? 0 : fighter.HitShots.Count * 10000 / fighter.Shots.Count;
         }
 
         /// <summary>Counts the battle in a record: battles, wins, MVPs, kills and deaths.</summary>

@@ -156,16 +156,17 @@ namespace GameServerStandIn
                     targets.Add(new KeyValuePair<Fighter, AttackPartMode>(target, part));
                 }
             }
-            Hit(session.Server, battle, shooter, skillID, targets);
+            Hit(session.Server, battle, shooter, shotID, skillID, targets);
         }
 
         /// <summary>
         /// A shooter's skill hits these targets (each with the part hit): each live enemy of the
         /// shooter loses the skill's damage plus the shooter's tank attack, less the target's
         /// armour (all of it on the front, half on the side, none on the back), at least 1. Every
-        /// player gets ScUserHit with the HPs left; a target brought to 0 dies (Kill).
+        /// player gets ScUserHit with the HPs left; a target brought to 0 dies (Kill). A shot that
+        /// hurt counts once in the shooter's hits (HitShots).
         /// </summary>
-        public static void Hit(GameServer server, Battle battle, Fighter shooter, int skillID, List<KeyValuePair<Fighter, AttackPartMode>> targets)
+        public static void Hit(GameServer server, Battle battle, Fighter shooter, string shotID, int skillID, List<KeyValuePair<Fighter, AttackPartMode>> targets)
         {
             GameData data = new GameData(server.BaseData);
             t_tank_skill_templete skill = data.Base.t_tank_skill_templete_List.First(s => s.id == skillID);
@@ -192,6 +193,7 @@ namespace GameServerStandIn
                     target.HP -= hurt;
                     target.HurtTaken += hurt;
                     shooter.HurtDone += hurt;
+                    shooter.HitShots.Add(shotID);
                 }
                 hitFighters.Add(target);
                 hurts.Add(hurt);

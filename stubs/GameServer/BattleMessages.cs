@@ -47,9 +47,10 @@ namespace GameServerStandIn
             get { return Account == null; }
         }
 
-        /// <summary>Uses bought in battle per skill, the shots fired (shot id: skill), damage done and taken, skill buys.</summary>
+        /// <summary>Uses bought in battle per skill, the shots fired (shot id: skill) and those that hit, damage done and taken, skill buys.</summary>
         public Dictionary<int, int> PaidSkillUses = new Dictionary<int, int>();
         public Dictionary<string, int> Shots = new Dictionary<string, int>();
+        public HashSet<string> HitShots = new HashSet<string>();
         public int HurtDone;
         public int HurtTaken;
         public int SkillBuys;

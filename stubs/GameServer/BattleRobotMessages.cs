@@ -333,7 +333,7 @@ namespace GameServerStandIn
                 }
                 r.WriteInt(freeUses).WriteInt(0);
             });
-            BattleFireMessages.Hit(server, battle, robot, skillID, new List<KeyValuePair<Fighter, AttackPartMode>>
+            BattleFireMessages.Hit(server, battle, robot, shotID, skillID, new List<KeyValuePair<Fighter, AttackPartMode>>
             {
                 new KeyValuePair<Fighter, AttackPartMode>(target, part),
             });
@@ -680,7 +680,8 @@ namespace GameServerStandIn
         /// ScApplyExitGame BattleFinishedQuit, ScBattleEndRank (side 1 the winner on a win, else the
         /// monsters' side 2; the record window's rows) and ScBattleGuardEndRank to each player: WaveCoin for each wave the base held (all waves
         /// come on a win, the waves before the last come on a loss) given as the normal coins, the
-        /// coins of its monster kills as the battle's, its kills and deaths.
+        /// coins of its monster kills as the battle's, its kills, deaths, damage taken and done (as
+        /// the record's rows).
         /// </summary>
         private static void endGuardGlory(GameServer server, Battle battle, BattleRobots robots, BattleAwardsResultType result)
         {
@@ -705,7 +706,7 @@ namespace GameServerStandIn
                     .WriteInt(0).WriteInt(0)
                     .WriteInt(1).WriteByte((byte)FighterPropsType.Coin).WriteInt(killCoin)
                     .WriteInt(0)
-                    .WriteInt(kills).WriteInt(fighter.Deaths).WriteInt(0).WriteInt(0));
+                    .WriteInt(kills).WriteInt(fighter.Deaths).WriteInt(fighter.HurtTaken).WriteInt(fighter.HurtDone));
                 PlayerDataMessages.SendAttributeUpdate(session, PlayerAttributeType.Coin);
                 RewardMessages.CountBattleEnd(server, session.Account, result == BattleAwardsResultType.Victory);
             }

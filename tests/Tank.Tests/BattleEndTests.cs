@@ -119,6 +119,48 @@ public class BattleEndTests : GameServerTestBase
     }
 
     /// <summary>
+    /// Job 70, issue 25 item 3: the player fires its main gun three times at the robot in front of
+    /// it; at the battle's end its awards show the shots the server received, the share of them
+    /// that hit and the damage of the hits the server logged.
+    /// </summary>
+    [Fact]
+    public void Job70_TheAwardsShowThePlayersShotsHitRateAndDamage()
+    {
+        _server.Stop();
+        startServer(dataWithDrumsAside());
+        RoomMessages.RoomsOf(_server).MatchSeconds = 1;
+        BattleMessages.BattlesOf(_server).SideGap = 30;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
+        string dataPath = newDataPath();
+        Account own = makeFighter(dataPath, "甲车长", 201);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            quickStartToBattle(player);
+            player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 机器人")) >= 4);
+            for (int shot = 0; shot < 3; shot++)
+            {
+                player.Do("wait 2.5");
+                player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack 0 0");
+            }
+            player.Do("wait 2");
+            List<string> hits;
+            lock (_serverLog)
+            {
+                hits = _serverLog.Where(l => l.Contains(": " + own.Uid + " hit ")).ToList();
+            }
+            int damage = hits.Sum(l => System.Text.RegularExpressions.Regex.Matches(l, @" -(\d+) \(").Sum(m => int.Parse(m.Groups[1].Value)));
+            Assert.Equal(3, requestsReceived(FID.CsUserFire));
+            Assert.NotEmpty(hits);
+
+            BattleMessages.BattleOf(_server, own.Uid).Find(own.Uid).Kills = 20;
+            List<string> awards = player.WaitFor(s => shows(s, Awards + "BattleData/Grid/FireNum/Label"), 30);
+            Assert.True(shows(awards, Awards + "BattleData/Grid/FireNum/Label", "3"));
+            Assert.True(shows(awards, Awards + "BattleData/Grid/HitRate/Label", hits.Count * 10000 / 3 / 100f + "%"));
+            Assert.True(shows(awards, Awards + "BattleData/Grid/TotalHurt/Label", damage.ToString()));
+        }
+    }
+
+    /// <summary>
     /// The end time ends a battle: the side with more kills wins, each player gets its result's,
     /// its kills' and (the most kills) the MVP's exp and coin, levels up on the exp, and its record
     /// counts the battle; equal kills are a draw. Every player gets the end, the rank with the
