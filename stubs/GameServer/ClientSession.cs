@@ -112,8 +112,15 @@ namespace GameServerStandIn
                 if (Account != null && !_server.IsOnline(Account))
                 {
                     // A player whose game is gone leaves its battle and room, so its next battles can start.
-                    BattleEndMessages.LeaveBattle(_server, UserID);
-                    RoomMessages.LeaveRoom(_server, Account);
+                    try
+                    {
+                        BattleEndMessages.LeaveBattle(_server, UserID);
+                        RoomMessages.LeaveRoom(_server, Account);
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+                    {
+                        _server.Log("battle and room not left: " + ex.Message);
+                    }
                 }
                 _server.Log("client " + UserID + " disconnected");
             }

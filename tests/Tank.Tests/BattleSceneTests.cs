@@ -105,8 +105,8 @@ public class BattleSceneTests : GameServerTestBase
             send(shooterStream, FID.CsItemExplode, w => { w.Write(6511); w.Write(1); w.Write(other.Uid); w.Write(1); w.Write(0f); });
             send(shooterStream, FID.CsHitItem, w => { w.Write("shot5"); w.Write(6513); });
             reply(shooterStream, FID.ScGetBattleSceneItems);
+            Assert.Equal(1050, battle.Find(other.Uid).HP);
         }
-        Assert.Equal(1050, battle.Find(other.Uid).HP);
         Assert.Equal(new[] { 6514 }, BattleSceneMessages.SceneOf(battle).Items);
         lock (_serverLog)
         {

@@ -27,6 +27,18 @@ public class ModeTests : GameServerTestBase
         startServer(dataCopy("\tbattle_protect_times\t3\n", "\tbattle_protect_times\t0\n"));
     }
 
+    /// <summary>
+    /// The Guard Glory window's offer of the defense pack (a create, join or quick join on a device
+    /// without it) taken: the pack downloaded, and the offer to go on that follows declined.
+    /// </summary>
+    private static void downloadDefensePack(PlayerSession player)
+    {
+        waitForText(player, "YesNoWindowController(Clone)/LblContent", "[33CCFF]守卫荣耀需要先下载资源，是否现在下载？[-]");
+        player.Click("YesNoWindowController(Clone)/BtnYes");
+        player.WaitFor(screen => screen.Any(l => l.Contains("YesNoWindowController(Clone)/LblContent = [33CCFF]守卫荣耀资源下载完成")));
+        player.Click("YesNoWindowController(Clone)/BtnNo");
+    }
+
     private void waitForRequest(PlayerSession player, ushort requestID, int count)
     {
         player.WaitFor(screen => requestsReceived(requestID) >= count);
@@ -130,7 +142,10 @@ public class ModeTests : GameServerTestBase
             Assert.Contains(screen, l => l.EndsWith(team + "[2]/FuBenDifficultyLevel = 普通"));
             Assert.Contains(screen, l => l.EndsWith(team + "[2]/UsersNum = 2/4"));
 
-            // 乙's team joined from its row; back in the window, the quick join takes 丙's, the fuller.
+            // 乙's team joined from its row, once the defense pack it offers is downloaded; back in the
+            // window, the quick join takes 丙's, the fuller.
+            player.Click(team + "/BtnJoin");
+            downloadDefensePack(player);
             player.Click(team + "/BtnJoin");
             player.WaitFor(s => RoomMessages.RoomOf(_server, account)?.Leader == leader);
             player.Click("TeamMatch2/Window/SpriteClose");
@@ -183,11 +198,8 @@ public class ModeTests : GameServerTestBase
             skipGuideTips(player);
             player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
             player.Click(GuardGlory + "BtnCreateRoom");
-            waitForText(player, "YesNoWindowController(Clone)/LblContent", "[33CCFF]守卫荣耀需要先下载资源，是否现在下载？[-]");
+            downloadDefensePack(player);
             Assert.False(received(FID.CsCreateRoom));
-            player.Click("YesNoWindowController(Clone)/BtnYes");
-            waitForText(player, "YesNoWindowController(Clone)/LblContent", "[33CCFF]守卫荣耀资源下载完成，领取奖励后进入？[-]");
-            player.Click("YesNoWindowController(Clone)/BtnNo");
             player.Click(GuardGlory + "BtnCreateRoom");
             skipGuideTips(player);
             player.Click("TeamMatch2/Window/CurUser/BtnReady");
@@ -259,6 +271,8 @@ public class ModeTests : GameServerTestBase
             player.Click(GuardGlory + "Close");
             player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
             waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数3/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            downloadDefensePack(player);
             player.Click(GuardGlory + "BtnQuickJoin");
             waitForRequest(player, FID.CsQuickJoinTeam, 1);
             player.Do("wait 0.5");
