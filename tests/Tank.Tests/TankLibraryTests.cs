@@ -198,6 +198,44 @@ public class TankLibraryTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Jobs 11, 12 and 14, issue 25 item 4: 雷霆's and 重锤's bonus is a skill of their own, not a
+    /// battle skill's damage line. A role owning both sees it in each one's preview, and in the tank
+    /// info of its 猎豹, added to the attack and told by each tank's bonus tip.
+    /// </summary>
+    [Fact]
+    public void Job12_TheMediumAndHeavyTanksTellTheirOwnBonus()
+    {
+        const string info = "Camera/TankInfoWindow/Window/";
+        const string bonus = "UILobby(Clone)/" + info + "BuffZengfu/ScrollView/Gird/Param(Clone)";
+        string dataPath = newDataPath();
+        Account account = makeRole(dataPath, "甲车长");
+        PlayerDataMessages.GiveTank(account, new GameData(_server.BaseData), 201);
+        PlayerDataMessages.GiveTank(account, new GameData(_server.BaseData), 301);
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            player.Click("StartMenu/LeftMenu/TankName/BtnTankInfo");
+            waitForText(player, info + "TankAttribute/Grid/Attack/LblJaCheng", "+3.6");
+            player.Do("click " + bonus);
+            player.WaitFor(s => s.Any(l => l.Contains("ZengfuDesc/lblDesc = ") && l.EndsWith("攻击+3%")));
+            player.Do("click " + bonus + "[2]");
+            player.WaitFor(s => s.Any(l => l.Contains("ZengfuDesc/lblDesc = ") && l.EndsWith("暴击+3%")));
+            player.Click(info + "BtnClose");
+
+            player.Click("StartMenu/leftbottemBar/ToggleStart/Grid/TankLobby");
+            openGrowthLine(player);
+            player.WaitForLabel(GrowthLine + "Tank201/TankName");
+            player.Do("click " + GrowthLine + "Tank201");
+            player.Click("TankPreviewWindow/Buff/SpBuff");
+            player.WaitFor(s => s.Any(l => l.Contains("Buff/Tips/LabelDescription = 雷霆增幅：攻击+3%")));
+            player.Click(Back);
+            player.WaitForLabel(GrowthLine + "Tank301/TankName");
+            player.Do("click " + GrowthLine + "Tank301");
+            player.Click("TankPreviewWindow/Buff/SpBuff");
+            player.WaitFor(s => s.Any(l => l.Contains("Buff/Tips/LabelDescription = 重锤增幅：暴击+3%")));
+        }
+    }
+
     [Fact]
     public void Job15_ATankIsRecycledForTheCoinsTheServerOffers()
     {
