@@ -124,6 +124,47 @@ public class SettingsAccountTests : GameServerTestBase
         }
     }
 
+    /// <summary>
+    /// Jobs 45 and 58, issue 25 item 5: a device set to English starts in English (the start-up
+    /// words, before the data's), and the battle loading screen tells the mode's goal in each
+    /// device's language instead of its key.
+    /// </summary>
+    [Fact]
+    public void Job45_AnEnglishDeviceStartsInEnglishAndTheBattleLoadingTellsTheModeInEachLanguage()
+    {
+        const string goal = "UIBattleLoading(Clone)/Camera/MatchMode/Window/TaskDes/LableTaskDes";
+        RoomMessages.RoomsOf(_server).MatchSeconds = 4;
+        BattleRobotMessages.SettingsOf(_server).StartSeconds = 600;
+        // The login and the join are answered late, as over a slow network, so their screens stay.
+        _answerDelays[FID.CsLogin] = 2000;
+        _answerDelays[FID.CsEnterMap] = 4000;
+        string englishPath = newDataPath();
+        string chinesePath = newDataPath();
+        makeFighter(englishPath, "甲车长");
+        makeFighter(chinesePath, "乙车长");
+        using (PlayerSession player = bootToLobby(englishPath))
+        {
+            player.Click(BtnSetting);
+            player.Click(Settings + "Btn/BtnLanguage");
+            waitForText(player, Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]/LblLanguage", "English");
+            player.Do("click " + Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]");
+            player.Click(Settings + "LanguageWindow/BtnOK");
+            player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
+        }
+
+        using (PlayerSession english = new PlayerSession(_server.HttpPort, englishPath))
+        {
+            waitForText(english, "UILoading/Camera/Progress/LabelProgress", "Logging in");
+            using (PlayerSession chinese = bootToLobby(chinesePath))
+            {
+                waitForLobby(english).Click("MatchMenu/BtnQuickStart");
+                chinese.Click("MatchMenu/BtnQuickStart");
+                waitForText(english, goal, "The first team to destroy 20 enemy tanks wins", 60);
+                waitForText(chinese, goal, "先击毁20辆敌方坦克的队伍获胜", 60);
+            }
+        }
+    }
+
     [Fact]
     public void Job46_ThePlayerIsRenamedForDiamonds()
     {
