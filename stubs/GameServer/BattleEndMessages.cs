@@ -152,8 +152,9 @@ namespace GameServerStandIn
         /// <summary>
         /// Gives a player its awards and writes them as ScBattleAwards reads them: the result (an
         /// encounter or flag battle) or the place (a free battle), the MVP flag, the exp and coin
-        /// for the result, as the MVP and of the VIP, the kills' exp and coin as award items, the
-        /// fight's counts and no multipliers or boxes.
+        /// for the result, as the MVP and of the VIP, the kills' exp and coin as award items, its
+        /// side's flag progress (a flag battle; ms, as ScOccupyStateChanged), the fight's counts
+        /// (shots, hit rate, damage done) and no multipliers or boxes.
         /// </summary>
         private static void giveAwards(GameData data, Battle battle, List<Fighter> rank, Fighter fighter, BattleAwardsResultType result, bool isMvp, ReplyWriter reply)
         {
@@ -186,9 +187,9 @@ namespace GameServerStandIn
                 .WriteInt(2)
                 .WriteByte((byte)FighterPropsType.Experience).WriteInt(killExp)
                 .WriteByte((byte)FighterPropsType.Coin).WriteInt(killCoin)
-                .WriteInt(0)
+                .WriteInt(battle.Mode == MatchMode.GetFlagMatch ? BattleSceneMessages.SceneOf(battle).Sides.First(s => s.Team == fighter.Team).Progress : 0)
                 .WriteInt(fighter.Kills).WriteInt(fighter.Deaths)
-                .WriteInt(0).WriteInt(0).WriteInt(0)
+                .WriteInt(fighter.Shots.Count).WriteInt(hitRate(fighter)).WriteInt(fighter.HurtDone)
                 .WriteInt(0)
                 .WriteInt(0);
         }
@@ -221,7 +222,13 @@ namespace GameServerStandIn
             {
                 reply.WriteInt(account.LadderJunGong - before);
             }
-            reply.WriteInt(fighter.Kills).WriteInt(fighter.Deaths).WriteInt(0).WriteInt(0).WriteInt(0);
+            reply.WriteInt(fighter.Kills).WriteInt(fighter.Deaths).WriteInt(fighter.Shots.Count).WriteInt(hitRate(fighter)).WriteInt(fighter.HurtDone);
+        }
+
+        /// <summary>The share of the fighter's shots that hit, in hundredths of a percent (the awards show 4250 as 42.5%).</summary>
+        private static int hitRate(Fighter fighter)
+        {
+            return fighter.Shots.Count == 0 ? 0 : fighter.HitShots.Count * 10000 / fighter.Shots.Count;
         }
 
         /// <summary>Counts the battle in a record: battles, wins, MVPs, kills and deaths.</summary>
@@ -261,29 +268,39 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// No body. The player leaves its battle before the end, without awards: every player of
-        /// the battle (the leaver too) gets ScApplyExitGame BattleForceQuit with the leaver's id,
-        /// and its tank is taken out; a battle left with no player ends. Refused (logged, no
-        /// answer) when the player is in no battle.
+        /// No body. The player leaves its battle before the end, without awards (LeaveBattle).
+        /// Refused (logged, no answer) when the player is in no battle.
         /// </summary>
         private static void applyExitGame(ClientSession session, RequestReader request)
         {
-            GameServer server = session.Server;
-            Battle battle = BattleMessages.BattleOf(server, session.UserID);
+            if (!LeaveBattle(session.Server, session.UserID))
+            {
+                session.Server.Log("exit of " + session.UserID + " refused: in no battle");
+            }
+        }
+
+        /// <summary>
+        /// The player leaves its battle (its exit, or its client gone): every player of the battle
+        /// (the leaver too) gets ScApplyExitGame BattleForceQuit with the leaver's id, and its tank
+        /// is taken out; a battle left with no player ends. False when it is in no battle.
+        /// </summary>
+        public static bool LeaveBattle(GameServer server, long uid)
+        {
+            Battle battle = BattleMessages.BattleOf(server, uid);
             if (battle == null)
             {
-                server.Log("exit of " + session.UserID + " refused: in no battle");
-                return;
+                return false;
             }
-            BattleMessages.SendToAll(server, battle, FID.ScApplyExitGame, r => r.WriteLong(session.UserID).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleForceQuit));
+            BattleMessages.SendToAll(server, battle, FID.ScApplyExitGame, r => r.WriteLong(uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleForceQuit));
             bool isEmpty;
             lock (battle.Lock)
             {
-                battle.Fighters.Remove(battle.Fighters.First(f => f.Uid == session.UserID));
+                battle.Fighters.Remove(battle.Fighters.First(f => f.Uid == uid));
                 isEmpty = battle.Fighters.All(f => f.IsRobot);
                 battle.IsEnded |= isEmpty;
             }
-            server.Log("battle " + battle.ID + ": " + session.UserID + " left" + (isEmpty ? ", no player is left" : string.Empty));
+            server.Log("battle " + battle.ID + ": " + uid + " left" + (isEmpty ? ", no player is left" : string.Empty));
+            return true;
         }
 
         /// <summary>

@@ -109,6 +109,19 @@ namespace GameServerStandIn
                 _client.Close();
                 _server.RemoveSession(this);
                 MailFriendMessages.SendLogoutPushes(this);
+                if (Account != null && !_server.IsOnline(Account))
+                {
+                    // A player whose game is gone leaves its battle and room, so its next battles can start.
+                    try
+                    {
+                        BattleEndMessages.LeaveBattle(_server, UserID);
+                        RoomMessages.LeaveRoom(_server, Account);
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+                    {
+                        _server.Log("battle and room not left: " + ex.Message);
+                    }
+                }
                 _server.Log("client " + UserID + " disconnected");
             }
         }

@@ -27,6 +27,18 @@ public class ModeTests : GameServerTestBase
         startServer(dataCopy("\tbattle_protect_times\t3\n", "\tbattle_protect_times\t0\n"));
     }
 
+    /// <summary>
+    /// The Guard Glory window's offer of the defense pack (a create, join or quick join on a device
+    /// without it) taken: the pack downloaded, and the offer to go on that follows declined.
+    /// </summary>
+    private static void downloadDefensePack(PlayerSession player)
+    {
+        waitForText(player, "YesNoWindowController(Clone)/LblContent", "[33CCFF]守卫荣耀需要先下载资源，是否现在下载？[-]");
+        player.Click("YesNoWindowController(Clone)/BtnYes");
+        player.WaitFor(screen => screen.Any(l => l.Contains("YesNoWindowController(Clone)/LblContent = [33CCFF]守卫荣耀资源下载完成")));
+        player.Click("YesNoWindowController(Clone)/BtnNo");
+    }
+
     private void waitForRequest(PlayerSession player, ushort requestID, int count)
     {
         player.WaitFor(screen => requestsReceived(requestID) >= count);
@@ -130,7 +142,10 @@ public class ModeTests : GameServerTestBase
             Assert.Contains(screen, l => l.EndsWith(team + "[2]/FuBenDifficultyLevel = 普通"));
             Assert.Contains(screen, l => l.EndsWith(team + "[2]/UsersNum = 2/4"));
 
-            // 乙's team joined from its row; back in the window, the quick join takes 丙's, the fuller.
+            // 乙's team joined from its row, once the defense pack it offers is downloaded; back in the
+            // window, the quick join takes 丙's, the fuller.
+            player.Click(team + "/BtnJoin");
+            downloadDefensePack(player);
             player.Click(team + "/BtnJoin");
             player.WaitFor(s => RoomMessages.RoomOf(_server, account)?.Leader == leader);
             player.Click("TeamMatch2/Window/SpriteClose");
@@ -159,6 +174,43 @@ public class ModeTests : GameServerTestBase
             reply(stream, FID.ScDefenseWaveTimeInfo);
             send(stream, FID.CsGetGuardGloryTeamInfo, w => { });
             Assert.Equal(new[] { 1, 2, 0 }, ints(reply(stream, FID.ScGetGuardGloryData), 3));
+        }
+    }
+
+    /// <summary>
+    /// Job 55 for a new role: the Guard Glory window's create offers the defense pack's download
+    /// first (no room is made without it); once downloaded, the room made goes into the battle on
+    /// the defense map. The player leaves the game at the battle's loading screen: the server takes
+    /// it out of the battle and the room, so when it comes back its quick start plays a battle.
+    /// </summary>
+    [Fact]
+    public void Job55_ANewRolesGuardGloryRoomWaitsForTheDefensePackAndALeftBattleFreesTheNext()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 2;
+        string dataPath;
+        using (PlayerSession player = new PlayerSession(_server.HttpPort))
+        {
+            dataPath = player.DataPath;
+            nameRole(player, null);
+            player.Click(GuideSkip);
+            player.WaitFor(screen => onlyAccount().GuideCompleteStatus == (int)GuideStatus.Guide_BattleTeaching);
+            takeDailyAward(player);
+            skipGuideTips(player);
+            player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
+            player.Click(GuardGlory + "BtnCreateRoom");
+            downloadDefensePack(player);
+            Assert.False(received(FID.CsCreateRoom));
+            player.Click(GuardGlory + "BtnCreateRoom");
+            skipGuideTips(player);
+            player.Click("TeamMatch2/Window/CurUser/BtnReady");
+            player.WaitFor(screen => BattleMessages.BattleOf(_server, onlyAccount().Uid) != null, 60);
+        }
+        long uid = onlyAccount().Uid;
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => BattleMessages.BattleOf(_server, uid) == null && RoomMessages.RoomsOf(_server).Rooms.Count == 0, 30000));
+        using (PlayerSession player = bootToLobby(dataPath))
+        {
+            skipGuideTips(player);
+            quickStartToBattle(player);
         }
     }
 
@@ -219,6 +271,8 @@ public class ModeTests : GameServerTestBase
             player.Click(GuardGlory + "Close");
             player.Click("HuoDongMenu/GridUp/BtnGuardGlory");
             waitForText(player, GuardGlory + "BtnQuickJoin/LblJoinNum", "剩余次数3/3");
+            player.Click(GuardGlory + "BtnQuickJoin");
+            downloadDefensePack(player);
             player.Click(GuardGlory + "BtnQuickJoin");
             waitForRequest(player, FID.CsQuickJoinTeam, 1);
             player.Do("wait 0.5");
