@@ -27,6 +27,17 @@ public class SettingsAccountTests : GameServerTestBase
         player.WaitFor(screen => screen.Contains("toggle " + path + " = " + (isOn ? "on" : "off")));
     }
 
+    /// <summary>Chooses English in the settings' language window and waits for the window to close.</summary>
+    private static void switchToEnglish(PlayerSession player)
+    {
+        player.Click(BtnSetting);
+        player.Click(Settings + "Btn/BtnLanguage");
+        waitForText(player, Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]/LblLanguage", "English");
+        player.Do("click " + Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]");
+        player.Click(Settings + "LanguageWindow/BtnOK");
+        player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
+    }
+
     [Fact]
     public void Job44_SettingsAreKeptAcrossARestart()
     {
@@ -110,12 +121,7 @@ public class SettingsAccountTests : GameServerTestBase
             waitForText(player, buff, "生命+0% 攻击+0%");
             player.Click(Lobby + "RankListWindow/BtnClose");
 
-            player.Click(BtnSetting);
-            player.Click(Settings + "Btn/BtnLanguage");
-            waitForText(player, Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]/LblLanguage", "English");
-            player.Do("click " + Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]");
-            player.Click(Settings + "LanguageWindow/BtnOK");
-            player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
+            switchToEnglish(player);
             player.Do("key Escape");
             player.Click(Lobby + "StartMenu/leftbottemBar/ToggleStart/Grid/Top");
             player.Do("wait 0.6");
@@ -144,12 +150,7 @@ public class SettingsAccountTests : GameServerTestBase
         makeFighter(chinesePath, "乙车长");
         using (PlayerSession player = bootToLobby(englishPath))
         {
-            player.Click(BtnSetting);
-            player.Click(Settings + "Btn/BtnLanguage");
-            waitForText(player, Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]/LblLanguage", "English");
-            player.Do("click " + Settings + "LanguageWindow/ScrollView/Grid/Param(Clone)[2]");
-            player.Click(Settings + "LanguageWindow/BtnOK");
-            player.WaitFor(s => !s.Any(l => l.Contains("LanguageWindow/BtnOK")));
+            switchToEnglish(player);
         }
 
         using (PlayerSession english = new PlayerSession(_server.HttpPort, englishPath))
