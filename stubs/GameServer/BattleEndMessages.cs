@@ -127,7 +127,7 @@ namespace GameServerStandIn
                 {
                     endRank.WriteByte(winningTeam);
                 }
-                writeRank(endRank, rank);
+                WriteRank(endRank, rank);
                 try
                 {
                     session.Send(FID.ScApplyExitGame, session.Reply().WriteLong(fighter.Uid).WriteByte((byte)ScApplyExitGame.GameExitMode.BattleFinishedQuit));
@@ -247,8 +247,11 @@ namespace GameServerStandIn
             return value.Split(',').Select(int.Parse).ToArray();
         }
 
-        /// <summary>The rank rows as ScGetBattleRank and ScBattleEndRank read them: a count, then each fighter.</summary>
-        private static void writeRank(ReplyWriter reply, List<Fighter> rank)
+        /// <summary>
+        /// The rank rows as ScGetBattleRank, ScBattleEndRank and the death window's record read them:
+        /// a count, then each fighter with its damage done, kills, deaths and damage taken.
+        /// </summary>
+        public static void WriteRank(ReplyWriter reply, List<Fighter> rank)
         {
             reply.WriteInt(rank.Count);
             foreach (Fighter fighter in rank)
@@ -258,10 +261,10 @@ namespace GameServerStandIn
                     .WriteByte(fighter.Team)
                     .WriteString(fighter.Name)
                     .WriteInt(fighter.TankID)
-                    .WriteInt(0)
+                    .WriteInt(fighter.HurtDone)
                     .WriteInt(fighter.Kills)
                     .WriteInt(fighter.Deaths)
-                    .WriteInt(0)
+                    .WriteInt(fighter.HurtTaken)
                     .WriteByte(0)
                     .WriteString(string.Empty);
             }
@@ -324,7 +327,7 @@ namespace GameServerStandIn
             ReplyWriter reply = session.Reply().WriteInt(1).WriteByte((byte)battle.Mode);
             lock (battle.Lock)
             {
-                writeRank(reply, RankOf(battle));
+                WriteRank(reply, RankOf(battle));
             }
             session.Send(FID.ScGetBattleRank, reply);
         }

@@ -289,13 +289,7 @@ namespace GameServerStandIn
                 Dictionary<long, int> monsters = BattleRobotMessages.RobotsOf(battle).Monsters;
                 fighters = BattleEndMessages.RankOf(battle).Where(f => f.HP > 0 || !monsters.ContainsKey(f.Uid)).ToList();
             }
-            reply.WriteInt(fighters.Count);
-            foreach (Fighter fighter in fighters)
-            {
-                reply.WriteLong(fighter.Uid).WriteInt(fighter.Level).WriteByte(fighter.Team).WriteString(fighter.Name).WriteInt(fighter.TankID)
-                    .WriteInt(fighter.HurtDone).WriteInt(fighter.Kills).WriteInt(fighter.Deaths).WriteInt(fighter.HurtTaken)
-                    .WriteByte(0).WriteString(string.Empty);
-            }
+            BattleEndMessages.WriteRank(reply, fighters);
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ public class BattleEndTests : GameServerTestBase
     /// <summary>
     /// Job 70, issue 25 item 3: the player fires its main gun three times at the robot in front of
     /// it; at the battle's end its awards show the shots the server received, the share of them
-    /// that hit and the damage of the hits the server logged.
+    /// that hit and the damage of the hits the server logged, and its record the same damage.
     /// </summary>
     [Fact]
     public void Job70_TheAwardsShowThePlayersShotsHitRateAndDamage()
@@ -157,6 +157,9 @@ public class BattleEndTests : GameServerTestBase
             Assert.True(shows(awards, Awards + "BattleData/Grid/FireNum/Label", "3"));
             Assert.True(shows(awards, Awards + "BattleData/Grid/HitRate/Label", hits.Count * 10000 / 3 / 100f + "%"));
             Assert.True(shows(awards, Awards + "BattleData/Grid/TotalHurt/Label", damage.ToString()));
+
+            player.Click(Awards + "BtnBattleRank");
+            waitForText(player, RankWindow + "GridBlue/Param(Clone)/Table/LabelTotalHurt", damage.ToString());
         }
     }
 
