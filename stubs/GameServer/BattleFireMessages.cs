@@ -1,7 +1,7 @@
 // Fire and hits in a battle: a shot (CsUserFire) relayed to every player as ScUserFire with the
 // shooter's uses left of the skill; the hits its bullets report (CsUserHit) worked out from the
 // shooter's tank and skill and the target's armour and sent to all as ScUserHit; a tank brought
-// to 0 HP dies (ScUserKill, ScUserDeath, ScKillCount, the ladder's lives, and the dead player's
+// to 0 HP dies (ScUserKill with the kill's honor or score and tips, ScUserDeath, ScKillCount, the ladder's lives, and the dead player's
 // record window); skill uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead
 // player revived at once for diamonds or for free when its countdown runs out (ScUserJoinBattle of
 // its tank again).
@@ -218,25 +218,46 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// A tank destroyed by another: its death and the killer's kill are counted, every player
-        /// gets ScUserKill, then ScUserDeath (in Guard Glory the client drops a dead monster on its
-        /// death, and the kill looks the dead up) and the sides' kills (ScKillCount), a Guard Glory
-        /// monster pays its killer (BattleRobotMessages.KillMonster), and the dead player (not a
-        /// robot) gets its record window (ScDeathShowRecordWindow) to revive or leave from.
+        /// A tank destroyed by another: its death and the killer's kill are counted, a player
+        /// killer's account gets the kill's honor in a PVP battle (ScUpdateAttribute), every player
+        /// gets ScUserKill (the killer with the kill's items, see killItems), then ScUserDeath (in
+        /// Guard Glory the client drops a dead monster on its death, and the kill looks the dead
+        /// up) and the sides' kills (ScKillCount), a Guard Glory monster pays its killer
+        /// (BattleRobotMessages.KillMonster), and the dead player (not a robot) gets its record
+        /// window (ScDeathShowRecordWindow) to revive or leave from.
         /// </summary>
         public static void Kill(GameServer server, Battle battle, Fighter killer, Fighter dead)
         {
             int[] sideKills;
+            Dictionary<FighterPropsType, int> items;
             lock (battle.Lock)
             {
+                items = killItems(new GameData(server.BaseData), battle, killer, dead);
                 dead.HP = 0;
                 dead.Deaths++;
+                dead.KillStreak = 0;
+                dead.LastKillerUid = killer.Uid;
                 killer.Kills++;
+                killer.KillStreak++;
+                if (!killer.IsRobot && items.ContainsKey(FighterPropsType.Honor))
+                {
+                    killer.Account.Honor += items[FighterPropsType.Honor];
+                }
                 Dictionary<byte, int> kills = BattleEndMessages.SideKills(battle);
                 sideKills = new[] { kills.GetValueOrDefault((byte)1), kills.GetValueOrDefault((byte)2) };
             }
-            server.Log("battle " + battle.ID + ": " + killer.Uid + " killed " + dead.Uid + ", kills " + sideKills[0] + ":" + sideKills[1]);
-            BattleMessages.SendToAll(server, battle, FID.ScUserKill, r => r.WriteInt(Success).WriteLong(killer.Uid).WriteLong(dead.Uid).WriteInt(0));
+            server.Log("battle " + battle.ID + ": " + killer.Uid + " killed " + dead.Uid + ", kills " + sideKills[0] + ":" + sideKills[1]
+                + (killer.IsRobot ? string.Empty : ", " + string.Join(", ", items.Select(i => i.Key + " " + i.Value))));
+            ClientSession killerSession = killer.IsRobot ? null : server.OnlineSessions.FirstOrDefault(s => s.Account == killer.Account);
+            if (killerSession != null)
+            {
+                killerSession.Send(FID.ScUserKill, writeKill(killerSession.Reply(), killer, dead, items));
+                if (items.ContainsKey(FighterPropsType.Honor))
+                {
+                    PlayerDataMessages.SendAttributeUpdate(killerSession, PlayerAttributeType.Honor);
+                }
+            }
+            BattleMessages.SendToAll(server, battle, FID.ScUserKill, r => writeKill(r, killer, dead, new Dictionary<FighterPropsType, int>()), killerSession == null ? 0 : killer.Uid);
             BattleMessages.SendToAll(server, battle, FID.ScUserDeath, r => r.WriteLong(killer.Uid).WriteLong(dead.Uid));
             BattleMessages.SendToAll(server, battle, FID.ScKillCount, r => r.WriteInt(Success).WriteByte(1).WriteInt(sideKills[0]).WriteByte(2).WriteInt(sideKills[1]));
             SendLadderLives(server, battle);
@@ -249,6 +270,50 @@ namespace GameServerStandIn
                 WriteRecord(reply, battle);
                 deadSession.Send(FID.ScDeathShowRecordWindow, reply);
             }
+        }
+
+        /// <summary>
+        /// The items of a kill, before it is counted: the honor (battle_kill_honor) of a PVP battle
+        /// or the score (battle_kill_score) of a PVE one, FirstBlood on the battle's first kill,
+        /// ContinuousKilling with the killer's kills since its last death from its second on, and
+        /// Revenge when the dead was the last to destroy the killer (taken once).
+        /// </summary>
+        private static Dictionary<FighterPropsType, int> killItems(GameData data, Battle battle, Fighter killer, Fighter dead)
+        {
+            Dictionary<FighterPropsType, int> items = new Dictionary<FighterPropsType, int>();
+            if (battle.PlayMode == PlayModeType.PVPPlayMode)
+            {
+                items[FighterPropsType.Honor] = data.ParamInt("battle_kill_honor");
+            }
+            else if (battle.PlayMode == PlayModeType.PVEPlayMode)
+            {
+                items[FighterPropsType.Score] = data.ParamInt("battle_kill_score");
+            }
+            if (battle.Fighters.All(f => f.Kills == 0))
+            {
+                items[FighterPropsType.FirstBlood] = 1;
+            }
+            if (killer.KillStreak >= 1)
+            {
+                items[FighterPropsType.ContinuousKilling] = killer.KillStreak + 1;
+            }
+            if (killer.LastKillerUid == dead.Uid)
+            {
+                items[FighterPropsType.Revenge] = 1;
+                killer.LastKillerUid = 0;
+            }
+            return items;
+        }
+
+        /// <summary>ScUserKill: success, the killer, the dead and the items (type, value, multiple: 10000 is x1).</summary>
+        private static ReplyWriter writeKill(ReplyWriter reply, Fighter killer, Fighter dead, Dictionary<FighterPropsType, int> items)
+        {
+            reply.WriteInt(Success).WriteLong(killer.Uid).WriteLong(dead.Uid).WriteInt(items.Count);
+            foreach (KeyValuePair<FighterPropsType, int> item in items)
+            {
+                reply.WriteByte((byte)item.Key).WriteInt(item.Value).WriteInt(10000);
+            }
+            return reply;
         }
 
         /// <summary>

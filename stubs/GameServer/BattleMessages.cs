@@ -39,6 +39,10 @@ namespace GameServerStandIn
         public int Kills;
         public int Deaths;
 
+        /// <summary>Its kills since its last death, and the tank that last destroyed it (0: none, or revenge taken).</summary>
+        public int KillStreak;
+        public long LastKillerUid;
+
         /// <summary>The props used, cooldowns, buffs and N2O boosts of the fighter (BattleItemMessages).</summary>
         public FighterItems Items = new FighterItems();
 

@@ -62,6 +62,57 @@ public class BattleFireTests : GameServerTestBase
     }
 
     /// <summary>
+    /// Job 60, issue 28 item 1: 甲's first kill of 乙 is the battle's first blood, told on 甲's
+    /// screen with the kill's honor (battle_kill_honor, 10); 乙 revives and 甲's second kill tells
+    /// the streak (双杀); 乙, revived, destroys 甲, and 甲's next kill of 乙 is its revenge. The
+    /// honor is 甲's account's: back in the lobby, the honor ranking lists 甲 with the three kills'.
+    /// </summary>
+    [Fact]
+    public void Job60_KillsTellFirstBloodAndTheStreakAndEarnHonor()
+    {
+        startServer(dataWithDrumsAside());
+        Account own;
+        Account other;
+        using (PlayerSession player = startFighter(out own, "甲车长", 201))
+        using (PlayerSession otherPlayer = startFighter(out other, "乙车长", 101))
+        {
+            quickStartToBattle(player, otherPlayer);
+            fighterOf(other).HP = 1;
+            fire(player, "BtnCommonAttack");
+            List<string> screen = player.WaitFor(s => shows(s, Hub + "WindowMessage/HateTips/Label", "第一滴血"));
+            Assert.True(shows(screen, Hub + "WindowMessage/HateTips/AwardsItem/LabelCount", "10"));
+            otherPlayer.Click(DeathWindow + "BtnRevive");
+            waitForText(player, "BloodBar_" + other.Uid + "/BloodInfo/SpriteBlood/LabelBloodValue", "1200/1200");
+
+            fighterOf(other).HP = 1;
+            player.Do("wait 2.5");
+            fire(player, "BtnCommonAttack");
+            waitForText(player, Hub + "WindowMessage/HateTips/Label", "双杀");
+
+            otherPlayer.Click(DeathWindow + "BtnRevive");
+            fighterOf(own).HP = 1;
+            otherPlayer.Do("wait 2.5");
+            fire(otherPlayer, "BtnCommonAttack");
+            player.Click(DeathWindow + "BtnRevive");
+            waitForText(otherPlayer, "BloodBar_" + own.Uid + "/BloodInfo/SpriteBlood/LabelBloodValue", "1800/1800");
+            fighterOf(other).HP = 1;
+            fire(player, "BtnCommonAttack");
+            waitForText(player, Hub + "WindowMessage/HateTips/Label", "复仇成功");
+            Assert.Equal(30, own.Honor);
+
+            player.Click(Hub + "BtnGoBack");
+            player.Click("YesNoWindowController(Clone)/BtnYes");
+            waitForLobby(player);
+            player.Click("UILobby(Clone)/Camera/StartMenu/leftbottemBar/ToggleStart/Grid/Top");
+            player.Do("wait 0.6");
+            player.Click("UILobby(Clone)/Camera/RankListWindow/Window/Menu/Tab/Person");
+            string row = "UILobby(Clone)/Camera/RankListWindow/Window/OtherRank/ScrollViewClipSeason/ScrollView/Grid/Param(Clone)/Table/";
+            waitForText(player, row + "LabelName", "甲车长");
+            waitForText(player, row + "Honor/LabelHonor", "30");
+        }
+    }
+
+    /// <summary>
     /// Job 61: with one use of 穿甲弹 a battle, the skill fires once (the use shown goes); pressed
     /// again it opens the buy window at the first buy's price (10), and buying adds the
     /// bug_skill_bag_num uses (5) to the button, for 10 of the player's diamonds.
