@@ -106,7 +106,8 @@ namespace GameServerStandIn
         /// <summary>
         /// Body: the shot's id, the item. A shell of the player broke an item still standing: every
         /// player gets ScHitItem (item, shooter) and the items left (ScGetBattleSceneItems); an
-        /// exploding item waits for the shooter's report of its blast.
+        /// exploding item waits for the shooter's report of its blast. Sent under the battle's lock,
+        /// as the scene's other pushes, so they go out in the order the server made them.
         /// </summary>
         private static void hitItem(ClientSession session, RequestReader request)
         {
@@ -131,14 +132,14 @@ namespace GameServerStandIn
                     scene.Explosions[itemID] = session.UserID;
                 }
                 left = scene.Items.ToList();
+                session.Server.Log("battle " + battle.ID + ": item " + itemID + " broken by " + session.UserID);
+                BattleMessages.SendToAll(session.Server, battle, FID.ScHitItem, r => r.WriteInt(itemID).WriteLong(session.UserID));
+                BattleMessages.SendToAll(session.Server, battle, FID.ScGetBattleSceneItems, r =>
+                {
+                    r.WriteByte((byte)left.Count);
+                    left.ForEach(id => r.WriteInt(id));
+                });
             }
-            session.Server.Log("battle " + battle.ID + ": item " + itemID + " broken by " + session.UserID);
-            BattleMessages.SendToAll(session.Server, battle, FID.ScHitItem, r => r.WriteInt(itemID).WriteLong(session.UserID));
-            BattleMessages.SendToAll(session.Server, battle, FID.ScGetBattleSceneItems, r =>
-            {
-                r.WriteByte((byte)left.Count);
-                left.ForEach(id => r.WriteInt(id));
-            });
         }
 
         /// <summary>
@@ -194,16 +195,16 @@ namespace GameServerStandIn
                         destroyed.Add(fighter);
                     }
                 }
-            }
-            session.Server.Log("battle " + battle.ID + ": item " + itemID + " exploded, " + hurt.Count + " tanks hurt");
-            BattleMessages.SendToAll(session.Server, battle, FID.ScUserHit, r =>
-            {
-                r.WriteLong(shooter).WriteInt(hurt.Count);
-                for (int i = 0; i < hurt.Count; i++)
+                session.Server.Log("battle " + battle.ID + ": item " + itemID + " exploded, " + hurt.Count + " tanks hurt");
+                BattleMessages.SendToAll(session.Server, battle, FID.ScUserHit, r =>
                 {
-                    r.WriteLong(hurt[i].Uid).WriteInt(hurt[i].HP).WriteInt(hurts[i]).WriteByte(1);
-                }
-            });
+                    r.WriteLong(shooter).WriteInt(hurt.Count);
+                    for (int i = 0; i < hurt.Count; i++)
+                    {
+                        r.WriteLong(hurt[i].Uid).WriteInt(hurt[i].HP).WriteInt(hurts[i]).WriteByte(1);
+                    }
+                });
+            }
             foreach (Fighter fighter in destroyed)
             {
                 BattleFireMessages.Kill(session.Server, battle, battle.Find(shooter), fighter);
@@ -281,24 +282,23 @@ namespace GameServerStandIn
                 {
                     scene.FlagTimer = new Timer(state => updateFlag(server, battle), null, TimeSpan.FromMilliseconds(win - holder.Progress), Timeout.InfiniteTimeSpan);
                 }
+                if (isChanged && !battle.IsEnded)
+                {
+                    server.Log("battle " + battle.ID + ": flag " + string.Join(", ", scene.Sides.Select(s => s.Team + " " + s.State + " " + s.Progress)));
+                    BattleMessages.SendToAll(server, battle, FID.ScOccupyStateChanged, r =>
+                    {
+                        foreach (FlagSide side in scene.Sides)
+                        {
+                            DateTime success = side.State == OccupyState.BeginOccupy ? now.AddMilliseconds(win - side.Progress) : now;
+                            r.WriteByte(side.Team).WriteByte((byte)side.State).WriteLong(new DateTimeOffset(success).ToUnixTimeMilliseconds()).WriteInt(side.Progress);
+                        }
+                    });
+                }
             }
             if (occupier != null)
             {
                 RewardMessages.CountFlagWin(server, battle, occupier.Team);
             }
-            if (!isChanged || battle.IsEnded)
-            {
-                return;
-            }
-            server.Log("battle " + battle.ID + ": flag " + string.Join(", ", scene.Sides.Select(s => s.Team + " " + s.State + " " + s.Progress)));
-            BattleMessages.SendToAll(server, battle, FID.ScOccupyStateChanged, r =>
-            {
-                foreach (FlagSide side in scene.Sides)
-                {
-                    DateTime success = side.State == OccupyState.BeginOccupy ? now.AddMilliseconds(win - side.Progress) : now;
-                    r.WriteByte(side.Team).WriteByte((byte)side.State).WriteLong(new DateTimeOffset(success).ToUnixTimeMilliseconds()).WriteInt(side.Progress);
-                }
-            });
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
+using System.Threading;
 using GameServerStandIn;
 using Net.Model;
 using Xunit;
@@ -38,6 +39,47 @@ public class BattleSceneTests : GameServerTestBase
             Assert.EndsWith("OwnBloodBar/LabelExpValue = " + battle.Find(own.Uid).HP + " / 1800", hp);
             Assert.InRange(battle.Find(own.Uid).HP, 1200, 1799);
             Assert.Equal(new[] { 6512, 6513, 6514 }, BattleSceneMessages.SceneOf(battle).Items);
+        }
+    }
+
+    /// <summary>
+    /// Job 65, two drums broken at once: the server's log of the player's hit of 6511 holds that hit
+    /// 2 s while a second player of the battle (a raw connection) breaks 6514. The first hit's
+    /// messages reach the game before the second's list of items left, which no longer has 6511, so
+    /// the game sets off 6511 and reports its blast instead of throwing at a drum already gone.
+    /// </summary>
+    [Fact]
+    public void Job65_TwoDrumsBrokenAtOnceReachTheGameInTheOrderTheyBroke()
+    {
+        RoomMessages.RoomsOf(_server).MatchSeconds = 1;
+        string dataPath = newDataPath();
+        Account own = makeFighter(dataPath, "甲车长", 201);
+        Account other = veteran("乙车长");
+        using (PlayerSession player = bootToLobby(dataPath))
+        using (TcpClient client = new TcpClient("127.0.0.1", _server.Port))
+        {
+            quickStartToBattle(player);
+            Battle battle = BattleMessages.BattleOf(_server, own.Uid);
+            lock (battle.Lock)
+            {
+                battle.Fighters.Add(new Fighter { Uid = other.Uid, Account = other, TankID = 101, Team = 2 });
+            }
+            NetworkStream stream = login(client, other);
+            Action<string> log = _server.Log;
+            _server.Log = message =>
+            {
+                log(message);
+                if (message == "battle " + battle.ID + ": item 6511 broken by " + own.Uid)
+                {
+                    send(stream, FID.CsHitItem, w => { w.Write("shot1"); w.Write(6514); });
+                    Thread.Sleep(2000);
+                }
+            };
+
+            player.Do("swipe " + Hub + "AttackControlsUI/Bg/SkillContainer/BtnCommonAttack 0 0");
+            bool isExploded = SpinWait.SpinUntil(() => { lock (_serverLog) { return _serverLog.Any(l => l.StartsWith("battle " + battle.ID + ": item 6511 exploded")); } }, 20000);
+            Assert.DoesNotContain("NullReferenceException", gameLog(player));
+            Assert.True(isExploded);
         }
     }
 
