@@ -186,11 +186,13 @@ public class ResourseItemInfo
 
     /// <summary>
     /// Only a bundle that is loaded and whose callers have been answered may be unloaded; one
-    /// still waiting, reading or answering stays.
+    /// still waiting, reading or answering stays, as does one that a queued load of its path
+    /// (WWWResourceManager._waitLoadTask) still waits to be given.
     /// </summary>
     public bool IsCanUnload()
     {
-        return _curAssetLoadState == AssetLoadState.Loaded;
+        return _curAssetLoadState == AssetLoadState.Loaded
+               && !GameSystem.Instance.ResourseManager.WWWResourceManager._waitLoadTask.Exists(p => p.ResourcePath == ResoursePath);
     }
 
     /// <summary>

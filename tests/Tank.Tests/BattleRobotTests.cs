@@ -133,14 +133,16 @@ public class BattleRobotTests : GameServerTestBase
 
     /// <summary>
     /// Job 72: the leader sets the room to 中级 and starts at once (the difficulty's answer comes
-    /// late, as over a network): the room's difficulty brings its waves (the one wave of 2
-    /// monsters, Simple's of 1).
+    /// late, as over a network): the room's difficulty brings its waves (the first wave of 2
+    /// monsters, Simple's of 1). The second wave's 猎豹 is built while the third wave, which has
+    /// one too, is preloaded, and the game logs no error on it (issue 28: a tank bundle unloaded
+    /// by one monster's build while another load still waited for it threw).
     /// </summary>
     [Fact]
     public void Job72_TheRoomsDifficultyBringsItsWaves()
     {
         RoomMessages.RoomsOf(_server).MatchSeconds = 2;
-        BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6 };
+        BattleRobotMessages.SettingsOf(_server).WaveSeconds = new[] { 6, 12, 60 };
         _answerDelays[FID.CsChangeMatchMode] = 500;
         string dataPath = newDataPath();
         Account account = makeFighter(dataPath, "甲车长", 201);
@@ -148,8 +150,11 @@ public class BattleRobotTests : GameServerTestBase
         using (PlayerSession player = bootToLobby(dataPath))
         {
             guardGloryBattle(player, "BtnMiddle");
-            waitForText(player, DefendGlory + "LblLevelProgress", "第1/1波", 60);
+            waitForText(player, DefendGlory + "LblLevelProgress", "第1/3波", 60);
             player.WaitFor(s => s.Count(l => l.Contains("/LabelPlayerName = 怪物")) == 2, 20);
+            waitForText(player, DefendGlory + "LblLevelProgress", "第2/3波", 20);
+            player.WaitFor(s => s.Any(l => l.EndsWith("/LabelPlayerName = 怪物猎豹")), 20);
+            Assert.DoesNotContain("[Exception]", gameLog(player));
         }
     }
 
