@@ -1,10 +1,10 @@
 // Fire and hits in a battle: a shot (CsUserFire) relayed to every player as ScUserFire with the
 // shooter's uses left of the skill; the hits its bullets report (CsUserHit) worked out from the
 // shooter's tank and skill and the target's armour and sent to all as ScUserHit; a tank brought
-// to 0 HP dies (ScUserKill with the kill's honor or score and tips, ScUserDeath, ScKillCount, the ladder's lives, and the dead player's
-// record window); skill uses bought in battle for diamonds (ScBuyBattleSkillCountComplate); a dead
-// player revived at once for diamonds or for free when its countdown runs out (ScUserJoinBattle of
-// its tank again).
+// to 0 HP dies (ScUserKill with the kill's honor or score and tips, ScUserDeath, ScKillCount, the
+// ladder's lives, and the dead player's record window); skill uses bought in battle for diamonds
+// (ScBuyBattleSkillCountComplate); a dead player revived at once for diamonds or for free when its
+// countdown runs out (ScUserJoinBattle of its tank again).
 using System;
 using System.Collections.Generic;
 using System.Linq;
