@@ -139,9 +139,9 @@ public class ScBattleAwards : NetMessageCommand, IBattleAwards
                     case FighterPropsType.Honor:
                         HonourMultifoldNum = ReadInt();
                         break;
-                    // An unknown type reads no int, so its value stays unconsumed and the rest of
-                    // the stream goes out of step.
+                    // An unknown type still has its int read, so the rest of the stream stays in step.
                     default:
+                        ReadInt();
                         break;
                 }
             }
