@@ -275,7 +275,7 @@ public class BattleController : MonoBehaviour
                                     {
                                         continue;
                                     }
-                                    else if (userBattleBaseInfo.UserID != target.UserID)
+                                    else if (userBattleBaseInfo.UserID == target.UserID)
                                     {
                                         isTargetForward = true;
                                     }
@@ -414,7 +414,7 @@ public class BattleController : MonoBehaviour
             Vector3 pos = u.PlayerContainer.position - CurrentPlayerBattleController.PlayerContainer.position;
             float targetAngle = Vector3.Angle(turretForward,pos);
             float distance = Vector3.Distance(u.PlayerContainer.position, CurrentPlayerBattleController.PlayerContainer.position);
-            return Mathf.Abs(Mathf.Sin(targetAngle) * distance);
+            return Mathf.Abs(Mathf.Sin(targetAngle * Mathf.Deg2Rad) * distance);
         };
 
         // Returns 1 only for the user the aim controller has locked while attacking is allowed,
@@ -997,15 +997,16 @@ public class BattleController : MonoBehaviour
                 }
 
 
-                OtherPlayerBattleController otherPlayerBattleController2 = GameSystem.Instance.CurGameLevelInfo.BattleController.GetOtherPlayerBattleController(killerPlayer.FighterStatus.UserID);
-                otherPlayerBattleController2.BloodState.UpdateSpriteSkull();
+                OtherPlayerBattleController otherPlayerBattleController2 = GameSystem.Instance.CurGameLevelInfo.BattleController.GetOtherPlayerBattleController(killerUserID);
+                if (otherPlayerBattleController2 != null)
+                    otherPlayerBattleController2.BloodState.UpdateSpriteSkull();
 
                 //小地图仇人
                 GameSystem.Instance.CurGameLevelInfo.GameBattleHubController.MinimapController.SetChouRen(killerUserID);
             }
             {
                 //自己杀别人死
-                if (killerPlayer.FighterStatus.IsCurrentPlayer && killerPlayer.FighterStatus.LastKiller == deathPlayer)
+                if (killerPlayer != null && killerPlayer.FighterStatus.IsCurrentPlayer && killerPlayer.FighterStatus.LastKiller == deathPlayer)
                 {
                     killerPlayer.FighterStatus.LastKiller = null;
                     OtherPlayerBattleController otherPlayerBattleController = GameSystem.Instance.CurGameLevelInfo.BattleController.GetOtherPlayerBattleController(deathPlayer.FighterStatus.UserID);
