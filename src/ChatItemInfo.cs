@@ -35,9 +35,9 @@ public class ChatItemInfo : MonoBehaviour
     {
         this.gameObject.SetActive(true);
         this._pop = this.transform.Find("PopupOption").GetComponent<UIPopupList>();
-        // Destroy is deferred to the end of the frame, so the reference is still usable on the
-        // next line.
-        Destroy(this._pop); 
+        // The popup component is disabled rather than removed, so the reference stays usable on
+        // the next line and in Start.
+        this._pop.enabled = false; 
         this._pop.AddTankUIPlaySound(TankUIPlaySound.PlayTrigger.OnClick);
 
         this._lblContent = this.transform.Find("Layout/LableContent").GetComponent<UILabel>();
