@@ -297,8 +297,7 @@ public class ChipUpgradeController : LobbyMenuBase
             // part that level absorbs. For example, Need_exp 100 with 40 already held gives
             // needExp 60. With 150 experience available, the first pass charges coin×60 and leaves
             // 90. The next level's need of 100 absorbs the remaining 90, charging coin×90, and the
-            // loop ends at -10. The loop relies on a template row existing for every level it
-            // reaches, including one level beyond the last one paid for.
+            // loop ends at -10. The loop stops when no template row remains for the next level.
             while (totalExp > 0)
             {
                 level ++;
@@ -309,6 +308,10 @@ public class ChipUpgradeController : LobbyMenuBase
                 totalExp -= needExp;
 
                 chipTemplete = GameSystem.Instance.ResourseManager.BaseData.t_chip_templete_List.Find (p => { return p.level == chipInfo.MainChip.Level + level && p.chip_type == chipInfo.MainChip.Chip_type; });
+                if (chipTemplete == null)
+                {
+                    break;
+                }
 
                 needExp = chipTemplete.need_exp;
             }
@@ -331,7 +334,10 @@ public class ChipUpgradeController : LobbyMenuBase
             for (int i = 0; i <= GameSystem.Instance.PlayerInfo.PlayerBaseInfo.Level - mainChip.Level; i++)
             {
                 var need_exp = GameSystem.Instance.ResourseManager.BaseData.t_chip_templete_List.Find(p => { return p.chip_type == mainChip.Chip_type && p.level == mainChip.Level + i; });
-                expTotle += need_exp.need_exp;
+                if (need_exp != null)
+                {
+                    expTotle += need_exp.need_exp;
+                }
             }
         }
        
@@ -348,10 +354,11 @@ public class ChipUpgradeController : LobbyMenuBase
         int expTotle = GetGiveExpTotle() + chipInfo.MainChip.CurentLevelExp;
         Net.Model.t_chip_templete chip = GameSystem.Instance.ResourseManager.BaseData.t_chip_templete_List.Find(p => { return p.id == curentMainChipId; });
         int addExp = 0;
-        // The comparison is strict, so experience exactly equal to a level's need does not count
-        // that level. For example, 150 from materials plus 40 held makes 190. After level 1 takes
-        // 100, 90 remains, which is not greater than 120, so addExp is 1.
-        while (expTotle > chip.need_exp)
+        // The comparison is strict, as the server's, so experience exactly equal to a level's need
+        // fills that level without passing it; the loop stops when no template row remains. For
+        // example, 150 from materials plus 40 held makes 190. After level 1 takes 100, 90 remains,
+        // which is not greater than 120, so addExp is 1.
+        while (chip != null && expTotle > chip.need_exp)
         {
             expTotle -= chip.need_exp;
             addExp++;
@@ -457,7 +464,17 @@ public class ChipUpgradeController : LobbyMenuBase
             GameSystem.Instance.UIController.GlobalUIWindowController.WindowController.ShowDialog<string>(Extensions.Translate("CHIP_PURPLE_WARN"), Extensions.Translate("TiShi"), DialogButtons.YesNoToggle,
                delegate(DialogResult dlgResult)
                {
-                   if (dlgResult == DialogResult.Yes)
+                   if (dlgResult != DialogResult.Yes)
+                   {
+                       for (int i = 0; i < chipInfo.ChipLevelUpFrameArr.Length; i++)
+                       {
+                           if (chipInfo.ChipLevelUpFrameArr[i] != null && chipInfo.ChipLevelUpFrameArr[i].Color == 4)
+                           {
+                               chipInfo.ChipLevelUpFrameArr[i].AddMaterial = false;
+                               chipInfo.ChipLevelUpFrameArr[i] = null;
+                           }
+                       }
+                   }
                    {
                        initMaterialList();
                        _coinLabel.text = SpendCoin().ToString();
@@ -474,8 +491,7 @@ public class ChipUpgradeController : LobbyMenuBase
             _LblNextLevel.text = GetLevelLevelUped(chipInfo.MainChip.chipId) + "/" + GameSystem.Instance.PlayerInfo.PlayerBaseInfo.Level.ToString();
             _MaterialContLblNum.text = GetGiveExpTotle().ToString();
             _AttributeOneLblNextLevel.text = ChipAttribute();
-            // This branch refreshes the labels and then navigates back right away, without asking.
-            GameSystem.Instance.UIController.LobbyController.MainMenuController.GoBack();
+            // This branch refreshes the labels right away, without asking.
         }
     }
     //芯片升级按钮
