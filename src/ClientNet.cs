@@ -92,6 +92,8 @@ public class ClientNet
                 // The stream does not own the socket, so closing the socket remains the job of
                 // CloseSocket.
                 _clientSocketStream = new NetworkStream(socket, false);
+                _refreadpos = 0;
+                _isClosed = false;
                 beginListening();
                 IsConnect = true;
             }
