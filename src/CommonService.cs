@@ -650,7 +650,7 @@ public class CommonService
             // Shows the change from this level to the next: the next level's skill_attack_num
             // minus the current one. Both rows are looked up by name and skill_level + 1 or
             // skill_level. For example, 120 at level 3 and 150 at level 4 gives "30".
-            descriptionWordText = descriptionWordText.Replace("#nextSkill_attack_num#", (GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)).skill_attack_num - GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level)).skill_attack_num).ToString());
+            descriptionWordText = descriptionWordText.Replace("#nextSkill_attack_num#", ((GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)) ?? skillTemplete).skill_attack_num - GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level)).skill_attack_num).ToString());
         }
         if (descriptionWordText.Contains("#skill_attacknum_destination#"))
         {
@@ -680,7 +680,7 @@ public class CommonService
         {
             // Next-level damage difference, found the same way as the attack number: the next
             // level's row minus the current row.
-            descriptionWordText = descriptionWordText.Replace("#nextSkill_damage#", (GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)).skill_damage - GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level)).skill_damage).ToString());
+            descriptionWordText = descriptionWordText.Replace("#nextSkill_damage#", ((GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)) ?? skillTemplete).skill_damage - GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level)).skill_damage).ToString());
         }
 
         if (descriptionWordText.Contains("#skill_time#"))
@@ -697,7 +697,7 @@ public class CommonService
         {
             // The cooldown difference between the next and current level is also divided by 1000,
             // after the subtraction.
-            descriptionWordText = descriptionWordText.Replace("#nextSkill_CD#", ((GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)).skill_CD - GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level)).skill_CD) / 1000).ToString());
+            descriptionWordText = descriptionWordText.Replace("#nextSkill_CD#", (((GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)) ?? skillTemplete).skill_CD - GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level)).skill_CD) / 1000).ToString());
         }
 
         if (descriptionWordText.Contains("#skill_radius#"))
