@@ -105,9 +105,9 @@ public class DaoJvSaleWindowController :MonoBehaviour
         else
         {
             var inBattleNum = GameSystem.Instance.PlayerInfo.PlayerPropInfo.PropUpperLimitInBattle;
-            // Example: 20 owned with a battle limit of 5 gives 15; if fewer are owned than the
-            // limit, the count goes to zero or below.
-            propCount = PropInfo.PropCount - inBattleNum;
+            // Example: 20 owned with a battle limit of 5 gives 15; if no more than the limit are
+            // owned, the count stays at one.
+            propCount = Mathf.Max(1, PropInfo.PropCount - inBattleNum);
         }
         updateSalePropInfo();
     }
