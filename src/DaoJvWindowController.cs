@@ -509,6 +509,7 @@ public class DaoJvWindowController : LobbyMenuBase
         propPriorityList.AddRange(propList.Where(p => p.isSkillProp() && (p as PropSkillItem).isCurTankSkillProp()));
         propPriorityList.AddRange(propList.Where(p => p.isSkillProp() && !((p as PropSkillItem).isCurTankSkillProp())));
 
+        curSkillTrans = null;
         GameObject localPropInfoItem = _junXuGuanGrid.GetGameParam("PropListItem") as GameObject;
         for (int i = 0; i < propPriorityList.Count; i++)
         {
@@ -530,7 +531,7 @@ public class DaoJvWindowController : LobbyMenuBase
         
         // curSkillTrans is set only when the shop contains a current-tank skill prop; the scroll
         // offset is its row position, used only in SkillShow mode.
-        Vector3 pos = new Vector3(0f,-1f*curSkillTrans.transform.localPosition.y,0f);
+        Vector3 pos = curSkillTrans != null ? new Vector3(0f,-1f*curSkillTrans.transform.localPosition.y,0f) : Vector3.zero;
         if (ShowType == JunXuGuanPropShowType.SkillShow)
         {
             _junXuGuanScrollView.MoveRelative(pos);
