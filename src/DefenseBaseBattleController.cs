@@ -113,6 +113,12 @@ public class DefenseBaseBattleController : UserBattleBaseInfo
             };
             _effectExplosion.Play();
         }
+        else
+        {
+            _isEffectExplosionPlayComplate = true;
+            _showBattleAwards.Execute();
+            _showBattleAwards = null;
+        }
     }
 
     private Transform _playerContainer;
