@@ -217,12 +217,14 @@ public class DelayDownloadResourceManager
                                 onDelayDownloadSuc(MatchMode.GetFlagMatch, PlayModeType.PVPPlayMode);
                             }
 
-                            _onDuoqiComplete.Execute(isSuc, errorInfo);
+                            Action<bool, string> onComplete = _onDuoqiComplete;
 
                             // Listeners are one-shot; the UI must register them again before the
                             // next download.
                             _onDuoqiProgress = null;
                             _onDuoqiComplete = null;
+
+                            onComplete.Execute(isSuc, errorInfo);
                         });
                 }
             });
@@ -315,10 +317,12 @@ public class DelayDownloadResourceManager
                                 onDelayDownloadSuc(MatchMode.GuardGlory, PlayModeType.PVEPlayMode);
                             }
 
-                            _onDefenseComplete.Execute(isSuc, errorInfo);
+                            Action<bool, string> onComplete = _onDefenseComplete;
 
                             _onDefenseProgress = null;
                             _onDefenseComplete = null;
+
+                            onComplete.Execute(isSuc, errorInfo);
                         });
                 }
             });
