@@ -44,7 +44,10 @@ public class ExternalInteractionController : MonoBehaviour
         // ExternalCaller stays null.
         buildExternalController();
         //禁止外部设备自动锁屏
-        this.ExternalCaller.DisallowLockScreen();
+        if (this.ExternalCaller != null)
+        {
+            this.ExternalCaller.DisallowLockScreen();
+        }
         _tankNotification = new TankNotification();
     }
 
