@@ -36,6 +36,12 @@ public class FirstRechargeController : LobbyMenuBase
         GameSystem.Instance.PlayerInfo.PlayerActivityInfo.OnSyncActivityBack = changeButtonState;
         // A new texture is created on each navigation, and the camera renders the tank into it for
         // display in the UITexture.
+        if (_tankRenderTexture != null)
+        {
+            _camTankShow.targetTexture = null;
+            _tankRenderTexture.Release();
+            Destroy(_tankRenderTexture);
+        }
         _tankRenderTexture = new RenderTexture(600, 300, 24, RenderTextureFormat.Default);
         _tankRenderTexture.antiAliasing = 4;
         _tankRenderTexture.generateMips = false;
