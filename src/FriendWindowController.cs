@@ -202,9 +202,10 @@ public class FriendWindowController : LobbyMenuBase
     public override void OnNavigatedTo(NavigationEventArgs navigateFromArgs)
     {
         base.OnNavigatedTo(navigateFromArgs);
-        // The friends toggle is switched on every time the window opens. CurrentList can still be
-        // another tab, and then that tab's list is the one rebuilt.
+        // The friends toggle is switched on every time the window opens, and CurrentList follows it
+        // so the friends list is the one rebuilt.
         _btnFriendsList.value = true;
+        CurrentList = FriendListState.FriendsList;
         switch (CurrentList)
         {
             case FriendListState.FriendsList:
