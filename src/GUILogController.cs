@@ -15,6 +15,7 @@ public class GUILogController
     public bool IsEnable { get; private set; }
     private int startIndex = 0;
     private List<string> _logStringList;
+    private readonly object logLock = new object();
     private Vector2 scrollPosition = new Vector2(10, 100);
     public List<string> LogStringList
     {
@@ -51,8 +52,11 @@ public class GUILogController
         if (logType != LogType.Warning)
         {
             // Each message takes two entries, the text and then its stack trace.
-            LogStringList.Add(logString);
-            LogStringList.Add(stackTrace);
+            lock (logLock)
+            {
+                LogStringList.Add(logString);
+                LogStringList.Add(stackTrace);
+            }
         }
     }
 
@@ -69,7 +73,10 @@ public class GUILogController
         }
         if (GUI.Button(new Rect(200, 530, 100, 30), "Clear"))
         {
-            LogStringList.Clear();
+            lock (logLock)
+            {
+                LogStringList.Clear();
+            }
         }
         if (GUI.Button(new Rect(350, 530, 100, 30), "Hide"))
         {
@@ -82,10 +89,13 @@ public class GUILogController
             scrollPosition = GUILayout.BeginScrollView(scrollPosition, false, true, GUILayout.Width(800 * scale), GUILayout.Height(500 * scale));
             try
             {
-                for (int i = 0; i < LogStringList.Count; ++i)
+                lock (logLock)
                 {
-                    string logString = LogStringList[i];
-                    GUILayout.Label(logString);
+                    for (int i = 0; i < LogStringList.Count; ++i)
+                    {
+                        string logString = LogStringList[i];
+                        GUILayout.Label(logString);
+                    }
                 }
             }
             catch
