@@ -375,7 +375,7 @@ public class GameBattleHubController : MonoBehaviour
 					if(isSuc)
 					{
 						_spriteLadderDuanwei.mainTexture = obj as Texture2D;
-						_spriteLadderDuanwei.gameObject.SetActive(false);
+						_spriteLadderDuanwei.gameObject.SetActive(true);
 					}
 					else Logger.LogError("duan image load faield:" + exploitTemplate.icon_duan);
 				}, true);
@@ -679,11 +679,11 @@ public class GameBattleHubController : MonoBehaviour
 		else
 		{
 			var rec = this._recordWindow;
-			if (rec.gameObject.IsActive())
+			if (rec != null && rec.gameObject.IsActive())
 			{
 				rec.CloseWindow();
 			}
-			else if (this._awardsWindowController.gameObject.IsActive())
+			else if (this._awardsWindowController != null && this._awardsWindowController.gameObject.IsActive())
 			{
 				((BaseAwards)this._awardsWindowController).DestroyBattleAndGotoLobby();
 			}
