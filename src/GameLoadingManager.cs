@@ -1035,8 +1035,8 @@ public class GameLoadingManager
             plane.transform.parent = gameSceneController.transform;
             plane.transform.position = Vector3.zero;
             // A Unity plane is 10 × 10 units, so a scale of 8000 makes it 80,000 units across.
-            plane.transform.localScale = new Vector3(8000, 8000, 0);
-            plane.transform.localEulerAngles = new Vector3(90, 0, 0);
+            plane.transform.localScale = new Vector3(8000, 1, 8000);
+            plane.transform.localEulerAngles = Vector3.zero;
     
             if (plane.transform.renderer)
             {

@@ -207,14 +207,16 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var g = new GameObject(type.ToString());
-            g.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            // A plane is a flat 10 × 10 mesh.
+            var mesh = new Mesh { name = type.ToString(), bounds = type == PrimitiveType.Plane ? new Bounds(Vector3.zero, new Vector3(10, 0, 10)) : new Bounds() };
+            g.AddComponent<MeshFilter>().sharedMesh = mesh;
             g.AddComponent<MeshRenderer>();
             switch (type)
             {
                 case PrimitiveType.Sphere: g.AddComponent<SphereCollider>(); break;
                 case PrimitiveType.Capsule: case PrimitiveType.Cylinder: g.AddComponent<CapsuleCollider>(); break;
                 case PrimitiveType.Cube: g.AddComponent<BoxCollider>(); break;
-                default: g.AddComponent<MeshCollider>(); break;
+                default: g.AddComponent<MeshCollider>().sharedMesh = mesh; break;
             }
             return g;
         }

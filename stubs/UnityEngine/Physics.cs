@@ -253,6 +253,8 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
+        /// <summary>The mesh's bounds where it has them (a primitive's), else a unit box.</summary>
+        public override Bounds bounds => go != null && sharedMesh != null && sharedMesh.bounds.size != Vector3.zero ? WorldBox(sharedMesh.bounds.center, sharedMesh.bounds.size) : base.bounds;
         public bool convex { get; set; }
         public bool smoothSphereCollisions { get; set; }
     }
