@@ -289,8 +289,12 @@ public class SystemActivityMarqueeManager
 				}
 				
 				
-                // This throws ArgumentOutOfRangeException if from_day does not exist in the month,
-                // for example day 31 in a 30-day month.
+                // If from_day does not exist in the month, for example day 31 in a 30-day month,
+                // no reminders are produced for this activity.
+                if (nowDay > DateTime.DaysInMonth(nowYear, nowMonth))
+                {
+                    return list;
+                }
                 DateTime currentActivityDateTime = new DateTime(nowYear, nowMonth, nowDay, nowHour, nowMiunter, 0);
                 if (currentActivityDateTime < now)
                 {
@@ -535,6 +539,7 @@ public class SystemActivityMarqueeManager
             currentSysSecond = activityTimeTemplate.to_hour;
             currentSysMinute = activityTimeTemplate.to_minuter;
         }
+        currentSysDay = Math.Min(currentSysDay, DateTime.DaysInMonth(currentSysYear, currentSysMonth));
         DateTime result = new DateTime(currentSysYear, currentSysMonth, currentSysDay, currentSysSecond, currentSysMinute, 0);
         return result;
     }

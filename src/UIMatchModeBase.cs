@@ -567,10 +567,11 @@ public class MatchModeBase : MonoBehaviour, IMatchMode {
                     // repeat daily.
                     int fromMonth = (timeTemplete.from_month == 0) ? curDate.Month : timeTemplete.from_month;
                     int toMonth = (timeTemplete.to_month == 0) ? curDate.Month : timeTemplete.to_month;
-                    int fromDay = (timeTemplete.from_day == 0) ? curDate.Day : timeTemplete.from_day;
-                    int toDay = (timeTemplete.to_day == 0) ? curDate.Day : timeTemplete.to_day;
+                    // A configured day that the month lacks (e.g. 31 in a 30-day month) is taken as
+                    // the month's last day.
+                    int fromDay = Math.Min((timeTemplete.from_day == 0) ? curDate.Day : timeTemplete.from_day, DateTime.DaysInMonth(curDate.Year, fromMonth));
+                    int toDay = Math.Min((timeTemplete.to_day == 0) ? curDate.Day : timeTemplete.to_day, DateTime.DaysInMonth(curDate.Year, toMonth));
                     atItem = new TianTiActity();
-                    // DateTime throws if a configured day doesn't exist in the current month.
                     atItem.BegionTime = new DateTime(curDate.Year, fromMonth, fromDay, (int)timeTemplete.from_hour, (int)timeTemplete.from_minuter, 0);
                     atItem.EndTime = new DateTime(curDate.Year, toMonth, toDay, (int)timeTemplete.to_hour, (int)timeTemplete.to_minuter, 0);
                     curActionTime.Add(atItem);
