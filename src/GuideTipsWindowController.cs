@@ -6,7 +6,7 @@ using UnityEngine;
 public class GuideTipsWindowController : MonoBehaviour 
 {
 	/// <summary>
-	/// Each callback runs at most once: the button handler clears it after calling it, so a second
+	/// Each callback runs at most once: the button handler clears it when clicked, so a second
 	/// click does nothing until a Show method sets it again.
 	/// </summary>
 	System.Action OnBtnContinue;
@@ -63,8 +63,9 @@ public class GuideTipsWindowController : MonoBehaviour
             {
                 if (null != OnBtnContinue)
 			    {
-                    OnBtnContinue.Execute();
+                    System.Action onContinue = OnBtnContinue;
                     OnBtnContinue = null;
+                    onContinue.Execute();
 			    }
             });
 
