@@ -35,6 +35,7 @@ public class HeartController
     /// </summary>
     private Dictionary<byte, DateTime> _pingDict;
     private byte _heartID;
+    private readonly object _heartLock = new object();
 
     /// <summary>
     /// 下次发送心跳协议的时间
@@ -80,6 +81,7 @@ public class HeartController
     {
         try
         {
+            lock (_heartLock)
             if (GameSystem.Instance.CurrentGameState != GameState.Login
                && GameSystem.Instance.NetworkProxy.IsConnected
                && DateTime.Now >= GameSystem.Instance.GameBaseController.HeartController._nextHeartTime)
@@ -93,12 +95,9 @@ public class HeartController
                 {
                     GameSystem.Instance.GameBaseController.HeartController._heartID = 0;
                 }
-                // A reused ID whose earlier reply never arrived keeps its old send time, so a late
-                // reply to it reports a larger ping.
-                if (!_pingDict.ContainsKey(GameSystem.Instance.GameBaseController.HeartController._heartID))
-                {
-                    _pingDict.Add(GameSystem.Instance.GameBaseController.HeartController._heartID, DateTime.Now);
-                }
+                // A reused ID whose earlier reply never arrived takes the new send time, so its
+                // reply is measured from the latest heartbeat.
+                _pingDict[GameSystem.Instance.GameBaseController.HeartController._heartID] = DateTime.Now;
 
                 Logger.Log("heart:" + GameSystem.Instance.GameBaseController.HeartController._heartID);
                 GameSystem.Instance.NetworkProxy.SendHeartBeat(GameSystem.Instance.GameBaseController.HeartController._heartID);
@@ -202,6 +201,7 @@ public class HeartController
 
     public void OnReceivedHeart(ScHeart scHeart)
     {
+        lock (_heartLock)
         if (_pingDict.ContainsKey(scHeart.ID))
         {
             // Half the round trip is taken as the one-way delay; e.g. an 80 ms round trip gives 40
