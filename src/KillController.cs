@@ -23,8 +23,8 @@ public class KillController : MonoBehaviour
     private UILabel _lblPlayerBeKilled;
 
     /// <summary>
-    /// FIFO queue of pending notices. The head is shown first, and a notice is removed from the
-    /// list as soon as it starts displaying.
+    /// FIFO queue of pending notices. The head is shown first, and a notice stays in the list
+    /// while it is displaying and is removed once its display time ends.
     /// </summary>
     private List<KillItemInfo> _listKillModel;
     /// <summary>
@@ -156,14 +156,14 @@ public class KillController : MonoBehaviour
                 _lblRightName.color = Color.red;
 
                 // 平台名称
-                _lblRightPlatformName.text = fighterKiller.PlatformName;
+                _lblRightPlatformName.text = fighterDeath.PlatformName;
                 _lblRightPlatformName.color = Color.red;
                 // Visibility depends on the local player's IsShowPlatformName setting and on
                 // whether the fighter is an Actor, not only on the label text.
-                SetPlatformVisualble(_lblRightPlatformName.gameObject, fighterKiller);
-                _lblLeftPlatformName.text = fighterDeath.PlatformName;
+                SetPlatformVisualble(_lblRightPlatformName.gameObject, fighterDeath);
+                _lblLeftPlatformName.text = fighterKiller.PlatformName;
                 _lblLeftPlatformName.color = Color.red;
-                SetPlatformVisualble(_lblLeftPlatformName.gameObject, fighterDeath);
+                SetPlatformVisualble(_lblLeftPlatformName.gameObject, fighterKiller);
 
                 //取得我所在的玩家队伍   
                 byte myUserTeam = GameSystem.Instance.CurGameLevelInfo.TeamMatchedUserItemList.Find(p => p.UserID == GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID).UserTeam;
@@ -193,10 +193,10 @@ public class KillController : MonoBehaviour
                     _lblRightPlatformName.color = Color.green;
                 }
             }
-            //结束当前击杀model
-            ListKillModel.Remove(model);
             //等待一定时间
             yield return new WaitForSeconds(3);
+            //结束当前击杀model
+            ListKillModel.Remove(model);
         }
         else
         {
