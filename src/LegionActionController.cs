@@ -153,8 +153,8 @@ public class LegionActionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Loading stays up until OnReceiveResponseJoin reports success. On failure nothing here ends
-    /// it.
+    /// Loading stays up until OnReceiveResponseJoin receives the server's reply, whether it
+    /// succeeded or failed.
     /// </summary>
     private void onAgreeJoinLegion(LegionActionItemController legionActionItemController)
     {
@@ -173,12 +173,17 @@ public class LegionActionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only a successful reply ends the loading state. The list itself is expected to refresh
+    /// Any reply, successful or not, ends the loading state. The list itself is expected to refresh
     /// through the model callback.
     /// </summary>
     public void OnReceiveResponseJoin(bool isSuc)
     {
         if (isSuc)
+        {
+            GameSystem.Instance.UIController.LobbyController.MainMenuController.LegionWindowController.SelfLegionDetailInfoController
+                .WaitLoadingTask.EndLoading();
+        }
+        else
         {
             GameSystem.Instance.UIController.LobbyController.MainMenuController.LegionWindowController.SelfLegionDetailInfoController
                 .WaitLoadingTask.EndLoading();
