@@ -158,9 +158,8 @@ public class LegionSearchWindowController : LobbyMenuBase
         string keywords = _inputSearchKeywords.value;
         if (string.IsNullOrEmpty(keywords))
         {
-            // An empty keyword falls back to paging, but this sends the page number itself rather
-            // than a stored clan ID.
-            GameSystem.Instance.NetworkProxy.PageLegion(_curPage);
+            // An empty keyword falls back to paging, using the stored boundary for the current page.
+            beginLegionPage(_curPage);
         }
         else
         {
