@@ -75,6 +75,7 @@ public class LegionSettingController : MonoBehaviour
     {
         LegionJoinMode = GameSystem.Instance.PlayerInfo.PlayerLegionInfoModel.LegionJoinMode;
         _labelLegionName.text = GameSystem.Instance.PlayerInfo.PlayerLegionInfoModel.LegionName;
+        _spriteLegionIcon.spriteName = GameSystem.Instance.PlayerInfo.PlayerLegionInfoModel.LegionIcon;
     }
 
     private void begionBrownLegionIcon()
