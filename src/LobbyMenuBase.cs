@@ -33,17 +33,19 @@ public class LobbyMenuBase : MonoBehaviour, IUILobbyMenu
                     {
                         _menuStack.Pop();
 
-                        // A destroyed Unity object compares equal to null, so one dead entry below
-                        // the top is popped and the next one is used; only one is skipped, and if
-                        // the stack is then empty Peek throws.
+                        // A destroyed Unity object compares equal to null, so dead entries below
+                        // the top are popped until a live one is found or the stack is empty.
                         LobbyMenuBase preMenu = (LobbyMenuBase)_menuStack.Peek();
-                        if (preMenu == null)//如果前一个面板被销毁了，则直接出栈
+                        while (preMenu == null && _menuStack.Count > 0)//如果前一个面板被销毁了，则直接出栈
                         {
                             _menuStack.Pop();
-                            preMenu = (LobbyMenuBase)_menuStack.Peek();
+                            preMenu = _menuStack.Count > 0 ? (LobbyMenuBase)_menuStack.Peek() : null;
                         }
                         curMenu.OnNavigatedFrom(new NavigationEventArgs(true, preMenu));
-                        preMenu.OnNavigatedTo(new NavigationEventArgs(true, curMenu));
+                        if (preMenu != null)
+                        {
+                            preMenu.OnNavigatedTo(new NavigationEventArgs(true, curMenu));
+                        }
 
                         bool isCanGoBack = _menuStack.Count >= 2;
                         if (onComplete != null)
@@ -87,8 +89,9 @@ public class LobbyMenuBase : MonoBehaviour, IUILobbyMenu
         }
         else
         {
-            // With an empty stack Peek throws, so callers need at least one menu pushed.
-            var curMenu = _menuStack.Peek();
+            // The stack can be empty here when GoBack popped the last, destroyed, entries; then the
+            // target is not reached.
+            var curMenu = _menuStack.Count > 0 ? _menuStack.Peek() : null;
             if (lobbyMenuGoBackTo != curMenu)
             {
                 onComplate.Execute(false);
@@ -248,6 +251,10 @@ public class LobbyMenuBase : MonoBehaviour, IUILobbyMenu
             catch (Exception ex)
             {
                 Logger.LogError(string.Format("lobby menu base {0} OnDestroy Exception:{1}",this, UnityEngine.StackTraceUtility.ExtractStringFromException(ex)));
+            }
+            if (_menuStack.Count > 0 && _menuStack.Peek() as LobbyMenuBase == this)
+            {
+                _menuStack.Pop();
             }
         }
     }
