@@ -13,7 +13,7 @@ public class NetMessageController : MonoBehaviour
     /// </summary>
     void analyzNetMessages()
     {
-        if (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
+        while (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
         {
             // Peek before running and Dequeue after, so a message that throws or returns false is
             // still removed and cannot block the queue. The socket thread queues messages
@@ -42,9 +42,8 @@ public class NetMessageController : MonoBehaviour
             }
             if (GameSystem.Instance.NetworkProxy.NetMessagePool.S2CMessageQueue.Count > 0)
             {
-                // Recurses once per queued message, so a long backlog deepens the call stack
-                // accordingly.
-                analyzNetMessages();
+                // Moves on to the next queued message without deepening the call stack.
+                continue;
             }
         }
     }
