@@ -114,6 +114,8 @@ public class PartnerCommandController : MonoBehaviour
 
     public void SetPartnerCommand(long uid, int type)
     {
+        long prevUserID = userID;
+        bool prevPending = IsInvoking("turnOffPartnerCommandMsg");
         userID = uid;
         msgType = type;
         smc = GameSystem.Instance.CurGameLevelInfo.GameBattleHubController.ShowMessageController;
@@ -136,10 +138,17 @@ public class PartnerCommandController : MonoBehaviour
                 break;
         }
         miniMapc = GameSystem.Instance.CurGameLevelInfo.GameBattleHubController.MinimapController;
+        // A still-pending marker from an earlier sender is switched off here, and the timer restarts
+        // for the newest sender.
+        if (prevPending)
+        {
+            CancelInvoke("turnOffPartnerCommandMsg");
+            if (prevUserID != uid)
+            {
+                miniMapc.ShowPartnerCommandMsg(prevUserID, false);
+            }
+        }
         miniMapc.ShowPartnerCommandMsg(uid, true);
-        // miniMapc and userID are fields shared with the next call. If a second teammate command
-        // arrives before this fires, the marker that gets turned off is the newest sender's, and
-        // the earlier sender's marker is never switched off here.
         Invoke("turnOffPartnerCommandMsg", showSeconds);
 
     }
