@@ -798,11 +798,14 @@ public class PlayerChipInfo {
             // The flag stays true when nothing could be added, so auto add remains available.
             this.ChipAutoAddFlag = true;
         } else {
-            for (int i = 0; i < list_not_add.Count; i++) {
-                // With fewer than 5 candidates, slots from 0 upwards are overwritten, whatever
-                // they held before.
-                ChipLevelUpFrameArr[i] = list_not_add[i];
-                list_not_add[i].AddMaterial = true;
+            int k = 0;
+            for (int i = 0; i < ChipLevelUpFrameArr.Length && k < list_not_add.Count; i++) {
+                // With fewer than 5 candidates, only the empty slots are filled, in order.
+                if (ChipLevelUpFrameArr[i] == null) {
+                    ChipLevelUpFrameArr[i] = list_not_add[k];
+                    list_not_add[k].AddMaterial = true;
+                    k++;
+                }
             }
             this.ChipAutoAddFlag = false;
         }
