@@ -354,6 +354,9 @@ public class PlayerLegionInfoModel
                     {
                         if (!LegionRequestList.Exists(p => p.LegionAcitonID == legionAcionItem.LegionAcitonID))
                         {
+                            LegionRequestList.SortByCustom(
+                                (x, y) => (y.LegionActionTime.CompareTo(x.LegionActionTime)));
+
                             LegionRequestList.Add(legionAcionItem);
                         }
                         break;
@@ -372,6 +375,9 @@ public class PlayerLegionInfoModel
                     {
                         if (!LegionAcionList.Exists(p => p.LegionAcitonID == legionAcionItem.LegionAcitonID))
                         {
+                            LegionAcionList.SortByCustom(
+                                (x, y) => (y.LegionActionTime.CompareTo(x.LegionActionTime)));
+
                             LegionAcionList.Add(legionAcionItem);
                         }
                         break;
@@ -622,7 +628,7 @@ public class PlayerLegionInfoModel
     }
 
     /// <summary>
-    /// Unlike live updates, the list is re-sorted newest first before each add, so the item being
+    /// As with live updates, the list is re-sorted newest first before each add, so the item being
     /// added goes to the end of an already sorted list.
     /// </summary>
     public void OnReceiveLegionActionList(bool isSuccess, List<LegionActionInfo> legionActionList)
