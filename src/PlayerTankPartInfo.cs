@@ -85,9 +85,9 @@ public class PlayerTankPartInfo
     {
         if (DicTankPartTimeListener.ContainsKey(_PartModel.ID))
         {
-            // The entry stays in the dictionary after removal, so later adds for the same part ID
-            // are not stored.
+            // The entry is dropped after removal, so a later add for the same part ID is stored.
             GameSystem.Instance.SyncTimeManager.RemoveTimeListener(DicTankPartTimeListener[_PartModel.ID]);
+            DicTankPartTimeListener.Remove(_PartModel.ID);
         }
     }
 
