@@ -87,12 +87,16 @@ public class PlayerTaskInfo
         if (change.IsSuccess)
         {
             // The task is searched for in the main list first, then the 3001 list. If it is in
-            // neither, info is null and the next line throws.
+            // neither, the change is ignored.
             DailyTaskInfo info = ListDailyTaskInfo.Find(p => p.DailyTaskID == change.TaskId);
 
             if (info == null)
             {
                 info = LeftDailyTaskInfoList.Find(p => p.DailyTaskID == change.TaskId);
+            }
+            if (info == null)
+            {
+                return;
             }
 
             info.CurrentValue = change.CurrentValue;
@@ -157,8 +161,8 @@ public class PlayerTaskInfo
 
                 GameSystem.Instance.UIController.LobbyController.MainMenuController.AwardsWindowLobbyController.ShowAwards(AwardList, Extensions.Translate("get_reward"), null);
             }
-            // Reached even when t_Model is null, which throws here.
-            if (t_Model.task_id == 3001)
+            // Skipped when t_Model is null.
+            if (t_Model != null && t_Model.task_id == 3001)
             {
                 DailyTaskInfo info = LeftDailyTaskInfoList.Find(p => p.DailyTaskID == reward.RewardId);
                 if (info != null)
@@ -166,7 +170,7 @@ public class PlayerTaskInfo
                     info.DailyTaskState = (DailyTaskState)DailyTaskState.Receive;
                 }
             }
-            else
+            else if (t_Model != null)
             {
                 DailyTaskInfo info = ListDailyTaskInfo.Find(p => p.DailyTaskID == reward.RewardId);
                 // Throws if the task is missing from the main list; the 3001 branch checks for
@@ -201,12 +205,13 @@ public class PlayerTaskInfo
     {
         if (info.IsSucess)
         {
-            // A missing template row makes t_Model null and throws. Each entry's SequenceId is
+            // An entry with no template row keeps its SequenceId. Each other entry's SequenceId is
             // replaced from its template.
             for (var i = 0; i < info.AchiecementInfoList.Count; i++)
             {
                 t_achievement_templete t_Model = GameSystem.Instance.ResourseManager.BaseData.t_achievement_templete_List.Find(p => p.id == info.AchiecementInfoList[i].AchievementTemplateID);
-                info.AchiecementInfoList[i].SequenceId = t_Model.sequence_id;//组合成就,序列Id修正
+                if (t_Model != null)
+                    info.AchiecementInfoList[i].SequenceId = t_Model.sequence_id;//组合成就,序列Id修正
             }
             // The reply's list is used in place of the old one, not copied.
             ListAchievementInfo = info.AchiecementInfoList;
