@@ -236,7 +236,7 @@ public class PlayerTeamBaseInfo
 
         // myTank is null when tankTemplateID has no template; the format arguments go vipLevel,
         // nickname, tank name, mode name in that order.
-        string content = string.Format("Message36".Translate(), vipLevel, invitorUserNickName, myTank.name.Translate(), matchModeString);
+        string content = string.Format("Message36".Translate(), vipLevel, invitorUserNickName, myTank != null ? myTank.name.Translate() : string.Empty, matchModeString);
         GameSystem.Instance.UIController.GlobalUIWindowController.WindowController.ShowDialog(content, "TiShi".Translate(), DialogButtons.YesNo,
             (dlgResult) =>
             {
