@@ -2,6 +2,7 @@ using DAO;
 using Net.Model;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -298,9 +299,9 @@ public class ResourseManager
 
         if (paramInt != null)
         {
-            // float.Parse follows the current culture, so the decimal separator of the stored
-            // value must match it.
-            returnValue = float.Parse(paramInt.value.ToString());
+            // Parsed with the invariant culture, so the stored value uses a point as the decimal
+            // separator whatever the device locale.
+            returnValue = float.Parse(paramInt.value.ToString(), CultureInfo.InvariantCulture);
         }
 
         return returnValue;
