@@ -77,6 +77,7 @@ public class RobotPlayerBattleController : OtherPlayerBattleController
         }
 
         Vector3 meToTarget = (aimedPos - PlayerContainer.position).normalized;
+        meToTarget.y = 0;
 
         float remainAngle = Vector3.Angle(TankTurretContainer.forward.normalized, meToTarget);
         return remainAngle;
@@ -157,6 +158,7 @@ public class RobotPlayerBattleController : OtherPlayerBattleController
         if (IsDraging) angleDis *= 10; // 如果机器人坦克按下，则希望机器人更快的转动到瞄准角度
 
         Vector3 meToTarget = (aimTarget - PlayerContainer.position).normalized;
+        meToTarget.y = 0;
 
         var remainAngle = Vector3.Angle(TankTurretContainer.forward, meToTarget);
 
@@ -209,9 +211,10 @@ public class RobotPlayerBattleController : OtherPlayerBattleController
         {
             turretRotate = Quaternion.RotateTowards(curTnakBottomRotate, turretRotate, angleDis);
         }
+        isComplate = remainAngle <= angleDis;
 
         // The turret is a child of the hull, so its world rotation is saved and put back after the
-        // hull turns. This method always returns false.
+        // hull turns. This method returns true once the hull is aligned.
         var tempForword = TankTurretContainer.rotation;
         PlayerContainer.rotation = turretRotate;
         TankTurretContainer.rotation = tempForword;
