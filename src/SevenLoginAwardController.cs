@@ -86,9 +86,8 @@ public class SevenLoginAwardController : LobbyMenuBase
                 propAwardInfo.AwardID = int.Parse(strSinglePropSplit[0]);
                 propAwardInfo.AwardNum = int.Parse(strSinglePropSplit[1]);
                 propAwardInfo.AwardDes = string.Empty;
-                // The name is looked up by the award type, not by the id; the icon is looked up by
-                // the id.
-                propAwardInfo.AwardName = GameSystem.Instance.CommonService.GetRightPropertyName((int)propAwardInfo.AwardType);
+                // The name and the icon are both looked up by the id.
+                propAwardInfo.AwardName = GameSystem.Instance.CommonService.GetRightPropertyName(propAwardInfo.AwardID);
                 propAwardInfo.AwardRes = GameSystem.Instance.CommonService.GetRightPropertyRes(propAwardInfo.AwardID);
                 _listSevenAwardInfo.Add(propAwardInfo);
             }
