@@ -764,7 +764,7 @@ public class SkillBase : ISkill, ITechSkill
         // Clearing the saved fire parameters makes IsCanFire fail for any salvo still running from
         // before death.
         _curFireParamInfo = null;
-        _isUserLive = true;
+        _isUserLive = false;
     }
 
     /// <summary>
