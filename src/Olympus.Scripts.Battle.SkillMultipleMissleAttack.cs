@@ -66,7 +66,7 @@ public class SkillMultipleMissleAttack : SkillBase {
                                 MissileFireParamInfo missileParamInfo = fireParamInfo.MissileFireParamInfoList[fireIndex];
                                 // FireBarrelIndex is a percentage of the barrel count, e.g. 75
                                 // with 4 barrels gives ceil(3.0) = 3, which is list element 2.
-                                int curFireBarrelIndex = Mathf.CeilToInt(missileParamInfo.FireBarrelIndex / 100.0f * fireUser.TransformFirePositionList.Count);
+                                int curFireBarrelIndex = Mathf.Max(1, Mathf.CeilToInt(missileParamInfo.FireBarrelIndex / 100.0f * fireUser.TransformFirePositionList.Count));
                                 fireUser.PlayFireAnimation(curFireBarrelIndex);
                                 Vector3 firePos = fireUser.TransformFirePositionList[curFireBarrelIndex - 1].position;
 

@@ -83,9 +83,8 @@ public class SkillMultipleBulletAttack : SkillBase
                                 }
 
                                 // FireBarrelIndex is a percentage mapped to a 1-based muzzle, e.g.
-                                // 50 with 4 muzzles gives 2; a value of 0 gives 0 and the lookup
-                                // below would index -1.
-                                int fireIndex2 = Mathf.CeilToInt(missileParamInfo.FireBarrelIndex / 100f * fireUser.TransformFirePositionList.Count);
+                                // 50 with 4 muzzles gives 2; a value of 0 maps to the first muzzle.
+                                int fireIndex2 = Mathf.Max(1, Mathf.CeilToInt(missileParamInfo.FireBarrelIndex / 100f * fireUser.TransformFirePositionList.Count));
 
                                 //播放射击动画
                                 fireUser.PlayFireAnimation(fireIndex2);

@@ -74,7 +74,7 @@ public class SkillSingleBulletAttack : SkillBase {
 
                                     // FireBarrelIndex is a percentage of the barrel count, e.g.
                                     // 100 with 2 barrels gives barrel 2, which is element 1.
-                                    int curFireBarrelIndex = Mathf.CeilToInt(missileParamInfo.FireBarrelIndex / 100.0f * fireUser.TransformFirePositionList.Count);
+                                    int curFireBarrelIndex = Mathf.Max(1, Mathf.CeilToInt(missileParamInfo.FireBarrelIndex / 100.0f * fireUser.TransformFirePositionList.Count));
                                     fireUser.PlayFireAnimation(curFireBarrelIndex);
                                     Transform firePosTrans = fireUser.TransformFirePositionList[curFireBarrelIndex - 1];
                                     Vector3 firePos = firePosTrans.position;

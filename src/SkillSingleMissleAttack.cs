@@ -74,9 +74,9 @@ public class SkillSingleMissleAttack : SkillBase
 
 
 								// FireBarrelIndex is a percentage mapped to a 1-based barrel: 50
-								// with 4 barrels gives ceil(2.0) = 2. A value of 0 gives 0, and
-								// the -1 below then goes out of range.
-								byte curFireBarrelIndex = (byte)Mathf.CeilToInt(missileParamInfo.FireBarrelIndex/100f*fireUser.TransformFirePositionList.Count);
+								// with 4 barrels gives ceil(2.0) = 2. A value of 0 maps to the
+								// first barrel.
+								byte curFireBarrelIndex = (byte)Mathf.Max(1, Mathf.CeilToInt(missileParamInfo.FireBarrelIndex/100f*fireUser.TransformFirePositionList.Count));
 								fireUser.PlayFireAnimation(curFireBarrelIndex);
 							
 								Vector3 firePos = fireUser.TransformFirePositionList[curFireBarrelIndex-1].position;

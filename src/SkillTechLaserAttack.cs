@@ -72,7 +72,7 @@ public class SkillTechLaserAttack : SkillBase
 
 								// Percentage to 1-based fire point on the module, the inverse of
 								// the encoding in Fire(long).
-								byte curFireBarrelIndex = (byte)Mathf.CeilToInt(missileParamInfo.FireBarrelIndex/100f*rocketTechnical.TransformFirePositionList.Count);
+								byte curFireBarrelIndex = (byte)Mathf.Max(1, Mathf.CeilToInt(missileParamInfo.FireBarrelIndex/100f*rocketTechnical.TransformFirePositionList.Count));
 								
 								
 								
