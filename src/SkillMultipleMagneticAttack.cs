@@ -55,9 +55,14 @@ public class SkillMultipleMagneticAttack : SkillBase {
                             {
                                 GameSystem.Instance.ResourseManager.WWWResourceManager.LoadResourceByID(skillResTemplate.hit_tank_effect, null, (bool suc4, Object exploteOnTankEffectObj) =>
                                 {
-                                    // The player is looked up again here and is not null-checked,
-                                    // so it must still exist when the loads finish.
-                                    float attackDistance = GameSystem.Instance.CurGameLevelInfo.BattleController.GetPlayer(UserID).FighterStatus.UserPropsInfo.AttackDistance;
+                                    // The player is looked up again here; if it has left by the
+                                    // time the loads finish, the volley ends.
+                                    UserBattleBaseInfo curFireUser = GameSystem.Instance.CurGameLevelInfo.BattleController.GetPlayer(UserID);
+                                    if (curFireUser == null)
+                                    {
+                                        return;
+                                    }
+                                    float attackDistance = curFireUser.FighterStatus.UserPropsInfo.AttackDistance;
                                     // Both the searchRange of 60 and attackDistance are passed to
                                     // GetCurPlayerForwardUserList to find users ahead.
                                     float searchRange = 60;

@@ -61,6 +61,13 @@ public class SkillSingleBulletAttack : SkillBase {
                             {
                                 GameSystem.Instance.ResourseManager.WWWResourceManager.LoadResourceByID(skillResTemplate.hit_tank_effect, null, (bool suc4, Object exploteOnTankEffectObj) =>
                                 {
+                                    // The player is looked up again here; if it has left by the
+                                    // time the loads finish, the volley ends.
+                                    UserBattleBaseInfo curFireUser = GameSystem.Instance.CurGameLevelInfo.BattleController.GetPlayer(UserID);
+                                    if (curFireUser == null)
+                                    {
+                                        return;
+                                    }
                                     MissileFireParamInfo missileParamInfo = fireParamInfo.MissileFireParamInfoList[fireIndex];
                                     // The turret is only turned toward a tracked user on the first
                                     // shot of a robot volley.
@@ -80,7 +87,7 @@ public class SkillSingleBulletAttack : SkillBase {
                                     Vector3 firePos = firePosTrans.position;
 
                                     //瞄准指定地点--射击位置和射击方向
-                                    float attackDistance = GameSystem.Instance.CurGameLevelInfo.BattleController.GetPlayer(UserID).FighterStatus.UserPropsInfo.AttackDistance;
+                                    float attackDistance = curFireUser.FighterStatus.UserPropsInfo.AttackDistance;
                                     Vector3 localPos = new Vector3(0, 0, attackDistance);
                                     // The default target lies AttackDistance ahead of the barrel,
                                     // at height 0.
