@@ -119,7 +119,7 @@ public class SkillSingleMissleAttack : SkillBase
 									MissileTrailInfo missileTrailInfo = (bullet.transform.GetGameParam("MissileBulletTrailInfo") as GameObject).GetComponent<MissileTrailInfo>();
 									
 									int missileTrailHIndex = 0;
-									if(missileTrailInfo.MissileHTrails.Count>0)
+									if(missileTrailInfo.MissileVTrails.Count>0)
 									{
 										// MissileParam1 is a percentage picking a vertical trail:
 										// 30 with 3 trails gives ceil(0.9) = 1.
