@@ -54,11 +54,11 @@ public class SystemNoticeController : MonoBehaviour
                 }
                 else
                 {
-                    // When the queue is full, the first item in priority/time order is replaced by
+                    // When the queue is full, the last item in priority/time order is replaced by
                     // the new notice.
                     var objToRemove = _systemNoticeListInfo.OrderByCustom(
                         (x, y) => { return x.NoticePriority.CompareTo(y.NoticePriority);},
-                        (x, y) => { return x.receivedTime.CompareTo(y.receivedTime); }).FirstOrDefault();
+                        (x, y) => { return x.receivedTime.CompareTo(y.receivedTime); }).LastOrDefault();
                     if (objToRemove != null)
                     {
 
