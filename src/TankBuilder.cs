@@ -178,9 +178,9 @@ public class TankBuilder
             {
                 // Final skill order follows skill_sequence from the templates, not load order.
                 playerInfo.UserSkillList = skillList.SortByCustom((x, y) => x.GetSkillTemplate().skill_sequence.CompareTo(y.GetSkillTemplate().skill_sequence)).ToList();
-                // userMatchInfo is used here without a null check, even though the guard above
-                // allows it to be null.
-                BuildTankTech(userMatchInfo.TechIDList, tankGO, (List<TechnologyBaseInfo> techList) =>
+                // userMatchInfo may be null here, as the guard above allows, and then no tech is
+                // built.
+                BuildTankTech(userMatchInfo != null ? userMatchInfo.TechIDList : new List<int>(), tankGO, (List<TechnologyBaseInfo> techList) =>
                 {
                     Texture2D texturetexture2d = CreateBlackTexture();
                     // Flow lighting is cleared before tech runs InitTech, so a tank with no
@@ -381,7 +381,7 @@ public class TankBuilder
             }, () =>
             {
                 playerInfo.UserSkillList = skillList.SortByCustom((x, y) => x.GetSkillTemplate().skill_sequence.CompareTo(y.GetSkillTemplate().skill_sequence));
-                BuildTankTech(userMatchInfo.TechIDList, tankGO, (List<TechnologyBaseInfo> techList) =>
+                BuildTankTech(userMatchInfo != null ? userMatchInfo.TechIDList : new List<int>(), tankGO, (List<TechnologyBaseInfo> techList) =>
                 {
                     Texture2D texturetexture2d=CreateBlackTexture();
                     ClearTankFlowTech(tankGO.transform, texturetexture2d);
@@ -464,7 +464,7 @@ public class TankBuilder
     /// <summary>
     /// Looks up the template for each tech ID and loads them in order. The returned CancelAbleInfo
     /// lets a caller stop the chain before onComplate. An ID with no matching template adds null to
-    /// the list, and loadTankSkin reads skin_type from it without a null check.
+    /// the list, and loadTankSkin skips it.
     /// </summary>
     public static CancelAbleInfo BuildTankTech(List<int> techIDList, GameObject tankGO, Action<List<TechnologyBaseInfo>> onComplate)
     {
@@ -502,8 +502,8 @@ public class TankBuilder
     /// <summary>
     /// Walks skinList one entry at a time. Each asynchronous load calls back into this method with
     /// index + 1, and onComplate fires once index passes the end of the list. An entry of type
-    /// None, or of a type with no case below, never makes that recursive call, so onComplate is
-    /// never invoked for the whole build.
+    /// None, of a type with no case below, or with a null template is skipped and the chain goes
+    /// on.
     /// </summary>
     static void loadTankSkin(Transform tankTransform, List<t_skin_templete> skinList, int index, List<TechnologyBaseInfo> techList, Action<List<TechnologyBaseInfo>> onComplate, CancelAbleInfo cancelInfo = null)
     {
@@ -516,10 +516,16 @@ public class TankBuilder
         if (index <= skinList.Count - 1)
         {
             t_skin_templete techTemplate = skinList[index];
+            if (techTemplate == null)
+            {
+                loadTankSkin(tankTransform, skinList, index + 1, techList, onComplate, cancelInfo);
+                return;
+            }
             TechItemType techType = (TechItemType)techTemplate.skin_type;
             switch (techType)
             {
                 case TechItemType.None:
+                    loadTankSkin(tankTransform, skinList, index + 1, techList, onComplate, cancelInfo);
                     break;
                 case TechItemType.Accelerate:
                     loadFlowTech(tankTransform, skinList, index, techList, onComplate, cancelInfo);
@@ -552,6 +558,7 @@ public class TankBuilder
                     }, true);
                     break;
                 default:
+                    loadTankSkin(tankTransform, skinList, index + 1, techList, onComplate, cancelInfo);
                     break;
             }
         }
