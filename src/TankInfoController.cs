@@ -989,6 +989,12 @@ public class TankInfoController : LobbyMenuBase
 
             // The preview camera renders into a 512x372 texture with a 24-bit depth buffer and 4x
             // anti-aliasing. The UITexture then displays that texture.
+            if (_tankRenderTexture != null)
+            {
+                _camTankShow.targetTexture = null;
+                _tankRenderTexture.Release();
+                Destroy(_tankRenderTexture);
+            }
             _tankRenderTexture = new RenderTexture(512, 372, 24, RenderTextureFormat.ARGB32);
             _tankRenderTexture.antiAliasing = 4;
             _tankRenderTexture.generateMips = false;
