@@ -16,7 +16,7 @@ public class TankHuLiExternalCaller : AndroidExternalCaller
         //==================传递UID与ServerZoneID==================
         ShopItemTemplate shopItem = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID);
         // "F2" gives two decimals, so 30 becomes "30.00".
-        string price = string.Format("{0:F2}", shopItem.goods_price); //保留两位小数点
+        string price = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price); //保留两位小数点
         string productName = GetGoodsName(shopItemID);
         long uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID;
         int zoneID = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.ServerZoneID;

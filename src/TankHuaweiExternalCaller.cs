@@ -18,7 +18,7 @@ public class TankHuaweiExternalCaller : AndroidExternalCaller
         string productName = GetGoodsName(shopItemID);
         string productDes = GetGoodsDes(shopItemID);
         // Two decimals, so 6 becomes "6.00".
-        string productPrice = string.Format("{0:F2}", shopItem.goods_price); //保留两位小数点
+        string productPrice = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price); //保留两位小数点
         string uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID.ToString();
         string zoneid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.ServerZoneID.ToString();
         string orderID = billID.ToString();

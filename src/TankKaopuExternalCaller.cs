@@ -24,7 +24,7 @@ public class TankKaopuExternalCaller : AndroidExternalCaller
         //==================传递UID与ServerZoneID==================
         ShopItemTemplate shopItem = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID);
         // Two decimals, so 30 becomes "30.00".
-        string price = string.Format("{0:F2}", shopItem.goods_price); //保留两位小数点
+        string price = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price); //保留两位小数点
         string productName = GetGoodsName(shopItemID);
         string uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID.ToString();
         string zoneID = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.ServerZoneID.ToString();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Security.Cryptography;
 using UnityEngine;
 
@@ -33,7 +34,7 @@ public class TankMZWSamsungExternalCaller : AndroidExternalCaller
         //==================传递UID与ServerZoneID==================
         ShopItemTemplate shopItem = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID);
         // 30 becomes "30.00". The string type selects a different Java overload than an int would.
-        string price = string.Format("{0:F2}", shopItem.goods_price);
+        string price = string.Format(CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price);
         string productName = GetGoodsName(shopItemID);
         long uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID;
         int zoneID = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.ServerZoneID;

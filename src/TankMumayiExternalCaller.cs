@@ -69,7 +69,7 @@ public class TankMumayiExternalCaller : AndroidExternalCaller
         //==================传递UID与ServerZoneID==================
         ShopItemTemplate shopItem = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID);
         // Two decimals, so 30 becomes "30.00".
-        string price = string.Format("{0:F2}", shopItem.goods_price);
+        string price = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price);
         string productName = GetGoodsName(shopItemID);
         string uniqueOrderId = billID.ToString();
         long uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID;

@@ -31,7 +31,7 @@ public class TankTSExternalCaller : AndroidExternalCaller
     public override void OnCreateBillComplate(string billID, int shopItemID, params string[] extraParams)
     {
         ShopItemTemplate shopItem = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID);
-        string price = string.Format("{0:F2}", shopItem.goods_price);
+        string price = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price);
         string productName = GetGoodsName(shopItemID);
         long uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID;
         int zoneID = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.ServerZoneID;

@@ -19,7 +19,7 @@ public class TankToutiaoExternalCaller : AndroidExternalCaller
     public override void OnCreateBillComplate(long billID, int shopItemID)
     {
         ShopItemTemplate shopItem = GameSystem.Instance.ResourseManager.ShopItemTemplateList.Find(p => p.id == shopItemID);
-        string price = string.Format("{0:F2}", shopItem.goods_price);
+        string price = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F2}", shopItem.goods_price);
         string productName = GetGoodsName(shopItemID);
         string uid = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID.ToString();
         string zoneID = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.ServerZoneID.ToString();
