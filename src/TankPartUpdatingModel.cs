@@ -36,13 +36,14 @@ public class TankPartPropertyInfo : MonoBehaviour
 
     /// <summary>
     /// Builds the meshes on the first call. Later calls reuse the existing meshes and animate them
-    /// from the old percents to the new ones. The new list must have at least as many entries as
-    /// the old one, because both are indexed by the new count.
+    /// from the old percents to the new ones. If the number of entries changes, the meshes are
+    /// rebuilt instead of faded.
     /// </summary>
     public void FadeTankPartProperty(TankSixChartInfo TankSixChartInfo)
     {
-        if (_renderList.Count == 0)
+        if (_renderList.Count == 0 || _renderList.Count != TankSixChartInfo.propertyPercentList.Count)
         {
+            StopAllCoroutines();
             BuildTankPartProperty(TankSixChartInfo);
         }
         else
