@@ -170,6 +170,9 @@ public class TankShowController : MonoBehaviour
         }
     }
     private int _currentShowTankID;
+    // Whether the latest model request (the one _currentShowTankID names) showed the loading
+    // indicator, and so ends it itself on completion.
+    private bool _currentShowTankLoading;
     private WayPointController _wayPointController;
     public void ShowTank(int tankTemplateID, bool showLoading, System.Action onComplate = null)
     {
@@ -184,6 +187,7 @@ public class TankShowController : MonoBehaviour
         {
             _currentloadTankTechInfo.IsCancel = true;
             _currentloadTankTechInfo = null;
+            _isLoading = false;
             GameSystem.Instance.UIController.LobbyController.MainMenuController.StartMenuController.WaitLoadingTask.EndLoading();
         }
         // Shared completion path for every outcome, including a missing template, so _isLoading is
@@ -212,6 +216,7 @@ public class TankShowController : MonoBehaviour
         else
         {
             _currentShowTankID = tankTemplateID;
+            _currentShowTankLoading = showLoading;
             _isLoading = true;
             t_player_tank_templete tankTemplate = GameSystem.Instance.ResourseManager.BaseData.t_player_tank_templete_List.Find(p => p.id == tankTemplateID);
             if (tankTemplate != null)
@@ -257,11 +262,21 @@ public class TankShowController : MonoBehaviour
                             else
                             {
                                 Logger.LogError("载入坦克AssetBundle失败：" + tankTemplate.GetTankResID());
+                                // No model of this id is on screen, so the id is cleared and a
+                                // later ShowTank of it loads the model again.
+                                _currentShowTankID = 0;
+                                onShowTankComplate.Execute();
                             }
                         }
                         else
                         {
                             Logger.Log("点的太快了，忽略上一次点击！！！");
+                            // The indicator is one flag: the newer request ends it itself when it
+                            // showed it too, so only a newer request without it leaves it to here.
+                            if (showLoading && !_currentShowTankLoading)
+                            {
+                                GameSystem.Instance.UIController.LobbyController.MainMenuController.StartMenuController.WaitLoadingTask.EndLoading();
+                            }
                         }
 
                     }, true);
@@ -424,8 +439,8 @@ public class TankShowController : MonoBehaviour
 
     public void PreviewAdditionalTech(int techID)
     {
-        // Only one additional add-on preview is created at a time. The flag is reset only on a
-        // successful load, so a failed load leaves it set and blocks later previews.
+        // Only one additional add-on preview is created at a time. The flag is reset when the
+        // load returns, whether it succeeded or failed.
         if (!_isCreateTech)
         {
             _isCreateTech = true;
@@ -502,6 +517,10 @@ public class TankShowController : MonoBehaviour
                         {
                             techInfomation.PlayPreviewAnimation();
                         }
+                        _isCreateTech = false;
+                    }
+                    else
+                    {
                         _isCreateTech = false;
                     }
                 }, true);
