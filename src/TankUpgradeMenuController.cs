@@ -303,8 +303,8 @@ public class TankUpgradeMenuController : LobbyMenuBase
         GameSystem.Instance.UIController.LobbyController.CangKuController.TankShowController.SetTankAutoRotateState(true);
 
         // Both templates are cached before any show* call, because those calls read the fields. A
-        // tank at its last star gives a null next template, which the description, title, chart
-        // and ShowTank calls below do not handle.
+        // tank at its last star gives a null next template; the description, title, chart and
+        // ShowTank calls below then use the current template.
         nextLevelTemplate = getNextTankTemplate(GameSystem.Instance.PlayerInfo.CurrentEqquipmentTankId);
         currentLevelTemplate = getCurrentTankTemplate(GameSystem.Instance.PlayerInfo.CurrentEqquipmentTankId);
 
@@ -314,14 +314,17 @@ public class TankUpgradeMenuController : LobbyMenuBase
 
         showSixChart();
 
-        showTankUpdateInfo();
+        if (nextLevelTemplate != null)
+        {
+            showTankUpdateInfo();
+        }
 
         showTankUpgradeBtnInfo();
 
         setPropertyContrast();
 
         //加载坦克
-        GameSystem.Instance.UIController.LobbyController.CangKuController.TankShowController.ShowTank(nextLevelTemplate.id, null);
+        GameSystem.Instance.UIController.LobbyController.CangKuController.TankShowController.ShowTank((nextLevelTemplate ?? currentLevelTemplate).id, null);
 
         GameSystem.Instance.UIController.LobbyController.MainMenuController
             .SetGoBackButtonVisualization(true);
@@ -427,8 +430,8 @@ public class TankUpgradeMenuController : LobbyMenuBase
 
         TankSixChartInfo nextSixChartInfo = new TankSixChartInfo()
         {
-            showTankID = nextLevelTemplate.id,
-            propertyPercentList = GameSystem.Instance.PlayerInfo.getTankPropList(nextLevelTemplate.id),
+            showTankID = (nextLevelTemplate ?? currentLevelTemplate).id,
+            propertyPercentList = GameSystem.Instance.PlayerInfo.getTankPropList((nextLevelTemplate ?? currentLevelTemplate).id),
             sixChartColor = Color.green,
             localPos = new Vector3(0, 0, -0.5f)
         };
@@ -445,7 +448,7 @@ public class TankUpgradeMenuController : LobbyMenuBase
         _lblDesName.text = "Message54".Translate();
         t_player_tank_templete curTankTemplate = GameSystem.Instance.PlayerInfo.GetCurrentEquipmentTankTemplate();
 
-        _lblDescription.text = GameSystem.Instance.ResourseManager.GetGameWordValue(nextLevelTemplate.description);
+        _lblDescription.text = GameSystem.Instance.ResourseManager.GetGameWordValue((nextLevelTemplate ?? curTankTemplate).description);
     }
 
     //展示配件总等级信息
@@ -618,15 +621,17 @@ public class TankUpgradeMenuController : LobbyMenuBase
         int diamondNum = 0;
 
         int playerLevel = GameSystem.Instance.PlayerInfo.PlayerBaseInfo.Level;
-        // unlock_value is read as a level here whatever the unlock type is. A honour, VIP or
-        // tank-id value gives a wrong range, and a '|' list makes int.Parse throw.
+        // unlock_value is read as a level whatever the unlock type is, as the server prices the
+        // star-up. A value that is no number (a '|' list of tank ids) adds no level rows.
         string needUpgradeLevel = GameSystem.Instance.ResourseManager.BaseData.t_tank_unlock_templete_List.Find(p => p.id == nextLevelTemplate.id).unlock_value;
+        int needLevel;
+        int.TryParse(needUpgradeLevel, out needLevel);
 
         // Diamond price: the buy_tank_diamond values of every level above the player's current
         // level, up to and including the required level, plus the next star's own diamond cost. At
         // level 10 with 12 required: rows 11 and 12 are summed, then cost_cy_diamond is added. If
         // the player already meets the level, the range is empty and only the star cost is left.
-        List<t_level_templete> diamondNumList = GameSystem.Instance.ResourseManager.BaseData.t_level_templete_List.Where(p => p.level > playerLevel && p.level <= int.Parse(needUpgradeLevel)).ToList();
+        List<t_level_templete> diamondNumList = GameSystem.Instance.ResourseManager.BaseData.t_level_templete_List.Where(p => p.level > playerLevel && p.level <= needLevel).ToList();
 
         foreach (t_level_templete diamondItem in diamondNumList)
         {
@@ -700,12 +705,12 @@ public class TankUpgradeMenuController : LobbyMenuBase
 
     private void showTankTitleInfo()
     {
-        string tankName = GameSystem.Instance.ResourseManager.GetGameWordValue(nextLevelTemplate.GetTankNameKey());
+        string tankName = GameSystem.Instance.ResourseManager.GetGameWordValue((nextLevelTemplate ?? currentLevelTemplate).GetTankNameKey());
 
         _lblTankName.text = tankName;
 
         GameSystem.Instance.UIController.LobbyController.MainMenuController
-            .ShowTankStar(nextLevelTemplate, _gridTankLevel);
+            .ShowTankStar(nextLevelTemplate ?? currentLevelTemplate, _gridTankLevel);
     }
 
     /// <summary>
