@@ -133,9 +133,10 @@ public class PlayerRankingInfo
 
     public void RecieveMilitryChange(ScMilitryChange change)
     {
-        // Requires that honor season info has already arrived; otherwise the dictionary indexer
-        // throws.
-        RankingSeasonInfo rankingSeasonInfo = GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo[RankMode.HonorRank];
+        // Without honor season info there is no rank to change, and the change is dropped.
+        RankingSeasonInfo rankingSeasonInfo;
+        if (!GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo.TryGetValue(RankMode.HonorRank, out rankingSeasonInfo))
+            return;
         // The tip runs before the stored id is overwritten, because it needs the previous rank.
         this.honorUpTip(rankingSeasonInfo.CurrentMilitaryID, change.CurrentMilitryID);
         rankingSeasonInfo.CurrentMilitaryID = change.CurrentMilitryID;

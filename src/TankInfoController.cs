@@ -736,7 +736,7 @@ public class TankInfoController : LobbyMenuBase
         //射速
         tankInfo.TankAttackRpm = GameSystem.Instance.PlayerInfo.TankAttributeDict[tankId].RPM;
         //个人军衔ID
-        tankInfo.MaxJunXianID = GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo[RankMode.HonorRank].MaxMilitaryID;
+        tankInfo.MaxJunXianID = GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo.ContainsKey(RankMode.HonorRank) ? GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo[RankMode.HonorRank].MaxMilitaryID : 0;
         //装甲
         tankInfo.Armor = GameSystem.Instance.PlayerInfo.TankAttributeDict[tankId].Ammor;
 

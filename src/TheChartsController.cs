@@ -758,10 +758,10 @@ public class TheChartsController : LobbyMenuBase
                     _spGroupIcon.gameObject.SetActive(false);
                 }
 
-                // Unlike getMilitaryTemplate, this indexes DicRankingSeasonInfo directly, so the
-                // HonorRank entry must exist or a KeyNotFoundException is thrown.
-                var militaryDescription = GameSystem.Instance.ResourseManager.BaseData.t_military_rank_templete_List.Find(p =>
-                    p.id == GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo[RankMode.HonorRank].MaxMilitaryID);
+                // Like getMilitaryTemplate, this checks for the HonorRank entry in
+                // DicRankingSeasonInfo before indexing it.
+                var militaryDescription = GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo.Keys.Contains(RankMode.HonorRank) ? GameSystem.Instance.ResourseManager.BaseData.t_military_rank_templete_List.Find(p =>
+                    p.id == GameSystem.Instance.PlayerInfo.PlayerRankingInfo.DicRankingSeasonInfo[RankMode.HonorRank].MaxMilitaryID) : null;
                 // 增益系数
                 if (militaryDescription != null)
                 {
@@ -877,12 +877,13 @@ public class TheChartsController : LobbyMenuBase
                     if (oldSmono != null) Destroy(oldSmono);
                     SelfRankLegionItem smono = _tfLegionTitleAndFoot.Find("Foot/LegionOwn").gameObject.AddComponent<SelfRankLegionItem>();
                     smono.Init(GameSystem.Instance.PlayerInfo.PlayerRankingInfo.SelfLegionRankDataItem);
+                    this._transSelfLegionInfo.gameObject.SetActive(true);
                     _lblSelfNoLegion.gameObject.SetActive(false);
                 }
                 else
                 {
                     // With no legion, the footer table is hidden and the "no legion" text shown.
-                    // Note that the table is not re-activated in the branch above.
+                    // The branch above re-activates the table.
                     this._transSelfLegionInfo.gameObject.SetActive(false);
                     _lblSelfNoLegion.gameObject.SetActive(true);
                     _lblSelfNoLegion.text = "HaveNotLegion".Translate();
