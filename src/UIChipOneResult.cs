@@ -61,8 +61,7 @@ public class UIChipOneResult : UIChipBuyResult
         LblDiamond.text = GameSystem.Instance.UIController.LobbyController.MainMenuController.ChipCoreBuyController.GetDiamondsToBuyChip(enumChipBuyType.BuyOnce).ToString();
 
         long endTimeCD = GameSystem.Instance.PlayerInfo.PlayerBuyChipCoreInfo.NextFreeBuyTime;
-        // No countdown is started once the free time has passed, so the label keeps whatever it
-        // showed before.
+        // No countdown is started once the free time has passed; the free state is shown instead.
         if (endTimeCD > GameSystem.Instance.SyncTimeManager.ServerTimeNow.GetTimestampMilliseconds())
         {
             var listeners = GameSystem.Instance.UIController.LobbyController.MainMenuController.ChipCoreBuyController.TimerListenerList;
@@ -98,6 +97,11 @@ public class UIChipOneResult : UIChipBuyResult
                 listeners.Add(_timeEventListener);
             }
 
+        }
+        else
+        {
+            LblDiamond.text = freePrice.ToString();
+            LblRemainFreeTime.text = "本次购买免费";
         }
 
 
