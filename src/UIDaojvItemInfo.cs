@@ -105,9 +105,8 @@ public class UIDaojvItemInfo : MonoBehaviour
         // GetComponent throws.
         _lblDaojvRemainCount = transform.Find("LableCount").GetComponent<UILabel>();
         int limit = GameSystem.Instance.PlayerInfo.PlayerPropInfo.PropUpperLimitInBattle;
-        // This clamps the count field before it is set from PropCount below, so it uses whatever
-        // value the field held before this call.
-        EquippedPropInfo.CurEquipCount = Mathf.Clamp(_remainCanUsedDaojvCount, 0, limit);
+        // This clamps the owned PropCount to the per-battle upper limit.
+        EquippedPropInfo.CurEquipCount = Mathf.Clamp(EquippedPropInfo.PropCount, 0, limit);
 
         _remainCanUsedDaojvCount = EquippedPropInfo.PropCount;
         // The button never shows more than the per-battle upper limit. For example, owning 8 with
