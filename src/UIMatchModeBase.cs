@@ -465,6 +465,7 @@ public class MatchModeBase : MonoBehaviour, IMatchMode {
     void InitCurModeRewardType() {
         FighterPropsType conditionType = FighterPropsType.HPMax;
         float rewardNum = 0;
+        bool hasMultiplyActivity = false;
 
         List<MatchModeRewardItem> rewardItem = new List<MatchModeRewardItem>();
         string[] reward = MatchModeTemplete.reward_type.Split('|');
@@ -482,6 +483,7 @@ public class MatchModeBase : MonoBehaviour, IMatchMode {
                 // Integer division before +1: ratio 15000 gives 15000/10000 + 1 = 2, so fractional
                 // bonuses are dropped.
                 rewardNum = int.Parse(curActivityCondition[2]) / 10000 + 1;
+                hasMultiplyActivity = true;
             }
         }
         if (reward.Length > 0) {
@@ -492,7 +494,7 @@ public class MatchModeBase : MonoBehaviour, IMatchMode {
                 item.SpriteName = this.GetPropSpriteName(rewardProp[i]);
                 // The same id comparison is applied to item ids, so an item whose id equals the
                 // prop type number is marked too.
-                if (item.RewardItemId == ((byte)conditionType).ToString()) {
+                if (hasMultiplyActivity && item.RewardItemId == ((byte)conditionType).ToString()) {
                     item.IsMultiplyPower = true;
                     item.MultiplyPower = rewardNum;
                 } else {
@@ -507,7 +509,7 @@ public class MatchModeBase : MonoBehaviour, IMatchMode {
                 MatchModeRewardItem item = new MatchModeRewardItem();
                 item.RewardItemId = rewardItemStr[i];
                 item.SpriteName = this.GetItemSpriteName(rewardItemStr[i]);
-                if (item.RewardItemId == ((byte)conditionType).ToString()) {
+                if (hasMultiplyActivity && item.RewardItemId == ((byte)conditionType).ToString()) {
                     item.IsMultiplyPower = true;
                     item.MultiplyPower = rewardNum;
                 } else {
