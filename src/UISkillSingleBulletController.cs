@@ -69,7 +69,7 @@ public class UISkillSingleBulletController : UITankSkillItemController
 
             fireParamInfo.MissileFireParamInfoList.Add(missileFireParamInfo);
 
-            _curFirePosIndex = GetNextFirePosIndex((byte)(i + _curFirePosIndex));
+            _curFirePosIndex = GetNextFirePosIndex(_curFirePosIndex);
         }
         base.OnFire(fireParamInfo);
     }

@@ -57,7 +57,7 @@ public class UISkillSingleMagneticController : UITankSkillItemController
 
             fireParamInfo.MissileFireParamInfoList.Add(missileFireParamInfo);
 
-            _curFirePosIndex = GetNextFirePosIndex((byte)(i + _curFirePosIndex));
+            _curFirePosIndex = GetNextFirePosIndex(_curFirePosIndex);
         }
 
         base.OnFire(fireParamInfo);

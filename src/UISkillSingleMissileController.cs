@@ -103,7 +103,7 @@ public class UISkillSingleMissileController : UITankSkillItemController
             fireParamInfo.MissileFireParamInfoList.Add(missileFireParamInfo);
             // The barrel index advances after each missile, so missiles in one shot can leave from
             // different barrels.
-            _curFirePosIndex = GetNextFirePosIndex((byte)(i + _curFirePosIndex));
+            _curFirePosIndex = GetNextFirePosIndex(_curFirePosIndex);
         }
 
         base.OnFire(fireParamInfo);
