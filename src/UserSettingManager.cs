@@ -101,7 +101,7 @@ public class UserSettingManager
 		case GameQualityLevel._Simple:
 		case GameQualityLevel.Good:
 			EffectController.IsHighQuality = false;
-			Vector2 v2 = getResolusionWithQuality(true);
+			Vector2 v2 = getResolusionWithQuality(false);
 			Screen.SetResolution((int)v2.x, (int)v2.y, false);
 			break;
 		case GameQualityLevel._Beautiful:
