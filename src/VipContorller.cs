@@ -123,7 +123,7 @@ public class VipContorller : LobbyMenuBase
         t_vip_templete vipTemplateOfThisLevel = ListVipTemplete.Find(p=>p.type == GameSystem.Instance.PlayerInfo.PlayerBaseInfo.VIPLevel);
         t_vip_templete vipTemplateOfNextLevel = ListVipTemplete.Find(p => p.type == GameSystem.Instance.PlayerInfo.PlayerBaseInfo.VIPLevel + 1);
         
-        _titileDescription.gameObject.SetActive(false);
+        _titileDescription.gameObject.SetActive(true);
         _titileDescription.text = vipTemplateOfThisLevel.title_discription.Translate();
 
         //是否是VIP最高级
