@@ -71,6 +71,7 @@ public class WWWResourceManager
     {
         UnloadResource();
         _loadingResourseItemList = new List<ResourseItemInfo>();
+        _waitLoadTask.Clear();
         _onTotalComplete = null;
         _onTotalProgress = null;
     }
@@ -168,6 +169,7 @@ public class WWWResourceManager
                     else
                     {
                         Logger.LogError("加载资源失败：" + curResourceItemInfo.ResoursePath + "  " + errorInfo1);
+                        onResourseItemLoadFromDiskComplate(curResourceItemInfo, null);
                     }
                     if (_onTotalProgress != null)
                     {
@@ -406,7 +408,7 @@ public class WWWResourceManager
                     addResourseLoadingQueue(curItem, onProgress, (isLoadSuccess) =>
                     {
                         ResourseItemInfo curLoadeditem = _loadingResourseItemList.Find(p => p.ResoursePath == curItem.ResoursePath);
-                        onComplete(true, curLoadeditem.AssetBundle.mainAsset);
+                        onComplete(curLoadeditem.AssetBundle != null, curLoadeditem.AssetBundle != null ? curLoadeditem.AssetBundle.mainAsset : null);
                     });
                     loadResourceFromDisk();
                 }
@@ -425,13 +427,13 @@ public class WWWResourceManager
                             addResourseLoadingQueue(curItem, onProgress, (isLoadSuccess) =>
                             {
                                 ResourseItemInfo curLoadeditem = _loadingResourseItemList.Find(p => p.ResoursePath == curItem.ResoursePath);
-                                onComplete(true, curLoadeditem.AssetBundle.mainAsset);
+                                onComplete(curLoadeditem.AssetBundle != null, curLoadeditem.AssetBundle != null ? curLoadeditem.AssetBundle.mainAsset : null);
                             });
                             loadResourceFromDisk();
                             break;
                         // Already loaded: answer at once, with no disk read.
                         case AssetLoadState.Loaded:
-                            onComplete.Execute(true, preLoadResItemInfo.AssetBundle.mainAsset);
+                            onComplete.Execute(preLoadResItemInfo.AssetBundle != null, preLoadResItemInfo.AssetBundle != null ? preLoadResItemInfo.AssetBundle.mainAsset : null);
                             break;
                         default:
                             break;
