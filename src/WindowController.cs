@@ -21,8 +21,8 @@ public class WindowController : MonoBehaviour
     private int _curDialogWindowIndex;
     private List<IDialogWindow> _dlgWindowList = new List<IDialogWindow>();
     /// <summary>
-    /// The task at the head of the queue is the dialog currently showing. It is dequeued only when
-    /// that dialog completes, and then the next task runs.
+    /// The task at the head of the queue is the dialog currently showing. It is dequeued when that
+    /// dialog completes or ClearAllDialog destroys it, and then the next task runs.
     /// </summary>
     private Queue<Action> _showDlgWindowTaskList = new Queue<Action>(); //保证窗口是逐个弹出来
 
@@ -288,10 +288,12 @@ public class WindowController : MonoBehaviour
     //清除所有dialog窗口
     public void ClearAllDialog()
     {
-        // This destroys the windows without calling their callbacks or touching the show queue.
+        // This destroys the windows without calling their callbacks. The open dialog's task is
+        // dequeued so the next queued dialog still shows.
         Logger.Log("begin Destroy globel Window");
         if (_dlgWindowList != null)
         {
+            bool hadOpenDialog = _dlgWindowList.Count > 0;
             foreach (IDialogWindow dialog in _dlgWindowList)
             {
                 MonoBehaviour dialogMonobehaviour = dialog as MonoBehaviour;
@@ -302,6 +304,16 @@ public class WindowController : MonoBehaviour
                 }
             }
             _dlgWindowList.Clear();
+            if (hadOpenDialog && _showDlgWindowTaskList.Count > 0)
+            {
+                SetDialogCoverState(false);
+                _showDlgWindowTaskList.Dequeue();
+                if (_showDlgWindowTaskList.Count > 0)
+                {
+                    Action top = _showDlgWindowTaskList.Peek();
+                    top();
+                }
+            }
         }
     }
 }
