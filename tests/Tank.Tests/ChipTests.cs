@@ -124,6 +124,30 @@ public class ChipTests : GameServerTestBase
     }
 
     [Fact]
+    public void Job19_AutoAddFillsOnlyTheSlotsLeftByAHandPickedMaterial()
+    {
+        using (PlayerSession player = startInChipSystem(account => give(account, PurpleAttackChip, ArmorChip, SpeedChip)))
+        {
+            int coin = onlyAccount().Coin;
+            player.Click(ChipSystem + "Buttons/BtnChipsUpgrade");
+            chooseMainChip(player, 1);
+            // The armor chip (white, 10 exp) is picked by hand into the first slot.
+            player.Click(Upgrade + "MainChipsMaterialsChoose/ChipMaterialGrid/Material1/ChipFrame");
+            tickMaterial(player, 2);
+            player.Click(Library + "BottomBar/ChooseChipsMaterial/BtnAddMatrial");
+            Assert.Equal("100", player.WaitForLabel("NeedCostCoins/GameObject"));
+            // Auto add puts the speed chip (green, 20 exp) into the second slot beside it.
+            player.Click(Upgrade + "MainChipsMaterialsChoose/BtnAutoAddMaterial");
+            Assert.Equal("300", player.WaitForLabel("NeedCostCoins/GameObject"));
+            Assert.Equal("LV0", player.WaitForLabel("Material2/lblLevel"));
+            player.Click(Upgrade + "BottomBar/BtnUpgrade");
+            player.WaitFor(s => s.Any(l => l.EndsWith("LevelUpNeedExp/LblNum = 30/50")));
+            Assert.Equal(coin - 300, onlyAccount().Coin);
+        }
+        Assert.Equal(new[] { PurpleAttackChip }, onlyAccount().Chips.Select(c => c.ChipID));
+    }
+
+    [Fact]
     public void Job19_ExperiencePastThePlayersLevelIsLostAndNotPaid()
     {
         using (PlayerSession player = startInChipSystem(account => give(account, ArmorChip, ChipCore, ChipCore)))
