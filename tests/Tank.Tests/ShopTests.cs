@@ -198,6 +198,8 @@ public class ShopTests : GameServerTestBase
             player.Click(TopBar + "PlayerInfo/Vip");
             waitForRowText(player, Vip + "MyVip/ProgressVip/LabelAmount", "320/500");
             waitForRowText(player, Vip + "MyVip/LabelDesDown", "再获得180积分可升到VIP2");
+            // The current level's title shows above it.
+            waitForRowText(player, Vip + "MyVip/LabelDesUp", "VIP1");
             waitForRowText(player, Vip + "VipDes/LabelContent", "油量上限提升40，经验加成10%");
             player.Click(Vip + "VipDes/BtnUp");
             waitForRowText(player, Vip + "VipDes/LabelContent", "油量上限提升20，经验加成5%");
