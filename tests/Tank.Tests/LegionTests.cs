@@ -79,6 +79,12 @@ public class LegionTests : GameServerTestBase
             player.Type(Search + "SearchTools/Input", "钢铁");
             player.Click(Search + "SearchTools/BtnSearchLegion");
             player.WaitFor(screen => !screen.Any(l => l.Contains("Param(Clone)[2]")) && screen.Any(l => l.EndsWith(SearchItem + "LegionName/LabelLegionName = 钢铁军团")));
+
+            // A search with the keyword cleared lists both legions again.
+            player.Type(Search + "SearchTools/Input", string.Empty);
+            player.Click(Search + "SearchTools/BtnSearchLegion");
+            player.WaitFor(screen => screen.Any(l => l.EndsWith(SearchItem + "LegionName/LabelLegionName = 钢铁军团"))
+                && screen.Any(l => l.EndsWith(Search + "ScrollViewClip/ScrollView/Grid/Param(Clone)[2]/Table/LegionName/LabelLegionName = 银狼")));
             player.Click(SearchItem + "View/BtnView");
             waitForText(player, Info + "LabelLegionName", "钢铁军团");
             waitForText(player, Info + "Grid/PlayerNum/LabelPlayerNum", "2/30");
