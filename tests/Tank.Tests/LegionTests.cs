@@ -327,6 +327,22 @@ public class LegionTests : GameServerTestBase
             Assert.DoesNotContain(chief.Screen(), l => l.Contains(Setting + "EditName/Window/BtnBuy"));
             waitForText(other, Info + "LabelLegionName", "钢铁雄师");
         }
+
+        // Back another time, the leader changes only the join mode; the icon stays.
+        using (PlayerSession other = bootToLobby(memberPath))
+        using (PlayerSession chief = bootToLobby(leaderPath))
+        {
+            other.Click(LegionButton);
+            waitForText(other, Info + "Grid/LegionType/LabelType", "禁止加入");
+            chief.Click(LegionButton);
+            chief.Click(Detail + "Tab/BtnManage");
+            waitForText(chief, Setting + "Grid/LegionType/LabelTypeName", "禁止加入");
+            chief.Click(Setting + "Grid/LegionType/BtnRight");
+            waitForText(chief, Setting + "Grid/LegionType/LabelTypeName", "需要验证");
+            chief.Click(Setting + "BtnOK");
+            waitForText(other, Info + "Grid/LegionType/LabelType", "需要验证");
+            Assert.Equal("legion_icon_2", legion.Icon);
+        }
     }
 
     [Fact]
