@@ -227,12 +227,12 @@ public class CamController : MonoBehaviour
                 per = Mathf.Clamp(per, -1, 1);
                 if (per > 0)
                 {
-                    float xxx = MaxCamDis;
+                    float forwardMaxDistance = MaxCamDis;
                     if (IsN2Oing)
                     {
-                        xxx += 3;
+                        forwardMaxDistance += 3;
                     }
-                    _currentCamTargetDistance = distance + (xxx - distance) * per;
+                    _currentCamTargetDistance = distance + (forwardMaxDistance - distance) * per;
                 }
                 else if (per < 0)
                 {
@@ -242,8 +242,8 @@ public class CamController : MonoBehaviour
                 {
                     _currentCamTargetDistance = distance;
                 }
-                var aaa = getNextCamDistance2(_currentCamTargetDistance);
-                updateCam(false, checkHeight, aaa);
+                var nextCamDistance = getNextCamDistance2(_currentCamTargetDistance);
+                updateCam(false, checkHeight, nextCamDistance);
             }
         }
         else

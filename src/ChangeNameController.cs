@@ -27,11 +27,11 @@ public class ChangeNameController : MonoBehaviour
     {
         Logger.Log("ID is" + GameSystem.Instance.PlayerInfo.PlayerBaseInfo.UID);
 
-        int temp4 = CheckZifuNum(_input.value);
+        int nameLength = CheckZifuNum(_input.value);
         // The allowed length is 4–12 units, counted by CheckZifuNum, where a non-ASCII character
         // counts as 2. For example, 2 Chinese characters count as 4 and pass, while 7 count as 14
         // and fail.
-        if (temp4 < 4 || temp4 > 12)
+        if (nameLength < 4 || nameLength > 12)
         {
             _labelWarning.gameObject.SetActive(true);
             _labelWarning.text = "Create_tip".Translate();

@@ -548,9 +548,9 @@ public class TankInfoController : LobbyMenuBase
             tankPartModel.PartTemplate = t_tank_part_details_templete;
             tankPartInfo.Add(tankPartModel);
         }
-        string[] mtemp;
+        string[] tankMaxLevel;
 
-        string[] temp1;
+        string[] tankMaxLevelEntries;
 
         string showText = "0";
 
@@ -567,17 +567,17 @@ public class TankInfoController : LobbyMenuBase
             // tank_id_maxlevel is read as "tankId,max|tankId,max". showText is not reset between
             // parts, so a part with no entry for this tank shows the value left from the previous
             // part, or "0" for the first part.
-            temp1 = part.tank_id_maxlevel.Split('|');
+            tankMaxLevelEntries = part.tank_id_maxlevel.Split('|');
 
-            for (int j = 0; j < temp1.Length; j++)
+            for (int j = 0; j < tankMaxLevelEntries.Length; j++)
             {
-                mtemp = temp1[j].Split(',');
+                tankMaxLevel = tankMaxLevelEntries[j].Split(',');
 
-                int id = int.Parse(mtemp[0]);
+                int id = int.Parse(tankMaxLevel[0]);
 
                 if (id == _curViewTankInfo.TankID)
                 {
-                    showText = mtemp[1];
+                    showText = tankMaxLevel[1];
                     break;
                 }
             }
