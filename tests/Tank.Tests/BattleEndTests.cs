@@ -119,7 +119,7 @@ public class BattleEndTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 70, issue 25 item 3: the player fires its main gun three times at the robot in front of
+    /// Job 70: the player fires its main gun three times at the robot in front of
     /// it; at the battle's end its awards show the shots the server received, the share of them
     /// that hit and the damage of the hits the server logged, and its record the same damage.
     /// </summary>
@@ -299,7 +299,7 @@ public class BattleEndTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Jobs 38 and 39, issue 22 item 1: in a flag battle a kill and the flag occupied count for their
+    /// Jobs 38 and 39: in a flag battle a kill and the flag occupied count for their
     /// daily tasks, pushed to the player online, and the battle's end for the battles task and the
     /// wins achievement, listed with the next player info (the tanks owned too); the loser, offline,
     /// has its battle counted.

@@ -62,7 +62,7 @@ public class BattleFireTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 60, issue 28 item 1: 甲's first kill of 乙 is the battle's first blood, told on 甲's
+    /// Job 60: 甲's first kill of 乙 is the battle's first blood, told on 甲's
     /// screen with the kill's honor (battle_kill_honor, 10); 乙 revives and 甲's second kill tells
     /// the streak (双杀); 乙, revived, destroys 甲, and 甲's next kill of 乙 is its revenge. The
     /// honor is 甲's account's: back in the lobby, the honor ranking lists 甲 with the three kills'.

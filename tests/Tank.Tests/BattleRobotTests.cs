@@ -135,7 +135,7 @@ public class BattleRobotTests : GameServerTestBase
     /// Job 72: the leader sets the room to 中级 and starts at once (the difficulty's answer comes
     /// late, as over a network): the room's difficulty brings its waves (the first wave of 2
     /// monsters, Simple's of 1). The second wave's 猎豹 is built while the third wave, which has
-    /// one too, is preloaded, and the game logs no error on it (issue 28: a tank bundle unloaded
+    /// one too, is preloaded, and the game logs no error on it (a tank bundle unloaded
     /// by one monster's build while another load still waited for it threw).
     /// </summary>
     [Fact]

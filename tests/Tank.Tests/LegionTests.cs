@@ -264,7 +264,7 @@ public class LegionTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 35 (issue 22, item 5): a member coming online and going offline again is shown so in the
+    /// Job 35: a member coming online and going offline again is shown so in the
     /// leader's member list.
     /// </summary>
     [Fact]

@@ -92,7 +92,7 @@ public class MailFriendTests : GameServerTestBase
         Assert.Equal(new Dictionary<int, int> { { 1004, 10 }, { 1001, 2 } }, account.Props);
     }
 
-    /// <summary>Job 31 (issue 22, item 6): a new role's welcome mail greets the name chosen in the guide.</summary>
+    /// <summary>Job 31: a new role's welcome mail greets the name chosen in the guide.</summary>
     [Fact]
     public void Job31_TheWelcomeMailGreetsTheNameChosen()
     {

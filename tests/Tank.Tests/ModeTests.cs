@@ -360,7 +360,7 @@ public class ModeTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 56 (issue 22, item 4): with no sweep ticket the lightning window offers a pack of them,
+    /// Job 56: with no sweep ticket the lightning window offers a pack of them,
     /// and its buy button buys it for the diamonds it shows.
     /// </summary>
     [Fact]

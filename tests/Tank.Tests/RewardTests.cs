@@ -171,7 +171,7 @@ public class RewardTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 40 (issue 22 item 2): the day's login award, not taken, opens by itself at login; it is
+    /// Job 40: the day's login award, not taken, opens by itself at login; it is
     /// taken once.
     /// </summary>
     [Fact]

@@ -103,7 +103,7 @@ public class SettingsAccountTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Job 45 (issue 22, item 7): every Chinese word has its English one; the honor season bar shows
+    /// Job 45: every Chinese word has its English one; the honor season bar shows
     /// its health and attack words in Chinese, and in English once the language is switched.
     /// </summary>
     [Fact]
@@ -131,7 +131,7 @@ public class SettingsAccountTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Jobs 45 and 58, issue 25 item 5: a device set to English starts in English (the start-up
+    /// Jobs 45 and 58: a device set to English starts in English (the start-up
     /// words, before the data's), and the battle loading screen tells the mode's goal in each
     /// device's language instead of its key.
     /// </summary>

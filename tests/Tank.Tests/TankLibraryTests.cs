@@ -106,7 +106,7 @@ public class TankLibraryTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Jobs 38 and 39, issue 22 item 1: a new player upgrades the main gun as the lobby guide leads
+    /// Jobs 38 and 39: a new player upgrades the main gun as the lobby guide leads
     /// and buys a tank; the task screen shows the part-upgrade task done, the achievements the tanks
     /// owned (the first with the bought one).
     /// </summary>
@@ -199,7 +199,7 @@ public class TankLibraryTests : GameServerTestBase
     }
 
     /// <summary>
-    /// Jobs 11, 12 and 14, issue 25 item 4: 雷霆's and 重锤's bonus is a skill of their own, not a
+    /// Jobs 11, 12 and 14: 雷霆's and 重锤's bonus is a skill of their own, not a
     /// battle skill's damage line. A role owning both sees it in each one's preview, and in the tank
     /// info of its 猎豹, added to the attack and told by each tank's bonus tip.
     /// </summary>
