@@ -205,8 +205,8 @@ public class DuoQiAwardsWindowController : BaseAwards, IBattleModelAwards {
 		if (_awards.IsSuccess) {
 			_spriteMvpIcon.gameObject.SetActive(_awards.IsMvp);
 
-			// In this mode the totals sum the normal amounts and the award-list coins and
-			// experience only. The MVP and VIP rows are shown but not added.
+			// The totals sum the normal amounts, the award-list coins and experience, and the MVP
+			// and VIP amounts.
 			exp += _awards.NormalExp;
 			coin += _awards.NormalCoin;
 
@@ -241,18 +241,21 @@ public class DuoQiAwardsWindowController : BaseAwards, IBattleModelAwards {
 				_lblMvpExp.text = _awards.MVPExp.ToString();
 				_lblMvpCoin.text = _awards.MVPCoin.ToString();
 
-				_lblMvpExp.text = _awards.MVPExp.ToString();
-				_lblMvpCoin.text = _awards.MVPCoin.ToString();
+				exp += _awards.MVPExp;
+				coin += _awards.MVPCoin;
 			} else {
 				_tfMvpAward.gameObject.SetActive(false);
 			}
 
 			// The VIP row is hidden only when the VIP module is reported closed. Its labels are
-			// still written below.
+			// still written below, and its amounts counted in the totals.
 			ModuleInfo moduleInfo = GameSystem.Instance.PlayerInfo.ModuleStateList.Find(p => p.Module == Module.VIP && p.State == ModuleState.Close);
 			if (moduleInfo != null) {
 				_tfVipAward.gameObject.SetActive(false);
 			}
+
+			exp += _awards.VIPExp;
+			coin += _awards.VIPCoin;
 
 			_lblVipCoin.text = _awards.VIPCoin.ToString();
 			_lblVipExp.text = _awards.VIPExp.ToString();

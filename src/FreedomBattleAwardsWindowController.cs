@@ -199,7 +199,7 @@ public class FreedomBattleAwardsWindowController : BaseAwards, IBattleModelAward
 			_lblBattleExp.text = battleExp.ToString();
 			_lblBattleCoin.text = battleCoin.ToString();
 
-			// Unlike the other mode, MVP and VIP amounts are added to the totals. With normal 100
+			// MVP and VIP amounts are added to the totals. With normal 100
 			// coin, battle 50, MVP 20 and VIP 10, the total shows 180.
 			if (_awards.MVPCoin > 0 || _awards.MVPExp > 0) {
 				_tfMvpAward.gameObject.SetActive(true);

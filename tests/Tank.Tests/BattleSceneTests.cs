@@ -193,7 +193,8 @@ public class BattleSceneTests : GameServerTestBase
     /// <summary>
     /// Job 67: with the side that completes the flag's occupation (battle_flag_win, here 5 s) the
     /// battle ends: the player alone in the flag area sees its side's occupation and then its
-    /// victory, and the server ends the battle with its side's win.
+    /// victory, and the server ends the battle with its side's win; the player with a kill is the
+    /// MVP, and its total coin counts the MVP's coin.
     /// </summary>
     [Fact]
     public void Job67_TheSideThatTakesTheFlagWins()
@@ -204,12 +205,21 @@ public class BattleSceneTests : GameServerTestBase
         using (PlayerSession player = intoTheFlagArea(out own))
         {
             Battle battle = BattleMessages.BattleOf(_server, own.Uid);
+            battle.Find(own.Uid).Kills = 1;
             waitForText(player, Hub + "AwardsWindow/EndPanel/LabelTitle", "胜利", 30);
             Assert.Equal(OccupyState.OccupySuccess, BattleSceneMessages.SceneOf(battle).Sides[0].State);
             lock (_serverLog)
             {
                 Assert.Contains(_serverLog, l => l == "battle " + battle.ID + " ended: side " + battle.Find(own.Uid).Team + " won");
             }
+
+            // The total coin counts the MVP's coin with the other rows shown.
+            string earnings = Hub + "AwardsWindow/WindowDuoQi/BattleResault/Grid/";
+            List<string> awards = player.WaitFor(s => shows(s, earnings + "TotalEarning/LabelDiamond"), 30);
+            Func<string, int> coin = row => awards.Where(l => shows(new List<string> { l }, earnings + row + "/LabelDiamond"))
+                .Select(l => int.Parse(l.Substring(l.IndexOf(" = ") + 3))).DefaultIfEmpty(0).First();
+            Assert.Equal(100, coin("MvpEarning"));
+            Assert.Equal(coin("NormalEarning") + coin("BattleEarning") + coin("MvpEarning") + coin("VipEarning"), coin("TotalEarning"));
         }
     }
 
