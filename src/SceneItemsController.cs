@@ -57,7 +57,7 @@ public class SceneItemsController
         Net.Model.t_scence_item_templete item = GameSystem.Instance.ResourseManager.BaseData.t_scence_item_templete_List.Find(p => p.id == itemDetailsList[index].type_id);
         GameSystem.Instance.ResourseManager.WWWResourceManager.LoadResourceByID(item.res_id, null, (isSuccess, Obj) =>
        {
-           // A failed load stops the chain and onComplate never runs.
+           // A failed load places nothing, and the chain goes on with the next item.
            if (isSuccess)
            {
                GameObject go = UnityEngine.Object.Instantiate(Obj) as GameObject;
@@ -87,17 +87,17 @@ public class SceneItemsController
                    default:
                        break;
                }
+           }
 
-               // Recurses until the last index, then reports completion once.
-               if (index < count - 1)
-               {
-                   index++;
-                   createItemInScene(itemDetailsList, itemDetailsList.Length, index, onComplate);
-               }
-               else
-               {
-                   onComplate.Execute();
-               }
+           // Recurses until the last index, then reports completion once.
+           if (index < count - 1)
+           {
+               index++;
+               createItemInScene(itemDetailsList, itemDetailsList.Length, index, onComplate);
+           }
+           else
+           {
+               onComplate.Execute();
            }
        }, true);
     }
