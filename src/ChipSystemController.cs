@@ -159,8 +159,7 @@ public class ChipSystemController : LobbyMenuBase
                     this._chipTrenchArr[i].transform.Find("ChipItem/spChip").GetComponent<UISprite>().spriteName = chipInfo.LoadedChip[i].Icon;
                     this._chipTrenchArr[i].transform.Find("ChipItem/TrenchLock").gameObject.SetActive(false);
 
-                    // In this method islock 1 hides the lock icon. RefreshChipByChipData does the
-                    // reverse and shows it for islock 1.
+                    // islock 1 hides the lock icon, as in RefreshChipByChipData.
                     if (this.chipInfo.LoadedChip[i].islock == 1)
                     {
                         this._chipTrenchArr[i].transform.Find("ChipItem/spLock").gameObject.SetActive(false);
@@ -196,7 +195,7 @@ public class ChipSystemController : LobbyMenuBase
         ChipTrench.transform.Find("ChipItem/bg").gameObject.GetComponent<UISprite>().spriteName = GameSystem.Instance.PlayerInfo.PlayerchipInfo.GetNameByPingji((Pingji)_chipdata.Color);
         ChipTrench.transform.Find("ChipItem/spChip").gameObject.GetComponent<UISprite>().spriteName = _chipdata.Icon;
 
-        if (_chipdata.islock == 1)
+        if (_chipdata.islock != 1)
         {
             ChipTrench.transform.Find("ChipItem/spLock").gameObject.SetActive(true);
         }
