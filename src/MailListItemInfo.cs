@@ -25,8 +25,9 @@ public class MailListItemInfo : MonoBehaviour {
         _spMailIcon.spriteName = MailData.IsRead? "IconMailOpen":"IconMailClose";
         _spMailIcon.MakePixelPerfect();
         // The title text is a format string from the translation table filled with the mail's
-        // title parameters; a parameter count below the placeholders makes Format throw.
-        _lblMailTitle.text =string.Format( Extensions.Translate(MailData.TitleWordID),MailData.MailTitleParam.ToArray());
+        // title parameters, their '#' keys translated as in SeeMail; a parameter count below the
+        // placeholders makes Format throw.
+        _lblMailTitle.text =string.Format( Extensions.Translate(MailData.TitleWordID),GameSystem.Instance.UIController.LobbyController.MainMenuController.MailMenuController.getParam(MailData.MailTitleParam).ToArray());
         // Only month and day of the send time are shown, e.g. a mail sent 3 March fills {0}=3,
         // {1}=5 for the fifth.
         _lblSendTime.text = string.Format(Extensions.Translate("Mail_SendTime"), MailData.MailSendTime.Month, MailData.MailSendTime.Day);
