@@ -740,16 +740,16 @@ public class CommonService
                     t_buff_templete buffTemplete = GameSystem.Instance.ResourseManager.BaseData.t_buff_templete_List.Find(p => p.id == int.Parse(buffID));
                     string nextBuffIDStr = string.Empty;
                     int nextBuffID = 0;
-                    // The next-level buff id comes from the next skill level's whole buff_id
-                    // string, parsed as one int. If there is no next level, or its buff_id is
-                    // empty, it stays 0.
+                    // The next-level buff id is the one at this buff's place in the next skill
+                    // level's buff_id list. If there is no next level, or no id at that place, it
+                    // stays 0.
                     if (GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Exists(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)) == true)
                     {
                         nextBuffIDStr = GameSystem.Instance.ResourseManager.BaseData.t_tank_skill_templete_List.Find(p => (p.name == skillTemplete.name && p.skill_level == skillTemplete.skill_level + 1)).buff_id;
                         {
                             if (string.IsNullOrEmpty(nextBuffIDStr) == false)
                             {
-                                nextBuffID = int.Parse(nextBuffIDStr);
+                                nextBuffID = int.Parse(nextBuffIDStr.Trim().Split(',').ElementAtOrDefault(buffIDArr.IndexOf(item)) ?? "0");
                             }
                         }
                     }
